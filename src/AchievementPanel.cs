@@ -1,0 +1,361 @@
+using System.Collections.Generic;
+using SchoolMaster.Base;
+using SchoolMaster.Conf;
+using UnityEngine;
+
+
+/// <summary>
+/// Lists one college's papers, patents and awards on three tabs. Each list reuses existing child
+/// rows and clones row 0 when more are needed. Each Content must therefore keep at least one child
+/// as the template, even when that row is hidden.
+/// </summary>
+public class AchievementPanel : FormControl
+{
+    public enum AchievenmentType
+    {
+        论文 = 1,
+        专利 = 2,
+        奖项 = 3,
+    }
+
+    public GameObject wzPanel;
+    public GameObject zlPanel;
+    public GameObject jxPanel;
+
+
+    public GameObject patentPanel;
+    public Transform patentParent;
+
+
+    int dicSchoolID;
+    AchievenmentType dicType;
+    /// <summary>
+    /// The college and tab are saved so the panel can rebuild itself after a patent action.
+    /// </summary>
+    public void InitUI(int nSchoolID, AchievenmentType nType)
+    {
+        dicType = nType;
+        dicSchoolID = nSchoolID;
+        if (nType == AchievenmentType.论文)
+        {
+            WZClick();
+        }
+        else if (nType == AchievenmentType.专利)
+        {
+            ZLClick();
+        }
+        else if (nType == AchievenmentType.奖项)
+        {
+            JXClick();
+        }
+
+        // All three lists are rebuilt on every call, whichever tab is shown.
+        var col = StageManager.Instance.School.CollegeMgr.GetData(nSchoolID);
+        //论文
+        var meilorz = 0;
+        var datas = ConfManager.Instance.ArticleLevels;
+
+        var tans = this.wzPanel.transform.Find("Viewport/Content");
+        // All rows are hidden first; only rows that are filled are shown again, so leftovers from
+        // a longer earlier list stay hidden.
+        for (var i = 0; i < tans.childCount; i++)
+        {
+            tans.GetChild(i).gameObject.SetActive(false);
+        }
+        // Every configured paper level gets a row; levels the college does not have show a count
+        // of 0.
+        foreach (KeyValuePair<int, ArticleLevel> item in datas)
+        {
+            Transform thistans = null;
+            if (meilorz < tans.childCount)
+                thistans = tans.GetChild(meilorz);
+            else
+            {
+                thistans = GameObject.Instantiate(tans.GetChild(0).gameObject).transform;
+                thistans.SetParent(tans);
+                thistans.localScale = new Vector3(1f, 1f, 1f);
+            }
+            thistans.gameObject.SetActive(true);
+
+            thistans.Find("LevelT").GetComponent<UnityEngine.UI.Text>().text = item.Value.name;
+            if (col.Article.Datas.ContainsKey(item.Key))
+                thistans.Find("NumberT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("NumberDesc")) + col.Article.Datas[item.Key].ToString();
+            else
+                thistans.Find("NumberT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("NumberDesc")) + 0.ToString();
+
+            meilorz++;
+        }
+
+        var datas1 = col.PatentMgr.Datas;
+        var meilorz1 = 0;
+        var tans1 = this.zlPanel.transform.Find("Viewport/Content");
+        for (var i = 0; i < tans1.childCount; i++)
+        {
+            tans1.GetChild(i).gameObject.SetActive(false);
+        }
+        // Only patent levels the college holds get a row. Each level key must also exist in
+        // PatentLevels or the lookup throws.
+        foreach (var item in datas1)
+        {
+            Transform thistans = null;
+            if (meilorz1 < tans1.childCount)
+            {
+                thistans = tans1.GetChild(meilorz1);
+            }
+            else
+            {
+                thistans = GameObject.Instantiate(tans1.GetChild(0).gameObject).transform;
+                thistans.SetParent(tans1);
+                thistans.localScale = new Vector3(1f, 1f, 1f);
+            }
+            thistans.gameObject.SetActive(true);
+
+            thistans.Find("LevelT").GetComponent<UnityEngine.UI.Text>().text = ConfManager.Instance.PatentLevels[item.Key].name;
+            thistans.Find("NumberT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("NumberDesc")) + item.Value.Count.ToString();
+            thistans.Find("PriceT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("ReapDesc1")) + item.Value.Money.ToString();
+            thistans.Find("handleT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc2")) + item.Value.Ncount().ToString();
+            thistans.Find("grantT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc1")) + item.Value.Ecount().ToString();
+
+            // The button carries the college and level so that the detail view can find this
+            // patent group.
+            var backinfo = new PatentBack();
+            backinfo.nLevel = item.Key;
+            backinfo.collegeID = nSchoolID;
+            thistans.Find("Button").GetComponent<itemBtn>().InitBtn(ZLXQClick, backinfo);
+
+            meilorz1++;
+        }
+
+        //奖项
+        var meilorz2 = 0;
+        // Awards come from configuration keyed by the college id. Each award id must also exist in
+        // AwardsItem1s, and its level in AwardsLevels.
+        var datas2 = ConfManager.Instance.AwardsItem2s[nSchoolID];
+        var tans2 = this.jxPanel.transform.Find("Viewport/Content");
+
+        for (var i = 0; i < tans2.childCount; i++)
+        {
+            tans2.GetChild(i).gameObject.SetActive(false);
+        }
+        foreach (KeyValuePair<int, AwardsItem> item in datas2)
+        {
+            Transform thistans = null;
+            if (meilorz2 < tans2.childCount)
+            {
+                thistans = tans2.GetChild(meilorz2);
+            }
+            else
+            {
+                thistans = GameObject.Instantiate(tans2.GetChild(0).gameObject).transform;
+                thistans.SetParent(tans2);
+                thistans.localScale = new Vector3(1f, 1f, 1f);
+            }
+            thistans.gameObject.SetActive(true);
+            thistans.Find("NameT").GetComponent<UnityEngine.UI.Text>().text = item.Value.name;
+            var level = ConfManager.Instance.AwardsItem1s[item.Key].level;
+            thistans.Find("LevelT").GetComponent<UnityEngine.UI.Text>().text = ConfManager.Instance.AwardsLevels[level].name;
+            if (col.Awards.Datas.ContainsKey(item.Key))
+                thistans.Find("NumberT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("NumberDesc")) + col.Awards.Datas[item.Key].ToString();
+            else
+                thistans.Find("NumberT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("NumberDesc")) + 0.ToString();
+
+            meilorz2++;
+        }
+    }
+
+
+    /// <summary>
+    /// Opens the per-project detail view for one patent level. Only collegeID and nLevel of the
+    /// payload are read, which lets the donate and license callbacks reuse their own payload to
+    /// reopen it.
+    /// </summary>
+    public void ZLXQClick(itemBtn btn)
+    {
+        var nBack = (PatentBack)btn.nData;
+        UIAnima.ShowPanelAnima(this.patentPanel.transform, null);
+        // Rows are reused the same way as above, with patentParent's first child as the template.
+        for (int i = 0; i < patentParent.childCount; i++)
+        {
+            patentParent.GetChild(i).gameObject.SetActive(false);
+        }
+
+
+        //添加
+        var data = StageManager.Instance.School.CollegeMgr.GetData(nBack.collegeID).PatentMgr.Datas[nBack.nLevel];
+        var nInfo = data.Oprts;
+        var meilorz = 0;
+
+        foreach (var item in nInfo)
+        {
+            Transform thistans = null;
+            if (meilorz < patentParent.childCount)
+            {
+                thistans = patentParent.GetChild(meilorz);
+            }
+            else
+            {
+                // Cloned rows also get their local position reset here, unlike the other lists.
+                thistans = GameObject.Instantiate(patentParent.GetChild(0).gameObject).transform;
+                thistans.SetParent(patentParent);
+                thistans.localScale = new Vector3(1f, 1f, 1f);
+                thistans.localPosition = Vector3.zero;
+            }
+            thistans.gameObject.SetActive(true);
+
+            var iteminfo = ConfManager.Instance.ProjectItem1s[item.Key];
+            thistans.Find("nameT").GetComponent<UnityEngine.UI.Text>().text = iteminfo.name;
+            int year = 0, month = 0, day = 0;
+            // Times and Oprts must share keys; a project with an operation but no time throws
+            // here.
+            CommonTool.IntToTime(data.Times[item.Key], out year, out month, out day);
+            thistans.Find("timeT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc5")) + string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TimeDesc")), year, month, day);
+
+            var isBMA = false;
+
+            // Values other than 0 to 3 leave the previous type text on a reused row.
+            switch (item.Value)
+            {
+                case 0:
+                    thistans.Find("typeT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TypeDesc")) + LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc6"));
+                    isBMA = true;
+                    break;
+                case 1:
+                    thistans.Find("typeT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TypeDesc")) + LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc7"));
+                    break;
+                case 2:
+                    thistans.Find("typeT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TypeDesc")) + LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc8"));
+                    break;
+                case 3:
+                    thistans.Find("typeT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TypeDesc")) + LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc9"));
+                    break;
+            }
+            // Only state 0 offers donate and license buttons. Each button gets its own payload
+            // carrying the project id.
+            if (isBMA)
+            {
+                thistans.Find("patentBtn").gameObject.SetActive(true);
+                thistans.Find("grantBtn").gameObject.SetActive(true);
+                var itemBack = new PatentBack();
+                itemBack.collegeID = nBack.collegeID;
+                itemBack.nLevel = nBack.nLevel;
+                itemBack.projectID = item.Key;
+                thistans.Find("patentBtn").GetComponent<itemBtn>().InitBtn(DonationClick, itemBack);
+                thistans.Find("grantBtn").GetComponent<itemBtn>().InitBtn(GrantClick, itemBack);
+            }
+            else
+            {
+                thistans.Find("patentBtn").gameObject.SetActive(false);
+                thistans.Find("grantBtn").gameObject.SetActive(false);
+            }
+            meilorz++;
+
+        }
+
+    }
+
+
+
+    public void ClosePatentPanel()
+    {
+        UIAnima.HidPanelAnima(this.patentPanel.transform);
+    }
+
+    //捐赠
+    public void DonationClick(itemBtn nBtn)
+    {
+        var back = (PatentBack)nBtn.nData;
+        var info = ConfManager.Instance.PatentLevels[back.nLevel];
+        TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), string.Format(LanguageTool.Get((ConfManager.Instance.GetShowDesc("grantDesc3"))), info.donate_repute, info.donate_cfeel), DonationBack, back);
+    }
+    void DonationBack(itemBtn nBtn)
+    {
+        var back = (PatentBack)nBtn.nData;
+
+        // Success or failure comes from Donate. The lists and the detail view are then rebuilt, so
+        // the changed state replaces the buttons.
+        if (StageManager.Instance.School.CollegeMgr.GetData(back.collegeID).PatentMgr.Datas[back.nLevel].Donate(back.projectID))
+        {
+            PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result3Desc")));
+        }
+        else
+        {
+            PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result4Desc")));
+        }
+
+
+        this.InitUI(dicSchoolID, dicType);
+        ZLXQClick(nBtn);
+    }
+
+    //授权
+    public void GrantClick(itemBtn nBtn)
+    {
+        var back = (PatentBack)nBtn.nData;
+        var info = ConfManager.Instance.PatentLevels[back.nLevel];
+        TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc4")), DescribeTool.ValueAddUnit(info.empower_fee)), GrantBack, back);
+
+    }
+    void GrantBack(itemBtn nBtn)
+    {
+        var back = (PatentBack)nBtn.nData;
+
+        // Same flow as donation but through Empower. Both lists are rebuilt afterwards.
+        if (StageManager.Instance.School.CollegeMgr.GetData(back.collegeID).PatentMgr.Datas[back.nLevel].Empower(back.projectID))
+        {
+            PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result3Desc")));
+        }else
+        {
+            PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result4Desc")));
+        }
+
+        this.InitUI(dicSchoolID, dicType);
+        ZLXQClick(nBtn);
+    }
+
+
+
+
+    /// <summary>
+    /// Tab switch: the current tab's button is made non-interactable, and the other two are
+    /// enabled.
+    /// </summary>
+    public void WZClick()
+    {
+        this.wzPanel.SetActive(true);
+        zlPanel.SetActive(false);
+        jxPanel.SetActive(false);
+        this.transform.Find("wzBtn").GetComponent<UnityEngine.UI.Button>().interactable = false;
+        this.transform.Find("zlBtn").GetComponent<UnityEngine.UI.Button>().interactable = true;
+        this.transform.Find("jxBtn").GetComponent<UnityEngine.UI.Button>().interactable = true;
+    }
+
+    public void ZLClick()
+    {
+        this.wzPanel.SetActive(false);
+        zlPanel.SetActive(true);
+        jxPanel.SetActive(false);
+        this.transform.Find("wzBtn").GetComponent<UnityEngine.UI.Button>().interactable = true;
+        this.transform.Find("zlBtn").GetComponent<UnityEngine.UI.Button>().interactable = false;
+        this.transform.Find("jxBtn").GetComponent<UnityEngine.UI.Button>().interactable = true;
+    }
+
+    public void JXClick()
+    {
+        this.wzPanel.SetActive(false);
+        zlPanel.SetActive(false);
+        jxPanel.SetActive(true);
+        this.transform.Find("wzBtn").GetComponent<UnityEngine.UI.Button>().interactable = true;
+        this.transform.Find("zlBtn").GetComponent<UnityEngine.UI.Button>().interactable = true;
+        this.transform.Find("jxBtn").GetComponent<UnityEngine.UI.Button>().interactable = false;
+    }
+}
+
+/// <summary>
+/// Button payload for patent actions. projectID is set only for per-project buttons.
+/// </summary>
+public class PatentBack
+{
+    public int collegeID;
+    public int nLevel;
+    public int projectID;
+}

@@ -1,0 +1,47 @@
+using UnityEngine.Events;
+using SchoolMaster.Conf;
+using SchoolMaster.Data;
+namespace SchoolMaster.Event
+{
+    /// <summary>
+    /// Popup for a library upgrade, with close and open-venue buttons.
+    /// </summary>
+    public class LibraryUpgradeHandler : BasicHandler
+    {
+        public LibraryUpgradeHandler(StageManager stage) : base(stage)
+        {
+
+        }
+
+        protected override void OnInit()
+        {
+            _form_info = ConfManager.Instance.FormInfos["LibraryUpgrade"];
+        }
+        protected override bool OnHandle()
+        {
+            ConfManager conf = ConfManager.Instance;
+
+            // Id may be boxed or text; an unknown id throws before base.OnHandle runs.
+            int id = int.Parse(_event_info.args["id"].ToString());
+
+            LibraryItem item = conf.LibraryItems[id];
+
+            base.OnHandle();
+            _popup_ctrl.StartShow()
+                        .SetTitle(_form_info.title)
+                        .SetContent(string.Format(LanguageTool.Get(_form_info.content), LanguageTool.Get(item.name)))
+                        .AddButton(_form_info.first, Finish)
+                        .AddButton(_form_info.second, OnWatchClick)
+                        .FinishShow();
+            return true;
+        }
+        /// <summary>
+        /// The library is managed in the venue panel, which calls Finish on close and completes the
+        /// event.
+        /// </summary>
+        private void OnWatchClick()
+        {
+            UIManage.nInstace.ShowVenuePanel(true, Finish);
+        }
+    }
+}

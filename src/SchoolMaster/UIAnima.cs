@@ -1,0 +1,46 @@
+using DG.Tweening;
+using SchoolMaster.Device;
+using UnityEngine;
+namespace SchoolMaster
+{
+    public static class UIAnima
+    {
+        /// <summary>
+        /// 回调
+        /// </summary>
+        public delegate void CallFunc();
+        /// <summary>
+        /// Only one callback is stored. Each show replaces it, and the next hide fires whatever was
+        /// stored last.
+        /// </summary>
+        public static CallFunc dicCallFunc;
+        /// <summary>
+        /// 窗体弹出动画
+        /// </summary>
+        public static float AnimaTime = 0.5f;
+        public static Vector3 maxVextor = new Vector3(1f, 1f, 1f);
+        public static Vector3 minVextor = new Vector3(0.3f, 0.3f, 0.3f);
+        public static void ShowPanelAnima(Transform nPanel, CallFunc callFunc = null)
+        {
+            dicCallFunc = callFunc;
+            // The panel starts at 0.3 scale and grows to full size over AnimaTime seconds.
+            nPanel.localScale = minVextor;
+            nPanel.gameObject.SetActive(true);
+            nPanel.DOScale(maxVextor, AnimaTime);
+        }
+
+        public static void HidPanelAnima(Transform nPanel)
+        {
+            // The panel is deactivated only after the shrink finishes, and then the stored
+            // callback runs.
+            nPanel.DOScale(minVextor, AnimaTime).onComplete = () =>
+            {
+                nPanel.gameObject.SetActive(false);
+                if (dicCallFunc != null)
+                {
+                    dicCallFunc();
+                }
+            };
+        }
+    }
+}
