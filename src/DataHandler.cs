@@ -48,7 +48,7 @@ public class DataHandler {
     if (data == null) {
       return null;
     }
-    data = SecretTool.RijndaelDecrypt(data, "");
+    data = SecretTool.RijndaelDecrypt(data, "REPLACE_WITH_32_CHAR_SECRET_KEY!");
     return data;
   }
 
