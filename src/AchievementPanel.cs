@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using SchoolMaster.Base;
 using SchoolMaster.Conf;
 using UnityEngine;
+using SchoolMaster;
 
 
 /// <summary>

@@ -4,6 +4,7 @@ using UnityEngine.UI;
 using SchoolMaster.Conf;
 using SchoolMaster.Data;
 using DG.Tweening;
+using SchoolMaster;
 
 /// <summary>
 /// Admin screen with three tabs: policies (zc), facilities with upkeep (hq) and partner
@@ -422,7 +423,7 @@ public class AdminPanel : FormControl
     {
         int id = (int)btn.nData;
         ConfigType.ErrorCode error = StageManager.Instance.School.LogistcMgr.DoBuild(id);
-        if (error == ConfigType.ErrorCode.OK)
+        if (error == ConfigType.ErrorCode.正确)
         {
             PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result1Desc")));
             CreatHQ();
@@ -468,7 +469,7 @@ public class AdminPanel : FormControl
     {
         int id = (int)btn.nData;
         ConfigType.ErrorCode error =StageManager.Instance.School.LogistcMgr.Datas[id].CanUpgrade();
-        if (error == ConfigType.ErrorCode.OK)
+        if (error == ConfigType.ErrorCode.正确)
         {
             StageManager.Instance.School.LogistcMgr.Datas[id].Upgrade();
             InitUI();

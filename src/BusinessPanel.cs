@@ -5,6 +5,7 @@ using SchoolMaster.Data;
 using UnityEngine.UI;
 using DG.Tweening;
 using static ConfigType;
+using SchoolMaster;
 
 
 /// <summary>
@@ -93,7 +94,7 @@ public class BusinessPanel : FormControl
         // The same check as in InitUI is repeated because the state may have changed since the
         // panel was drawn.
         ErrorCode code = StageManager.Instance.School.BusinessMgr.CanExpend();
-        if (code == ErrorCode.无错误)
+        if (code == ErrorCode.正确)
         {
             long cost = StageManager.Instance.School.BusinessMgr.ExpendCost();
             string tips1 = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("BuildDesc5")), DescribeTool.ValueAddUnit(cost));
@@ -125,7 +126,7 @@ public class BusinessPanel : FormControl
         // The search costs something and can fail, and the error code's enum name is shown as the
         // message.
         ErrorCode code = data.CanFind();
-        if(code != ErrorCode.无错误)
+        if(code != ErrorCode.正确)
         {
             PanelAnima.nInstace.ShowText1(code.ToString());
             return;

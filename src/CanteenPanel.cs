@@ -3,6 +3,7 @@ using SchoolMaster.Conf;
 using SchoolMaster.Data;
 using UnityEngine;
 using UnityEngine.UI;
+using SchoolMaster;
 
 /// <summary>
 /// Panel for the two canteens: the self-run one (config id 1) and the contracted one (config id 2),
@@ -201,7 +202,7 @@ public class CanteenPanel : FormControl
     {
         int key = (int)btnData.nData;
         var error = StageManager.Instance.School.CanteenMgr.Datas[key].CanUpgrade();
-        if (error == ConfigType.ErrorCode.Success)
+        if (error == ConfigType.ErrorCode.正确)
         {
             StageManager.Instance.School.CanteenMgr.Datas[key].Upgrade();
             InitUI();

@@ -102,7 +102,7 @@ public class CollegeListPanel : FormControl
             isFirst = true;
         }
         var Error = StageManager.Instance.School.CollegeMgr.DoBuild(MapID, collegeData.collegeID);
-        if (Error == ConfigType.ErrorCode.Success)
+        if (Error == ConfigType.ErrorCode.正确)
         {
             PanelAnima.nInstace.ShowText1(LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("Result1Desc")));
             Close();

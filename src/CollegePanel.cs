@@ -5,6 +5,7 @@ using SchoolMaster.Conf;
 using SchoolMaster.Data;
 using UnityEngine;
 using UnityEngine.UI;
+using SchoolMaster;
 
 public class CollegePanel : FormControl {
     public GameObject xqPanel;
@@ -470,7 +471,7 @@ public class CollegePanel : FormControl {
     {
         var nkey = (int)btn.nData;
         var nResult = StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).SubjectMgr.Datas[nkey].CanOpen();
-        if (nResult == ConfigType.ErrorCode.Success) {
+        if (nResult == ConfigType.ErrorCode.正确) {
             StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).SubjectMgr.Datas[nkey].Open();
             // The list is rebuilt so the opened major shows its new state.
             ShowMajor();
@@ -555,7 +556,7 @@ public class CollegePanel : FormControl {
         // DoRecruit is called before any choice is made, so its result decides whether the choice
         // panel opens at all.
         var nResult = StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).RecruitMgr.DoRecruit(nKind);
-        if (nResult == ConfigType.ErrorCode.Success) {//显示选择界面
+        if (nResult == ConfigType.ErrorCode.正确) {//显示选择界面
             int collegeLevel = StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).Attr.Level.Value;
             // The rows come from the recruit table keyed by kind and then college level; ItemPanel
             // needs at least as many children as that table has rows.
@@ -684,7 +685,7 @@ public class CollegePanel : FormControl {
         // RecruitNpc takes the teacher out of the market list on success, so the rebuild below
         // shows one row fewer; on failure the list stays as it was.
         var nResult = StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).RecruitMgr.RecruitNpc(dicKey);
-        if (nResult == ConfigType.ErrorCode.Success) {
+        if (nResult == ConfigType.ErrorCode.正确) {
             //签订成功，刷新当前界面
             RecruitNpcClick(null);
         } else {

@@ -3,6 +3,7 @@ using SchoolMaster.Data;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using SchoolMaster;
 
 public class CorporationPanel : FormControl
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using SchoolMaster.Conf;
 
-public class DescribeTool
+public static class DescribeTool
 {
     /// <summary>
     /// Looks up the display text for a key and then localises it.
@@ -42,7 +42,7 @@ public class DescribeTool
     /// </summary>
     /// <param name="value"></param>
     /// <returns></returns>
-    public static string ValueAddUnit(long value)
+    public static string ValueAddUnit(this long value)
     {
         if (value < 0)
             return "-" + ValueAddUnit(-value);
@@ -102,5 +102,10 @@ public class DescribeTool
                 }
             }
         }
+    }
+
+    public static string ValueAddUnit(this int value)
+    {
+        return ValueAddUnit((long)value);
     }
 }

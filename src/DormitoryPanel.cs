@@ -309,7 +309,7 @@ public class DormitoryPanel : FormControl
         }
         // The manager check runs again here, since money may have changed after the dialog opened.
         ConfigType.ErrorCode nReturn = StageManager.Instance.School.DormtryMgr.Datas[nExtendData.id].CanExpend(i);
-        if (nReturn == ConfigType.ErrorCode.Success)
+        if (nReturn == ConfigType.ErrorCode.正确)
         {
             StageManager.Instance.School.DormtryMgr.Datas[nExtendData.id].Expend(i);
             // InitUI runs before the dialog closes, because closing clears nExtendData.
@@ -355,7 +355,7 @@ public class DormitoryPanel : FormControl
         int id = (int)btn.nData;
         // Checked again on confirm, because state can change while the prompt is open.
         ConfigType.ErrorCode nReturn = StageManager.Instance.School.DormtryMgr.Datas[id].CanUpgrade();
-        if (nReturn==ConfigType.ErrorCode.Success)
+        if (nReturn==ConfigType.ErrorCode.正确)
         {
             StageManager.Instance.School.DormtryMgr.Datas[id].Upgrade();
             PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result3Desc")));

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using SchoolMaster.Data;
 using SchoolMaster.Conf;
+using SchoolMaster;
 
 /// <summary>
 /// Lists a college's facilities with level, upkeep and upgrade state, and offers building the
@@ -183,7 +184,7 @@ public class FacilitiesPanel : MonoBehaviour {
         ConfigType.ErrorCode result = StageManager.Instance.School.CollegeMgr
             .GetData(dicSchoolID)
             .CbuildMgr.DoBuild(cbuildItemID);
-        if (result != ConfigType.ErrorCode.Success) {
+        if (result != ConfigType.ErrorCode.正确) {
             ConfigType.ShowErorrCode(result);
             return;
         }
@@ -228,7 +229,7 @@ public class FacilitiesPanel : MonoBehaviour {
             .GetData(dicSchoolID)
             .CbuildMgr.GetData(cbuildItemID)
             .CanUpgrade();
-        if (result != ConfigType.ErrorCode.Success) {
+        if (result != ConfigType.ErrorCode.正确) {
             ConfigType.ShowErorrCode(result);
             return;
         }

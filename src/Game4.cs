@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using SchoolMaster;
 
 /// <summary>
 /// Timed arithmetic round: each correct answer advances dicLevel through ConfManager.GameCalcs, and

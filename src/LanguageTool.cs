@@ -5,7 +5,7 @@ using SchoolMaster.Conf;
 /// The selected language is kept in PlayerPrefs under "Language", stored as the int value of
 /// LanguageKind.
 /// </summary>
-public class LanguageTool
+public static class LanguageTool
 {
     static string _save = "Language";
     /// <summary>
@@ -33,7 +33,7 @@ public class LanguageTool
     /// Keys with no entry in LangInfos are returned unchanged, so already-final text can safely
     /// pass through. Kinds other than the two Chinese ones also return the key itself.
     /// </summary>
-    public static string Get(string info)
+    public static string Get(this string info)
     {
         var confm = ConfManager.Instance;
         if (!confm.LangInfos.ContainsKey(info))

@@ -3,6 +3,7 @@ using SchoolMaster.Data;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using SchoolMaster;
 
 /// <summary>
 /// 科研申报界面
@@ -406,7 +407,7 @@ public class ResearchPanel : FormControl
             // gets a different message.
             long needMoney = mgr.GetApply(projectID);
             ConfigType.ErrorCode iResult = mgr.Start(projectID, xzID, needMoney);
-            if (iResult == ConfigType.ErrorCode.Success)
+            if (iResult == ConfigType.ErrorCode.正确)
             {
                 if (needMoney > 0)
                 {
@@ -428,7 +429,7 @@ public class ResearchPanel : FormControl
         {
             // Self-funding starts the project with no granted money.
             ConfigType.ErrorCode iResult = mgr.Start(projectID, xzID, 0);
-            if (iResult == ConfigType.ErrorCode.Success)
+            if (iResult == ConfigType.ErrorCode.正确)
             {
                 PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result3Desc")));
                 TipCloseClick();
@@ -444,7 +445,7 @@ public class ResearchPanel : FormControl
             // Resuming hands the chosen leader to the paused project. On failure the popup stays
             // open and the error code is shown.
             ConfigType.ErrorCode iResult = mgr.GetData(projectID).Conti(xzID);
-            if (iResult == ConfigType.ErrorCode.Success)
+            if (iResult == ConfigType.ErrorCode.正确)
             {
                 PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result3Desc")));
                 TipCloseClick();

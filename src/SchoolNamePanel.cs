@@ -58,7 +58,7 @@ public class SchoolNamePanel : FormControl {
                     // Sleep blocks the calling thread for two seconds before the next guide step
                     // starts.
                     System.Threading.Thread.Sleep(2000);
-                    GuideControl.Instance.StartGuide("3");
+                    GuideControl.Instance.StartGuide("3", null);
                 });
         }else{
             erroTxt.text = erroText;

@@ -3,6 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using SchoolMaster.Conf;
 using SchoolMaster.Data;
+using SchoolMaster;
 
 /// <summary>
 /// Panel for the school's services: lists them with level, upkeep and upgrade cost, builds new
@@ -169,7 +170,7 @@ public class ServicePanel : FormControl
         // The eligibility check is repeated on confirm, since state may have changed while the
         // dialog was open.
         ConfigType.ErrorCode e = StageManager.Instance.School.ServiceMgr.Datas[key].CanUpgrade();
-        if (e == ConfigType.ErrorCode.SUCCESS)
+        if (e == ConfigType.ErrorCode.正确)
         {
           
             StageManager.Instance.School.ServiceMgr.Datas[key].Upgrade();
@@ -245,7 +246,7 @@ public class ServicePanel : FormControl
     {
         int key = (int)btn.nData;
         ConfigType.ErrorCode code = StageManager.Instance.School.ServiceMgr.DoBuild(key);
-        if (code == ConfigType.ErrorCode.SUCCESS)
+        if (code == ConfigType.ErrorCode.正确)
         {
             PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result1Desc")));
             InitUI();

@@ -3,6 +3,7 @@ using UnityEngine;
 using SchoolMaster.Data;
 using SchoolMaster.Conf;
 using UnityEngine.UI;
+using SchoolMaster;
 
 
 /// <summary>
@@ -212,7 +213,7 @@ public class SportVenuePanel : FormControl
     {
         int indent = (int)btn.nData;
         ConfigType.ErrorCode result = StageManager.Instance.School.StadiumMgr.DoBuild(indent);
-        if (result == ConfigType.ErrorCode.成功)
+        if (result == ConfigType.ErrorCode.正确)
         {
             PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result1Desc")));
             // CreatBtn refreshes the build list so the venue just started drops out of it, and
@@ -257,7 +258,7 @@ public class SportVenuePanel : FormControl
         // The check is repeated at confirm time, because the state may have changed while the
         // prompt was open.
         ConfigType.ErrorCode result = StageManager.Instance.School.StadiumMgr.Datas[indent].CanUpgrade();
-        if (result == ConfigType.ErrorCode.成功)
+        if (result == ConfigType.ErrorCode.正确)
         {
             StageManager.Instance.School.StadiumMgr.Datas[indent].Upgrade();
             InitUI();

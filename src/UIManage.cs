@@ -3,6 +3,7 @@ using SchoolMaster.Conf;
 using SchoolMaster.Data;
 using UnityEngine;
 using UnityEngine.Events;
+using SchoolMaster;
 
 /// <summary>
 /// Scene singleton that owns every main panel. Most Show methods close the panels listed in

@@ -3,6 +3,7 @@ using UnityEngine;
 using SchoolMaster.Data;
 using SchoolMaster.Conf;
 using System.Collections.Generic;
+using SchoolMaster;
 /// <summary>
 /// 场馆
 /// </summary>
@@ -176,7 +177,7 @@ public class VenuePanel : FormControl
 
         ConfigType.ErrorCode err = StageManager.Instance.School.LibraryMgr.Datas[libraryIdent].CanUpgrade();
 
-        if (err == ConfigType.ErrorCode.Success)
+        if (err == ConfigType.ErrorCode.正确)
         {
             StageManager.Instance.School.LibraryMgr.Datas[libraryIdent].Upgrade();
             InitUI();
@@ -220,7 +221,7 @@ public class VenuePanel : FormControl
 
         ConfigType.ErrorCode err = StageManager.Instance.School.LibraryMgr.DoBuild(librarytIdent);
 
-        if (err == ConfigType.ErrorCode.Success)
+        if (err == ConfigType.ErrorCode.正确)
         {
             PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result1Desc")));
 

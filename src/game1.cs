@@ -3,6 +3,7 @@ using SchoolMaster.Base;
 using SchoolMaster.Conf;
 using UnityEngine;
 using UnityEngine.UI;
+using SchoolMaster;
 
 /// <summary>
 /// Odd-colour mini-game: find the one tile whose colour differs, one GameColors level after

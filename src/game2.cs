@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using SchoolMaster.Conf;
 using UnityEngine;
 using UnityEngine.UI;
+using SchoolMaster;
 
 /// <summary>
 /// Hidden-number mini-game: guess 1 to 20, and each miss disables the side that can no longer hold

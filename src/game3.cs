@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using SchoolMaster.Conf;
 using UnityEngine;
 using UnityEngine.UI;
+using SchoolMaster;
 
 /// <summary>
 /// Black-tile mini-game: tap the black tile before the time runs out; errorCount is the number of

@@ -101,7 +101,7 @@ namespace SchoolMaster
             if (jcNumber > 0)
             {
                 ConfigType.ErrorCode nCode = StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).TeacherMgr.FireStat(nLevel, jcNumber);
-                if (nCode == ConfigType.ErrorCode.Success)
+                if (nCode == ConfigType.ErrorCode.正确)
                 {
                     // The counts are redrawn before the dialog closes so the list shows the state
                     // after the firing.
@@ -241,7 +241,7 @@ namespace SchoolMaster
         {
             int nID = (int)btn.nData;
             ConfigType.ErrorCode nCode = StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).TeacherMgr.FireNpc(nID);
-            if (nCode == ConfigType.ErrorCode.Success)
+            if (nCode == ConfigType.ErrorCode.正确)
             {
                 PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result3Desc")));
                 // The list is rebuilt first so the fired teacher disappears, then the rank totals
