@@ -5,7 +5,7 @@ using SchoolMaster.Data;
 namespace SchoolMaster.Event
 {
     /// <summary>
-    /// Queues one "Contest" event if any contest can be joined. break stops duplicate events.
+    /// Queues one "ContestPlan" event if any contest can be joined. break stops duplicate events.
     /// </summary>
     public class ContestPlanTrigger : BasicTrigger
 	{
@@ -19,7 +19,7 @@ namespace SchoolMaster.Event
                 if (govern.CanJoin(item))
                 {
 					EventInfo ef = _event_mgr.AllocEvent();
-					ef.name = "Contest";
+					ef.name = "ContestPlan";
 					_event_mgr.AppendEvent(ef);
 					break;
                 }
