@@ -89,6 +89,7 @@ public class EventProducer : IEventProducer<SchoolData>
                 }
 
                 _trigger_dict[v.key].Work();
+                RecordMust(v);
             }
             catch (Exception e)
             {
@@ -108,7 +109,7 @@ public class EventProducer : IEventProducer<SchoolData>
             try
             {
                 // An unregistered key is logged and skipped; unlike LoadMust, this pass does not
-                // consult the trigger history.
+                // consult the trigger history, it only records fired "must" entries in it.
                 if (!_trigger_dict.ContainsKey(v.key))
                 {
                     Debug.LogError(v.key);
@@ -127,11 +128,31 @@ public class EventProducer : IEventProducer<SchoolData>
                     continue;
                 }
                 _trigger_dict[v.key].Work();
+                RecordMust(v);
             }
             catch (Exception e)
             {
                 Debug.LogError(e.StackTrace);
             }
+        }
+    }
+
+    /// <summary>
+    /// Records a fired "must" entry in the yearly or monthly history that LoadMust checks.
+    /// </summary>
+    void RecordMust(TriggFixed v)
+    {
+        if (v.must == 0)
+        {
+            return;
+        }
+        if (v.month > 0)
+        {
+            _stage_manager.School.Ytrigg.Append(v.key);
+        }
+        if (v.month < 0)
+        {
+            _stage_manager.School.Mtrigg.Append(v.key);
         }
     }
 
