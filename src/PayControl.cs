@@ -1,6 +1,6 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 
 /// <summary>
 /// 支付结果
@@ -36,7 +36,7 @@ public abstract class PayControl : MonoBehaviour {
   /// <summary>
   /// 支付结果回调(支付项ID, 结果)
   /// </summary>
-  public UnityAction<int, PayResult> PayCallback;
+  public Action<int, PayResult> PayCallback;
 
   public void Init() {
     _data_dict.Clear();
