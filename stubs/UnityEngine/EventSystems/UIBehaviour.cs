@@ -1,0 +1,12 @@
+// Stand-in for Unity's UnityEngine.EventSystems.UIBehaviour, the base of the uGUI components.
+namespace UnityEngine.EventSystems
+{
+    public abstract class UIBehaviour : MonoBehaviour
+    {
+        /// <summary>Active in the hierarchy and enabled.</summary>
+        public virtual bool IsActive()
+        {
+            return m_Enabled;
+        }
+    }
+}

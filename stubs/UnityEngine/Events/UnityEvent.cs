@@ -1,0 +1,61 @@
+// Stand-in for Unity's UnityEngine.Events: UnityAction, UnityEvent and UnityEvent<T0>. Invoke
+// calls the listeners in the order they were added.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    public abstract class UnityEventBase
+    {
+        internal readonly List<Delegate> m_Calls = new List<Delegate>();
+
+        public void RemoveAllListeners()
+        {
+            m_Calls.Clear();
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        public void AddListener(UnityAction call)
+        {
+            m_Calls.Add(call);
+        }
+
+        public void RemoveListener(UnityAction call)
+        {
+            m_Calls.RemoveAll(d => d.Equals(call));
+        }
+
+        public void Invoke()
+        {
+            foreach (Delegate d in m_Calls.ToArray())
+                ((UnityAction)d)();
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent<T0> : UnityEventBase
+    {
+        public void AddListener(UnityAction<T0> call)
+        {
+            m_Calls.Add(call);
+        }
+
+        public void RemoveListener(UnityAction<T0> call)
+        {
+            m_Calls.RemoveAll(d => d.Equals(call));
+        }
+
+        public void Invoke(T0 arg0)
+        {
+            foreach (Delegate d in m_Calls.ToArray())
+                ((UnityAction<T0>)d)(arg0);
+        }
+    }
+}

@@ -1,0 +1,98 @@
+// Stand-in for Unity's UnityEngine.Object: name, Instantiate, Destroy (done at the end of the
+// frame), DontDestroyOnLoad, and the overloaded ==, != and bool by which a destroyed object
+// equals null. Also the SerializeField and AddComponentMenu attributes.
+using System;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        internal string m_Name = "";
+        internal bool m_Destroyed;
+
+        public string name
+        {
+            get
+            {
+                Component c = this as Component;
+                return c != null && (object)c.m_GameObject != null ? c.m_GameObject.m_Name : m_Name;
+            }
+            set
+            {
+                Component c = this as Component;
+                if (c != null && (object)c.m_GameObject != null)
+                    c.m_GameObject.m_Name = value;
+                else
+                    m_Name = value;
+            }
+        }
+
+        public static T Instantiate<T>(T original) where T : Object
+        {
+            if ((object)original == null)
+                throw new ArgumentException("The Object you want to instantiate is null.");
+            return (T)Engine.Clone(original);
+        }
+
+        public static void Destroy(Object obj)
+        {
+            Engine.Destroy(obj);
+        }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            Engine.DontDestroyOnLoad(target);
+        }
+
+        private static bool IsNull(Object o)
+        {
+            return (object)o == null || o.m_Destroyed;
+        }
+
+        public static bool operator ==(Object x, Object y)
+        {
+            bool xn = IsNull(x), yn = IsNull(y);
+            if (xn || yn)
+                return xn && yn;
+            return ReferenceEquals(x, y);
+        }
+
+        public static bool operator !=(Object x, Object y)
+        {
+            return !(x == y);
+        }
+
+        public static implicit operator bool(Object exists)
+        {
+            return !IsNull(exists);
+        }
+
+        public override bool Equals(object other)
+        {
+            return base.Equals(other);
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+
+        public override string ToString()
+        {
+            return name + " (" + GetType().FullName + ")";
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute
+    {
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class AddComponentMenu : Attribute
+    {
+        public AddComponentMenu(string menuName)
+        {
+        }
+    }
+}
