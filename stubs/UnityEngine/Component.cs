@@ -52,7 +52,7 @@ namespace UnityEngine
                 throw new NullReferenceException("routine is null");
             if (!m_GameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
             }
             return Engine.StartCoroutine(this, routine);

@@ -36,6 +36,7 @@ namespace UnityEngine
         private static readonly List<Component> s_Loaded = new List<Component>();
         private static bool s_Loading;
         private static readonly Dictionary<KeyValuePair<Type, string>, MethodInfo> s_Methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
+        private static readonly Dictionary<KeyValuePair<Type, bool>, FieldInfo[]> s_Fields = new Dictionary<KeyValuePair<Type, bool>, FieldInfo[]>();
 
         private class InvokeCall
         {
@@ -457,17 +458,23 @@ namespace UnityEngine
                 && !(t.Namespace ?? "").StartsWith("System", StringComparison.Ordinal);
         }
 
-        private static IEnumerable<FieldInfo> SerializedFields(Type type, bool gameOnly)
+        private static FieldInfo[] SerializedFields(Type type, bool gameOnly)
         {
+            var key = new KeyValuePair<Type, bool>(type, gameOnly);
+            FieldInfo[] fields;
+            if (s_Fields.TryGetValue(key, out fields))
+                return fields;
+            var list = new List<FieldInfo>();
             for (Type t = type; t != null && t != typeof(Object) && !(gameOnly && IsEngineType(t)); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (!f.IsInitOnly && (f.Attributes & FieldAttributes.NotSerialized) == 0 && IsSerializableType(f.FieldType)
                         && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
-                        yield return f;
+                        list.Add(f);
                 }
             }
+            return s_Fields[key] = list.ToArray();
         }
 
         private static void Fill(Component c)
