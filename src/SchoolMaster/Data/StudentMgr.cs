@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using ConfigType;
+using static ConfigType;
 using SchoolMaster.Conf;
 
 namespace SchoolMaster.Data

@@ -1,6 +1,6 @@
 using System.Collections;
 using SchoolMaster.Conf;
-using ConfigType;
+using static ConfigType;
 using SchoolMaster.Base;
 
 namespace SchoolMaster.Data

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using SchoolMaster.Conf;
-using ConfigType;
+using static ConfigType;
 using SchoolMaster.Base;
 
 namespace SchoolMaster.Data

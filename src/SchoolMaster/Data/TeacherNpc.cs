@@ -2,7 +2,7 @@ using System.Collections;
 
 using SchoolMaster.Base;
 using SchoolMaster.Conf;
-using ConfigType;
+using static ConfigType;
 
 namespace SchoolMaster.Data
 {
