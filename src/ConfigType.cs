@@ -1,3 +1,4 @@
+using SchoolMaster;
 using SchoolMaster.Conf;
 public class ConfigType
 {

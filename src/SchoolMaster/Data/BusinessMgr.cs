@@ -21,7 +21,7 @@ namespace SchoolMaster.Data
 
         public int Field
         {
-            get { return field; }
+            get { return this.field; }
         }
 
         public int Skind

@@ -58,9 +58,6 @@ namespace SchoolMaster.Data
             Save(false);
         }
 
-        /// <summary>
-        /// A negative next_cost marks the highest level.
-        /// </summary>
         public ConfigType.ErrorCode CanUpgrade()
         {
             if (state != BuildState.Normal)
@@ -68,7 +65,7 @@ namespace SchoolMaster.Data
                 return ConfigType.ErrorCode.不能升级;
             }
             CbuildLevel conf = ConfManager.Instance.CbuildLevels[ident][level];
-            if (conf.next_cost < 0)
+            if (conf.next_level <= 0)
             {
                 return ConfigType.ErrorCode.已最高等级;
             }
