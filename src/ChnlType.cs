@@ -1,0 +1,7 @@
+/// <summary>
+/// 渠道类型
+/// </summary>
+public enum ChnlType
+{
+    TapTap,
+}

@@ -1,0 +1,183 @@
+// Stand-in for the game's web server. Answers what the game asks of its fixed hosts:
+//   .../info.txt         server info for the ServerSDK stand-in (contacts, version, force-update
+//                        flag, save/rank URLs pointing at this server, game list)
+//   .../words.json       the banned-word list
+//   /rank/save.php       score upload: keeps the latest score per user_key and kind, answers
+//                        {"rank": the uploader's place, "ranks": the list best first}
+//   /rank/list.php       the rank list of a kind
+//   /debug.php           debug messages, kept in DebugLog and printed
+// Start: dotnet run --project stubs/GameServer -- [port]   (default 5080, or GAME_SERVER_PORT)
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.Json;
+using System.Threading;
+using System.Web;
+
+namespace GameServer
+{
+    public class Server
+    {
+        private class Entry
+        {
+            public string user_key;
+            public string name;
+            public long time;
+            public long level;
+            public double score;
+        }
+
+        private readonly HttpListener _listener = new HttpListener();
+        private readonly Dictionary<string, List<Entry>> _ranks = new Dictionary<string, List<Entry>>();
+        private readonly object _lock = new object();
+
+        public List<string> DebugLog { get; } = new List<string>();
+
+        public static readonly string[] Words = { "傻瓜", "笨蛋", "垃圾" };
+
+        public void Start(int port)
+        {
+            _listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            _listener.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
+        }
+
+        public void Stop()
+        {
+            _listener.Close();
+        }
+
+        private void Serve()
+        {
+            while (_listener.IsListening)
+            {
+                HttpListenerContext ctx;
+                try
+                {
+                    ctx = _listener.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                int status = 200;
+                string body;
+                try
+                {
+                    body = Handle(ctx.Request.Url, ref status);
+                }
+                catch (Exception ex)
+                {
+                    status = 400;
+                    body = ex.Message;
+                }
+                byte[] bytes = Encoding.UTF8.GetBytes(body);
+                ctx.Response.StatusCode = status;
+                ctx.Response.ContentType = "text/plain; charset=utf-8";
+                ctx.Response.ContentLength64 = bytes.Length;
+                ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                ctx.Response.Close();
+            }
+        }
+
+        private string Handle(Uri url, ref int status)
+        {
+            string path = url.AbsolutePath;
+            NameValueCollection q = HttpUtility.ParseQueryString(url.Query);
+            string self = url.Scheme + "://" + url.Authority;
+            if (path.EndsWith("/info.txt"))
+            {
+                return JsonSerializer.Serialize(new Dictionary<string, object>
+                {
+                    ["version"] = "1.0.0",
+                    ["force_upd"] = false,
+                    ["qq_group"] = "123456789",
+                    ["wx_public"] = "game_studio",
+                    ["dy_number"] = "987654321",
+                    ["save_url"] = self + "/rank/save.php",
+                    ["rank_url"] = self + "/rank/list.php",
+                    ["games"] = new[] { new Dictionary<string, string> { ["name"] = "示例游戏", ["url"] = self + "/games/1" } },
+                });
+            }
+            if (path.EndsWith("/words.json"))
+                return JsonSerializer.Serialize(Words);
+            if (path == "/debug.php")
+            {
+                string line = q["user_key"] + ": " + q["debug_msg"];
+                lock (_lock)
+                    DebugLog.Add(line);
+                Console.WriteLine("debug " + line);
+                return "ok";
+            }
+            if (path == "/rank/save.php")
+            {
+                string kind = q["kind"] ?? "0";
+                var entry = new Entry
+                {
+                    user_key = q["user_key"],
+                    name = q["name"],
+                    time = long.Parse(q["time"] ?? "0"),
+                    level = long.Parse(q["level"] ?? "0"),
+                    score = double.Parse(q["score"] ?? "0", System.Globalization.CultureInfo.InvariantCulture),
+                };
+                lock (_lock)
+                {
+                    List<Entry> list;
+                    if (!_ranks.TryGetValue(kind, out list))
+                        _ranks[kind] = list = new List<Entry>();
+                    list.RemoveAll(e => e.user_key == entry.user_key);
+                    list.Add(entry);
+                    list.Sort((a, b) => b.score.CompareTo(a.score));
+                    return JsonSerializer.Serialize(new Dictionary<string, object>
+                    {
+                        ["rank"] = list.IndexOf(entry) + 1,
+                        ["ranks"] = Rows(list),
+                    });
+                }
+            }
+            if (path == "/rank/list.php")
+            {
+                lock (_lock)
+                {
+                    List<Entry> list;
+                    _ranks.TryGetValue(q["kind"] ?? "0", out list);
+                    return JsonSerializer.Serialize(new Dictionary<string, object> { ["ranks"] = Rows(list ?? new List<Entry>()) });
+                }
+            }
+            status = 404;
+            return "not found";
+        }
+
+        private static object Rows(List<Entry> list)
+        {
+            return list.Take(50).Select(e => new Dictionary<string, object>
+            {
+                ["name"] = e.name,
+                ["time"] = e.time,
+                ["level"] = e.level,
+                ["score"] = e.score,
+            }).ToList();
+        }
+
+        public static void Main(string[] args)
+        {
+            int port = 5080;
+            string env = Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
+            if (args.Length > 0)
+                port = int.Parse(args[0]);
+            else if (!string.IsNullOrEmpty(env))
+                port = int.Parse(env);
+            var server = new Server();
+            server.Start(port);
+            Console.WriteLine("GameServer listening on http://127.0.0.1:" + port + "/");
+            var done = new ManualResetEventSlim();
+            Console.CancelKeyPress += (s, e) => { e.Cancel = true; done.Set(); };
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => done.Set();
+            done.Wait();
+            server.Stop();
+        }
+    }
+}
