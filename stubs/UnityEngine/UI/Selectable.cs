@@ -26,6 +26,14 @@ namespace UnityEngine.UI
         [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 
         public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
+
+        // A click or submit presses the button: onClick runs while it is active and interactable.
+        private void Press()
+        {
+            if (!gameObject.activeInHierarchy || !interactable)
+                return;
+            m_OnClick.Invoke();
+        }
     }
 
     public class Toggle : Selectable
