@@ -1,5 +1,6 @@
 using SchoolMaster;
 using SchoolMaster.Conf;
+using SchoolMaster;
 public class ConfigType
 {
     /// <summary>
