@@ -800,7 +800,7 @@ namespace SchoolMaster.Data
             }
 
             attr.Level.Update(cur_level);
-            return false;
+            return true;
         }
 
         public bool CheckFunc(string key, out string desc)
