@@ -8,7 +8,7 @@ using SchoolMaster.Base;
 namespace SchoolMaster.Event
 {
 	/// <summary>
-	/// 警告触发: 对每种警告 (1 资金不足以支付预计开支, 2 学院教师不足), 问题出现且还没有警告时,
+	/// 警告触发: 对每种警告 (1 学院教师不足, 2 资金不足以支付预计开支), 问题出现且还没有警告时,
 	/// 记下警告 (罚款等级 0), 排入事件.
 	/// </summary>
 	public class WarnAppearTrigger : BasicTrigger
@@ -20,8 +20,8 @@ namespace SchoolMaster.Event
 		{
 			switch (kind)
 			{
-				case 1: return school.ExpectFee () > school.Attr.Money.Value;
-				case 2: return !school.CollegeMgr.TeacherEnough ();
+				case 1: return !school.CollegeMgr.TeacherEnough ();
+				case 2: return school.ExpectFee () > school.Attr.Money.Value;
 			}
 			return false;
 		}
