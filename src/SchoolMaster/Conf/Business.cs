@@ -58,10 +58,12 @@ namespace SchoolMaster.Conf
 
     public class WarningKind : KindObject
     {
+        public string desc;
 
         public WarningKind(Hashtable table)
             : base(table)
         {
+            DataParseTool.Parse(table, "desc", out desc);
         }
     }
 
@@ -69,11 +71,13 @@ namespace SchoolMaster.Conf
     {
         public int kind;
         public int level;
+        public long money;
 
         public WarningFine(Hashtable table)
         {
             DataParseTool.Parse(table, "kind", out kind);
             DataParseTool.Parse(table, "level", out level);
+            DataParseTool.Parse(table, "money", out money);
         }
     }
 }
