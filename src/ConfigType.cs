@@ -1,6 +1,5 @@
 using SchoolMaster;
 using SchoolMaster.Conf;
-using SchoolMaster;
 public class ConfigType
 {
     /// <summary>
