@@ -99,6 +99,15 @@ namespace SchoolMaster.Data
     }
 
     /// <summary>
+    /// 活动种类 (activity_item 的 kind)
+    /// </summary>
+    public enum ActivityType
+    {
+        普通 = 1,
+        校庆 = 2,
+    }
+
+    /// <summary>
     /// 教学状态(与 Attr.Teach 比较)
     /// </summary>
     public static class TeachState
