@@ -46,7 +46,7 @@ public static class Host
     public static int Start()
     {
         Engine.RegisterScene("load", BuildLoad);
-        Engine.RegisterScene("main", BuildMain);
+        Engine.RegisterScene("main", MainScene.Build);
         Engine.Reset();
         Engine.LoadScene("load");
         for (float t = 0; t < LaunchSeconds && Engine.SceneRequests.Count == 0; t += Engine.FrameTime)

@@ -1,0 +1,121 @@
+// Scene "main" of the host example. The game's scenes are not written, so this builds the roots and
+// components the game's code expects and only the scene data the code reads that nothing else
+// supplies: the map slots (CollegeBtnData.mapID), the building icons (CollegeBtns.images), the
+// tutorial steps (GuideControl.Items) and the save-slot rows. The rest is left blank for the engine
+// stand-in to fill. Panels are saved inactive, as in a scene; buttons that the tutorial raises carry
+// their scene click (Button.onClick -> itemBtn.btnClick), since the tutorial listens on the Button.
+using System.Reflection;
+using SchoolMaster;
+using UnityEngine;
+using UnityEngine.UI;
+using static ConfigType;
+
+public static class MainScene
+{
+    const int SlotCount = 3;
+    const int MapSlotCount = 10;
+
+    public static void Build()
+    {
+        var canvas = new GameObject("Canvas");
+        canvas.AddComponent<CanvasScaler>();
+
+        // 开始界面: ShowPanel 下的存档界面
+        var start = Child(canvas, "StartPanel", false);
+        var files = Child(Child(start, "ShowPanel"), "OnfileControl", false).AddComponent<OnfileControl>();
+        files.itemParent = Child(files.gameObject, "Slots").transform;
+        for (int i = 0; i < SlotCount; i++)
+            Child(files.itemParent.gameObject, i.ToString());
+        start.AddComponent<StartManager>().OnfileControl = files;
+
+        // 学校界面: 选了存档后显示
+        var stage = Child(canvas, "StagePanel", false);
+        var stageMgr = stage.AddComponent<StageManager>();
+        stageMgr.LayoutControl = Child(stage, "LayoutControl").AddComponent<LayoutControl>();
+        stageMgr.PopupControl = Child(stage, "PopupControl", false).AddComponent<PopupControl>();
+
+        var map = Child(stage, "CollegeBtns");
+        var slots = new GameObject[MapSlotCount];
+        for (int i = 0; i < MapSlotCount; i++)
+        {
+            slots[i] = Child(map, "slot" + (i + 1));
+            slots[i].AddComponent<CollegeBtnData>().mapID = BuildMapID.学院建筑1 + i;
+            slots[i].AddComponent<Button>().onClick.AddListener(slots[i].AddComponent<itemBtn>().btnClick);
+        }
+        var icons = Child(map, "Icons", false);
+        var images = new Image[MapSlotCount];
+        for (int i = 0; i < MapSlotCount; i++)
+            images[i] = Child(icons, "icon" + (i + 1)).AddComponent<Image>();
+        map.AddComponent<CollegeBtns>().images = images;
+
+        var ui = Child(stage, "UIManage").AddComponent<UIManage>();
+        Panels(ui);
+        Panels(Child(stage, "GameListManager").AddComponent<GameListManager>());
+
+        // 引导: "1"/"3" 先点地图空位再在学院列表里建造, "2" 是建造进度 (Items[1], 地图空位由代码填入), "4" 学院等级按钮
+        var guide = Child(stage, "GuideControl").AddComponent<GuideControl>();
+        guide.BgImg = Child(guide.gameObject, "BgImg", false);
+        guide.AnimaImg = Child(guide.gameObject, "AnimaImg", false).transform;
+        guide.Items = new[]
+        {
+            Item(guide, "1", slots[0], ui.collegeListPanel.gameObject),
+            Item(guide, "2", slots[0]),
+            Item(guide, "3", slots[0], ui.collegeListPanel.gameObject),
+            Item(guide, "4", ui.collegePanel.transform.Find("LevelBtn").gameObject),
+        };
+
+        // 两个界面共用
+        var tips = Child(canvas, "TipsPanel").AddComponent<TipsPanel>();
+        tips.onePanel = Child(tips.gameObject, "onePanel", false);
+        tips.twoPanel = Child(tips.gameObject, "twoPanel", false);
+        var anima = Child(canvas, "PanelAnima").AddComponent<PanelAnima>();
+        anima.Text1 = Child(anima.gameObject, "Text1", false).AddComponent<Text>();
+        anima.TypingText = Child(anima.gameObject, "TypingText", false).AddComponent<Text>();
+        anima.VentText = Child(anima.gameObject, "VentText", false).AddComponent<Text>();
+        Child(canvas, "SoundControl").AddComponent<SoundControl>();
+        var debug = Child(canvas, "DebugControl").AddComponent<DebugControl>();
+        debug.PrintPanel = Child(debug.gameObject, "PrintPanel", false);
+        debug.PrintText = Child(debug.PrintPanel, "PrintText").AddComponent<Text>();
+
+        var game = canvas.AddComponent<GameControl>();
+        game.StartPanel = start;
+        game.StagePanel = stage;
+    }
+
+    static GameObject Child(GameObject parent, string name, bool active = true)
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent.transform);
+        go.SetActive(active);
+        return go;
+    }
+
+    /// <summary>
+    /// owner 的每个面板字段: 一个隐藏的子节点
+    /// </summary>
+    static void Panels(Component owner)
+    {
+        foreach (FieldInfo f in owner.GetType().GetFields())
+        {
+            if (typeof(FormControl).IsAssignableFrom(f.FieldType))
+                f.SetValue(owner, Child(owner.gameObject, f.Name, false).AddComponent(f.FieldType));
+        }
+    }
+
+    /// <summary>
+    /// 一个引导: 每步点一个对象, 手指图标放在遮罩下, 到该步时移到对象上
+    /// </summary>
+    static GuideControl.GuideItem Item(GuideControl guide, string key, params GameObject[] steps)
+    {
+        var item = new GuideControl.GuideItem { Key = key, objs = new GuideControl.objList[steps.Length] };
+        for (int i = 0; i < steps.Length; i++)
+        {
+            item.objs[i] = new GuideControl.objList
+            {
+                Objs = new[] { steps[i] },
+                images = new[] { Child(guide.BgImg, "hand" + key + "_" + i) },
+            };
+        }
+        return item;
+    }
+}
