@@ -31,19 +31,14 @@ namespace ByteDance.Union
 
     public enum AdOrientation
     {
-        Vertical = 1,
-        Horizontal = 2,
+        Horizontal,
     }
 
     public class AdSlot
     {
-        public string CodeId { get; private set; }
-
         public class Builder
         {
-            private readonly AdSlot _slot = new AdSlot();
-
-            public Builder SetCodeId(string codeId) { _slot.CodeId = codeId; return this; }
+            public Builder SetCodeId(string codeId) { return this; }
             public Builder SetExpressViewAcceptedSize(float width, float height) { return this; }
             public Builder SetSupportDeepLink(bool support) { return this; }
             public Builder SetImageAcceptedSize(int width, int height) { return this; }
@@ -51,7 +46,7 @@ namespace ByteDance.Union
             public Builder SetOrientation(AdOrientation orientation) { return this; }
             public Builder SetUserID(string id) { return this; }
             public Builder SetMediaExtra(string extra) { return this; }
-            public AdSlot Build() { return _slot; }
+            public AdSlot Build() { return new AdSlot(); }
         }
     }
 

@@ -35,14 +35,11 @@ namespace GoogleMobileAds.Api
 
     public enum AdPosition
     {
-        Top,
         Bottom,
     }
 
     public class Reward : EventArgs
     {
-        public string Type { get; set; } = "reward";
-        public double Amount { get; set; } = 1;
     }
 
     public class AdErrorEventArgs : EventArgs

@@ -5,16 +5,12 @@ namespace Wind.Advertisements
 {
     public enum ConsentStatus
     {
-        WindConsentUnknown,
         WindConsentAccepted,
-        WindConsentDenied,
     }
 
     public enum AgeRestrictedStatus
     {
-        WindAgeRestrictedStatusUnknown,
         WindAgeRestrictedStatusYES,
-        WindAgeRestrictedStatusNO,
     }
 
     public static class Advertisement
