@@ -74,8 +74,8 @@ namespace SchoolMaster.Event
 			Dictionary<int, List<ThingBack>> backs = ConfManager.Instance.ThingBack2s[id];
 
 			base.OnHandle ();
-			PopupControl popup = _popup_ctrl.StartShow().SetTitle(item_conf.name)
-				.SetContent(item_conf.desc);
+			PopupControl popup = _popup_ctrl.StartShow().SetTitle(_form_info.title)
+				.SetContent(LanguageTool.Get(item_conf.name) + "\n" + LanguageTool.Get(item_conf.desc));
 			foreach (KeyValuePair<int, List<ThingBack>> kv in backs)
 			{
 				List<ThingBack> list = kv.Value;
@@ -113,8 +113,8 @@ namespace SchoolMaster.Event
 				}
 			}
 
-			_popup_ctrl.StartShow().SetTitle(item_conf.name)
-				.SetContent(result.desc)
+			_popup_ctrl.StartShow().SetTitle(_form_info.title)
+				.SetContent(LanguageTool.Get(item_conf.name) + "\n" + LanguageTool.Get(result.desc))
 				.AddButton(_form_info.first, Finish)
 				.FinishShow();
 		}
