@@ -1,0 +1,294 @@
+using System;
+using System.Linq;
+using SchoolMaster.Base;
+using SchoolMaster.Conf;
+using SchoolMaster.Data;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The dated events of a running game, played through the host's scene "main".</summary>
+public class EventTests
+{
+    /// <summary>A new game on slot 0 from the start screen, naming skipped, the clock running.</summary>
+    static StageManager NewGame()
+    {
+        Host.Start();
+        Host.Do("call StartManager.OnStartClick");
+        Host.Do("call OnfileControl.NewClick 0");
+        Host.Do("call SchoolNamePanel.Close");
+        Host.Do("call StageManager.StartWork");
+        return StageManager.Instance;
+    }
+
+    /// <summary>A new game with money and a built level-3 college, so every kind of student can enrol.</summary>
+    static SchoolData RichGame()
+    {
+        SchoolData school = NewGame().School;
+        school.Attr.Money.Update(100000000L);
+        school.CollegeMgr.DoBuild(1, 101);
+        CollegeData college = school.CollegeMgr.GetData(101);
+        college.Build.Complete();
+        college.Attr.Level.Update(3);
+        Settle();
+        return school;
+    }
+
+    /// <summary>Shows what is queued, closes panels and answers popups with their first button until nothing is open or the popup of key shows.</summary>
+    static void Settle(string key = null)
+    {
+        StageManager.Instance.EventMgr.Start();
+        while (FormManager.Instance.CheckOpen() && (key == null || !Shows(key)))
+        {
+            FormControl panel = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<FormControl>(false)).FirstOrDefault();
+            if (panel != null)
+                panel.Close();
+            else
+                Host.Do("call PopupControl.OnButtonClick 0");
+        }
+    }
+
+    /// <summary>Puts the clock on the day before and lets one day pass.</summary>
+    static void Reach(int year, int month, int day)
+    {
+        DateTime before = new DateTime(year, month, day).AddDays(-1);
+        StageManager.Instance.TimeMgr.Init(CommonTool.TimeToInt(before.Year, before.Month, before.Day));
+        Host.Do("wait 1");
+    }
+
+    static PopupControl Popup { get { return StageManager.Instance.PopupControl; } }
+
+    /// <summary>Whether the popup is up with the event of key.</summary>
+    static bool Shows(string key)
+    {
+        return Popup.gameObject.activeSelf && Popup.Title.text == ConfManager.Instance.FormInfos[key].title;
+    }
+
+    static string[] OpenPanels()
+    {
+        return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<FormControl>(false)).Select(f => f.GetType().Name).ToArray();
+    }
+
+    /// <summary>Answers other popups (such as a partner found that day) until the popup of key shows.</summary>
+    static void Expect(string key)
+    {
+        Settle(key);
+        Assert.Equal(ConfManager.Instance.FormInfos[key].title, Popup.Title.text);
+    }
+
+    /// <summary>Plays on day by day, answering other popups, until the popup of key shows.</summary>
+    static void PlayUntil(string key, int days)
+    {
+        for (int i = 0; i < days && !Shows(key); i++)
+        {
+            Host.Do("wait 1");
+            Settle(key);
+        }
+    }
+
+    [Fact]
+    public void DaysPassOnlyWhileNoPanelOrPopupIsOpen()
+    {
+        StageManager stage = NewGame();
+        int start = stage.TimeMgr.CurrentTime;
+        Host.Do("wait 3");
+        Assert.Equal(start + 3, stage.TimeMgr.CurrentTime);
+
+        Host.Do("call UIManage.ShowPayPanel true");
+        Host.Do("wait 3");
+        Assert.Equal(start + 3, stage.TimeMgr.CurrentTime);
+        Host.Do("call PayPanel.Close");
+        Host.Do("wait 3");
+        Assert.Equal(start + 6, stage.TimeMgr.CurrentTime);
+
+        // 9月1日: 开学和月度结算的弹窗挡住时间, 都回答后时间继续
+        Host.Do("wait 2");
+        Assert.Equal(CommonTool.TimeToInt(1, 9, 1), stage.TimeMgr.CurrentTime);
+        Assert.True(Shows("Teach1Start"));
+        Host.Do("wait 3");
+        Assert.Equal(CommonTool.TimeToInt(1, 9, 1), stage.TimeMgr.CurrentTime);
+        Settle();
+        Host.Do("wait 1");
+        Assert.Equal(CommonTool.TimeToInt(1, 9, 2), stage.TimeMgr.CurrentTime);
+    }
+
+    [Theory]
+    [InlineData("MonthSettle", 12, 1, 0, null)]
+    [InlineData("PolicyMake", 9, 5, 1, "AdminPanel")]
+    [InlineData("SubsidyPlan", 3, 15, 0, null)]
+    [InlineData("ActivityPlan", 9, 10, 0, "ActivityPanel")]
+    [InlineData("ContestPlan", 9, 12, 0, "CompetitionPanel")]
+    [InlineData("LittleGame", 12, 15, 0, "GameListPanel")]
+    [InlineData("EnrollBdPlan", 5, 1, 0, "EnrollmentPanel")]
+    [InlineData("EnrollMdPlan", 10, 1, 0, "EnrollmentPanel")]
+    [InlineData("EnrollDdPlan", 11, 1, 0, "EnrollmentPanel")]
+    [InlineData("EnrollBdPub", 6, 25, 1, null)]
+    [InlineData("EnrollMdTest", 12, 25, 0, null)]
+    [InlineData("EnrollDdTest", 3, 10, 0, null)]
+    [InlineData("EnrollBdAdm", 7, 20, 0, "DetailsPanel")]
+    [InlineData("EnrollMdAdm", 3, 20, 0, "DetailsPanel")]
+    [InlineData("EnrollDdAdm", 5, 20, 0, "DetailsPanel")]
+    [InlineData("EnrollReport", 8, 30, 0, "ReportPanel")]
+    public void OnItsDateAnEventShowsItsPopupAndItsButtonLeadsOn(string key, int month, int day, int button, string panel)
+    {
+        SchoolData school = RichGame();
+        school.AssociaMgr.Append(1);
+        Reach(2, month, day);
+        Expect(key);
+        long money = school.Attr.Money.Value;
+
+        Host.Do("call PopupControl.OnButtonClick " + button);
+        if (panel == null)
+            Assert.False(Shows(key));
+        else
+            Assert.Contains(panel, OpenPanels());
+        if (key == "EnrollBdPub")
+            Assert.Equal(money - ConfManager.Instance.EnrollBdPubs[1][1].cost, school.Attr.Money.Value);
+    }
+
+    [Theory]
+    [InlineData(1, 4, "DepartBdStu")]
+    [InlineData(2, 3, "DepartMdStu")]
+    [InlineData(3, 3, "DepartDdStu")]
+    public void EachKindGraduatesAndItsReportFollows(int kind, int year, string key)
+    {
+        SchoolData school = RichGame();
+        school.CollegeMgr.GetData(101).StudentMgr.NewGrade(kind).SetInfos(new System.Collections.Generic.Dictionary<int, int> { { 1, 20 } }, 1000);
+        TriggFixed depart = ConfManager.Instance.TriggFixeds[key];
+        Reach(year, depart.month, depart.day);
+        Expect(key);
+        Assert.Contains("共20人", Popup.Content.text);
+        Host.Do("call PopupControl.OnButtonClick 0");
+        Assert.Contains("GraduationPanel", OpenPanels());
+        Host.Do("call GraduationPanel.Close");
+        Assert.False(Shows(key));
+
+        TriggFixed report = ConfManager.Instance.TriggFixeds["DepartReport" + kind];
+        Reach(year, report.month, report.day);
+        Expect("DepartReport" + kind);
+        Host.Do("call PopupControl.OnButtonClick 0");
+        Assert.False(Shows("DepartReport" + kind));
+    }
+
+    [Theory]
+    [InlineData("ActivityHold")]
+    [InlineData("ContestHold")]
+    [InlineData("PatentSell")]
+    [InlineData("ThingCalc")]
+    [InlineData("TeacherRet")]
+    [InlineData("CollegeUpg")]
+    [InlineData("SchoolUpg")]
+    public void AnEventShowsOnTheDayItsConditionHolds(string key)
+    {
+        SchoolData school = RichGame();
+        switch (key)
+        {
+            case "ActivityHold":
+                school.GovernMgr.Activity.Append(1);
+                Reach(2, 10, 20);
+                break;
+            case "ContestHold":
+                school.AssociaMgr.Append(1);
+                school.GovernMgr.Contest.Append(1);
+                Reach(2, 11, 20);
+                break;
+            case "PatentSell":
+                school.CollegeMgr.GetData(101).PatentMgr.GetData(1).Append(10101);
+                school.Patent.Value = 0;
+                Reach(2, 10, 3);
+                break;
+            case "ThingCalc":
+                school.Thing.Value = 0;
+                Reach(2, 10, 3);
+                break;
+            case "TeacherRet":
+                Reach(60, 7, 10);
+                break;
+            case "CollegeUpg":
+                school.CollegeMgr.DoBuild(2, 102);
+                CollegeData college = school.CollegeMgr.GetData(102);
+                college.Build.Complete();
+                college.TeacherMgr.Npcs.CreateNpcs(1, 20);
+                college.ElectivMgr.Info.Update(1, school.TimeMgr.CurrentTime);
+                Settle();
+                Reach(2, 12, 2);
+                break;
+            case "SchoolUpg":
+                school.CollegeMgr.DoBuild(2, 102);
+                school.CollegeMgr.GetData(102).Build.Complete();
+                school.CanteenMgr.GetData(1).Upgrade();
+                PlayUntil(key, 30);
+                break;
+        }
+        Expect(key);
+        Host.Do("call PopupControl.OnButtonClick 0");
+        if (key == "ThingCalc")
+        {
+            Assert.Contains(ConfManager.Instance.ThingBack1s[1].desc, Popup.Content.text);
+            Host.Do("call PopupControl.OnButtonClick 0");
+        }
+        Assert.False(Popup.gameObject.activeSelf);
+        if (key == "SchoolUpg")
+            Assert.Equal(2, school.Attr.Level.Value);
+    }
+
+    [Fact]
+    public void AWarningIsGivenAndThenFinedWhileItsProblemLasts()
+    {
+        SchoolData school = NewGame().School;
+        school.Attr.Money.Update(50000);
+        Reach(2, 12, 5);
+        Expect("WarnAppear");
+        Assert.Contains("资金不足", Popup.Content.text);
+        Host.Do("call PopupControl.OnButtonClick 0");
+
+        Reach(2, 12, 25);
+        Expect("WarnPunish");
+        Assert.Equal(40000, school.Attr.Money.Value);
+        Host.Do("call PopupControl.OnButtonClick 0");
+        Assert.False(Popup.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ReloadingOnTheDayOfAMustTriggerDoesNotFireItAgain()
+    {
+        StageManager stage = NewGame();
+        stage.School.Attr.Money.Update(100000000L);
+        Reach(1, 12, 1);
+        Expect("MonthSettle");
+        Host.Do("call PopupControl.OnButtonClick 0");
+        long money = stage.School.Attr.Money.Value;
+
+        Host.Start();
+        Host.Do("call StartManager.OnStartClick");
+        Host.Do("call OnfileControl.ContinueClick 0");
+        Host.Do("call SchoolNamePanel.Close");
+        Host.Do("call StageManager.StartWork");
+        Assert.Equal(CommonTool.TimeToInt(1, 12, 1), StageManager.Instance.TimeMgr.CurrentTime);
+        Assert.False(Shows("MonthSettle"));
+        Assert.Equal(money, StageManager.Instance.School.Attr.Money.Value);
+    }
+
+    [Fact]
+    public void TheQueueSkipsUnknownNamesAndEventsWithNothingToShow()
+    {
+        RichGame();
+        EventManager events = StageManager.Instance.EventMgr;
+        EventInfo unknown = events.AllocEvent();
+        unknown.name = "Contest";
+        events.AppendEvent(unknown);
+        EventInfo patent = events.AllocEvent();
+        patent.name = "PatentSell";
+        patent.args["colg_id"] = 101;
+        patent.args["patent_lv"] = 1;
+        events.AppendEvent(patent);
+        EventInfo unlock = events.AllocEvent();
+        unlock.name = "FuncUnlock";
+        unlock.args["key"] = ConfManager.Instance.FuncDescs.Keys.First();
+        events.AppendEvent(unlock);
+
+        events.Start();
+        Assert.Equal(ConfManager.Instance.FormInfos["FuncUnlock"].title, Popup.Title.text);
+        Host.Do("call PopupControl.OnButtonClick 0");
+        Assert.False(Popup.gameObject.activeSelf);
+    }
+}
