@@ -9,7 +9,7 @@ public class ConfTests
     class Loader : MonoBehaviour { }
 
     /// <summary>Loads the configuration the way the game does, on a script in the frame loop; returns how often the end callback ran.</summary>
-    static int Load()
+    internal static int Load()
     {
         Engine.Reset();
         int ends = 0;
