@@ -1,4 +1,3 @@
-using SchoolMaster;
 using SchoolMaster.Conf;
 using SchoolMaster;
 public class ConfigType
