@@ -301,4 +301,29 @@ public class SchoolDataTests
         Assert.Equal(new[] { ProjectPause.NoMoney, ProjectPause.NoTeacher }, paused);
         proj.fund = fund;
     }
+
+    [Fact]
+    public void EnrollmentAdmitsUpToThePlanAndRegistersAGrade()
+    {
+        var school = NewSchool(6, out var time);
+        var college = BuiltCollege(school, time);
+        var enroll = college.EnrollMgr.GetData((int)StudentType.本科);
+        int max = college.EnrollMgr.MaxFee((int)StudentType.本科);
+        enroll.SetPlan(100, max / 4);
+        Assert.True(enroll.Expect(max / 4) > enroll.Expect(max));
+        school.CollegeMgr.EnrollPub((int)StudentType.本科, 1, 0.5f);
+        school.CollegeMgr.StudentAdm((int)StudentType.本科);
+        Assert.Equal(System.Math.Min(enroll.Sign, 100), enroll.Real);
+        Assert.True(enroll.Real > 0);
+        Assert.Equal(enroll.Real, enroll.Students.Values.Sum());
+        Assert.InRange(enroll.MinScore, 0, enroll.MaxScore);
+
+        int real = enroll.Real;
+        var students = Record(school, "OnStudentChange");
+        school.CollegeMgr.StudentReg();
+        Assert.Equal(real, college.StudentMgr.GetCount((int)StudentType.本科));
+        Assert.Equal(new[] { real }, students);
+        Assert.Equal(0, enroll.Real);
+        Assert.Equal(100, enroll.PlanCount);
+    }
 }

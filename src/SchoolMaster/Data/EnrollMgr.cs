@@ -61,8 +61,8 @@ namespace SchoolMaster.Data
         }
 
         /// <summary>
-        /// Expected sign-ups at a fee: the plan count times the fee band's sign_ratio, raised by
-        /// publicity and by the impact and repute bands (1/10000).
+        /// Expected sign-ups at a fee: the plan count times the sign_ratio of the fee's share of
+        /// the highest fee, raised by publicity and scaled by the impact and repute bands (percent).
         /// </summary>
         public int Expect(int fee)
         {
@@ -78,7 +78,7 @@ namespace SchoolMaster.Data
                     break;
                 }
             }
-            ratio *= (1 + pub) * (1 + (root.ImpactCalc().sign_ratio + root.ReputeCalc().sign_ratio) / 10000f);
+            ratio *= (1 + pub) * root.ImpactCalc().sign_ratio / 100f * root.ReputeCalc().sign_ratio / 100f;
             return (int)(plan_count * ratio);
         }
 
