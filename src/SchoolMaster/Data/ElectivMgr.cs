@@ -7,8 +7,8 @@ namespace SchoolMaster.Data
 {
     /// <summary>
     /// Elective courses of one college. Info maps each unlocked elective to its unlock date. On
-    /// teaching days points grow by the elct_ratio of the college's student count band; at 10000
-    /// points a locked elective the college level allows is offered (DoElectivUnlock).
+    /// teaching days points grow by the elct_ratio of the band of electives already unlocked; at
+    /// 10000 points a locked elective the college level allows is offered (DoElectivUnlock).
     /// </summary>
     public class ElectivMgr : StorageData
     {
@@ -73,7 +73,7 @@ namespace SchoolMaster.Data
             {
                 return;
             }
-            int count = colg.StudentMgr.GetCount();
+            int count = info.Datas.Count;
             foreach (ElectivCalc1 calc in ConfManager.Instance.ElectivCalc1s)
             {
                 if (calc.count_dw <= count && calc.count_up >= count)
