@@ -285,8 +285,7 @@ public class SchoolDataTests
         var paused = new List<ProjectPause>();
         school.OnProjectPause += (id, why) => paused.Add(why);
         var proj = college.ProjectMgr.GetNStart().First();
-        long fund = proj.fund;
-        proj.fund = 1000;
+        Assert.True(proj.fund < proj.rate * proj.point);
         var master = college.TeacherMgr.Npcs.Datas.Values.First();
         Assert.Equal(ErrorCode.正确, college.ProjectMgr.Start(proj.id, master.Ident, 0));
         var data = college.ProjectMgr.GetData(proj.id);
@@ -299,7 +298,6 @@ public class SchoolDataTests
         Assert.Equal(ErrorCode.正确, college.TeacherMgr.FireNpc(master.Ident));
         Assert.Equal(ProjectState.Pause, data.State);
         Assert.Equal(new[] { ProjectPause.NoMoney, ProjectPause.NoTeacher }, paused);
-        proj.fund = fund;
     }
 
     [Fact]
