@@ -50,6 +50,9 @@ public static class MainScene
 
         var ui = Child(stage, "UIManage").AddComponent<UIManage>();
         Panels(ui);
+        // 学院列表的行从第 0 行复制
+        ui.collegeListPanel.itemParent = Child(ui.collegeListPanel.gameObject, "itemParent").transform;
+        Child(ui.collegeListPanel.itemParent.gameObject, "0");
         Panels(Child(stage, "GameListManager").AddComponent<GameListManager>());
 
         // 引导: "1"/"3" 先点地图空位再在学院列表里建造, "2" 是建造进度 (Items[1], 地图空位由代码填入), "4" 学院等级按钮

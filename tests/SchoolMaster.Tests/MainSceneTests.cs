@@ -129,8 +129,9 @@ public class MainSceneTests : IDisposable
         CollegeListPanel list = UIManage.nInstace.collegeListPanel;
         Assert.True(list.gameObject.activeSelf);
         Assert.Same(slot, guide.lastBtn);
-        Host.Do("call Canvas/StagePanel/UIManage/collegeListPanel/itemParent/0(Clone)/openBtn:itemBtn.btnClick");
+        Host.Do("call Canvas/StagePanel/UIManage/collegeListPanel/itemParent/0/openBtn:itemBtn.btnClick");
         Assert.False(list.gameObject.activeSelf);
+        Assert.True(slot.transform.Find("jzName").gameObject.activeSelf);
         Assert.Equal(2, StageManager.Instance.School.Guide.Value);
         Assert.Equal(startTime, time.CurrentTime);
 
