@@ -1,7 +1,8 @@
 // Scene "main" of the host example. The game's scenes are not written, so this builds the roots and
 // components the game's code expects and only the scene data the code reads that nothing else
 // supplies: the map slots (CollegeBtnData.mapID), the building icons (CollegeBtns.images), the
-// tutorial steps (GuideControl.Items) and the save-slot rows. The rest is left blank for the engine
+// tutorial steps (GuideControl.Items), the save-slot rows and the college list's template row (rows
+// are copied from child 0). The rest is left blank for the engine
 // stand-in to fill. Panels are saved inactive, as in a scene; buttons that the tutorial raises carry
 // their scene click (Button.onClick -> itemBtn.btnClick), since the tutorial listens on the Button.
 using System.Reflection;
@@ -18,7 +19,6 @@ public static class MainScene
     public static void Build()
     {
         var canvas = new GameObject("Canvas");
-        canvas.AddComponent<CanvasScaler>();
 
         // 开始界面: ShowPanel 下的存档界面
         var start = Child(canvas, "StartPanel", false);
