@@ -2,9 +2,9 @@
 // components the game's code expects and only the scene data the code reads that nothing else
 // supplies: the map slots (CollegeBtnData.mapID), the building icons (CollegeBtns.images), the
 // tutorial steps (GuideControl.Items), the save-slot rows and the college list's template row (rows
-// are copied from child 0). The rest is left blank for the engine
-// stand-in to fill. Panels are saved inactive, as in a scene; buttons that the tutorial raises carry
-// their scene click (Button.onClick -> itemBtn.btnClick), since the tutorial listens on the Button.
+// are copied from child 0). The rest is left blank for the engine stand-in to fill. Panels are saved
+// inactive, as in a scene; the map slots, which the tutorial raises, carry their scene click
+// (Button.onClick -> itemBtn.btnClick), since the tutorial listens on the Button.
 using System.Reflection;
 using SchoolMaster;
 using UnityEngine;
