@@ -166,6 +166,8 @@ public class MainSceneTests : IDisposable
         // The popup's button opens the college; closing it ends the event and the days run again.
         Host.Do("call PopupControl.OnButtonClick 0");
         Assert.True(UIManage.nInstace.collegePanel.gameObject.activeSelf);
+        Assert.True(guide.BgImg.activeSelf);
+        Assert.Same(UIManage.nInstace.collegePanel.transform.Find("LevelBtn"), guide.Items[3].objs[0].images[0].transform.parent);
         Host.Do("call CollegePanel.Close");
         Assert.False(popup.gameObject.activeSelf);
         Host.Do("wait 2.5");
@@ -187,6 +189,11 @@ public class MainSceneTests : IDisposable
         bar = StageManager.Instance.LayoutControl;
         Assert.Equal(shown, new[] { bar.NameText.text, bar.MoneyText.text, bar.TimeText.text });
         Assert.False(UIManage.nInstace.schoolNamePanel.gameObject.activeSelf);
+
+        // Named but no college yet: the intro plays again, then guide "1" raises a map slot.
+        Host.Do("wait 5");
+        Assert.True(GuideControl.Instance.BgImg.activeSelf);
+        Assert.Same(GameObject.Find("slot1").transform, GuideControl.Instance.Items[0].objs[0].images[0].transform.parent);
     }
 
     [Fact]
