@@ -1,9 +1,10 @@
 // Scene "main" of the host example. The game's scenes are not written, so this builds the roots and
 // components the game's code expects and only the scene data the code reads that nothing else
 // supplies: the map slots (CollegeBtnData.mapID), the building icons (CollegeBtns.images), the
-// tutorial steps (GuideControl.Items) and the save-slot rows. The rest is left blank for the engine
-// stand-in to fill. Panels are saved inactive, as in a scene; buttons that the tutorial raises carry
-// their scene click (Button.onClick -> itemBtn.btnClick), since the tutorial listens on the Button.
+// tutorial steps (GuideControl.Items), the save-slot rows and the college list's template row (rows
+// are copied from child 0). The rest is left blank for the engine stand-in to fill. Panels are saved
+// inactive, as in a scene; the map slots, which the tutorial raises, carry their scene click
+// (Button.onClick -> itemBtn.btnClick), since the tutorial listens on the Button.
 using System.Reflection;
 using SchoolMaster;
 using UnityEngine;
@@ -18,7 +19,6 @@ public static class MainScene
     public static void Build()
     {
         var canvas = new GameObject("Canvas");
-        canvas.AddComponent<CanvasScaler>();
 
         // 开始界面: ShowPanel 下的存档界面
         var start = Child(canvas, "StartPanel", false);
@@ -50,6 +50,9 @@ public static class MainScene
 
         var ui = Child(stage, "UIManage").AddComponent<UIManage>();
         Panels(ui);
+        // 学院列表的行从第 0 行复制
+        ui.collegeListPanel.itemParent = Child(ui.collegeListPanel.gameObject, "itemParent").transform;
+        Child(ui.collegeListPanel.itemParent.gameObject, "0");
         Panels(Child(stage, "GameListManager").AddComponent<GameListManager>());
 
         // 引导: "1"/"3" 先点地图空位再在学院列表里建造, "2" 是建造进度 (Items[1], 地图空位由代码填入), "4" 学院等级按钮
