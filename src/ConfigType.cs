@@ -1,4 +1,5 @@
 using SchoolMaster.Conf;
+using SchoolMaster;
 public class ConfigType
 {
     /// <summary>
