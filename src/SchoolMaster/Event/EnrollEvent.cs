@@ -11,7 +11,7 @@ namespace SchoolMaster.Event
 	//招生计划, 宣传, 考试触发: 有学院能招这类学生时排入事件
 	public class EnrollTrigger : BasicTrigger
 	{
-		int _kind;
+		protected int _kind;
 		string _name;
 
 		public EnrollTrigger(StageManager stage, int kind, string name):base(stage)
@@ -69,25 +69,15 @@ namespace SchoolMaster.Event
 	}
 
 	//招生录取触发: 各学院按计划录取后排入事件
-	public class EnrollAdmTrigger : BasicTrigger
+	public class EnrollAdmTrigger : EnrollTrigger
 	{
-		int _kind;
-		string _name;
-
-		public EnrollAdmTrigger(StageManager stage, int kind, string name):base(stage)
-		{
-			_kind = kind;
-			_name = name;
-		}
+		public EnrollAdmTrigger(StageManager stage, int kind, string name):base(stage, kind, name){}
 
 		//触发处理
 		protected override void OnWork()
 		{
-			if (!_main_info.CollegeMgr.CanEnroll (_kind)) return;
-			_main_info.CollegeMgr.StudentAdm (_kind);
-			EventInfo event_info = _event_mgr.AllocEvent();
-			event_info.name = _name;
-			_event_mgr.AppendEvent( event_info );
+			if (_main_info.CollegeMgr.CanEnroll (_kind)) _main_info.CollegeMgr.StudentAdm (_kind);
+			base.OnWork ();
 		}
 	}
 
