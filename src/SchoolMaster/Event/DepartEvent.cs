@@ -34,7 +34,7 @@ namespace SchoolMaster.Event
 		}
 	}
 
-	//毕业事件: 显示毕业人数, 深造率, 就业率, 升学率, 平均工资; 按钮打开毕业面板
+	//毕业事件: 显示毕业人数, 去向落实率, 就业率, 升学率, 平均工资; 按钮打开毕业面板
 	public class DepartStuHandler : BasicHandler
 	{
 		StudentType _type;
@@ -76,7 +76,7 @@ namespace SchoolMaster.Event
 	}
 
 	/// <summary>
-	/// 毕业生去向报告触发: 深造率, 升学率, 平均工资各按学校等级的 [min,max] 折成 0-1 再取平均,
+	/// 毕业生去向报告触发: 去向落实率, 升学率, 平均工资各按学校等级的 [min,max] 折成 0-1 再取平均,
 	/// 落在哪个奖励档就奖励 money*reward_ratio 的资金和 impact 的声望, 排入事件.
 	/// </summary>
 	public class DepartReportTrigger : BasicTrigger
