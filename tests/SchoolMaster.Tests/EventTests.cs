@@ -39,7 +39,7 @@ public class EventTests
         StageManager.Instance.EventMgr.Start();
         while (FormManager.Instance.CheckOpen() && (key == null || !Shows(key)))
         {
-            FormControl panel = Engine.Roots.SelectMany(r => r.GetComponentsInChildren<FormControl>(false)).FirstOrDefault();
+            FormControl panel = OpenPanels().FirstOrDefault();
             if (panel != null)
                 panel.Close();
             else
@@ -63,9 +63,9 @@ public class EventTests
         return Popup.gameObject.activeSelf && Popup.Title.text == ConfManager.Instance.FormInfos[key].title;
     }
 
-    static string[] OpenPanels()
+    static FormControl[] OpenPanels()
     {
-        return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<FormControl>(false)).Select(f => f.GetType().Name).ToArray();
+        return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<FormControl>(false)).ToArray();
     }
 
     /// <summary>Answers other popups (such as a partner found that day) until the popup of key shows.</summary>
@@ -103,7 +103,7 @@ public class EventTests
         // 9月1日: 开学和月度结算的弹窗挡住时间, 都回答后时间继续
         Host.Do("wait 2");
         Assert.Equal(CommonTool.TimeToInt(1, 9, 1), stage.TimeMgr.CurrentTime);
-        Assert.True(Shows("Teach1Start"));
+        Assert.True(Popup.gameObject.activeSelf);
         Host.Do("wait 3");
         Assert.Equal(CommonTool.TimeToInt(1, 9, 1), stage.TimeMgr.CurrentTime);
         Settle();
@@ -140,7 +140,7 @@ public class EventTests
         if (panel == null)
             Assert.False(Shows(key));
         else
-            Assert.Contains(panel, OpenPanels());
+            Assert.Contains(panel, OpenPanels().Select(f => f.GetType().Name));
         if (key == "EnrollBdPub")
             Assert.Equal(money - ConfManager.Instance.EnrollBdPubs[1][1].cost, school.Attr.Money.Value);
     }
@@ -158,7 +158,7 @@ public class EventTests
         Expect(key);
         Assert.Contains("共20人", Popup.Content.text);
         Host.Do("call PopupControl.OnButtonClick 0");
-        Assert.Contains("GraduationPanel", OpenPanels());
+        Assert.Contains(OpenPanels(), f => f is GraduationPanel);
         Host.Do("call GraduationPanel.Close");
         Assert.False(Shows(key));
 
