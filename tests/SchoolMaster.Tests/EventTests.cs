@@ -226,7 +226,7 @@ public class EventTests
             Assert.Contains(ConfManager.Instance.ThingBack1s[1].desc, Popup.Content.text);
             Host.Do("call PopupControl.OnButtonClick 0");
         }
-        Assert.False(Popup.gameObject.activeSelf);
+        Assert.False(Shows(key));
         if (key == "SchoolUpg")
             Assert.Equal(2, school.Attr.Level.Value);
     }
@@ -245,7 +245,7 @@ public class EventTests
         Expect("WarnPunish");
         Assert.Equal(40000, school.Attr.Money.Value);
         Host.Do("call PopupControl.OnButtonClick 0");
-        Assert.False(Popup.gameObject.activeSelf);
+        Assert.False(Shows("WarnPunish"));
     }
 
     [Fact]
