@@ -71,17 +71,6 @@ public static class Host
         ads._data_config = Resources.Load<TextAsset>("AdsConfig");
     }
 
-    /// <summary>Scene "main": so far the debug panel; the rest of the scene comes with its scripts.</summary>
-    public static void BuildMain()
-    {
-        var canvas = new GameObject("Canvas");
-        var debug = new GameObject("DebugControl");
-        debug.transform.SetParent(canvas.transform);
-        var ctrl = debug.AddComponent<DebugControl>();
-        ctrl.PrintPanel = debug.transform.Find("PrintPanel").gameObject;
-        ctrl.PrintText = ctrl.PrintPanel.transform.Find("PrintText").GetComponent<Text>();
-    }
-
     /// <summary>Runs one action line.</summary>
     public static void Do(string line)
     {
