@@ -5,86 +5,11 @@ using SchoolMaster.Conf;
 using SchoolMaster.Data;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 /// <summary>The dated events of a running game, played through the host's scene "main".</summary>
 public class EventTests
 {
-    /// <summary>A new game on slot 0 from the start screen, naming skipped, the clock running.</summary>
-    static StageManager NewGame()
-    {
-        Host.Start();
-        Host.Do("call StartManager.OnStartClick");
-        Host.Do("call OnfileControl.NewClick 0");
-        Host.Do("call SchoolNamePanel.Close");
-        Host.Do("call StageManager.StartWork");
-        return StageManager.Instance;
-    }
-
-    /// <summary>A new game with money and a built level-3 college, so every kind of student can enrol.</summary>
-    static SchoolData RichGame()
-    {
-        SchoolData school = NewGame().School;
-        school.Attr.Money.Update(100000000L);
-        school.CollegeMgr.DoBuild(1, 101);
-        CollegeData college = school.CollegeMgr.GetData(101);
-        college.Build.Complete();
-        college.Attr.Level.Update(3);
-        Settle();
-        return school;
-    }
-
-    /// <summary>Shows what is queued, closes panels and answers popups with their first button until nothing is open or the popup of key shows.</summary>
-    static void Settle(string key = null)
-    {
-        StageManager.Instance.EventMgr.Start();
-        while (FormManager.Instance.CheckOpen() && (key == null || !Shows(key)))
-        {
-            FormControl panel = OpenPanels().FirstOrDefault();
-            if (panel != null)
-                panel.Close();
-            else
-                Host.Do("call PopupControl.OnButtonClick 0");
-        }
-    }
-
-    /// <summary>Puts the clock on the day before and lets one day pass.</summary>
-    static void Reach(int year, int month, int day)
-    {
-        DateTime before = new DateTime(year, month, day).AddDays(-1);
-        StageManager.Instance.TimeMgr.Init(CommonTool.TimeToInt(before.Year, before.Month, before.Day));
-        Host.Do("wait 1");
-    }
-
-    static PopupControl Popup { get { return StageManager.Instance.PopupControl; } }
-
-    /// <summary>Whether the popup is up with the event of key.</summary>
-    static bool Shows(string key)
-    {
-        return Popup.gameObject.activeSelf && Popup.Title.text == ConfManager.Instance.FormInfos[key].title;
-    }
-
-    static FormControl[] OpenPanels()
-    {
-        return Engine.Roots.SelectMany(r => r.GetComponentsInChildren<FormControl>(false)).ToArray();
-    }
-
-    /// <summary>Answers other popups (such as a partner found that day) until the popup of key shows.</summary>
-    static void Expect(string key)
-    {
-        Settle(key);
-        Assert.Equal(ConfManager.Instance.FormInfos[key].title, Popup.Title.text);
-    }
-
-    /// <summary>Plays on day by day, answering other popups, until the popup of key shows.</summary>
-    static void PlayUntil(string key, int days)
-    {
-        for (int i = 0; i < days && !Shows(key); i++)
-        {
-            Host.Do("wait 1");
-            Settle(key);
-        }
-    }
-
     [Fact]
     public void DaysPassOnlyWhileNoPanelOrPopupIsOpen()
     {

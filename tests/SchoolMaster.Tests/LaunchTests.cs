@@ -1,36 +1,15 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using SchoolMaster.Conf;
 using UnityEngine;
 using Xunit;
 
 /// <summary>Scene "load" run by the host against the server stand-in on a loopback port.</summary>
-public class LaunchTests : IDisposable
+public class LaunchTests : ServerTests
 {
-    private readonly GameServer.Server _server = new GameServer.Server();
-    private readonly int _port = FreePort();
-
-    public LaunchTests()
+    public LaunchTests() : base(false)
     {
-        Environment.SetEnvironmentVariable("UNITY_WEB_HOST", "http://127.0.0.1:" + _port);
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-        Environment.SetEnvironmentVariable("UNITY_WEB_HOST", null);
-    }
-
-    private static int FreePort()
-    {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
     }
 
     [Fact]

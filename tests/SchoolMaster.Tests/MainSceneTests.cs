@@ -1,6 +1,4 @@
 using System;
-using System.Net;
-using System.Net.Sockets;
 using SchoolMaster;
 using SchoolMaster.Base;
 using SchoolMaster.Conf;
@@ -8,41 +6,13 @@ using SchoolMaster.Data;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Play;
 
 /// <summary>Scene "main" as the host builds it, played through the host's actions against the server stand-in.</summary>
-public class MainSceneTests : IDisposable
+public class MainSceneTests : ServerTests
 {
     private const string NameInput = "set Canvas/StagePanel/UIManage/schoolNamePanel/nInputField:UnityEngine.UI.InputField.text ";
     private const string Slot1 = "Canvas/StagePanel/CollegeBtns/slot1";
-
-    private readonly GameServer.Server _server = new GameServer.Server();
-    private readonly int _port = FreePort();
-
-    public MainSceneTests()
-    {
-        Environment.SetEnvironmentVariable("UNITY_WEB_HOST", "http://127.0.0.1:" + _port);
-        _server.Start(_port);
-    }
-
-    public void Dispose()
-    {
-        _server.Stop();
-        Environment.SetEnvironmentVariable("UNITY_WEB_HOST", null);
-    }
-
-    private static int FreePort()
-    {
-        var l = new TcpListener(IPAddress.Loopback, 0);
-        l.Start();
-        int port = ((IPEndPoint)l.LocalEndpoint).Port;
-        l.Stop();
-        return port;
-    }
-
-    private static string Txt(string key)
-    {
-        return LanguageTool.Get(ConfManager.Instance.GetShowDesc(key));
-    }
 
     private static void Name(string name)
     {
