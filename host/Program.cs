@@ -99,11 +99,11 @@ public static class Host
 
     private static void Call(string text)
     {
-        string[] words = text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        int end = TargetEnd(text);
         string path;
         Type type;
-        string member = Target(words[0], out path, out type);
-        string[] args = words.Skip(1).ToArray();
+        string member = Target(text.Substring(0, end), out path, out type);
+        string[] args = text.Substring(end).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
             .FirstOrDefault(x => x.Name == member && x.GetParameters().Length == args.Length);
         if (m == null)
@@ -119,11 +119,11 @@ public static class Host
 
     private static void Set(string text)
     {
-        string[] words = text.Split(new[] { ' ' }, 2);
+        int end = TargetEnd(text);
         string path;
         Type type;
-        string member = Target(words[0], out path, out type);
-        string value = words.Length > 1 ? words[1] : string.Empty;
+        string member = Target(text.Substring(0, end), out path, out type);
+        string value = end < text.Length ? text.Substring(end + 1) : string.Empty;
         object target = Find(path, type);
         const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
         PropertyInfo p = type.GetProperty(member, flags);
@@ -136,6 +136,17 @@ public static class Host
         if (f == null)
             throw new ArgumentException("no member " + type.Name + "." + member);
         f.SetValue(target, Convert(value, f.FieldType));
+    }
+
+    /// <summary>Where "[path:]Type.member" ends: a path may hold spaces (as "Scroll View"), so it runs to its ':'.</summary>
+    private static int TargetEnd(string text)
+    {
+        int space = text.IndexOf(' ');
+        int slash = text.IndexOf('/');
+        int colon = text.IndexOf(':');
+        int from = slash >= 0 && slash < space && colon > space ? colon : 0;
+        space = text.IndexOf(' ', from);
+        return space < 0 ? text.Length : space;
     }
 
     /// <summary>Splits "[path:]Type.member" into its parts.</summary>
