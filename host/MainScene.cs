@@ -55,6 +55,20 @@ public static class MainScene
         Child(ui.collegeListPanel.itemParent.gameObject, "0");
         Panels(Child(stage, "GameListManager").AddComponent<GameListManager>());
 
+        // 学院界面 (子面板在首次显示时才取到): 各列表的行从第 0 行复制; 排行只显示场景里已有的 10 行
+        GameObject college = ui.collegePanel.gameObject;
+        Rows(ui.collegeXQPanel.gameObject, "itemParent");
+        Rows(college, "zpPanel/Scroll_ZP/Viewport/Content", "recruitNPCPanel/Scroll View/Viewport/Content",
+            "majorPanel/Scroll View/Viewport/Content", "xxkPanel/Scroll View/Viewport/Content",
+            "teacherXQPanel/itemParent", "teacherXQPanel/npcPanel/Scroll View/Viewport/Content",
+            "researchpanel/wwcParent", "researchpanel/yksParent", "researchpanel/ywcsParent", "researchpanel/tipPanel/Scroll/Viewport/Content",
+            "facilitiesPanel/itemParent", "facilitiesPanel/creatParent", "nScorePanel/zpParent", "nHistoryPanel/itemParent", "nHistoryPanel/xqItemParent");
+        college.transform.Find("nScorePanel").gameObject.AddComponent<ScorePanel>();
+        Rows(ui.achievementPanel.gameObject, "wzPanel/Viewport/Content", "zlPanel/Viewport/Content", "jxPanel/Viewport/Content", "patentParent");
+        ui.collegePanel.phParent = college.transform.Find("phPanel/phParent");
+        for (int i = 0; i < 10; i++)
+            Child(ui.collegePanel.phParent.gameObject, i.ToString());
+
         // 引导: "1"/"3" 先点地图空位再在学院列表里建造, "2" 是建造进度 (Items[1], 地图空位由代码填入), "4" 学院等级按钮
         var guide = Child(stage, "GuideControl").AddComponent<GuideControl>();
         guide.BgImg = Child(guide.gameObject, "BgImg", false);
@@ -91,6 +105,15 @@ public static class MainScene
         go.transform.SetParent(parent.transform);
         go.SetActive(active);
         return go;
+    }
+
+    /// <summary>
+    /// 列表的模板行: 每个 path 下的第 0 行
+    /// </summary>
+    static void Rows(GameObject panel, params string[] paths)
+    {
+        foreach (string path in paths)
+            Child(panel.transform.Find(path).gameObject, "0");
     }
 
     /// <summary>
