@@ -55,7 +55,7 @@ public static class MainScene
         Child(ui.collegeListPanel.itemParent.gameObject, "0");
         Panels(Child(stage, "GameListManager").AddComponent<GameListManager>());
 
-        // 学院界面 (子面板在首次显示时才取到): 各列表的行从第 0 行复制; 排行只显示场景里已有的 10 行
+        // 学院界面 (子面板在首次显示时才取到): 各列表的行从第 0 行复制; 排行只显示场景里已有的 10 行; 排行与专利的行在其弹窗里
         GameObject college = ui.collegePanel.gameObject;
         Rows(ui.collegeXQPanel.gameObject, "itemParent");
         Rows(college, "zpPanel/Scroll_ZP/Viewport/Content", "recruitNPCPanel/Scroll View/Viewport/Content",
@@ -64,7 +64,8 @@ public static class MainScene
             "researchpanel/wwcParent", "researchpanel/yksParent", "researchpanel/ywcsParent", "researchpanel/tipPanel/Scroll/Viewport/Content",
             "facilitiesPanel/itemParent", "facilitiesPanel/creatParent", "nScorePanel/zpParent", "nHistoryPanel/itemParent", "nHistoryPanel/xqItemParent");
         college.transform.Find("nScorePanel").gameObject.AddComponent<ScorePanel>();
-        Rows(ui.achievementPanel.gameObject, "wzPanel/Viewport/Content", "zlPanel/Viewport/Content", "jxPanel/Viewport/Content", "patentParent");
+        ui.achievementPanel.patentParent = ui.achievementPanel.transform.Find("patentPanel/patentParent");
+        Rows(ui.achievementPanel.gameObject, "wzPanel/Viewport/Content", "zlPanel/Viewport/Content", "jxPanel/Viewport/Content", "patentPanel/patentParent");
         ui.collegePanel.phParent = college.transform.Find("phPanel/phParent");
         for (int i = 0; i < 10; i++)
             Child(ui.collegePanel.phParent.gameObject, i.ToString());
