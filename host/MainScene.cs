@@ -55,20 +55,29 @@ public static class MainScene
         Child(ui.collegeListPanel.itemParent.gameObject, "0");
         Panels(Child(stage, "GameListManager").AddComponent<GameListManager>());
 
-        // 学院界面 (子面板在首次显示时才取到): 各列表的行从第 0 行复制; 排行只显示场景里已有的 10 行; 排行与专利的行在其弹窗里
-        GameObject college = ui.collegePanel.gameObject;
+        // 学院界面 (子面板在首次显示时才取到): 各列表的行从第 0 行复制; 评分与毕业历史是学院自己的子面板;
+        // 排行、毕业去向与专利的行在其弹窗里, 排行只显示场景里已有的 10 行
+        CollegePanel colg = ui.collegePanel;
+        GameObject college = colg.gameObject;
+        colg.nScorePanel = Child(college, "nScorePanel", false).AddComponent<ScorePanel>();
+        colg.nHistoryPanel = Child(college, "nHistoryPanel", false).AddComponent<HistoryPanel>();
+        colg.nHistoryPanel.xqItemParent = Child(Child(colg.nHistoryPanel.gameObject, "xqPanel", false), "xqItemParent").transform;
+        colg.phParent = college.transform.Find("phPanel/phParent");
+        for (int i = 0; i < 10; i++)
+            Child(colg.phParent.gameObject, i.ToString());
         Rows(ui.collegeXQPanel.gameObject, "itemParent");
         Rows(college, "zpPanel/Scroll_ZP/Viewport/Content", "recruitNPCPanel/Scroll View/Viewport/Content",
             "majorPanel/Scroll View/Viewport/Content", "xxkPanel/Scroll View/Viewport/Content",
             "teacherXQPanel/itemParent", "teacherXQPanel/npcPanel/Scroll View/Viewport/Content",
             "researchpanel/wwcParent", "researchpanel/yksParent", "researchpanel/ywcsParent", "researchpanel/tipPanel/Scroll/Viewport/Content",
-            "facilitiesPanel/itemParent", "facilitiesPanel/creatParent", "nScorePanel/zpParent", "nHistoryPanel/itemParent", "nHistoryPanel/xqItemParent");
-        college.transform.Find("nScorePanel").gameObject.AddComponent<ScorePanel>();
+            "facilitiesPanel/itemParent", "facilitiesPanel/creatParent", "nScorePanel/zpParent", "nHistoryPanel/itemParent", "nHistoryPanel/xqPanel/xqItemParent");
+        // 学校评分 (统计页) 有自己的评分子面板
+        StatisticsPanel stats = Child(ui.nSchoolDataPanel.gameObject, "statisticsPanel").AddComponent<StatisticsPanel>();
+        ui.nSchoolDataPanel.statisticsPanel = stats;
+        stats.nScorePanel = Child(stats.gameObject, "nScorePanel", false).AddComponent<ScorePanel>();
+        Rows(stats.gameObject, "nScorePanel/zpParent");
         ui.achievementPanel.patentParent = ui.achievementPanel.transform.Find("patentPanel/patentParent");
         Rows(ui.achievementPanel.gameObject, "wzPanel/Viewport/Content", "zlPanel/Viewport/Content", "jxPanel/Viewport/Content", "patentPanel/patentParent");
-        ui.collegePanel.phParent = college.transform.Find("phPanel/phParent");
-        for (int i = 0; i < 10; i++)
-            Child(ui.collegePanel.phParent.gameObject, i.ToString());
 
         // 引导: "1"/"3" 先点地图空位再在学院列表里建造, "2" 是建造进度 (Items[1], 地图空位由代码填入), "4" 学院等级按钮
         var guide = Child(stage, "GuideControl").AddComponent<GuideControl>();
