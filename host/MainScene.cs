@@ -55,13 +55,14 @@ public static class MainScene
         Child(ui.collegeListPanel.itemParent.gameObject, "0");
         Panels(Child(stage, "GameListManager").AddComponent<GameListManager>());
 
-        // 学院界面 (子面板在首次显示时才取到): 各列表的行从第 0 行复制; 评分与毕业历史是学院自己的子面板;
+        // 学院界面 (子面板在首次显示时才取到): 各列表的行从第 0 行复制; 评分与毕业历史是学院自己的子面板; 缺教师的提示有自己的框;
         // 排行、毕业去向与专利的行在其弹窗里, 排行只显示场景里已有的 10 行
         CollegePanel colg = ui.collegePanel;
         GameObject college = colg.gameObject;
         colg.nScorePanel = Child(college, "nScorePanel", false).AddComponent<ScorePanel>();
         colg.nHistoryPanel = Child(college, "nHistoryPanel", false).AddComponent<HistoryPanel>();
         colg.nHistoryPanel.xqItemParent = Child(Child(colg.nHistoryPanel.gameObject, "xqPanel", false), "xqItemParent").transform;
+        colg.nTeachingTxt = Child(Child(college, "lackPanel"), "nTeachingTxt").AddComponent<Text>();
         colg.phParent = college.transform.Find("phPanel/phParent");
         for (int i = 0; i < 10; i++)
             Child(colg.phParent.gameObject, i.ToString());
