@@ -1,0 +1,287 @@
+using System.Collections.Generic;
+using System.Linq;
+using SchoolMaster;
+using SchoolMaster.Conf;
+using SchoolMaster.Data;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Play;
+
+/// <summary>The college screens (J15-J33), played through the host's scene "main".</summary>
+public class CollegeJobTests : ServerTests
+{
+    private static ConfManager Conf { get { return ConfManager.Instance; } }
+
+    private static CollegePanel Panel { get { return UIManage.nInstace.collegePanel; } }
+
+    /// <summary>A new game with a built college 101 of that level, its overview open.</summary>
+    private static CollegeData College(int level = 1)
+    {
+        SchoolData school = NewGame().School;
+        school.Attr.Money.Update(100000000L);
+        school.CollegeMgr.DoBuild(1, 101);
+        CollegeData college = school.CollegeMgr.GetData(101);
+        college.Build.Complete();
+        college.Attr.Level.Update(level);
+        Settle();
+        Host.Do("call UIManage.ShowCollegePanel true 101");
+        return college;
+    }
+
+    private static string Text(Transform t, string path)
+    {
+        return t.Find(path).GetComponent<Text>().text;
+    }
+
+    /// <summary>The texts at path of the active rows under list.</summary>
+    private static string[] Rows(Transform list, string path)
+    {
+        return Enumerable.Range(0, list.childCount).Select(list.GetChild).Where(r => r.gameObject.activeSelf).Select(r => Text(r, path)).ToArray();
+    }
+
+    private static void Press(Transform t, string path)
+    {
+        t.Find(path).GetComponent<itemBtn>().btnClick();
+    }
+
+    private static string Toast { get { return PanelAnima.nInstace.Text1.text; } }
+
+    private static string One { get { return Text(TipsPanel.nInstace.onePanel.transform, "Scroll/Viewport/Body"); } }
+
+    /// <summary>Answers the confirmation with yes.</summary>
+    private static string Yes()
+    {
+        Transform two = TipsPanel.nInstace.twoPanel.transform;
+        string body = Text(two, "Body");
+        Press(two, "YesBtn");
+        two.gameObject.SetActive(false);
+        return body;
+    }
+
+    private static long Money { get { return StageManager.Instance.School.Attr.Money.Value; } }
+
+    [Fact]
+    public void AMapSlotBuildsACollegeTheSchoolLevelAllowsAndShowsItUnderConstruction()
+    {
+        SchoolData school = NewGame().School;
+        long money = school.Attr.Money.Value;
+        Host.Do("call Canvas/StagePanel/CollegeBtns/slot1:UnityEngine.UI.Button.Press");
+        Transform list = UIManage.nInstace.collegeListPanel.itemParent;
+        Assert.Equal(new[] { "文学院", "理学院", "工学院", "商学院" }, Rows(list, "nameT"));
+
+        Press(list.GetChild(2), "openBtn");
+        Assert.Equal("等级不够", One);
+        Assert.Null(school.CollegeMgr.GetData(103));
+        Press(list.GetChild(0), "openBtn");
+        Assert.Equal(Txt("Result1Desc"), Toast);
+        Assert.Equal(money - Conf.BuildItem1s[101].build_cost, school.Attr.Money.Value);
+
+        Host.Do("call Canvas/StagePanel/CollegeBtns/slot1:UnityEngine.UI.Button.Press");
+        Assert.Equal(Txt("TipsDesc2"), Toast);
+        Assert.False(Panel.gameObject.activeSelf);
+        Host.Do("call UIManage.ShowCollegeXQPanel true");
+        Transform all = UIManage.nInstace.collegeXQPanel.itemParent;
+        Assert.Equal(new[] { "文学院" }, Rows(all, "nameT"));
+        Assert.Equal(Txt("arrangeDesc"), Text(all.GetChild(0), "typeT"));
+    }
+
+    [Fact]
+    public void TheOverviewCountsTheCollegeAndItsNextLevelMarksTheUnmetConditions()
+    {
+        CollegeData college = College();
+        Assert.Equal(Conf.CollegeItems[101].name, Text(Panel.transform, "title"));
+        Assert.Equal(Txt("TeacherDesc") + ":" + college.TeacherMgr.GetCount(), Text(Panel.xsItem, "jsT"));
+        Host.Do("call CollegePanel.XQClick");
+        Assert.True(Panel.gameObject.activeSelf);
+        Assert.False(Panel.nTeachingTxt.transform.parent.gameObject.activeSelf);
+
+        // 20 名教师的条件满足后不再标红, 选修课的仍标红
+        college.RecruitMgr.RecruitStat(1, 20 - college.TeacherMgr.GetCount());
+        Host.Do("call CollegePanel.LevelBtnClick");
+        string[] conds = One.Split('\n');
+        Assert.StartsWith("1:", conds[1]);
+        Assert.StartsWith("<color=#F12D2D>2:", conds[2]);
+
+        college.Attr.Level.Update(3);
+        Host.Do("call CollegePanel.LevelBtnClick");
+        Assert.Equal(Txt("maxLevelDesc"), One);
+    }
+
+    [Fact]
+    public void BulkRecruitingChargesTheKindThenTakesTheChosenCountsAndRefusesNone()
+    {
+        CollegeData college = College();
+        Host.Do("call CollegePanel.ZPClick");
+        Transform kinds = Panel.zpPanel.transform.Find("Scroll_ZP/Viewport/Content");
+        Assert.Equal(Conf.RecruitKinds.Values.Select(k => k.name), Rows(kinds, "nameT"));
+        long money = Money;
+        int count = college.TeacherMgr.GetCount(1);
+        Press(kinds.GetChild(0), "Btn");
+        Assert.Equal(money - Conf.RecruitKinds[1].cost, Money);
+        Transform tip = Panel.recruitTipPanel.transform;
+        Transform item = tip.Find("ItemPanel/0");
+        Press(tip, "YesBtn");
+        Assert.Equal(Txt("Error1Desc"), One);
+        Assert.True(tip.gameObject.activeSelf);
+
+        Host.Do("set Canvas/StagePanel/UIManage/collegePanel/recruitTipPanel/ItemPanel/0/Slider:UnityEngine.UI.Slider.value 1");
+        Host.Do("call Canvas/StagePanel/UIManage/collegePanel/recruitTipPanel/ItemPanel/0:RecruitItem.RecruitSlider");
+        int n = item.GetComponent<RecruitItem>().recruitXZ;
+        Assert.Equal(n + "/" + n, Text(item, "numberT"));
+        Press(tip, "YesBtn");
+        Assert.Equal(count + n, college.TeacherMgr.GetCount(1));
+        Assert.Equal(Txt("Result3Desc"), Toast);
+
+        StageManager.Instance.School.Attr.Money.Update(0L);
+        Press(kinds.GetChild(1), "Btn");
+        Assert.Equal("货币不够", One);
+    }
+
+    [Fact]
+    public void TheTalentMarketHiresForItsFeeAndRefreshesFreeOnceThenThroughAnAd()
+    {
+        CollegeData college = College();
+        Host.Do("call CollegePanel.ZPClick");
+        Press(Panel.zpPanel.transform.Find("Scroll_ZP/Viewport/Content").GetChild(2), "Btn");
+        Transform market = Panel.recruitNPCPanel.transform.Find("Scroll View/Viewport/Content");
+        Assert.Equal(Conf.RecruitKinds[3].npc, Rows(market, "nameT").Length);
+
+        TeacherNpc npc = college.RecruitMgr.Npcs.Datas.Values.First();
+        long money = Money;
+        int npcs = college.TeacherMgr.Npcs.Datas.Count;
+        Press(market.GetChild(0), "Button");
+        Assert.Equal(Txt("Error4Desc"), Yes());
+        Assert.Equal(money + npc.Wage * Conf.RecruitKinds[3].cost, Money);
+        Assert.Equal(npcs + 1, college.TeacherMgr.Npcs.Datas.Count);
+        Assert.Equal(Conf.RecruitKinds[3].npc - 1, Rows(market, "nameT").Length);
+
+        StageManager.Instance.School.Attr.Money.Update(0L);
+        Press(market.GetChild(0), "Button");
+        Yes();
+        Assert.Equal("货币不够", One);
+
+        Host.Do("call CollegePanel.UpdateZP");
+        Assert.False(college.RecruitMgr.CanRefresh());
+        Assert.Equal(Txt("updateDesc2"), Text(Panel.recruitNPCPanel.transform, "sxBtn/Text"));
+        Assert.Equal(Conf.RecruitKinds[3].npc, Rows(market, "nameT").Length);
+        List<TeacherNpc> free = college.RecruitMgr.Npcs.Datas.Values.ToList();
+        Host.Do("call CollegePanel.UpdateZP");
+        Host.Do("wait 6");
+        Assert.Empty(college.RecruitMgr.Npcs.Datas.Values.Intersect(free));
+        int lowest = college.RecruitMgr.Npcs.Datas.Values.Min(t => t.Point);
+        Assert.True(lowest >= Conf.TeacherLevels[3].amin_point);
+    }
+
+    [Fact]
+    public void FiringByRankPaysPerTeacherAndANamedTeacherIsConfirmedFirst()
+    {
+        CollegeData college = College();
+        Host.Do("call CollegePanel.JSClick");
+        SchoolMaster.TeacherXQPanel teachers = Panel.teacherXQPanel;
+        Assert.Equal(Conf.TeacherLevels.Values.Select(l => l.name), Rows(teachers.itemParent, "nameT"));
+        Press(teachers.itemParent.GetChild(0), "jgBtn");
+        Press(teachers.tipPanel.transform, "YesBtn");
+        Assert.Equal(Txt("Error1Desc"), One);
+
+        TeacherLevel lv = Conf.TeacherLevels[1];
+        int count = college.TeacherMgr.GetCount(1);
+        int n = Mathf.CeilToInt(count * 0.25f);
+        long money = Money;
+        teachers.nSlider.value = 0.25f;
+        Host.Do("call SchoolMaster.TeacherXQPanel.ChangeSlider");
+        Assert.Equal(n + "/" + count, Text(teachers.tipPanel.transform, "Body"));
+        Press(teachers.tipPanel.transform, "YesBtn");
+        Assert.Equal(count - n, college.TeacherMgr.GetCount(1));
+        Assert.Equal(money - lv.wage * lv.fire_cost * n, Money);
+        Assert.Equal(Txt("TipsDesc3"), Toast);
+
+        // 教授是具名教师: 列表, 确认, 辞退
+        Press(teachers.itemParent.GetChild(2), "jgBtn");
+        Transform named = teachers.npcPanel.transform.Find("Scroll View/Viewport/Content");
+        TeacherNpc npc = college.TeacherMgr.Npcs.Datas.Values.First();
+        Assert.Equal(new[] { npc.Name }, Rows(named, "nameT"));
+        Press(named.GetChild(0), "Button");
+        Assert.Equal(string.Format(Txt("Error2Desc"), DescribeTool.ValueAddUnit(npc.Wage * Conf.TeacherLevels[npc.Level].fire_cost)), Yes());
+        Assert.Empty(college.TeacherMgr.Npcs.Datas);
+        Assert.Empty(Rows(named, "nameT"));
+    }
+
+    [Fact]
+    public void ResearchStartsOnlyWithALeaderAndAPauseReturnsTheSelfFundedRest()
+    {
+        CollegeData college = College();
+        ProjectMgr projects = college.ProjectMgr;
+        Host.Do("call CollegePanel.KYClick");
+        ResearchPanel research = Panel.researchpanel;
+        Assert.Equal(Conf.ProjectItem2s[101].Values.Select(p => p.name), Rows(research.wwcParent, "nameT"));
+        ProjectItem first = Conf.ProjectItem2s[101].Values.First();
+
+        Press(research.wwcParent.GetChild(0), "jfBtn");
+        Press(research.tipPanel, "YesBtn");
+        Assert.Equal(Txt("Tip1Desc"), Toast);
+        Assert.Null(projects.GetData(first.id));
+        long money = Money;
+        Press(research.tipPanel.Find("Scroll/Viewport/Content").GetChild(0), "Button");
+        Press(research.tipPanel, "YesBtn");
+        Assert.Equal(money - first.fund, Money);
+        Assert.Equal(ProjectState.Going, projects.GetData(first.id).State);
+
+        // 自筹的项目暂停时退回余款; 继续时换负责人并补足所需经费
+        Host.Do("call ResearchPanel.YKSClick");
+        Press(research.yksParent.GetChild(0), "zzBtn");
+        Assert.Equal(money, Money);
+        Assert.Equal(ProjectState.Pause, projects.GetData(first.id).State);
+        Assert.Equal(Txt("ContiDesc"), Text(research.yksParent.GetChild(0), "zzBtn/Text"));
+        long need = projects.GetData(first.id).NeedMoney();
+        StageManager.Instance.School.Attr.Money.Update(need - 1);
+        Press(research.yksParent.GetChild(0), "zzBtn");
+        Press(research.tipPanel.Find("Scroll/Viewport/Content").GetChild(0), "Button");
+        Press(research.tipPanel, "YesBtn");
+        Assert.Equal("货币不够", One);
+        StageManager.Instance.School.Attr.Money.Update(need);
+        Press(research.tipPanel, "YesBtn");
+        Assert.Equal(0, Money);
+        Assert.Equal(ProjectState.Going, projects.GetData(first.id).State);
+    }
+
+    [Fact]
+    public void FacilitiesMajorsAndElectivesListWhatTheCollegeHasAndOpenAtTheirCost()
+    {
+        CollegeData college = College();
+        Host.Do("call CollegePanel.SSXQClick");
+        FacilitiesPanel facilities = Panel.facilitiesPanel.GetComponent<FacilitiesPanel>();
+        Host.Do("call FacilitiesPanel.CreatBtn");
+        Assert.Equal(Conf.CbuildItem2s[101].Values.Select(c => c.name), Rows(facilities.creatParent, "nameT"));
+        foreach (int id in Conf.CbuildItem2s[101].Keys)
+        {
+            Host.Do("call FacilitiesPanel.CreatBtn");
+            Press(facilities.creatParent.GetChild(0), "Button");
+            Assert.Equal(string.Format(Txt("Tipsdesc24"), DescribeTool.ValueAddUnit(Conf.CbuildLevels[id][1].keep_cost)), Yes());
+        }
+        Assert.Equal(Conf.CbuildItem2s[101].Count, college.CbuildMgr.Datas.Count);
+        Host.Do("call FacilitiesPanel.CreatBtn");
+        Assert.Equal(Txt("TipsDesc7"), Toast);
+        Assert.False(facilities.creatPanel.gameObject.activeSelf);
+
+        // 专业: 未开的可开设, 钱不够时不开; 配置里更多的专业留一行待解锁
+        Host.Do("call CollegePanel.Close");
+        Reach(1, 9, 1);
+        Settle();
+        Host.Do("call UIManage.ShowCollegePanel true 101");
+        Host.Do("call CollegePanel.ShowMajor");
+        Transform majors = Panel.majorPanel.transform.Find("Scroll View/Viewport/Content");
+        Assert.Equal(new[] { Conf.SubjectItem1s[1011].name, Txt("attractDesc1") }, Rows(majors, "nameT"));
+        StageManager.Instance.School.Attr.Money.Update(0L);
+        Press(majors.GetChild(0), "Button");
+        Assert.Equal("货币不够", One);
+        StageManager.Instance.School.Attr.Money.Update(Conf.SubjectItem1s[1011].cost);
+        Press(majors.GetChild(0), "Button");
+        Assert.Equal(SubjectState.Opening, college.SubjectMgr.Datas[1011].State);
+        Assert.Equal(string.Format(Txt("TimeDesc3"), Conf.SubjectItem1s[1011].days), Text(majors.GetChild(0), "Button/Text"));
+
+        Host.Do("call CollegePanel.ShowXXKPanel");
+        Transform electives = Panel.xxkPanel.transform.Find("Scroll View/Viewport/Content");
+        Assert.Equal(new[] { Txt("attractDesc2") + college.ElectivMgr.Progress + "%" }, Rows(electives, "nameT"));
+    }
+}
