@@ -284,4 +284,107 @@ public class CollegeJobTests : ServerTests
         Transform electives = Panel.xxkPanel.transform.Find("Scroll View/Viewport/Content");
         Assert.Equal(new[] { Txt("attractDesc2") + college.ElectivMgr.Progress + "%" }, Rows(electives, "nameT"));
     }
+
+    [Fact]
+    public void StudentsShowPerGradeAndAGraduatedYearEntersTheHistory()
+    {
+        CollegeData college = College();
+        StudentData cohort = college.StudentMgr.NewGrade(1);
+        cohort.SetInfos(new Dictionary<int, int> { { 1, 20 } }, 1000);
+        Host.Do("call CollegePanel.XSClick");
+        StudentXQPanel students = Panel.studentXQPanel;
+        Assert.Equal(Conf.StudentGrades[1].Values.Select(g => g.name), Rows(students.bkParent, "nameT"));
+        Assert.Equal(Txt("TotalDesc") + 20, Text(students.bkParent.GetChild(0), "allT"));
+        Host.Do("call CollegePanel.HistoryPanel");
+        Assert.Equal(Txt("TipsDesc6"), Toast);
+
+        Host.Do("call CollegePanel.Close");
+        TriggFixed depart = Conf.TriggFixeds["DepartBdStu"];
+        Reach(4, depart.month, depart.day);
+        Settle();
+        Host.Do("call UIManage.ShowCollegePanel true 101");
+        Host.Do("call CollegePanel.HistoryPanel");
+        HistoryPanel history = Panel.nHistoryPanel;
+        Assert.Equal(new[] { Txt("graduationDesc4") + 20 }, Rows(history.itemParent, "allNumberT"));
+        Press(history.itemParent.GetChild(0), "xqBtn");
+        Assert.True(history.xqPanel.activeInHierarchy);
+        Assert.Equal(Conf.SchoolLevels.Values.Where(l => cohort.UpInfos.ContainsKey(l.level)).Select(l => cohort.UpInfos[l.level].ToString()),
+            Rows(history.xqItemParent, "coinT"));
+        Assert.Equal(cohort.UpCount, cohort.UpInfos.Values.Sum());
+        Host.Do("call HistoryPanel.yjsBtn");
+        Assert.Equal(Txt("TipsDesc6"), Toast);
+    }
+
+    [Fact]
+    public void AchievementsOpenOnlyWhenThereAreSomeAndAPatentIsLicensedOrDonatedOnce()
+    {
+        CollegeData college = College();
+        Host.Do("call CollegePanel.CJZLClick");
+        Assert.Equal(Txt("TipsDesc11"), Toast);
+        Host.Do("call CollegePanel.CJJXClick");
+        Assert.Equal(Txt("TipsDesc12"), Toast);
+        AchievementPanel achievements = UIManage.nInstace.achievementPanel;
+        Assert.False(achievements.gameObject.activeSelf);
+
+        int[] projects = Conf.ProjectItem2s[101].Keys.ToArray();
+        foreach (int id in projects)
+            college.PatentMgr.GetData(1).Append(id);
+        Host.Do("call CollegePanel.CJZLClick");
+        Transform levels = achievements.zlPanel.transform.Find("Viewport/Content");
+        Assert.Equal(Txt("grantDesc2") + projects.Length, Text(levels.GetChild(0), "handleT"));
+        Press(levels.GetChild(0), "Button");
+        Transform patents = achievements.patentParent;
+        Assert.Equal(projects.Select(id => Conf.ProjectItem1s[id].name), Rows(patents, "nameT"));
+
+        // 先授权, 再捐赠同一项专利: 第二次不成
+        PatentLevel lv = Conf.PatentLevels[1];
+        long money = Money;
+        Press(patents.GetChild(0), "grantBtn");
+        Press(patents.GetChild(0), "patentBtn");
+        Assert.Equal(string.Format(Txt("grantDesc4"), DescribeTool.ValueAddUnit(lv.empower_fee)), Yes());
+        Assert.Equal(Txt("Result3Desc"), Toast);
+        Assert.Equal(money + lv.empower_fee, Money);
+        TipsPanel.nInstace.CallShowTips();
+        Assert.Equal(string.Format(Txt("grantDesc3"), lv.donate_repute, lv.donate_cfeel), Yes());
+        Assert.Equal(Txt("Result4Desc"), Toast);
+        Assert.Equal(Txt("TypeDesc") + Txt("grantDesc8"), Text(patents.GetChild(0), "typeT"));
+        Assert.False(patents.GetChild(0).Find("patentBtn").gameObject.activeSelf);
+
+        float repute = StageManager.Instance.School.Attr.Repute.Value;
+        Press(patents.GetChild(1), "patentBtn");
+        Yes();
+        Assert.Equal(repute + lv.donate_repute, StageManager.Instance.School.Attr.Repute.Value);
+        Assert.Equal(Txt("TypeDesc") + Txt("grantDesc7"), Text(patents.GetChild(1), "typeT"));
+    }
+
+    [Fact]
+    public void ScoreBreakdownsListTheirItemsAndTheRankingIsTheServersAnswer()
+    {
+        CollegeData college = College();
+        Host.Do("call CollegePanel.ShowScorePanel");
+        Transform items = Panel.nScorePanel.zpParent;
+        Assert.Equal(Conf.ScoreItem2s.Values.Select(i => i.name), Rows(items, "nameT"));
+        Assert.Equal(DescribeTool.ValueAddUnit(college.TeacherMgr.Score), Text(items.GetChild((int)ScoreType2.FACULTY - 1), "coinT"));
+        Host.Do("call CollegePanel.Close");
+        Host.Do("call UIManage.ShowSchoolDataPanel true");
+        Host.Do("call StatisticsPanel.ShowScorePanel");
+        string[] school = Rows(UIManage.nInstace.nSchoolDataPanel.statisticsPanel.nScorePanel.zpParent, "coinT");
+        Assert.Equal(DescribeTool.ValueAddUnit(college.Score), school.Last());
+
+        Host.Do("call UIManage.ShowCollegePanel true 101");
+        Host.Do("call CollegePanel.ShowPHPanel");
+        Text rank = Panel.phPanel.Find("PHText").GetComponent<Text>();
+        for (int i = 0; i < 500 && rank.text == ""; i++)
+            Host.Do("wait 0.02");
+        Assert.Equal(Txt("rankDesc") + "1", rank.text);
+        Assert.Equal(new[] { Txt("scoreDesc") + college.Score }, Rows(Panel.phParent, "scoreT"));
+        Assert.Equal(Conf.CollegeLevels[1].name, Text(Panel.phParent.GetChild(0), "levelT"));
+
+        _server.Stop();
+        Host.Do("call CollegePanel.ShowPHPanel");
+        for (int i = 0; i < 500 && Toast != Txt("TipsDesc16"); i++)
+            Host.Do("wait 0.02");
+        Assert.Equal(Txt("TipsDesc16"), Toast);
+        Assert.Empty(Rows(Panel.phParent, "scoreT"));
+    }
 }
