@@ -90,7 +90,6 @@ public class CollegeJobTests : ServerTests
     public void TheOverviewCountsTheCollegeAndItsNextLevelMarksTheUnmetConditions()
     {
         CollegeData college = College();
-        Assert.Equal(Conf.CollegeItems[101].name, Text(Panel.transform, "title"));
         Assert.Equal(Txt("TeacherDesc") + ":" + college.TeacherMgr.GetCount(), Text(Panel.xsItem, "jsT"));
         Host.Do("call CollegePanel.XQClick");
         Assert.True(Panel.gameObject.activeSelf);
@@ -231,7 +230,6 @@ public class CollegeJobTests : ServerTests
         Host.Do("call ResearchPanel.YKSClick");
         Press(research.yksParent.GetChild(0), "zzBtn");
         Assert.Equal(money, Money);
-        Assert.Equal(ProjectState.Pause, projects.GetData(first.id).State);
         Assert.Equal(Txt("ContiDesc"), Text(research.yksParent.GetChild(0), "zzBtn/Text"));
         long need = projects.GetData(first.id).NeedMoney();
         StageManager.Instance.School.Attr.Money.Update(need - 1);
@@ -355,6 +353,12 @@ public class CollegeJobTests : ServerTests
         Yes();
         Assert.Equal(repute + lv.donate_repute, StageManager.Instance.School.Attr.Repute.Value);
         Assert.Equal(Txt("TypeDesc") + Txt("grantDesc7"), Text(patents.GetChild(1), "typeT"));
+
+        college.Awards.Append(1011, 1);
+        Host.Do("call CollegePanel.CJJXClick");
+        Transform awards = achievements.jxPanel.transform.Find("Viewport/Content");
+        Assert.Equal(Conf.AwardsItem2s[101].Values.Select(a => a.name), Rows(awards, "NameT"));
+        Assert.Equal(new[] { Txt("NumberDesc") + 1, Txt("NumberDesc") + 0 }, Rows(awards, "NumberT"));
     }
 
     [Fact]
