@@ -1,10 +1,11 @@
 // Scene "main" of the host example. The game's scenes are not written, so this builds the roots and
 // components the game's code expects and only the scene data the code reads that nothing else
 // supplies: the map slots (CollegeBtnData.mapID), the building icons (CollegeBtns.images), the
-// tutorial steps (GuideControl.Items), the save-slot rows and the college list's template row (rows
-// are copied from child 0). The rest is left blank for the engine stand-in to fill. Panels are saved
-// inactive, as in a scene; the map slots, which the tutorial raises, carry their scene click
-// (Button.onClick -> itemBtn.btnClick), since the tutorial listens on the Button.
+// tutorial steps (GuideControl.Items), the save-slot rows and the template rows of the college list
+// and the campus buildings' lists (rows are copied from child 0). The rest is left blank for the
+// engine stand-in to fill. Panels are saved inactive, as in a scene; the map slots, which the
+// tutorial raises, carry their scene click (Button.onClick -> itemBtn.btnClick), since the tutorial
+// listens on the Button, and the dormitory's extend slider its scene listener.
 using System.Reflection;
 using SchoolMaster;
 using UnityEngine;
@@ -54,6 +55,52 @@ public static class MainScene
         ui.collegeListPanel.itemParent = Child(ui.collegeListPanel.gameObject, "itemParent").transform;
         Child(ui.collegeListPanel.itemParent.gameObject, "0");
         Panels(Child(stage, "GameListManager").AddComponent<GameListManager>());
+
+        // 校园建筑: 子界面先隐藏, 各列表的行从第 0 行复制
+        var canteen = ui.canteenPanel;
+        canteen.listPanel = Child(canteen.gameObject, "listPanel", false).transform;
+        canteen.itemParent = Child(canteen.listPanel.gameObject, "itemParent").transform;
+        Child(canteen.itemParent.gameObject, "0");
+        var dorm = ui.dormitoryPanel;
+        dorm.itemParent = Child(dorm.gameObject, "itemParent").transform;
+        Child(dorm.itemParent.gameObject, "0");
+        dorm.extendPanel = Child(dorm.gameObject, "extendPanel", false).transform;
+        Child(dorm.extendPanel.gameObject, "InputField").AddComponent<InputField>();
+        dorm.extendSlider = Child(dorm.extendPanel.gameObject, "extendSlider").AddComponent<Slider>();
+        dorm.extendSlider.onValueChanged.AddListener(v => dorm.ExtendSliderChange());
+        dorm.allocatedPanel = Child(dorm.gameObject, "allocatedPanel", false).transform;
+        dorm.deployParent = Child(dorm.allocatedPanel.gameObject, "deployParent").transform;
+        Child(dorm.deployParent.gameObject, "0");
+        var library = ui.venuePanel;
+        library.itemParent = Child(library.gameObject, "itemParent").transform;
+        Child(library.itemParent.gameObject, "0");
+        library.creatVenuePanel = Child(library.gameObject, "creatVenuePanel", false).transform;
+        library.creatItemParent = Child(library.creatVenuePanel.gameObject, "creatItemParent").transform;
+        Child(library.creatItemParent.gameObject, "0");
+        var stadium = ui.sportVenuePanel;
+        stadium.itemParent = Child(stadium.gameObject, "itemParent").transform;
+        Child(stadium.itemParent.gameObject, "0");
+        stadium.creatVenuePanel = Child(stadium.gameObject, "creatVenuePanel", false).transform;
+        stadium.creatItemParent = Child(stadium.creatVenuePanel.gameObject, "creatItemParent").transform;
+        Child(stadium.creatItemParent.gameObject, "0");
+        var service = ui.servicePanel;
+        service.itemParent = Child(service.gameObject, "itemParent").transform;
+        Child(service.itemParent.gameObject, "0");
+        service.creatServicPanel = Child(service.gameObject, "creatServicPanel", false).transform;
+        service.creatItemParent = Child(service.creatServicPanel.gameObject, "creatItemParent").transform;
+        Child(service.creatItemParent.gameObject, "0");
+        service.xqPanel = Child(service.gameObject, "xqPanel", false).transform;
+        service.xqParentPanel = Child(service.xqPanel.gameObject, "xqParentPanel").transform;
+        Child(service.xqParentPanel.gameObject, "0");
+        service.aiToggle = Child(service.xqPanel.gameObject, "aiToggle").AddComponent<Toggle>();
+        var club = ui.corporationPanel;
+        club.itemParent = Child(club.gameObject, "itemParent").transform;
+        Child(club.itemParent.gameObject, "0");
+        club.creatPanel = Child(club.gameObject, "creatPanel", false).transform;
+        club.creatParent = Child(club.creatPanel.gameObject, "creatParent").transform;
+        Child(club.creatParent.gameObject, "0");
+        ui.nBusinessPanel.itemParent = Child(ui.nBusinessPanel.gameObject, "itemParent").transform;
+        Child(ui.nBusinessPanel.itemParent.gameObject, "0");
 
         // 引导: "1"/"3" 先点地图空位再在学院列表里建造, "2" 是建造进度 (Items[1], 地图空位由代码填入), "4" 学院等级按钮
         var guide = Child(stage, "GuideControl").AddComponent<GuideControl>();
