@@ -87,8 +87,6 @@ public class CorporationPanel : FormControl
                 }
             }
 
-            // Normal clubs add the configured keep_cost to the total, but the row displays the
-            // club's own KeepCost.
             if (item.Value.State == BuildState.Normal)
             {
                 var cData = ConfManager.Instance.AssociaLevels[item.Key][item.Value.Level];
@@ -104,7 +102,7 @@ public class CorporationPanel : FormControl
                     tran.Find("levelT").GetComponent<Text>().text = DescribeTool.GetShowDesc("UpgradeCost") + DescribeTool.ValueAddUnit(cData.next_cost);
                 }
                 // Clubs in the Build state add nothing to the total upkeep and show zero costs.
-                cost += cData.keep_cost;
+                cost += item.Value.KeepCost;
                 tran.Find("whT").GetComponent<Text>().text = DescribeTool.GetShowDesc("MaintainDesc") + DescribeTool.ValueAddUnit(item.Value.KeepCost);
                 if (Upgrade)
                 {
