@@ -202,7 +202,7 @@ namespace SchoolMaster.Data
             if (auto.Value > 0 && day == config.GetConstInt("LibraryBookDay"))
             {
                 int allnum = 0;
-                int allcost = 9;
+                int allcost = 0;
                 int curnum, curcost;
                 LibraryLevel conf;
                 foreach (var data in datas.Values)
