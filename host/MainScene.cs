@@ -2,10 +2,11 @@
 // components the game's code expects and only the scene data the code reads that nothing else
 // supplies: the map slots (CollegeBtnData.mapID), the building icons (CollegeBtns.images), the
 // tutorial steps (GuideControl.Items), the save-slot rows and the lists' template rows (rows are
-// copied from child 0). The rest is left blank for the engine stand-in to fill. Panels are saved
-// inactive, as in a scene; the map slots, which the tutorial raises, carry their scene click
-// (Button.onClick -> itemBtn.btnClick), since the tutorial listens on the Button, and the template
-// rows' sliders their scene change (Slider.onValueChanged -> ItemSlider.DragClick).
+// copied from child 0; the enrollment and scholarship lists hold a row per college slot). The rest
+// is left blank for the engine stand-in to fill. Panels are saved inactive, as in a scene; the map
+// slots, which the tutorial raises, carry their scene click (Button.onClick -> itemBtn.btnClick),
+// since the tutorial listens on the Button, and the enrollment and scholarship rows' sliders their
+// scene change (Slider.onValueChanged -> ItemSlider.DragClick).
 using System.Reflection;
 using SchoolMaster;
 using UnityEngine;
@@ -55,10 +56,7 @@ public static class MainScene
         ui.collegeListPanel.itemParent = Child(ui.collegeListPanel.gameObject, "itemParent").transform;
         Child(ui.collegeListPanel.itemParent.gameObject, "0");
         Panels(Child(stage, "GameListManager").AddComponent<GameListManager>());
-        // 招生, 录取, 报到, 毕业, 评估, 晋级和奖学金的列表也从第 0 行复制; 行里有滑动条和输入框, 滑动条的场景事件调 ItemSlider.DragClick
-        GameObject row = Row(ui.enrollmentPanel, "itemParent", out ui.enrollmentPanel.itemParent);
-        Drag(row, "rsSlider", "xfSlider");
-        Input(row, "StudentInput", "TranslateInput");
+        // 录取, 报到, 毕业, 评估和晋级的列表也从第 0 行复制
         Row(ui.detailsPanel, "itemParent", out ui.detailsPanel.itemParent);
         Row(ui.reportPanel, "itemParent", out ui.reportPanel.itemParent);
         Row(ui.graduationPanel, "itemParent", out ui.graduationPanel.itemParent);
@@ -67,9 +65,18 @@ public static class MainScene
         Row(ui.nEstimatePanel, "xqListParent", out ui.nEstimatePanel.xqListParent);
         Row(ui.studentPromotionPanel, "itemParent", out ui.studentPromotionPanel.itemParent);
         Row(ui.teacjerPromotionPanel, "itemParent", out ui.teacjerPromotionPanel.itemParent);
-        row = Row(ui.nScholarshipPanel, "itemParent", out ui.nScholarshipPanel.itemParent);
-        Drag(row, "pSlider");
-        Input(row, "InputField");
+        // 招生和奖学金: 每个学院空位一行 (复制的行不带场景事件), 行里有滑动条和输入框, 滑动条的场景事件调 ItemSlider.DragClick
+        ui.enrollmentPanel.itemParent = Child(ui.enrollmentPanel.gameObject, "itemParent").transform;
+        ui.nScholarshipPanel.itemParent = Child(ui.nScholarshipPanel.gameObject, "itemParent").transform;
+        for (int i = 0; i < MapSlotCount; i++)
+        {
+            GameObject row = Child(ui.enrollmentPanel.itemParent.gameObject, i.ToString());
+            Drag(row, "rsSlider", "xfSlider");
+            Input(row, "StudentInput", "TranslateInput");
+            row = Child(ui.nScholarshipPanel.itemParent.gameObject, i.ToString());
+            Drag(row, "pSlider");
+            Input(row, "InputField");
+        }
 
         // 引导: "1"/"3" 先点地图空位再在学院列表里建造, "2" 是建造进度 (Items[1], 地图空位由代码填入), "4" 学院等级按钮
         var guide = Child(stage, "GuideControl").AddComponent<GuideControl>();
@@ -112,10 +119,10 @@ public static class MainScene
     /// <summary>
     /// 列表 parent 及其第 0 行
     /// </summary>
-    static GameObject Row(Component panel, string name, out Transform parent)
+    static void Row(Component panel, string name, out Transform parent)
     {
         parent = Child(panel.gameObject, name).transform;
-        return Child(parent.gameObject, "0");
+        Child(parent.gameObject, "0");
     }
 
     /// <summary>
