@@ -25,15 +25,20 @@ public class StudentJobTests
         Host.Do("call " + UI + path + ":ItemInput.InputEnd");
     }
 
-    /// <summary>A cohort of the kind in college 101, entered this school year, with count students at each given level.</summary>
+    /// <summary>A cohort of the kind in the college (default 101), entered this school year, with count students at each given level.</summary>
     private static StudentData Cohort(SchoolData school, int kind, params int[] levelCounts)
+    {
+        return Cohort(school.CollegeMgr.GetData(101), kind, levelCounts);
+    }
+
+    private static StudentData Cohort(CollegeData college, int kind, params int[] levelCounts)
     {
         var levels = new Dictionary<int, int>();
         for (int i = 0; i < levelCounts.Length; i += 2)
             levels[levelCounts[i]] = levelCounts[i + 1];
-        StudentData data = school.CollegeMgr.GetData(101).StudentMgr.NewGrade(kind);
+        StudentData data = college.StudentMgr.NewGrade(kind);
         data.SetInfos(levels, 5000);
-        school.CollegeMgr.GetData(101).StudentMgr.CalcCount();
+        college.StudentMgr.CalcCount();
         return data;
     }
 
@@ -243,19 +248,23 @@ public class StudentJobTests
     public void ScholarshipsOverTheMoneyAreRefusedAndGrantedOnesRaiseThePower()
     {
         SchoolData school = RichGame();
-        StudentData cohort = Cohort(school, 1, 1, 100);
+        StudentData bachelors = Cohort(school, 1, 1, 100);
         StudentData masters = Cohort(school, 2, 1, 50);
+        school.CollegeMgr.DoBuild(2, 102);
+        CollegeData second = school.CollegeMgr.GetData(102);
+        second.Build.Complete();
+        StudentData other = Cohort(second, 1, 1, 40);
         Reach(2, 11, 10);
         Expect("StbonusGive");
         school.Attr.Money.Update(250);
         Host.Do("call PopupControl.OnButtonClick 0");
         ScholarshipPanel panel = UIManage.nInstace.nScholarshipPanel;
-        const string row = "nScholarshipPanel/itemParent/0/";
-        Assert.Equal("0/150", T(panel, "itemParent/0/pSlider/valueT"));
+        const string row = "nScholarshipPanel/itemParent/";
+        Assert.Equal(new[] { "0/150", "0/40" }, new[] { 0, 1 }.Select(i => T(panel, "itemParent/" + i + "/pSlider/valueT")));
 
         // 人数超过学生数按学生数; 价格 3 x 150 超出 250 的资金
-        Type(row + "InputField", "999");
-        Host.Do("set " + UI + row + "Dropdown:UnityEngine.UI.Dropdown.value 2");
+        Type(row + "0/InputField", "999");
+        Host.Do("set " + UI + row + "0/Dropdown:UnityEngine.UI.Dropdown.value 2");
         Assert.Equal("150/150", T(panel, "itemParent/0/pSlider/valueT"));
         Assert.Equal(Txt("priceDesc1") + (250 - 450), T(panel, "surplusT"));
         Assert.Equal(Txt("priceDesc2"), PanelAnima.nInstace.Text1.text);
@@ -263,17 +272,19 @@ public class StudentJobTests
         Assert.True(panel.gameObject.activeSelf);
         Assert.Equal(250, school.Attr.Money.Value);
 
-        // 价格 1 x 120 在预算内: 扣钱, 动力按 power*人数/学生数 加给在校的各级
-        Host.Do("set " + UI + row + "pSlider:UnityEngine.UI.Slider.value 120");
-        Host.Do("set " + UI + row + "Dropdown:UnityEngine.UI.Dropdown.value 0");
+        // 120 x 1 + 30 x 1 在预算内: 扣钱, 动力按 power*人数/学生数 加给该学院在校的各届
+        Host.Do("set " + UI + row + "0/pSlider:UnityEngine.UI.Slider.value 120");
+        Host.Do("set " + UI + row + "0/Dropdown:UnityEngine.UI.Dropdown.value 0");
+        Type(row + "1/InputField", "30");
+        Assert.Equal(Txt("priceDesc") + 150, T(panel, "allPriceT"));
         float power = ConfManager.Instance.StbonusLevels[3][1].power * 120 / 150f;
+        float power2 = ConfManager.Instance.StbonusLevels[1][1].power * 30 / 40f;
         Assert.Equal(Txt("powerDesc1") + "+" + power.ToString("0.00"), T(panel, "itemParent/0/powerT"));
-        float[] powers = { cohort.Attr.Power, masters.Attr.Power };
+        float[] before = { bachelors.Attr.Power, masters.Attr.Power, other.Attr.Power };
         Host.Do("call ScholarshipPanel.YesBtn");
         Assert.False(panel.gameObject.activeSelf);
-        Assert.Equal(250 - 120, school.Attr.Money.Value);
-        Assert.Equal(powers[0] + power, cohort.Attr.Power, 3);
-        Assert.Equal(powers[1] + power, masters.Attr.Power, 3);
+        Assert.Equal(250 - 150, school.Attr.Money.Value);
+        Assert.Equal(new[] { before[0] + power, before[1] + power, before[2] + power2 }, new[] { bachelors.Attr.Power, masters.Attr.Power, other.Attr.Power });
         Assert.False(Shows("StbonusGive"));
     }
 }
