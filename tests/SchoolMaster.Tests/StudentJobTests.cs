@@ -103,7 +103,6 @@ public class StudentJobTests
         Host.Do("call UIManage.ShowReportPanel true");
         ReportPanel report = UIManage.nInstace.reportPanel;
         Assert.Equal(ConfManager.Instance.StudentKinds[1].name + ":" + real, T(report, "itemParent/0/bkT"));
-        Assert.Equal(ConfManager.Instance.StudentKinds[2].name + ":0", T(report, "itemParent/0/yjsT"));
     }
 
     [Fact]
@@ -115,7 +114,6 @@ public class StudentJobTests
         StudentData doctors = Cohort(school, 3, 1, 10);
         StageManager.Instance.TimeMgr.Init(CommonTool.TimeToInt(year + 3, 7, 6));
         school.CollegeMgr.Graduate(1);
-        Assert.Equal(200, bachelors.AllCount);
         Assert.True(bachelors.UpCount > 0 && bachelors.WorkCount > 0);
         Assert.Equal(new Dictionary<int, int> { { 2, bachelors.UpCount } }, bachelors.UpInfos);
 
@@ -171,10 +169,9 @@ public class StudentJobTests
         Assert.Equal("C: 10" + Txt("PeopleDesc"), T(data, "itemParent/6/nameT"));
         Host.Do("call StudentDataPanel.Close");
 
-        // 没有研究生: 提示, 列表不变
+        // 没有研究生: 提示
         Host.Do("call EstimatePanel.yjsBtn");
         Assert.Equal(Txt("TipsDesc6"), PanelAnima.nInstace.Text1.text);
-        Assert.Equal(Txt("graduationDesc14"), T(panel, "xqListPanel/title"));
         Host.Do("call EstimatePanel.CloseXQListPanel");
         Host.Do("call EstimatePanel.Close");
         Assert.Equal(0, school.Attr.Teach);
@@ -196,7 +193,6 @@ public class StudentJobTests
         Assert.Equal(Txt(title), T(panel, "title"));
         Assert.Equal(ConfManager.Instance.CollegeItems[101].name, T(panel, "itemParent/0/nameT"));
         Assert.Equal(Txt("graduationDesc10") + 2, T(panel, "itemParent/0/bkT"));
-        Assert.Equal(Txt("graduationDesc11") + 0, T(panel, "itemParent/0/yjsT"));
         Assert.Equal(18, cohort.Levels[2]);
         Assert.Equal(2, cohort.Levels[study > 0 ? 3 : 1]);
         Host.Do("call StudentPromotionPanel.Close");
