@@ -1,11 +1,13 @@
 // Scene "main" of the host example. The game's scenes are not written, so this builds the roots and
 // components the game's code expects and only the scene data the code reads that nothing else
 // supplies: the map slots (CollegeBtnData.mapID), the building icons (CollegeBtns.images), the
-// tutorial steps (GuideControl.Items), the save-slot rows and the template rows of the college list
-// and the campus buildings' lists (rows are copied from child 0). The rest is left blank for the
-// engine stand-in to fill. Panels are saved inactive, as in a scene; the map slots, which the
-// tutorial raises, carry their scene click (Button.onClick -> itemBtn.btnClick), since the tutorial
-// listens on the Button, and the dormitory's extend slider its scene listener.
+// tutorial steps (GuideControl.Items), the save-slot rows and the lists' template rows (rows are
+// copied from child 0; the enrollment and scholarship lists hold a row per college slot), the
+// campus buildings' sub-dialogs (hidden). The rest is left blank for the engine stand-in to fill.
+// Panels are saved inactive, as in a scene; the map slots, which the tutorial raises, carry their
+// scene click (Button.onClick -> itemBtn.btnClick), since the tutorial listens on the Button, and
+// the enrollment and scholarship rows' sliders and the dormitory's extend slider their scene change
+// (Slider.onValueChanged -> ItemSlider.DragClick, DormitoryPanel.ExtendSliderChange).
 using System.Reflection;
 using SchoolMaster;
 using UnityEngine;
@@ -55,52 +57,60 @@ public static class MainScene
         ui.collegeListPanel.itemParent = Child(ui.collegeListPanel.gameObject, "itemParent").transform;
         Child(ui.collegeListPanel.itemParent.gameObject, "0");
         Panels(Child(stage, "GameListManager").AddComponent<GameListManager>());
+        // 录取, 报到, 毕业, 评估和晋级的列表也从第 0 行复制
+        Row(ui.detailsPanel, "itemParent", out ui.detailsPanel.itemParent);
+        Row(ui.reportPanel, "itemParent", out ui.reportPanel.itemParent);
+        Row(ui.graduationPanel, "itemParent", out ui.graduationPanel.itemParent);
+        Row(ui.graduationPanel, "xqItemParent", out ui.graduationPanel.xqItemParent);
+        Row(ui.nEstimatePanel, "itemParent", out ui.nEstimatePanel.itemParent);
+        Row(ui.nEstimatePanel, "xqListParent", out ui.nEstimatePanel.xqListParent);
+        Row(ui.studentPromotionPanel, "itemParent", out ui.studentPromotionPanel.itemParent);
+        Row(ui.teacjerPromotionPanel, "itemParent", out ui.teacjerPromotionPanel.itemParent);
+        // 招生和奖学金: 每个学院空位一行 (复制的行不带场景事件), 行里有滑动条和输入框, 滑动条的场景事件调 ItemSlider.DragClick
+        ui.enrollmentPanel.itemParent = Child(ui.enrollmentPanel.gameObject, "itemParent").transform;
+        ui.nScholarshipPanel.itemParent = Child(ui.nScholarshipPanel.gameObject, "itemParent").transform;
+        for (int i = 0; i < MapSlotCount; i++)
+        {
+            GameObject row = Child(ui.enrollmentPanel.itemParent.gameObject, i.ToString());
+            Drag(row, "rsSlider", "xfSlider");
+            Input(row, "StudentInput", "TranslateInput");
+            row = Child(ui.nScholarshipPanel.itemParent.gameObject, i.ToString());
+            Drag(row, "pSlider");
+            Input(row, "InputField");
+        }
 
-        // 校园建筑: 子界面先隐藏, 各列表的行从第 0 行复制
-        var canteen = ui.canteenPanel;
+        // 校园建筑: 子界面先隐藏, 各列表的行从第 0 行复制; 宿舍扩建的输入框和滑动条 (场景事件调 ExtendSliderChange)
+        CanteenPanel canteen = ui.canteenPanel;
         canteen.listPanel = Child(canteen.gameObject, "listPanel", false).transform;
-        canteen.itemParent = Child(canteen.listPanel.gameObject, "itemParent").transform;
-        Child(canteen.itemParent.gameObject, "0");
-        var dorm = ui.dormitoryPanel;
-        dorm.itemParent = Child(dorm.gameObject, "itemParent").transform;
-        Child(dorm.itemParent.gameObject, "0");
+        Row(canteen.listPanel, "itemParent", out canteen.itemParent);
+        DormitoryPanel dorm = ui.dormitoryPanel;
+        Row(dorm, "itemParent", out dorm.itemParent);
         dorm.extendPanel = Child(dorm.gameObject, "extendPanel", false).transform;
-        Child(dorm.extendPanel.gameObject, "InputField").AddComponent<InputField>();
+        Input(dorm.extendPanel.gameObject, "InputField");
         dorm.extendSlider = Child(dorm.extendPanel.gameObject, "extendSlider").AddComponent<Slider>();
         dorm.extendSlider.onValueChanged.AddListener(v => dorm.ExtendSliderChange());
         dorm.allocatedPanel = Child(dorm.gameObject, "allocatedPanel", false).transform;
-        dorm.deployParent = Child(dorm.allocatedPanel.gameObject, "deployParent").transform;
-        Child(dorm.deployParent.gameObject, "0");
-        var library = ui.venuePanel;
-        library.itemParent = Child(library.gameObject, "itemParent").transform;
-        Child(library.itemParent.gameObject, "0");
+        Row(dorm.allocatedPanel, "deployParent", out dorm.deployParent);
+        VenuePanel library = ui.venuePanel;
+        Row(library, "itemParent", out library.itemParent);
         library.creatVenuePanel = Child(library.gameObject, "creatVenuePanel", false).transform;
-        library.creatItemParent = Child(library.creatVenuePanel.gameObject, "creatItemParent").transform;
-        Child(library.creatItemParent.gameObject, "0");
-        var stadium = ui.sportVenuePanel;
-        stadium.itemParent = Child(stadium.gameObject, "itemParent").transform;
-        Child(stadium.itemParent.gameObject, "0");
+        Row(library.creatVenuePanel, "creatItemParent", out library.creatItemParent);
+        SportVenuePanel stadium = ui.sportVenuePanel;
+        Row(stadium, "itemParent", out stadium.itemParent);
         stadium.creatVenuePanel = Child(stadium.gameObject, "creatVenuePanel", false).transform;
-        stadium.creatItemParent = Child(stadium.creatVenuePanel.gameObject, "creatItemParent").transform;
-        Child(stadium.creatItemParent.gameObject, "0");
-        var service = ui.servicePanel;
-        service.itemParent = Child(service.gameObject, "itemParent").transform;
-        Child(service.itemParent.gameObject, "0");
+        Row(stadium.creatVenuePanel, "creatItemParent", out stadium.creatItemParent);
+        ServicePanel service = ui.servicePanel;
+        Row(service, "itemParent", out service.itemParent);
         service.creatServicPanel = Child(service.gameObject, "creatServicPanel", false).transform;
-        service.creatItemParent = Child(service.creatServicPanel.gameObject, "creatItemParent").transform;
-        Child(service.creatItemParent.gameObject, "0");
+        Row(service.creatServicPanel, "creatItemParent", out service.creatItemParent);
         service.xqPanel = Child(service.gameObject, "xqPanel", false).transform;
-        service.xqParentPanel = Child(service.xqPanel.gameObject, "xqParentPanel").transform;
-        Child(service.xqParentPanel.gameObject, "0");
+        Row(service.xqPanel, "xqParentPanel", out service.xqParentPanel);
         service.aiToggle = Child(service.xqPanel.gameObject, "aiToggle").AddComponent<Toggle>();
-        var club = ui.corporationPanel;
-        club.itemParent = Child(club.gameObject, "itemParent").transform;
-        Child(club.itemParent.gameObject, "0");
+        CorporationPanel club = ui.corporationPanel;
+        Row(club, "itemParent", out club.itemParent);
         club.creatPanel = Child(club.gameObject, "creatPanel", false).transform;
-        club.creatParent = Child(club.creatPanel.gameObject, "creatParent").transform;
-        Child(club.creatParent.gameObject, "0");
-        ui.nBusinessPanel.itemParent = Child(ui.nBusinessPanel.gameObject, "itemParent").transform;
-        Child(ui.nBusinessPanel.itemParent.gameObject, "0");
+        Row(club.creatPanel, "creatParent", out club.creatParent);
+        Row(ui.nBusinessPanel, "itemParent", out ui.nBusinessPanel.itemParent);
 
         // 引导: "1"/"3" 先点地图空位再在学院列表里建造, "2" 是建造进度 (Items[1], 地图空位由代码填入), "4" 学院等级按钮
         var guide = Child(stage, "GuideControl").AddComponent<GuideControl>();
@@ -138,6 +148,37 @@ public static class MainScene
         go.transform.SetParent(parent.transform);
         go.SetActive(active);
         return go;
+    }
+
+    /// <summary>
+    /// 列表 parent 及其第 0 行
+    /// </summary>
+    static void Row(Component panel, string name, out Transform parent)
+    {
+        parent = Child(panel.gameObject, name).transform;
+        Child(parent.gameObject, "0");
+    }
+
+    /// <summary>
+    /// 行里的滑动条: 值改变时调 ItemSlider.DragClick
+    /// </summary>
+    static void Drag(GameObject row, params string[] names)
+    {
+        foreach (string name in names)
+        {
+            var go = Child(row, name);
+            var item = go.AddComponent<ItemSlider>();
+            go.AddComponent<Slider>().onValueChanged.AddListener(v => item.DragClick());
+        }
+    }
+
+    /// <summary>
+    /// 行里的输入框
+    /// </summary>
+    static void Input(GameObject row, params string[] names)
+    {
+        foreach (string name in names)
+            Child(row, name).AddComponent<InputField>();
     }
 
     /// <summary>
