@@ -99,11 +99,11 @@ public static class Host
 
     private static void Call(string text)
     {
-        string[] words = text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        string[] words = SplitTarget(text);
         string path;
         Type type;
         string member = Target(words[0], out path, out type);
-        string[] args = words.Skip(1).ToArray();
+        string[] args = words[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
             .FirstOrDefault(x => x.Name == member && x.GetParameters().Length == args.Length);
         if (m == null)
@@ -119,11 +119,11 @@ public static class Host
 
     private static void Set(string text)
     {
-        string[] words = text.Split(new[] { ' ' }, 2);
+        string[] words = SplitTarget(text);
         string path;
         Type type;
         string member = Target(words[0], out path, out type);
-        string value = words.Length > 1 ? words[1] : string.Empty;
+        string value = words[1];
         object target = Find(path, type);
         const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
         PropertyInfo p = type.GetProperty(member, flags);
@@ -136,6 +136,14 @@ public static class Host
         if (f == null)
             throw new ArgumentException("no member " + type.Name + "." + member);
         f.SetValue(target, Convert(value, f.FieldType));
+    }
+
+    /// <summary>Splits "[path:]Type.member rest" after the target; the path (no dots) may hold spaces, as "Scroll View" does.</summary>
+    private static string[] SplitTarget(string text)
+    {
+        int colon = text.IndexOf(':');
+        int space = text.IndexOf(' ', colon >= 0 && text.LastIndexOf('.', colon) < 0 ? colon : 0);
+        return space < 0 ? new[] { text, string.Empty } : new[] { text.Substring(0, space), text.Substring(space + 1) };
     }
 
     /// <summary>Splits "[path:]Type.member" into its parts.</summary>
