@@ -55,6 +55,22 @@ public static class MainScene
         Child(ui.collegeListPanel.itemParent.gameObject, "0");
         Panels(Child(stage, "GameListManager").AddComponent<GameListManager>());
 
+        // 帮助: 提示列表的行从第 0 行复制
+        Row(ui.nHelpPanel, "itemParent");
+        // 行政楼: 政策、后勤、建造、合作及合作详情的行从第 0 行复制; 建造列表是后勤页下的 CreatPanel
+        ui.adminPanel.hqCreatPanel = ui.adminPanel.transform.Find("hqPanel/CreatPanel").gameObject;
+        foreach (string rows in new[] { "zcPanel/Viewport/Content", "hqPanel/Scroll/Viewport/Content", "hqPanel/CreatPanel/Scroll View/Viewport/Content",
+            "hqXQPanel/Scroll View/Viewport/Content", "hzPanel/Viewport/Content", "hzXQPanel/Scroll View/Viewport/Content" })
+            Row(ui.adminPanel, rows);
+        // 活动与比赛: 行从第 0 行复制
+        Row(ui.activityPanel, "itemParent");
+        Row(ui.nCompetitionPanel, "itemParent");
+        // 消费统计: 行从第 0 行复制
+        Row(ui.payPanel, "zpParent");
+        // 学校数据: 教师、科研、选修课的行从第 0 行复制
+        foreach (string rows in new[] { "allTeacherPanel/itemParent", "allResearchXQPanel/jxParent", "electivePanel/itemParent" })
+            Row(ui.nSchoolDataPanel, rows);
+
         // 引导: "1"/"3" 先点地图空位再在学院列表里建造, "2" 是建造进度 (Items[1], 地图空位由代码填入), "4" 学院等级按钮
         var guide = Child(stage, "GuideControl").AddComponent<GuideControl>();
         guide.BgImg = Child(guide.gameObject, "BgImg", false);
@@ -91,6 +107,14 @@ public static class MainScene
         go.transform.SetParent(parent.transform);
         go.SetActive(active);
         return go;
+    }
+
+    /// <summary>
+    /// path 处的列表放第 0 行 (代码复制它来加行)
+    /// </summary>
+    static void Row(Component panel, string path)
+    {
+        Child(panel.transform.Find(path).gameObject, "0");
     }
 
     /// <summary>
