@@ -57,8 +57,11 @@ public static class MainScene
 
         // 帮助: 提示列表的行从第 0 行复制
         Row(ui.nHelpPanel, "itemParent");
-        // 行政楼: 政策、后勤、建造、合作及合作详情的行从第 0 行复制; 建造列表是后勤页下的 CreatPanel
+        // 行政楼: 政策、后勤、建造、合作及合作详情的行从第 0 行复制; 建造列表是后勤页下的 CreatPanel;
+        // 建造列表和两个详情框点开才显示
         ui.adminPanel.hqCreatPanel = ui.adminPanel.transform.Find("hqPanel/CreatPanel").gameObject;
+        foreach (string shut in new[] { "hqPanel/CreatPanel", "hqXQPanel", "hzXQPanel" })
+            ui.adminPanel.transform.Find(shut).gameObject.SetActive(false);
         foreach (string rows in new[] { "zcPanel/Viewport/Content", "hqPanel/Scroll/Viewport/Content", "hqPanel/CreatPanel/Scroll View/Viewport/Content",
             "hqXQPanel/Scroll View/Viewport/Content", "hzPanel/Viewport/Content", "hzXQPanel/Scroll View/Viewport/Content" })
             Row(ui.adminPanel, rows);
