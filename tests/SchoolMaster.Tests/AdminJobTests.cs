@@ -1,0 +1,199 @@
+using System.Collections.Generic;
+using System.Linq;
+using SchoolMaster;
+using SchoolMaster.Base;
+using SchoolMaster.Conf;
+using SchoolMaster.Data;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Play;
+
+/// <summary>The administration building, the school's money and its statistics, played through the host's scene "main".</summary>
+public class AdminJobTests
+{
+    private const string Admin = "Canvas/StagePanel/UIManage/adminPanel";
+    private static ConfManager Conf { get { return ConfManager.Instance; } }
+    private static UIManage UI { get { return UIManage.nInstace; } }
+
+    private static Text T(Component panel, string path)
+    {
+        return panel.transform.Find(path).GetComponent<Text>();
+    }
+
+    private static Transform[] Rows(Component panel, string path)
+    {
+        Transform content = panel.transform.Find(path);
+        return Enumerable.Range(0, content.childCount).Select(content.GetChild).Where(r => r.gameObject.activeSelf).ToArray();
+    }
+
+    /// <summary>Presses the yes button of the two-button confirmation and lets it close.</summary>
+    private static void Confirm()
+    {
+        Host.Do("call Canvas/TipsPanel/twoPanel/YesBtn:itemBtn.btnClick");
+        Host.Do("call SchoolMaster.TipsPanel.CloseTwoPanel");
+        Host.Do("wait 0.6");
+    }
+
+    private static string Toast { get { return PanelAnima.nInstace.Text1.text; } }
+    private static string OneBody { get { return TipsPanel.nInstace.onePanel.transform.Find("Scroll/Viewport/Body").GetComponent<Text>().text; } }
+    private static string TwoBody { get { return TipsPanel.nInstace.twoPanel.transform.Find("Body").GetComponent<Text>().text; } }
+
+    [Fact]
+    public void TheTopBarShowsTheNextLevelsNeedsTheTipsOfTheLevelAndTheExpectedSpending()
+    {
+        SchoolData school = RichGame();
+        school.CollegeMgr.DoBuild(2, 102);
+        school.CollegeMgr.GetData(102).Build.Complete();
+        Host.Do("call LayoutControl.LevelBtnClick");
+        Assert.Contains(Conf.SchoolLevels[2].name, OneBody);
+        Assert.Contains("\n1:" + Conf.SchoolConds[2][1].desc, OneBody);
+        Assert.Contains("<color=#F12D2D>2:" + Conf.SchoolConds[2][2].desc, OneBody);
+        school.Attr.Level.Update(3);
+        Host.Do("call LayoutControl.LevelBtnClick");
+        Assert.Equal(Txt("maxLevelDesc"), OneBody);
+
+        // 帮助: 只列出学校等级已达到的提示
+        school.Attr.Level.Update(1);
+        Host.Do("call LayoutControl.HelpBtn");
+        Assert.Equal(new[] { "money", "college" }, Rows(UI.nHelpPanel, "itemParent").Select(r => T(r, "nameT").text));
+        Host.Do("call HelpPanel.ClosePanel");
+        school.Attr.Level.Update(2);
+        Host.Do("call LayoutControl.HelpBtn");
+        Assert.Equal(new[] { "money", "college", "coopera" }, Rows(UI.nHelpPanel, "itemParent").Select(r => T(r, "nameT").text));
+        Host.Do("call HelpPanel.ClosePanel");
+
+        // 资金警告: 钱少于到新学年前的预计支出时出现, 点开说出这笔支出
+        Reach(1, 10, 6);
+        Settle();
+        school.Attr.Money.Update(1000);
+        Assert.True(UI.nWarningBtn.gameObject.activeSelf);
+        Host.Do("call WarningBtn.ClickBtn");
+        Assert.Equal(string.Format(Txt("MoneyWarnDesc"), (10 * school.GetExpend()).ValueAddUnit()), OneBody);
+        school.Attr.Money.Update(100000000L);
+        Assert.False(UI.nWarningBtn.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void APolicyToggleSetsItsKindAndTheContestButtonWaitsForAClub()
+    {
+        SchoolData school = NewGame().School;
+        Host.Do("call UIManage.ShowAdminPanel true");
+        AdminPanel admin = UI.adminPanel;
+        Transform[] rows = Rows(admin, "zcPanel/Viewport/Content");
+        int[] kinds = Conf.PolicyKinds.Keys.ToArray();
+        Assert.Equal(kinds.Select(k => Conf.PolicyKinds[k].name), rows.Select(r => T(r, "nameT").text));
+        for (int k = 0; k < kinds.Length; k++)
+        {
+            PolicyItem second = Conf.PolicyItems[kinds[k]].Values.ElementAt(1);
+            Toggle toggle = rows[k].Find("Btns").GetChild(1).GetComponent<Toggle>();
+            Assert.False(toggle.isOn);
+            string path = Admin + "/zcPanel/Viewport/Content/" + rows[k].name + "/Btns/1";
+            Host.Do("set " + path + ":UnityEngine.UI.Toggle.isOn True");
+            Host.Do("call " + path + ":ToggleBtn.btnClick");
+            Assert.Equal(second.id, school.GovernMgr.Policy.Datas[kinds[k]]);
+            Assert.Equal(second.desc, Toast);
+            // 关掉的那个开关不改政策
+            Host.Do("set " + path + ":UnityEngine.UI.Toggle.isOn False");
+            Host.Do("call " + path + ":ToggleBtn.btnClick");
+            Assert.Equal(second.id, school.GovernMgr.Policy.Datas[kinds[k]]);
+        }
+
+        Assert.False(admin.zcPanel.transform.Find("competitionBtn").gameObject.activeSelf);
+        school.AssociaMgr.Append(1);
+        Host.Do("call UIManage.ShowAdminPanel true");
+        Assert.True(admin.zcPanel.transform.Find("competitionBtn").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void AnOfficeIsBuiltAndUpgradedOnConfirmUnlessMoneyIsShort()
+    {
+        SchoolData school = NewGame().School;
+        school.Attr.Money.Update(100000);
+        Host.Do("call UIManage.ShowAdminPanel true");
+        Host.Do("call AdminPanel.HQClick");
+        Host.Do("call AdminPanel.CreatHQ");
+        AdminPanel admin = UI.adminPanel;
+        const string build = Admin + "/hqPanel/CreatPanel/Scroll View/Viewport/Content/0";
+        Assert.Equal(new[] { Conf.LogistcItems[2].name }, Rows(admin, "hqPanel/CreatPanel/Scroll View/Viewport/Content").Select(r => T(r, "nameT").text));
+        Host.Do("call " + build + "/Button:itemBtn.btnClick");
+        Assert.Equal(string.Format(Txt("Tipsdesc24"), Conf.LogistcLevels[2][1].keep_cost.ValueAddUnit()), TwoBody);
+        Confirm();
+        Assert.Equal(ConfigType.ErrorCode.货币不够.ToString(), OneBody);
+        Assert.False(school.LogistcMgr.Datas.ContainsKey(2));
+
+        school.Attr.Money.Update(1000000);
+        Host.Do("call " + build + "/Button:itemBtn.btnClick");
+        Confirm();
+        Assert.Equal(BuildState.Build, school.LogistcMgr.Datas[2].State);
+        Assert.Equal(1000000 - Conf.LogistcItems[2].build_cost, school.Attr.Money.Value);
+        Assert.Equal(Txt("TipsDesc7"), Toast);
+        Assert.False(admin.hqCreatPanel.activeSelf);
+
+        // 升级后勤处: 提示维护费的变化, 确认后付费进入升级
+        const string rows = Admin + "/hqPanel/Scroll/Viewport/Content/";
+        Host.Do("call " + rows + "0/sjBtn:itemBtn.btnClick");
+        Assert.Equal(string.Format(Txt("Tipsdesc23"), 10000.ValueAddUnit(), 10000.ValueAddUnit(), 20000.ValueAddUnit()), TwoBody);
+        Confirm();
+        Assert.Equal(BuildState.Upgrade, school.LogistcMgr.Datas[1].State);
+        Assert.Equal(800000 - Conf.LogistcLevels[1][1].next_cost, school.Attr.Money.Value);
+        // 建造中的不计维护费, 升级中的计当前等级的
+        Assert.Equal(Txt("mMaintainDesc") + 10000.ValueAddUnit(), T(admin, "UpkeepText").text);
+        Assert.Equal(Txt("UpgradingDesc"), T(admin, "hqPanel/Scroll/Viewport/Content/0/sjBtn/Text").text);
+
+        // 新办公室联系的高中还没有合作伙伴
+        Host.Do("call " + rows + "0(Clone)/xqBtn:itemBtn.btnClick");
+        Assert.Equal(Txt("TipsDesc6"), Toast);
+        Assert.False(admin.hqXQPanel.activeSelf);
+        school.CooperaMgr.GetData(1).Info.Update(1, 10);
+        Host.Do("call " + rows + "0(Clone)/xqBtn:itemBtn.btnClick");
+        Assert.Equal(new[] { Conf.CooperaItem1s[1].name }, Rows(admin, "hqXQPanel/Scroll View/Viewport/Content").Select(r => T(r, "nameT").text));
+    }
+
+    [Fact]
+    public void PartnersOpenAtLevel2ThenAreInvitedOnceEndedAndSetToAuto()
+    {
+        SchoolData school = NewGame().School;
+        AdminPanel admin = UI.adminPanel;
+        Host.Do("call UIManage.ShowAdminPanel true");
+        Host.Do("call AdminPanel.HZClick");
+        string locked;
+        Assert.False(school.CheckFunc("coopera", out locked));
+        Assert.Equal(locked, Toast);
+        Assert.False(admin.hzPanel.activeSelf);
+
+        school.Attr.Level.Update(2);
+        CooperaData high = school.CooperaMgr.GetData(1);
+        high.Info.Update(1, 10);
+        high.Info.Update(5, 3);
+        Host.Do("call UIManage.ShowAdminPanel true");
+        Host.Do("call AdminPanel.HZClick");
+        Assert.True(admin.hzPanel.activeSelf);
+        Assert.Equal(Txt("NumberDesc") + 2, T(admin, "hzPanel/Viewport/Content/0/Text").text);
+        Host.Do("call " + Admin + "/hzPanel/Viewport/Content/0/XQBtn:itemBtn.btnClick");
+        Transform[] rows = Rows(admin, "hzXQPanel/Scroll View/Viewport/Content");
+        Assert.Equal(new[] { "第一中学", "第二中学", Txt("attractDesc3") + high.Progress + "%" }.OrderBy(n => n), rows.Select(r => T(r, "nameT").text).OrderBy(n => n));
+
+        Transform first = rows.First(r => T(r, "nameT").text == "第一中学");
+        first.Find("yqBtn").GetComponent<itemBtn>().btnClick();
+        Assert.True(high.Act.Exist(1));
+        first = Rows(admin, "hzXQPanel/Scroll View/Viewport/Content").First(r => T(r, "nameT").text == "第一中学");
+        Assert.False(first.Find("yqBtn").GetComponent<Button>().interactable);
+        Assert.Equal(Txt("alreadyInvite"), T(first, "yqBtn/Text").text);
+
+        Host.Do("set " + Admin + "/aiToggle:UnityEngine.UI.Toggle.isOn True");
+        Host.Do("call " + Admin + "/aiToggle:ToggleBtn.btnClick");
+        Assert.Equal(1, high.Auto.Value);
+
+        Rows(admin, "hzXQPanel/Scroll View/Viewport/Content").First(r => T(r, "nameT").text == "第二中学").Find("zzBtn").GetComponent<itemBtn>().btnClick();
+        Assert.Equal(new[] { 1 }, high.Info.Datas.Keys);
+        Assert.Equal(Txt("NumberDesc") + 1, T(admin, "hzPanel/Viewport/Content/0/Text").text);
+
+        // 不能邀请的一类: 没有自动开关, 也没有邀请按钮
+        school.CooperaMgr.GetData(4).Info.Update(4, 1);
+        Host.Do("call AdminPanel.CloseHZXQ");
+        Rows(admin, "hzPanel/Viewport/Content")[3].Find("XQBtn").GetComponent<itemBtn>().btnClick();
+        Assert.False(admin.aiToggle.gameObject.activeSelf);
+        Assert.False(Rows(admin, "hzXQPanel/Scroll View/Viewport/Content")[0].Find("yqBtn").gameObject.activeSelf);
+    }
+}
