@@ -35,6 +35,12 @@ public class AdminJobTests
         Host.Do("wait 0.6");
     }
 
+    private static string[] Buttons()
+    {
+        Transform b = Popup.Buttons;
+        return Enumerable.Range(0, b.childCount).Select(b.GetChild).Where(c => c.gameObject.activeSelf).Select(c => T(c, "Text").text).ToArray();
+    }
+
     private static string Toast { get { return PanelAnima.nInstace.Text1.text; } }
     private static string OneBody { get { return TipsPanel.nInstace.onePanel.transform.Find("Scroll/Viewport/Body").GetComponent<Text>().text; } }
     private static string TwoBody { get { return TipsPanel.nInstace.twoPanel.transform.Find("Body").GetComponent<Text>().text; } }
@@ -195,5 +201,109 @@ public class AdminJobTests
         Rows(admin, "hzPanel/Viewport/Content")[3].Find("XQBtn").GetComponent<itemBtn>().btnClick();
         Assert.False(admin.aiToggle.gameObject.activeSelf);
         Assert.False(Rows(admin, "hzXQPanel/Scroll View/Viewport/Content")[0].Find("yqBtn").gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void ActivitiesAndContestsArePickedInTheirPanelsAndKeptOnlyOnYes()
+    {
+        SchoolData school = RichGame();
+        Host.Do("call UIManage.ShowAdminPanel true");
+        Host.Do("call AdminPanel.PlanBtn");
+        Assert.Equal(new[] { Conf.ActivityItems[1].name }, Rows(UI.activityPanel, "itemParent").Select(r => T(r, "nameT").text));
+        Host.Do("call ActivityPanel.Close");
+        Host.Do("call AdminPanel.Close");
+
+        // 第 5 年校庆也能办; 选了又取消的不算, 不按确定的也不算
+        Reach(5, 9, 2);
+        Settle();
+        const string rows = "Canvas/StagePanel/UIManage/activityPanel/itemParent/";
+        Host.Do("call UIManage.ShowActivityPanel true");
+        Transform[] shown = Rows(UI.activityPanel, "itemParent");
+        Assert.Equal(new[] { 1, 2 }.Select(id => Txt("SpendDesc") + Conf.ActivityCosts[school.Attr.Level.Value][id].cost.ValueAddUnit()), shown.Select(r => T(r, "coinT").text));
+        Host.Do("call " + rows + "0/Panel/openBtn:itemBtn.btnClick");
+        Host.Do("call ActivityPanel.Close");
+        Assert.Empty(school.GovernMgr.Activity.Datas);
+        Host.Do("call UIManage.ShowActivityPanel true");
+        Host.Do("call " + rows + "0/Panel/openBtn:itemBtn.btnClick");
+        Host.Do("call " + rows + "0(Clone)/Panel/openBtn:itemBtn.btnClick");
+        Host.Do("call " + rows + "0/Panel/closeBtn:itemBtn.btnClick");
+        Host.Do("call ActivityPanel.YesClick");
+        Assert.Equal(new[] { 2 }, school.GovernMgr.Activity.Datas);
+        Host.Do("call UIManage.ShowActivityPanel true");
+        Assert.True(UI.activityPanel.itemParent.GetChild(1).Find("Panel/closeBtn").gameObject.activeSelf);
+        Host.Do("call ActivityPanel.Close");
+
+        // 比赛只列出有同名社团的
+        school.AssociaMgr.Append(2);
+        Host.Do("call UIManage.ShowCompetitionPanel true");
+        Transform[] contests = Rows(UI.nCompetitionPanel, "itemParent");
+        Assert.Equal(new[] { Conf.ContestItems[2].name }, contests.Select(r => T(r, "nameT").text));
+        Assert.Equal(Txt("ChanceDesc") + Conf.AssociaLevels[2][1].contest_rate / 100f, T(contests[0], "stT").text);
+        Host.Do("call Canvas/StagePanel/UIManage/nCompetitionPanel/itemParent/0/Panel/openBtn:itemBtn.btnClick");
+        Host.Do("call CompetitionPanel.YesClick");
+        Assert.Equal(new[] { 2 }, school.GovernMgr.Contest.Datas);
+    }
+
+    [Theory]
+    [InlineData("loan")]
+    [InlineData("sponsor")]
+    [InlineData("bankrupt")]
+    public void ShortOfMoneyTheSettlementOffersALoanASponsorOrBankruptcy(string choice)
+    {
+        SchoolData school = NewGame().School;
+        school.GovernMgr.MultiSubsidy(0);
+        school.Attr.Money.Update(1000);
+        Reach(1, 10, 1);
+        Expect("MonthSettle");
+        FormInfo form = Conf.FormInfos["MonthSettle"];
+        long profit = school.GetIncome() - school.GetExpend();
+        Assert.Equal(new[] { form.fourth, form.fifth, form.second, form.third }, Buttons());
+        Assert.Contains(Txt("UnableSettleDesc"), Popup.Content.text);
+        SchoolLevel level = Conf.SchoolLevels[1];
+        switch (choice)
+        {
+            case "loan":
+                Host.Do("call PopupControl.OnButtonClick 1");
+                LoanPanel loan = UI.nLoanPanel;
+                Assert.Equal(Conf.SchoolLoans[1].year.ToString(), loan.transform.Find("yearT/Dropdown").GetComponent<Dropdown>().options[0].text);
+                Assert.Equal(school.GovernMgr.LoanCalc(1).ValueAddUnit(), T(loan, "backT/valueT").text);
+                Host.Do("set Canvas/StagePanel/UIManage/nLoanPanel/yearT/Dropdown:UnityEngine.UI.Dropdown.value 2");
+                int monthly = (level.loan_money * 110 / 100 - 1) / 60 + 1;
+                Assert.Equal(monthly.ValueAddUnit(), T(loan, "backT/valueT").text);
+                Host.Do("call LoanPanel.YesBtn");
+                Assert.Equal(Txt("LoanDesc4"), Toast);
+                Assert.Equal(1000 + level.loan_money, school.Attr.Money.Value);
+                Assert.Equal(-level.loan_repute, school.Attr.Repute.Intv);
+                Assert.Equal(monthly, school.GovernMgr.GetRefund());
+                Assert.Equal(new[] { form.first, form.second, form.third }, Buttons());
+                Host.Do("call PopupControl.OnButtonClick 0");
+                Assert.Equal(1000 + level.loan_money + profit - monthly, school.Attr.Money.Value);
+
+                // 还着贷款时再缺钱, 就不能再贷
+                school.Attr.Money.Update(1000);
+                Reach(1, 11, 1);
+                Expect("MonthSettle");
+                Assert.Equal(new[] { form.fourth, form.second, form.third }, Buttons());
+                Assert.Contains(Txt("UnableLoanDesc"), Popup.Content.text);
+                break;
+            case "sponsor":
+                Host.Do("call PopupControl.OnButtonClick 3");
+                Host.Do("wait 6");
+                long sponsored = school.Attr.Money.Value - 1000;
+                Assert.InRange(sponsored, System.Math.Max(-(1000 + profit), level.sponsor_money[0]), level.sponsor_money[1]);
+                Assert.Equal(1, school.Sponsor.Value);
+                Assert.Contains(sponsored.ValueAddUnit(), OneBody);
+                Assert.Equal(new[] { form.first, form.second }, Buttons());
+                Host.Do("call PopupControl.OnButtonClick 0");
+                Assert.Equal(1000 + sponsored + profit, school.Attr.Money.Value);
+                break;
+            case "bankrupt":
+                Host.Do("call PopupControl.OnButtonClick 0");
+                Assert.Equal("main", Engine.SceneRequests.Last());
+                Host.Do("wait 0.1");
+                Assert.True(GameControl.Instance.StartPanel.activeSelf);
+                Assert.False(GameControl.Instance.StagePanel.activeSelf);
+                break;
+        }
     }
 }
