@@ -306,4 +306,79 @@ public class AdminJobTests
                 break;
         }
     }
+
+    [Fact]
+    public void OverSeveralMonthsTheStatementAndStatisticsShowWhatTheModelComputed()
+    {
+        SchoolData school = RichGame();
+        CollegeData college = school.CollegeMgr.GetData(101);
+        college.ElectivMgr.Info.Update(1011, school.TimeMgr.CurrentTime);
+        ProjectItem project = college.ProjectMgr.GetNStart().First();
+        college.ProjectMgr.Start(project.id, college.TeacherMgr.Npcs.Datas.Values.First().Ident, 0);
+        Settle();
+
+        // 9月结算付清本月利润; 10月多了百名教师, 钱不够, 贷款一年后结算
+        PlayUntil("MonthSettle", 10);
+        long money = school.Attr.Money.Value, profit = school.GetIncome() - school.GetExpend();
+        Host.Do("call PopupControl.OnButtonClick 0");
+        Assert.Equal(money + profit, school.Attr.Money.Value);
+        PlayUntil("MonthSettle", 29);
+        Assert.Equal(CommonTool.TimeToInt(1, 9, 30), school.TimeMgr.CurrentTime);
+        school.GovernMgr.MultiSubsidy(0);
+        college.TeacherMgr.Npcs.CreateNpcs(1, 100);
+        school.Attr.Money.Update(0);
+        PlayUntil("MonthSettle", 1);
+        Host.Do("call PopupControl.OnButtonClick 1");
+        Host.Do("call LoanPanel.YesBtn");
+        int refund = school.GovernMgr.GetRefund();
+        Assert.True(refund > 0);
+        Host.Do("call PopupControl.OnButtonClick 0");
+        school.Attr.Money.Update(100000000L);
+        college.StudentMgr.NewGrade(1).SetInfos(new Dictionary<int, int> { { 1, 20 } }, 1000);
+
+        // 3月15日补贴看广告翻倍, 4月的账单列出它和还款
+        PlayUntil("SubsidyPlan", 200);
+        int subsidy = school.GovernMgr.GetSubsidy();
+        Host.Do("call PopupControl.OnButtonClick 1");
+        Host.Do("wait 6");
+        Assert.Equal(2 * subsidy, school.GovernMgr.GetSubsidy());
+        PlayUntil("MonthSettle", 20);
+        Host.Do("call PopupControl.OnButtonClick 1");
+        Dictionary<string, string> sheet = Rows(UI.payPanel, "zpParent").ToDictionary(r => T(r, "nameT").text, r => T(r, "coinT").text);
+        Assert.Equal(Conf.SheetItems.Count - 1 + school.CollegeMgr.Datas.Count, sheet.Count);
+        Assert.Equal("+" + (2 * subsidy).ValueAddUnit(), sheet[Conf.SheetItems[14].name]);
+        Assert.Equal("-" + refund.ValueAddUnit(), sheet[Conf.SheetItems[16].name]);
+        Assert.Equal("-" + school.CollegeMgr.GetTchWage().ValueAddUnit(), sheet[Conf.SheetItems[9].name]);
+        Assert.Equal("-" + college.KeepCost().ValueAddUnit(), sheet[Conf.CollegeItems[college.Attr.Ident].name + Conf.SheetItems[8].name]);
+        Assert.Equal(new[] { "-", "+" }, sheet.Values.Select(v => v.Substring(0, 1)).Distinct());
+        Host.Do("call PayPanel.Close");
+        money = school.Attr.Money.Value;
+        profit = school.GetIncome() - school.GetExpend();
+        Host.Do("call PopupControl.OnButtonClick 0");
+        Assert.Equal(money + profit, school.Attr.Money.Value);
+        Settle();
+
+        // 学校数据的五页
+        Host.Do("call UIManage.ShowSchoolDataPanel true");
+        SchoolDataPanel data = UI.nSchoolDataPanel;
+        Assert.True(data.statisticsPanel.gameObject.activeSelf);
+        Assert.Equal(Txt("LoanDesc5") + refund.ValueAddUnit(), data.statisticsPanel.loanT.text);
+        Assert.Equal(Txt("ProfitDesc") + school.GetIncome().ValueAddUnit(), data.statisticsPanel.profitT.text);
+        Host.Do("call SchoolDataPanel.LSClick");
+        Assert.True(data.allTeacherPanel.gameObject.activeSelf);
+        Assert.Equal(Conf.TeacherLevels.Values.Select(l => l.name), Rows(data.allTeacherPanel, "itemParent").Select(r => T(r, "nameT").text));
+        Assert.Equal(Txt("TotalDesc") + school.CollegeMgr.GetTchCount().ValueAddUnit(), T(data.allTeacherPanel, "allText").text);
+        Host.Do("call SchoolDataPanel.XSClick");
+        Assert.Equal(Txt("TotalDesc") + school.CollegeMgr.GetStuCount(1).ValueAddUnit(), T(data.allStudentXQPanel, "allText").text);
+        Host.Do("call AllStudentXQPanel.YJSClick");
+        Assert.Equal(Txt("TotalDesc") + school.CollegeMgr.GetStuCount(2).ValueAddUnit(), T(data.allStudentXQPanel, "allText").text);
+        Host.Do("call SchoolDataPanel.KYClick");
+        Transform research = Rows(data.allResearchXQPanel, "jxParent").Single();
+        Assert.Equal(project.name, T(research, "nameT").text);
+        Assert.Equal(Txt("TypeDesc") + Txt(college.ProjectMgr.GetData(project.id).State == ProjectState.Going ? "ConductDesc" : "SuspensionDesc"), T(research, "typeT").text);
+        Host.Do("call SchoolDataPanel.XXKClick");
+        Assert.Equal(Conf.ElectivItem1s[1011].name, T(Rows(data.electivePanel, "itemParent").Single(), "nameT").text);
+        Assert.Equal(Txt("NumberDesc") + college.ElectivMgr.Info.Datas.Count, T(data.electivePanel, "allText").text);
+        Assert.False(data.statisticsPanel.gameObject.activeSelf);
+    }
 }
