@@ -1,10 +1,12 @@
 // Scene "main" of the host example. The game's scenes are not written, so this builds the roots and
 // components the game's code expects and only the scene data the code reads that nothing else
 // supplies: the map slots (CollegeBtnData.mapID), the building icons (CollegeBtns.images), the
-// tutorial steps (GuideControl.Items), the save-slot rows and the college list's template row (rows
-// are copied from child 0). The rest is left blank for the engine stand-in to fill. Panels are saved
-// inactive, as in a scene; the map slots, which the tutorial raises, carry their scene click
-// (Button.onClick -> itemBtn.btnClick), since the tutorial listens on the Button.
+// tutorial steps (GuideControl.Items), the save-slot rows and the lists' template rows (rows are
+// copied from child 0; the enrollment and scholarship lists hold a row per college slot). The rest
+// is left blank for the engine stand-in to fill. Panels are saved inactive, as in a scene; the map
+// slots, which the tutorial raises, carry their scene click (Button.onClick -> itemBtn.btnClick),
+// since the tutorial listens on the Button, and the enrollment and scholarship rows' sliders their
+// scene change (Slider.onValueChanged -> ItemSlider.DragClick).
 using System.Reflection;
 using SchoolMaster;
 using UnityEngine;
@@ -54,6 +56,27 @@ public static class MainScene
         ui.collegeListPanel.itemParent = Child(ui.collegeListPanel.gameObject, "itemParent").transform;
         Child(ui.collegeListPanel.itemParent.gameObject, "0");
         Panels(Child(stage, "GameListManager").AddComponent<GameListManager>());
+        // 录取, 报到, 毕业, 评估和晋级的列表也从第 0 行复制
+        Row(ui.detailsPanel, "itemParent", out ui.detailsPanel.itemParent);
+        Row(ui.reportPanel, "itemParent", out ui.reportPanel.itemParent);
+        Row(ui.graduationPanel, "itemParent", out ui.graduationPanel.itemParent);
+        Row(ui.graduationPanel, "xqItemParent", out ui.graduationPanel.xqItemParent);
+        Row(ui.nEstimatePanel, "itemParent", out ui.nEstimatePanel.itemParent);
+        Row(ui.nEstimatePanel, "xqListParent", out ui.nEstimatePanel.xqListParent);
+        Row(ui.studentPromotionPanel, "itemParent", out ui.studentPromotionPanel.itemParent);
+        Row(ui.teacjerPromotionPanel, "itemParent", out ui.teacjerPromotionPanel.itemParent);
+        // 招生和奖学金: 每个学院空位一行 (复制的行不带场景事件), 行里有滑动条和输入框, 滑动条的场景事件调 ItemSlider.DragClick
+        ui.enrollmentPanel.itemParent = Child(ui.enrollmentPanel.gameObject, "itemParent").transform;
+        ui.nScholarshipPanel.itemParent = Child(ui.nScholarshipPanel.gameObject, "itemParent").transform;
+        for (int i = 0; i < MapSlotCount; i++)
+        {
+            GameObject row = Child(ui.enrollmentPanel.itemParent.gameObject, i.ToString());
+            Drag(row, "rsSlider", "xfSlider");
+            Input(row, "StudentInput", "TranslateInput");
+            row = Child(ui.nScholarshipPanel.itemParent.gameObject, i.ToString());
+            Drag(row, "pSlider");
+            Input(row, "InputField");
+        }
 
         // 帮助: 提示列表的行从第 0 行复制
         Row(ui.nHelpPanel, "itemParent");
@@ -118,6 +141,37 @@ public static class MainScene
     static void Row(Component panel, string path)
     {
         Child(panel.transform.Find(path).gameObject, "0");
+    }
+
+    /// <summary>
+    /// 列表 parent 及其第 0 行
+    /// </summary>
+    static void Row(Component panel, string name, out Transform parent)
+    {
+        parent = Child(panel.gameObject, name).transform;
+        Child(parent.gameObject, "0");
+    }
+
+    /// <summary>
+    /// 行里的滑动条: 值改变时调 ItemSlider.DragClick
+    /// </summary>
+    static void Drag(GameObject row, params string[] names)
+    {
+        foreach (string name in names)
+        {
+            var go = Child(row, name);
+            var item = go.AddComponent<ItemSlider>();
+            go.AddComponent<Slider>().onValueChanged.AddListener(v => item.DragClick());
+        }
+    }
+
+    /// <summary>
+    /// 行里的输入框
+    /// </summary>
+    static void Input(GameObject row, params string[] names)
+    {
+        foreach (string name in names)
+            Child(row, name).AddComponent<InputField>();
     }
 
     /// <summary>
