@@ -1,10 +1,14 @@
 // Scene "main" of the host example. The game's scenes are not written, so this builds the roots and
 // components the game's code expects and only the scene data the code reads that nothing else
 // supplies: the map slots (CollegeBtnData.mapID), the building icons (CollegeBtns.images), the
-// tutorial steps (GuideControl.Items), the save-slot rows and the college list's template row (rows
-// are copied from child 0). The rest is left blank for the engine stand-in to fill. Panels are saved
-// inactive, as in a scene; the map slots, which the tutorial raises, carry their scene click
-// (Button.onClick -> itemBtn.btnClick), since the tutorial listens on the Button.
+// tutorial steps (GuideControl.Items), the save-slot rows and the lists' template rows (rows are
+// copied from child 0; the enrollment and scholarship lists hold a row per college slot), the
+// campus buildings' sub-dialogs (hidden), the college panel's own sub-panels and the ranking's
+// prepared rows. The rest is left blank for the engine stand-in to fill.
+// Panels are saved inactive, as in a scene; the map slots, which the tutorial raises, carry their
+// scene click (Button.onClick -> itemBtn.btnClick), since the tutorial listens on the Button, and
+// the enrollment and scholarship rows' sliders and the dormitory's extend slider their scene change
+// (Slider.onValueChanged -> ItemSlider.DragClick, DormitoryPanel.ExtendSliderChange).
 using System.Reflection;
 using SchoolMaster;
 using UnityEngine;
@@ -54,31 +58,105 @@ public static class MainScene
         ui.collegeListPanel.itemParent = Child(ui.collegeListPanel.gameObject, "itemParent").transform;
         Child(ui.collegeListPanel.itemParent.gameObject, "0");
         Panels(Child(stage, "GameListManager").AddComponent<GameListManager>());
+        // 录取, 报到, 毕业, 评估和晋级的列表也从第 0 行复制
+        Row(ui.detailsPanel, "itemParent", out ui.detailsPanel.itemParent);
+        Row(ui.reportPanel, "itemParent", out ui.reportPanel.itemParent);
+        Row(ui.graduationPanel, "itemParent", out ui.graduationPanel.itemParent);
+        Row(ui.graduationPanel, "xqItemParent", out ui.graduationPanel.xqItemParent);
+        Row(ui.nEstimatePanel, "itemParent", out ui.nEstimatePanel.itemParent);
+        Row(ui.nEstimatePanel, "xqListParent", out ui.nEstimatePanel.xqListParent);
+        Row(ui.studentPromotionPanel, "itemParent", out ui.studentPromotionPanel.itemParent);
+        Row(ui.teacjerPromotionPanel, "itemParent", out ui.teacjerPromotionPanel.itemParent);
+        // 招生和奖学金: 每个学院空位一行 (复制的行不带场景事件), 行里有滑动条和输入框, 滑动条的场景事件调 ItemSlider.DragClick
+        ui.enrollmentPanel.itemParent = Child(ui.enrollmentPanel.gameObject, "itemParent").transform;
+        ui.nScholarshipPanel.itemParent = Child(ui.nScholarshipPanel.gameObject, "itemParent").transform;
+        for (int i = 0; i < MapSlotCount; i++)
+        {
+            GameObject row = Child(ui.enrollmentPanel.itemParent.gameObject, i.ToString());
+            Drag(row, "rsSlider", "xfSlider");
+            Input(row, "StudentInput", "TranslateInput");
+            row = Child(ui.nScholarshipPanel.itemParent.gameObject, i.ToString());
+            Drag(row, "pSlider");
+            Input(row, "InputField");
+        }
+
+        // 校园建筑: 子界面先隐藏, 各列表的行从第 0 行复制; 宿舍扩建的输入框和滑动条 (场景事件调 ExtendSliderChange)
+        CanteenPanel canteen = ui.canteenPanel;
+        canteen.listPanel = Child(canteen.gameObject, "listPanel", false).transform;
+        Row(canteen.listPanel, "itemParent", out canteen.itemParent);
+        DormitoryPanel dorm = ui.dormitoryPanel;
+        Row(dorm, "itemParent", out dorm.itemParent);
+        dorm.extendPanel = Child(dorm.gameObject, "extendPanel", false).transform;
+        Input(dorm.extendPanel.gameObject, "InputField");
+        dorm.extendSlider = Child(dorm.extendPanel.gameObject, "extendSlider").AddComponent<Slider>();
+        dorm.extendSlider.onValueChanged.AddListener(v => dorm.ExtendSliderChange());
+        dorm.allocatedPanel = Child(dorm.gameObject, "allocatedPanel", false).transform;
+        Row(dorm.allocatedPanel, "deployParent", out dorm.deployParent);
+        VenuePanel library = ui.venuePanel;
+        Row(library, "itemParent", out library.itemParent);
+        library.creatVenuePanel = Child(library.gameObject, "creatVenuePanel", false).transform;
+        Row(library.creatVenuePanel, "creatItemParent", out library.creatItemParent);
+        SportVenuePanel stadium = ui.sportVenuePanel;
+        Row(stadium, "itemParent", out stadium.itemParent);
+        stadium.creatVenuePanel = Child(stadium.gameObject, "creatVenuePanel", false).transform;
+        Row(stadium.creatVenuePanel, "creatItemParent", out stadium.creatItemParent);
+        ServicePanel service = ui.servicePanel;
+        Row(service, "itemParent", out service.itemParent);
+        service.creatServicPanel = Child(service.gameObject, "creatServicPanel", false).transform;
+        Row(service.creatServicPanel, "creatItemParent", out service.creatItemParent);
+        service.xqPanel = Child(service.gameObject, "xqPanel", false).transform;
+        Row(service.xqPanel, "xqParentPanel", out service.xqParentPanel);
+        service.aiToggle = Child(service.xqPanel.gameObject, "aiToggle").AddComponent<Toggle>();
+        CorporationPanel club = ui.corporationPanel;
+        Row(club, "itemParent", out club.itemParent);
+        club.creatPanel = Child(club.gameObject, "creatPanel", false).transform;
+        Row(club.creatPanel, "creatParent", out club.creatParent);
+        Row(ui.nBusinessPanel, "itemParent", out ui.nBusinessPanel.itemParent);
+
+        // 帮助: 提示列表的行从第 0 行复制
+        Row(ui.nHelpPanel, "itemParent");
+        // 行政楼: 政策、后勤、建造、合作及合作详情的行从第 0 行复制; 建造列表是后勤页下的 CreatPanel;
+        // 建造列表和两个详情框点开才显示
+        ui.adminPanel.hqCreatPanel = ui.adminPanel.transform.Find("hqPanel/CreatPanel").gameObject;
+        foreach (string shut in new[] { "hqPanel/CreatPanel", "hqXQPanel", "hzXQPanel" })
+            ui.adminPanel.transform.Find(shut).gameObject.SetActive(false);
+        foreach (string rows in new[] { "zcPanel/Viewport/Content", "hqPanel/Scroll/Viewport/Content", "hqPanel/CreatPanel/Scroll View/Viewport/Content",
+            "hqXQPanel/Scroll View/Viewport/Content", "hzPanel/Viewport/Content", "hzXQPanel/Scroll View/Viewport/Content" })
+            Row(ui.adminPanel, rows);
+        // 活动与比赛: 行从第 0 行复制
+        Row(ui.activityPanel, "itemParent");
+        Row(ui.nCompetitionPanel, "itemParent");
+        // 消费统计: 行从第 0 行复制
+        Row(ui.payPanel, "zpParent");
+        // 学校数据: 教师、科研、选修课的行从第 0 行复制
+        foreach (string rows in new[] { "allTeacherPanel/itemParent", "allResearchXQPanel/jxParent", "electivePanel/itemParent" })
+            Row(ui.nSchoolDataPanel, rows);
 
         // 学院界面 (子面板在首次显示时才取到): 各列表的行从第 0 行复制; 评分与毕业历史是学院自己的子面板; 缺教师的提示有自己的框;
         // 排行、毕业去向与专利的行在其弹窗里, 排行只显示场景里已有的 10 行
         CollegePanel colg = ui.collegePanel;
-        GameObject college = colg.gameObject;
-        colg.nScorePanel = Child(college, "nScorePanel", false).AddComponent<ScorePanel>();
-        colg.nHistoryPanel = Child(college, "nHistoryPanel", false).AddComponent<HistoryPanel>();
+        colg.nScorePanel = Child(colg.gameObject, "nScorePanel", false).AddComponent<ScorePanel>();
+        colg.nHistoryPanel = Child(colg.gameObject, "nHistoryPanel", false).AddComponent<HistoryPanel>();
         colg.nHistoryPanel.xqItemParent = Child(Child(colg.nHistoryPanel.gameObject, "xqPanel", false), "xqItemParent").transform;
-        colg.nTeachingTxt = Child(Child(college, "lackPanel"), "nTeachingTxt").AddComponent<Text>();
-        colg.phParent = college.transform.Find("phPanel/phParent");
+        colg.nTeachingTxt = Child(Child(colg.gameObject, "lackPanel"), "nTeachingTxt").AddComponent<Text>();
+        colg.phParent = colg.transform.Find("phPanel/phParent");
         for (int i = 0; i < 10; i++)
             Child(colg.phParent.gameObject, i.ToString());
-        Rows(ui.collegeXQPanel.gameObject, "itemParent");
-        Rows(college, "zpPanel/Scroll_ZP/Viewport/Content", "recruitNPCPanel/Scroll View/Viewport/Content",
+        Row(ui.collegeXQPanel, "itemParent");
+        foreach (string rows in new[] { "zpPanel/Scroll_ZP/Viewport/Content", "recruitNPCPanel/Scroll View/Viewport/Content",
             "majorPanel/Scroll View/Viewport/Content", "xxkPanel/Scroll View/Viewport/Content",
             "teacherXQPanel/itemParent", "teacherXQPanel/npcPanel/Scroll View/Viewport/Content",
             "researchpanel/wwcParent", "researchpanel/yksParent", "researchpanel/ywcsParent", "researchpanel/tipPanel/Scroll/Viewport/Content",
-            "facilitiesPanel/itemParent", "facilitiesPanel/creatParent", "nScorePanel/zpParent", "nHistoryPanel/itemParent", "nHistoryPanel/xqPanel/xqItemParent");
+            "facilitiesPanel/itemParent", "facilitiesPanel/creatParent", "nScorePanel/zpParent", "nHistoryPanel/itemParent", "nHistoryPanel/xqPanel/xqItemParent" })
+            Row(colg, rows);
         // 学校评分 (统计页) 有自己的评分子面板
         StatisticsPanel stats = Child(ui.nSchoolDataPanel.gameObject, "statisticsPanel").AddComponent<StatisticsPanel>();
         ui.nSchoolDataPanel.statisticsPanel = stats;
         stats.nScorePanel = Child(stats.gameObject, "nScorePanel", false).AddComponent<ScorePanel>();
-        Rows(stats.gameObject, "nScorePanel/zpParent");
+        Row(stats, "nScorePanel/zpParent");
         ui.achievementPanel.patentParent = ui.achievementPanel.transform.Find("patentPanel/patentParent");
-        Rows(ui.achievementPanel.gameObject, "wzPanel/Viewport/Content", "zlPanel/Viewport/Content", "jxPanel/Viewport/Content", "patentPanel/patentParent");
+        foreach (string rows in new[] { "wzPanel/Viewport/Content", "zlPanel/Viewport/Content", "jxPanel/Viewport/Content", "patentPanel/patentParent" })
+            Row(ui.achievementPanel, rows);
 
         // 引导: "1"/"3" 先点地图空位再在学院列表里建造, "2" 是建造进度 (Items[1], 地图空位由代码填入), "4" 学院等级按钮
         var guide = Child(stage, "GuideControl").AddComponent<GuideControl>();
@@ -119,12 +197,42 @@ public static class MainScene
     }
 
     /// <summary>
-    /// 列表的模板行: 每个 path 下的第 0 行
+    /// path 处的列表放第 0 行 (代码复制它来加行)
     /// </summary>
-    static void Rows(GameObject panel, params string[] paths)
+    static void Row(Component panel, string path)
     {
-        foreach (string path in paths)
-            Child(panel.transform.Find(path).gameObject, "0");
+        Child(panel.transform.Find(path).gameObject, "0");
+    }
+
+    /// <summary>
+    /// 列表 parent 及其第 0 行
+    /// </summary>
+    static void Row(Component panel, string name, out Transform parent)
+    {
+        parent = Child(panel.gameObject, name).transform;
+        Child(parent.gameObject, "0");
+    }
+
+    /// <summary>
+    /// 行里的滑动条: 值改变时调 ItemSlider.DragClick
+    /// </summary>
+    static void Drag(GameObject row, params string[] names)
+    {
+        foreach (string name in names)
+        {
+            var go = Child(row, name);
+            var item = go.AddComponent<ItemSlider>();
+            go.AddComponent<Slider>().onValueChanged.AddListener(v => item.DragClick());
+        }
+    }
+
+    /// <summary>
+    /// 行里的输入框
+    /// </summary>
+    static void Input(GameObject row, params string[] names)
+    {
+        foreach (string name in names)
+            Child(row, name).AddComponent<InputField>();
     }
 
     /// <summary>

@@ -99,11 +99,11 @@ public static class Host
 
     private static void Call(string text)
     {
-        int end = TargetEnd(text);
+        string[] words = SplitTarget(text);
         string path;
         Type type;
-        string member = Target(text.Substring(0, end), out path, out type);
-        string[] args = text.Substring(end).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+        string member = Target(words[0], out path, out type);
+        string[] args = words[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
             .FirstOrDefault(x => x.Name == member && x.GetParameters().Length == args.Length);
         if (m == null)
@@ -119,11 +119,11 @@ public static class Host
 
     private static void Set(string text)
     {
-        int end = TargetEnd(text);
+        string[] words = SplitTarget(text);
         string path;
         Type type;
-        string member = Target(text.Substring(0, end), out path, out type);
-        string value = end < text.Length ? text.Substring(end + 1) : string.Empty;
+        string member = Target(words[0], out path, out type);
+        string value = words[1];
         object target = Find(path, type);
         const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
         PropertyInfo p = type.GetProperty(member, flags);
@@ -138,15 +138,12 @@ public static class Host
         f.SetValue(target, Convert(value, f.FieldType));
     }
 
-    /// <summary>Where "[path:]Type.member" ends: a path may hold spaces (as "Scroll View"), so it runs to its ':'.</summary>
-    private static int TargetEnd(string text)
+    /// <summary>Splits "[path:]Type.member rest" after the target; the path (no dots) may hold spaces, as "Scroll View" does.</summary>
+    private static string[] SplitTarget(string text)
     {
-        int space = text.IndexOf(' ');
-        int slash = text.IndexOf('/');
         int colon = text.IndexOf(':');
-        int from = slash >= 0 && slash < space && colon > space ? colon : 0;
-        space = text.IndexOf(' ', from);
-        return space < 0 ? text.Length : space;
+        int space = text.IndexOf(' ', colon >= 0 && text.LastIndexOf('.', colon) < 0 ? colon : 0);
+        return space < 0 ? new[] { text, string.Empty } : new[] { text.Substring(0, space), text.Substring(space + 1) };
     }
 
     /// <summary>Splits "[path:]Type.member" into its parts.</summary>
