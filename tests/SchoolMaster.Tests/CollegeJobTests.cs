@@ -59,7 +59,9 @@ public class CollegeJobTests : ServerTests
         return body;
     }
 
-    private static long Money { get { return StageManager.Instance.School.Attr.Money.Value; } }
+    private static SchoolAttr Attr { get { return StageManager.Instance.School.Attr; } }
+
+    private static long Money { get { return Attr.Money.Value; } }
 
     [Fact]
     public void AMapSlotBuildsACollegeTheSchoolLevelAllowsAndShowsItUnderConstruction()
@@ -124,15 +126,16 @@ public class CollegeJobTests : ServerTests
         Assert.Equal(Txt("Error1Desc"), One);
         Assert.True(tip.gameObject.activeSelf);
 
-        Host.Do("set Canvas/StagePanel/UIManage/collegePanel/recruitTipPanel/ItemPanel/0/Slider:UnityEngine.UI.Slider.value 1");
-        Host.Do("call Canvas/StagePanel/UIManage/collegePanel/recruitTipPanel/ItemPanel/0:RecruitItem.RecruitSlider");
+        const string row = "Canvas/StagePanel/UIManage/collegePanel/recruitTipPanel/ItemPanel/0";
+        Host.Do("set " + row + "/Slider:UnityEngine.UI.Slider.value 1");
+        Host.Do("call " + row + ":RecruitItem.RecruitSlider");
         int n = item.GetComponent<RecruitItem>().recruitXZ;
         Assert.Equal(n + "/" + n, Text(item, "numberT"));
         Press(tip, "YesBtn");
         Assert.Equal(count + n, college.TeacherMgr.GetCount(1));
         Assert.Equal(Txt("Result3Desc"), Toast);
 
-        StageManager.Instance.School.Attr.Money.Update(0L);
+        Attr.Money.Update(0L);
         Press(kinds.GetChild(1), "Btn");
         Assert.Equal("货币不够", One);
     }
@@ -155,7 +158,7 @@ public class CollegeJobTests : ServerTests
         Assert.Equal(npcs + 1, college.TeacherMgr.Npcs.Datas.Count);
         Assert.Equal(Conf.RecruitKinds[3].npc - 1, Rows(market, "nameT").Length);
 
-        StageManager.Instance.School.Attr.Money.Update(0L);
+        Attr.Money.Update(0L);
         Press(market.GetChild(0), "Button");
         Yes();
         Assert.Equal("货币不够", One);
@@ -232,12 +235,12 @@ public class CollegeJobTests : ServerTests
         Assert.Equal(money, Money);
         Assert.Equal(Txt("ContiDesc"), Text(research.yksParent.GetChild(0), "zzBtn/Text"));
         long need = projects.GetData(first.id).NeedMoney();
-        StageManager.Instance.School.Attr.Money.Update(need - 1);
+        Attr.Money.Update(need - 1);
         Press(research.yksParent.GetChild(0), "zzBtn");
         Press(research.tipPanel.Find("Scroll/Viewport/Content").GetChild(0), "Button");
         Press(research.tipPanel, "YesBtn");
         Assert.Equal("货币不够", One);
-        StageManager.Instance.School.Attr.Money.Update(need);
+        Attr.Money.Update(need);
         Press(research.tipPanel, "YesBtn");
         Assert.Equal(0, Money);
         Assert.Equal(ProjectState.Going, projects.GetData(first.id).State);
@@ -270,10 +273,10 @@ public class CollegeJobTests : ServerTests
         Host.Do("call CollegePanel.ShowMajor");
         Transform majors = Panel.majorPanel.transform.Find("Scroll View/Viewport/Content");
         Assert.Equal(new[] { Conf.SubjectItem1s[1011].name, Txt("attractDesc1") }, Rows(majors, "nameT"));
-        StageManager.Instance.School.Attr.Money.Update(0L);
+        Attr.Money.Update(0L);
         Press(majors.GetChild(0), "Button");
         Assert.Equal("货币不够", One);
-        StageManager.Instance.School.Attr.Money.Update(Conf.SubjectItem1s[1011].cost);
+        Attr.Money.Update(Conf.SubjectItem1s[1011].cost);
         Press(majors.GetChild(0), "Button");
         Assert.Equal(SubjectState.Opening, college.SubjectMgr.Datas[1011].State);
         Assert.Equal(string.Format(Txt("TimeDesc3"), Conf.SubjectItem1s[1011].days), Text(majors.GetChild(0), "Button/Text"));
@@ -348,10 +351,10 @@ public class CollegeJobTests : ServerTests
         Assert.Equal(Txt("TypeDesc") + Txt("grantDesc8"), Text(patents.GetChild(0), "typeT"));
         Assert.False(patents.GetChild(0).Find("patentBtn").gameObject.activeSelf);
 
-        float repute = StageManager.Instance.School.Attr.Repute.Value;
+        float repute = Attr.Repute.Value;
         Press(patents.GetChild(1), "patentBtn");
         Yes();
-        Assert.Equal(repute + lv.donate_repute, StageManager.Instance.School.Attr.Repute.Value);
+        Assert.Equal(repute + lv.donate_repute, Attr.Repute.Value);
         Assert.Equal(Txt("TypeDesc") + Txt("grantDesc7"), Text(patents.GetChild(1), "typeT"));
 
         college.Awards.Append(1011, 1);
