@@ -15,6 +15,7 @@ public static class MainScene
 {
     const int SlotCount = 3;
     const int MapSlotCount = 10;
+    const int AnswerCount = 4;
 
     public static void Build()
     {
@@ -53,7 +54,14 @@ public static class MainScene
         // 学院列表的行从第 0 行复制
         ui.collegeListPanel.itemParent = Child(ui.collegeListPanel.gameObject, "itemParent").transform;
         Child(ui.collegeListPanel.itemParent.gameObject, "0");
-        Panels(Child(stage, "GameListManager").AddComponent<GameListManager>());
+        // 小游戏列表的行从第 0 行复制; 速算的答案按钮
+        var games = Child(stage, "GameListManager").AddComponent<GameListManager>();
+        Panels(games);
+        ui.nGameListPanel.itemParent = Child(ui.nGameListPanel.gameObject, "itemParent").transform;
+        Child(ui.nGameListPanel.itemParent.gameObject, "0");
+        games.nGame4.itemParent = Child(games.nGame4.gameObject, "itemParent").transform;
+        for (int i = 0; i < AnswerCount; i++)
+            Child(games.nGame4.itemParent.gameObject, i.ToString());
 
         // 引导: "1"/"3" 先点地图空位再在学院列表里建造, "2" 是建造进度 (Items[1], 地图空位由代码填入), "4" 学院等级按钮
         var guide = Child(stage, "GuideControl").AddComponent<GuideControl>();
