@@ -1,8 +1,10 @@
 // Scene "main" of the host example. The game's scenes are not written, so this builds the roots and
 // components the game's code expects and only the scene data the code reads that nothing else
 // supplies: the map slots (CollegeBtnData.mapID), the building icons (CollegeBtns.images), the
-// tutorial steps (GuideControl.Items), the save-slot rows and the college list's template row (rows
-// are copied from child 0). The rest is left blank for the engine stand-in to fill. Panels are saved
+// tutorial steps (GuideControl.Items), the save-slot rows, the template rows of the college and
+// mini-game lists (rows are copied from child 0), the rank rows of the system panel, the answer
+// buttons of the mental-arithmetic game, and the canvas's reference resolution and size (screen
+// fitting). The rest is left blank for the engine stand-in to fill. Panels are saved
 // inactive, as in a scene; the map slots, which the tutorial raises, carry their scene click
 // (Button.onClick -> itemBtn.btnClick), since the tutorial listens on the Button.
 using System.Reflection;
@@ -16,6 +18,9 @@ public static class MainScene
     const int SlotCount = 3;
     const int MapSlotCount = 10;
     const int AnswerCount = 4;
+    const int RankRowCount = 10;
+    const int ReferenceWidth = 1080;
+    const int ReferenceHeight = 1920;
 
     public static void Build()
     {
@@ -49,11 +54,25 @@ public static class MainScene
             images[i] = Child(icons, "icon" + (i + 1)).AddComponent<Image>();
         map.AddComponent<CollegeBtns>().images = images;
 
+        // 屏幕适配: 画布按参考分辨率的宽度缩放 (CanvasScaler), 学校界面取画布大小 (AdaptControl), 地图随学校界面的高度缩放 (MapFitControy)
+        canvas.AddComponent<CanvasScaler>().referenceResolution = new Vector2(ReferenceWidth, ReferenceHeight);
+        canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(ReferenceWidth, ReferenceWidth * Screen.height / (float)Screen.width);
+        canvas.AddComponent<AdaptControl>().Panel = stage;
+        stage.AddComponent<MapFitControy>().mapPanel = map.transform;
+
         var ui = Child(stage, "UIManage").AddComponent<UIManage>();
         Panels(ui);
         // 学院列表的行从第 0 行复制
         ui.collegeListPanel.itemParent = Child(ui.collegeListPanel.gameObject, "itemParent").transform;
         Child(ui.collegeListPanel.itemParent.gameObject, "0");
+
+        // 系统界面排行榜: 场景里备好的行
+        var system = ui.systemPanel;
+        system.phPanel = Child(system.gameObject, "phPanel").transform;
+        system.phParent = Child(system.phPanel.gameObject, "phParent").transform;
+        for (int i = 0; i < RankRowCount; i++)
+            Child(system.phParent.gameObject, i.ToString(), false);
+
         // 小游戏列表的行从第 0 行复制; 速算的答案按钮
         var games = Child(stage, "GameListManager").AddComponent<GameListManager>();
         Panels(games);

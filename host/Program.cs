@@ -62,13 +62,14 @@ public static class Host
         return seen;
     }
 
-    /// <summary>Scene "load": the kept object with LoadControl and AdsControl (its ads config asset).</summary>
+    /// <summary>Scene "load": the kept object with LoadControl, AdsControl (its ads config asset) and the activation-code payment CodeControl.</summary>
     public static void BuildLoad()
     {
         var go = new GameObject("LoadControl");
         go.AddComponent<LoadControl>();
         var ads = go.AddComponent<AdsControl>();
         ads._data_config = Resources.Load<TextAsset>("AdsConfig");
+        go.AddComponent<CodeControl>();
     }
 
     /// <summary>Runs one action line.</summary>
