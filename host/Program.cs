@@ -5,7 +5,7 @@
 //   set path:Type.member value        what typing or dragging does
 //   wait seconds                      let game time pass
 //   show [path]                       print every active Text under path (default: all)
-// Debug.Log/LogError go to standard error. End of input ends the run.
+// Debug.Log/LogError go to standard error. End of input quits the game (OnDestroy runs).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -40,6 +40,8 @@ public static class Host
             }
             seen = PrintScenes(seen);
         }
+        // End of input quits the game: as Unity does on quitting, the scene's objects are destroyed (OnDestroy runs).
+        Engine.Reset();
     }
 
     /// <summary>Registers the scenes, loads "load" and runs the launch until another scene is asked for.</summary>
