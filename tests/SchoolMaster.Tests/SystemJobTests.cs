@@ -165,4 +165,166 @@ public class SystemJobTests : ServerTests
         Assert.Equal(Txt("gameDesc3"), TipBody(false));
         Assert.Equal(before, new[] { school.Attr.Impact.Value, school.Attr.Repute.Value });
     }
+
+    /// <summary>A new school named in slot, from the start screen.</summary>
+    private static SchoolData Named(int slot, string name)
+    {
+        Host.Start();
+        Host.Do("call OnfileControl.NewClick " + slot);
+        Host.Do("set Canvas/StagePanel/UIManage/schoolNamePanel/nInputField:UnityEngine.UI.InputField.text " + name);
+        Host.Do("call SchoolNamePanel.YesBtn");
+        return StageManager.Instance.School;
+    }
+
+    [Fact]
+    public void SystemPanelShowsAndCopiesTheServersContactsAndOpensTheVersionGameListAndForum()
+    {
+        NewGame();
+        Host.Do("call UIManage.ShowSystemPanel true");
+        SystemPanel panel = UIManage.nInstace.systemPanel;
+        Assert.Equal(new[] { Txt("contactDesc1") + "123456789", Txt("contactDesc2") + "game_studio", Txt("contactDesc3") + "987654321" },
+            new[] { panel.qqT.text, panel.wxT.text, panel.dyT.text });
+        foreach (var copy in new[] { ("CopyQQ", "123456789"), ("CopyWX", "game_studio"), ("CopyDY", "987654321") })
+        {
+            PanelAnima.nInstace.Text1.text = "";
+            Host.Do("call SystemPanel." + copy.Item1);
+            Assert.Equal(copy.Item2, GUIUtility.systemCopyBuffer);
+            Assert.Equal(Txt("CopyDesc"), PanelAnima.nInstace.Text1.text);
+        }
+        Host.Do("call SystemPanel.UpdateClick");
+        Host.Do("call SystemPanel.RecommendClick");
+        Transform sdk = GameObject.Find("ServerSDK").transform;
+        Assert.Equal("当前版本: 1.0.0", Shown(sdk, "VersionPanel/Text"));
+        Assert.Equal("示例游戏 http://127.0.0.1:" + _port + "/games/1", Shown(sdk, "GameListPanel/Text"));
+        Host.Do("call SystemPanel.ForumClick");
+        Assert.Equal("暂未开放!", PanelAnima.nInstace.Text1.text);
+    }
+
+    [Fact]
+    public void RankUploadsTheScoreAndListsTheServersOrderOrTipsWhenTheServerIsDown()
+    {
+        int[] scores = new int[2];
+        for (int slot = 1; slot >= 0; slot--)
+        {
+            SchoolData school = Named(slot, slot == 1 ? "北辰" : "明德");
+            if (slot == 0)
+            {
+                school.CollegeMgr.DoBuild(1, 101);
+                school.CollegeMgr.GetData(101).Build.Complete();
+            }
+            scores[slot] = school.Score;
+            Host.Do("call UIManage.ShowSystemPanel true");
+            Host.Do("call SystemPanel.RankClick");
+            Host.Do("wait 0.1");
+        }
+        Assert.True(scores[0] > scores[1]);
+        SystemPanel panel = UIManage.nInstace.systemPanel;
+        Assert.Equal(Txt("rankDesc") + 1, Shown(panel.phPanel, "Text"));
+        Func<int, string> row = i => string.Join(" ", new[] { "nameT", "rankT", "scoreT", "levelT" }.Select(c => Shown(panel.phParent.GetChild(i), c)));
+        string level = ConfManager.Instance.SchoolLevels[1].name;
+        Assert.Equal(new[] { "明德学校 1 " + Txt("scoreDesc") + scores[0] + " " + level, "北辰学校 2 " + Txt("scoreDesc") + scores[1] + " " + level },
+            new[] { row(0), row(1) });
+        Assert.False(panel.phParent.GetChild(2).gameObject.activeSelf);
+
+        Host.Do("call SystemPanel.GDClick");
+        Assert.False(panel.phPanel.gameObject.activeSelf);
+        _server.Stop();
+        Host.Do("call SystemPanel.RankClick");
+        Host.Do("wait 0.1");
+        Assert.Equal(Txt("TipsDesc16"), PanelAnima.nInstace.Text1.text);
+        Assert.Equal("明德学校", Shown(panel.phParent.GetChild(0), "nameT"));
+    }
+
+    [Fact]
+    public void ReturningSavesAndTheSlotContinuesFromTheTitleInTheLanguageChosen()
+    {
+        SchoolData school = Named(0, "明德");
+        school.Attr.Money.Update(4242421);
+        try
+        {
+            Host.Do("call LanguageTool.Set TChinese");
+            Host.Do("call UIManage.ShowSystemPanel true");
+            Host.Do("call SystemPanel.ReturnClick");
+            Host.Do("wait 0.1");
+            Assert.True(StartManager.Instance.OnfileControl.gameObject.activeInHierarchy);
+            Assert.Equal("明德", Shown(StartManager.Instance.OnfileControl.itemParent.GetChild(0), "nameT"));
+            Host.Do("call OnfileControl.ContinueClick 0");
+            Assert.Equal(4242421, StageManager.Instance.School.Attr.Money.Value);
+            LayoutControl bar = StageManager.Instance.LayoutControl;
+            Assert.Equal("明德學校", bar.NameText.text);
+            Assert.StartsWith("教師", bar.TeacherText.text);
+        }
+        finally
+        {
+            LanguageTool.Set(LanguageKind.SChinese);
+        }
+    }
+
+    [Fact]
+    public void TheSlotIsWrittenOutEachDayAndOnQuitting()
+    {
+        SchoolData school = NewGame().School;
+        string file = Path.Combine(Application.persistentDataPath, "playerprefs.json");
+        school.Attr.Money.Update(4242421);
+        Assert.DoesNotContain("4242421", File.ReadAllText(file));
+        Host.Do("wait 1");
+        Assert.Contains("4242421", File.ReadAllText(file));
+        school.Attr.Money.Update(5353531);
+        Assert.DoesNotContain("5353531", File.ReadAllText(file));
+        // Quitting, as the host does at the end of its input.
+        Engine.Reset();
+        Assert.Contains("5353531", File.ReadAllText(file));
+    }
+
+    [Fact]
+    public void AdsControlFallsBackWhenNothingIsReadyShowsTheLoadedNetworksAdAndLoadsTheNextOne()
+    {
+        Host.Start();
+        AdsControl ads = AdsControl.Instance;
+        var got = new List<string>();
+        AdCallback call = (name, type) => got.Add(name + " " + type);
+        Func<CallAdvert> ready = () => Assert.Single(ads.gameObject.GetComponentsInChildren<CallAdvert>(true), w => w.CanReward());
+        Assert.False(ads.ShowInsert(call));
+        Host.Do("wait 2");
+        Assert.True(ads.CanInsert());
+        CallAdvert shown = ready();
+        Assert.True(ads.ShowAdvert(call));
+        Host.Do("wait 6");
+        Assert.Equal(" None", got[0]);
+        Assert.EndsWith(" Reward", Assert.Single(got.Skip(1)));
+        Host.Do("wait 2");
+        Assert.NotSame(shown, ready());
+    }
+
+    [Fact]
+    public void ActivationCodeCheckRefusesAWrongOrAnEmptyCode()
+    {
+        Host.Start();
+        CodeControl pay = AdsControl.Instance.GetComponent<CodeControl>();
+        var results = new List<PayResult>();
+        pay.PayCallback = (id, result) => results.Add(result);
+        pay.Pay(1, "0123456789abcdef0123456789abcdef");
+        pay.Pay(1, "");
+        pay.Pay(1);
+        Assert.Equal(new[] { PayResult.PayError, PayResult.PayError, PayResult.PayError }, results);
+        Assert.Null(pay.GetData(1));
+    }
+
+    [Theory]
+    [InlineData(1080, 2340, 1080, 2340)]
+    [InlineData(1440, 1920, 810, 1440)]
+    public void TheSchoolScreenTakesTheCanvasSizeAndTheMapScalesToItsHeight(int width, int height, float panelWidth, float panelHeight)
+    {
+        Screen.SetResolution(width, height, false);
+        try
+        {
+            NewGame();
+            Assert.Equal(new Vector2(panelWidth, panelHeight), ((RectTransform)GameControl.Instance.StagePanel.transform).sizeDelta);
+            Assert.Equal((panelHeight - 330) / 1440, CollegeBtns.nInstace.transform.localScale.x, 4);
+        }
+        finally
+        {
+            Screen.SetResolution(1080, 1920, false);
+        }
+    }
 }
