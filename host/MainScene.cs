@@ -1,12 +1,14 @@
 // Scene "main" of the host example. The game's scenes are not written, so this builds the roots and
 // components the game's code expects and only the scene data the code reads that nothing else
 // supplies: the map slots (CollegeBtnData.mapID), the building icons (CollegeBtns.images), the
-// tutorial steps (GuideControl.Items), the save-slot rows, the template rows of the college and
-// mini-game lists (rows are copied from child 0), the rank rows of the system panel, the answer
-// buttons of the mental-arithmetic game, and the canvas's reference resolution and size (screen
-// fitting). The rest is left blank for the engine stand-in to fill. Panels are saved
-// inactive, as in a scene; the map slots, which the tutorial raises, carry their scene click
-// (Button.onClick -> itemBtn.btnClick), since the tutorial listens on the Button.
+// tutorial steps (GuideControl.Items), the save-slot rows and the lists' template rows (rows are
+// copied from child 0; the enrollment and scholarship lists hold a row per college slot), the rank
+// rows of the system panel, the answer buttons of the mental-arithmetic game, and the canvas's
+// reference resolution and size (screen fitting). The rest
+// is left blank for the engine stand-in to fill. Panels are saved inactive, as in a scene; the map
+// slots, which the tutorial raises, carry their scene click (Button.onClick -> itemBtn.btnClick),
+// since the tutorial listens on the Button, and the enrollment and scholarship rows' sliders their
+// scene change (Slider.onValueChanged -> ItemSlider.DragClick).
 using System.Reflection;
 using SchoolMaster;
 using UnityEngine;
@@ -65,6 +67,27 @@ public static class MainScene
         // 学院列表的行从第 0 行复制
         ui.collegeListPanel.itemParent = Child(ui.collegeListPanel.gameObject, "itemParent").transform;
         Child(ui.collegeListPanel.itemParent.gameObject, "0");
+        // 录取, 报到, 毕业, 评估和晋级的列表也从第 0 行复制
+        Row(ui.detailsPanel, "itemParent", out ui.detailsPanel.itemParent);
+        Row(ui.reportPanel, "itemParent", out ui.reportPanel.itemParent);
+        Row(ui.graduationPanel, "itemParent", out ui.graduationPanel.itemParent);
+        Row(ui.graduationPanel, "xqItemParent", out ui.graduationPanel.xqItemParent);
+        Row(ui.nEstimatePanel, "itemParent", out ui.nEstimatePanel.itemParent);
+        Row(ui.nEstimatePanel, "xqListParent", out ui.nEstimatePanel.xqListParent);
+        Row(ui.studentPromotionPanel, "itemParent", out ui.studentPromotionPanel.itemParent);
+        Row(ui.teacjerPromotionPanel, "itemParent", out ui.teacjerPromotionPanel.itemParent);
+        // 招生和奖学金: 每个学院空位一行 (复制的行不带场景事件), 行里有滑动条和输入框, 滑动条的场景事件调 ItemSlider.DragClick
+        ui.enrollmentPanel.itemParent = Child(ui.enrollmentPanel.gameObject, "itemParent").transform;
+        ui.nScholarshipPanel.itemParent = Child(ui.nScholarshipPanel.gameObject, "itemParent").transform;
+        for (int i = 0; i < MapSlotCount; i++)
+        {
+            GameObject row = Child(ui.enrollmentPanel.itemParent.gameObject, i.ToString());
+            Drag(row, "rsSlider", "xfSlider");
+            Input(row, "StudentInput", "TranslateInput");
+            row = Child(ui.nScholarshipPanel.itemParent.gameObject, i.ToString());
+            Drag(row, "pSlider");
+            Input(row, "InputField");
+        }
 
         // 系统界面排行榜: 场景里备好的行
         var system = ui.systemPanel;
@@ -76,8 +99,7 @@ public static class MainScene
         // 小游戏列表的行从第 0 行复制; 速算的答案按钮
         var games = Child(stage, "GameListManager").AddComponent<GameListManager>();
         Panels(games);
-        ui.nGameListPanel.itemParent = Child(ui.nGameListPanel.gameObject, "itemParent").transform;
-        Child(ui.nGameListPanel.itemParent.gameObject, "0");
+        Row(ui.nGameListPanel, "itemParent", out ui.nGameListPanel.itemParent);
         games.nGame4.itemParent = Child(games.nGame4.gameObject, "itemParent").transform;
         for (int i = 0; i < AnswerCount; i++)
             Child(games.nGame4.itemParent.gameObject, i.ToString());
@@ -118,6 +140,37 @@ public static class MainScene
         go.transform.SetParent(parent.transform);
         go.SetActive(active);
         return go;
+    }
+
+    /// <summary>
+    /// 列表 parent 及其第 0 行
+    /// </summary>
+    static void Row(Component panel, string name, out Transform parent)
+    {
+        parent = Child(panel.gameObject, name).transform;
+        Child(parent.gameObject, "0");
+    }
+
+    /// <summary>
+    /// 行里的滑动条: 值改变时调 ItemSlider.DragClick
+    /// </summary>
+    static void Drag(GameObject row, params string[] names)
+    {
+        foreach (string name in names)
+        {
+            var go = Child(row, name);
+            var item = go.AddComponent<ItemSlider>();
+            go.AddComponent<Slider>().onValueChanged.AddListener(v => item.DragClick());
+        }
+    }
+
+    /// <summary>
+    /// 行里的输入框
+    /// </summary>
+    static void Input(GameObject row, params string[] names)
+    {
+        foreach (string name in names)
+            Child(row, name).AddComponent<InputField>();
     }
 
     /// <summary>
