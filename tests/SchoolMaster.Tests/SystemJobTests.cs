@@ -13,8 +13,6 @@ using static Play;
 /// <summary>Mini-games, the system panel and the cross-cutting system jobs, played through the host's scenes.</summary>
 public class SystemJobTests : ServerTests
 {
-    private const string System = "Canvas/StagePanel/UIManage/systemPanel";
-
     private static GameListManager Games { get { return GameListManager.nInstace; } }
 
     private static string Shown(Component panel, string child)
