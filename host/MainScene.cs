@@ -2,13 +2,14 @@
 // components the game's code expects and only the scene data the code reads that nothing else
 // supplies: the map slots (CollegeBtnData.mapID), the building icons (CollegeBtns.images), the
 // tutorial steps (GuideControl.Items), the save-slot rows and the lists' template rows (rows are
-// copied from child 0; the enrollment and scholarship lists hold a row per college slot), the rank
-// rows of the system panel, the answer buttons of the mental-arithmetic game, and the canvas's
-// reference resolution and size (screen fitting). The rest
-// is left blank for the engine stand-in to fill. Panels are saved inactive, as in a scene; the map
-// slots, which the tutorial raises, carry their scene click (Button.onClick -> itemBtn.btnClick),
-// since the tutorial listens on the Button, and the enrollment and scholarship rows' sliders their
-// scene change (Slider.onValueChanged -> ItemSlider.DragClick).
+// copied from child 0; the enrollment and scholarship lists hold a row per college slot), the
+// campus buildings' sub-dialogs (hidden), the rank rows of the system panel, the answer buttons of
+// the mental-arithmetic game, and the canvas's reference resolution and size (screen fitting). The
+// rest is left blank for the engine stand-in to fill.
+// Panels are saved inactive, as in a scene; the map slots, which the tutorial raises, carry their
+// scene click (Button.onClick -> itemBtn.btnClick), since the tutorial listens on the Button, and
+// the enrollment and scholarship rows' sliders and the dormitory's extend slider their scene change
+// (Slider.onValueChanged -> ItemSlider.DragClick, DormitoryPanel.ExtendSliderChange).
 using System.Reflection;
 using SchoolMaster;
 using UnityEngine;
@@ -88,6 +89,39 @@ public static class MainScene
             Drag(row, "pSlider");
             Input(row, "InputField");
         }
+
+        // 校园建筑: 子界面先隐藏, 各列表的行从第 0 行复制; 宿舍扩建的输入框和滑动条 (场景事件调 ExtendSliderChange)
+        CanteenPanel canteen = ui.canteenPanel;
+        canteen.listPanel = Child(canteen.gameObject, "listPanel", false).transform;
+        Row(canteen.listPanel, "itemParent", out canteen.itemParent);
+        DormitoryPanel dorm = ui.dormitoryPanel;
+        Row(dorm, "itemParent", out dorm.itemParent);
+        dorm.extendPanel = Child(dorm.gameObject, "extendPanel", false).transform;
+        Input(dorm.extendPanel.gameObject, "InputField");
+        dorm.extendSlider = Child(dorm.extendPanel.gameObject, "extendSlider").AddComponent<Slider>();
+        dorm.extendSlider.onValueChanged.AddListener(v => dorm.ExtendSliderChange());
+        dorm.allocatedPanel = Child(dorm.gameObject, "allocatedPanel", false).transform;
+        Row(dorm.allocatedPanel, "deployParent", out dorm.deployParent);
+        VenuePanel library = ui.venuePanel;
+        Row(library, "itemParent", out library.itemParent);
+        library.creatVenuePanel = Child(library.gameObject, "creatVenuePanel", false).transform;
+        Row(library.creatVenuePanel, "creatItemParent", out library.creatItemParent);
+        SportVenuePanel stadium = ui.sportVenuePanel;
+        Row(stadium, "itemParent", out stadium.itemParent);
+        stadium.creatVenuePanel = Child(stadium.gameObject, "creatVenuePanel", false).transform;
+        Row(stadium.creatVenuePanel, "creatItemParent", out stadium.creatItemParent);
+        ServicePanel service = ui.servicePanel;
+        Row(service, "itemParent", out service.itemParent);
+        service.creatServicPanel = Child(service.gameObject, "creatServicPanel", false).transform;
+        Row(service.creatServicPanel, "creatItemParent", out service.creatItemParent);
+        service.xqPanel = Child(service.gameObject, "xqPanel", false).transform;
+        Row(service.xqPanel, "xqParentPanel", out service.xqParentPanel);
+        service.aiToggle = Child(service.xqPanel.gameObject, "aiToggle").AddComponent<Toggle>();
+        CorporationPanel club = ui.corporationPanel;
+        Row(club, "itemParent", out club.itemParent);
+        club.creatPanel = Child(club.gameObject, "creatPanel", false).transform;
+        Row(club.creatPanel, "creatParent", out club.creatParent);
+        Row(ui.nBusinessPanel, "itemParent", out ui.nBusinessPanel.itemParent);
 
         // 系统界面排行榜: 场景里备好的行
         var system = ui.systemPanel;
