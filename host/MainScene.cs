@@ -3,7 +3,9 @@
 // supplies: the map slots (CollegeBtnData.mapID), the building icons (CollegeBtns.images), the
 // tutorial steps (GuideControl.Items), the save-slot rows and the lists' template rows (rows are
 // copied from child 0; the enrollment and scholarship lists hold a row per college slot), the
-// campus buildings' sub-dialogs (hidden). The rest is left blank for the engine stand-in to fill.
+// campus buildings' sub-dialogs (hidden), the rank rows of the system panel, the answer buttons of
+// the mental-arithmetic game, and the canvas's reference resolution and size (screen fitting). The
+// rest is left blank for the engine stand-in to fill.
 // Panels are saved inactive, as in a scene; the map slots, which the tutorial raises, carry their
 // scene click (Button.onClick -> itemBtn.btnClick), since the tutorial listens on the Button, and
 // the enrollment and scholarship rows' sliders and the dormitory's extend slider their scene change
@@ -18,6 +20,10 @@ public static class MainScene
 {
     const int SlotCount = 3;
     const int MapSlotCount = 10;
+    const int AnswerCount = 4;
+    const int RankRowCount = 10;
+    const int ReferenceWidth = 1080;
+    const int ReferenceHeight = 1920;
 
     public static void Build()
     {
@@ -51,12 +57,17 @@ public static class MainScene
             images[i] = Child(icons, "icon" + (i + 1)).AddComponent<Image>();
         map.AddComponent<CollegeBtns>().images = images;
 
+        // 屏幕适配: 画布按参考分辨率的宽度缩放 (CanvasScaler), 学校界面取画布大小 (AdaptControl), 地图随学校界面的高度缩放 (MapFitControy)
+        canvas.AddComponent<CanvasScaler>().referenceResolution = new Vector2(ReferenceWidth, ReferenceHeight);
+        canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(ReferenceWidth, ReferenceWidth * Screen.height / (float)Screen.width);
+        canvas.AddComponent<AdaptControl>().Panel = stage;
+        stage.AddComponent<MapFitControy>().mapPanel = map.transform;
+
         var ui = Child(stage, "UIManage").AddComponent<UIManage>();
         Panels(ui);
         // 学院列表的行从第 0 行复制
         ui.collegeListPanel.itemParent = Child(ui.collegeListPanel.gameObject, "itemParent").transform;
         Child(ui.collegeListPanel.itemParent.gameObject, "0");
-        Panels(Child(stage, "GameListManager").AddComponent<GameListManager>());
         // 录取, 报到, 毕业, 评估和晋级的列表也从第 0 行复制
         Row(ui.detailsPanel, "itemParent", out ui.detailsPanel.itemParent);
         Row(ui.reportPanel, "itemParent", out ui.reportPanel.itemParent);
@@ -130,6 +141,21 @@ public static class MainScene
         // 学校数据: 教师、科研、选修课的行从第 0 行复制
         foreach (string rows in new[] { "allTeacherPanel/itemParent", "allResearchXQPanel/jxParent", "electivePanel/itemParent" })
             Row(ui.nSchoolDataPanel, rows);
+
+        // 系统界面排行榜: 场景里备好的行
+        var system = ui.systemPanel;
+        system.phPanel = Child(system.gameObject, "phPanel").transform;
+        system.phParent = Child(system.phPanel.gameObject, "phParent").transform;
+        for (int i = 0; i < RankRowCount; i++)
+            Child(system.phParent.gameObject, i.ToString(), false);
+
+        // 小游戏列表的行从第 0 行复制; 速算的答案按钮
+        var games = Child(stage, "GameListManager").AddComponent<GameListManager>();
+        Panels(games);
+        Row(ui.nGameListPanel, "itemParent", out ui.nGameListPanel.itemParent);
+        games.nGame4.itemParent = Child(games.nGame4.gameObject, "itemParent").transform;
+        for (int i = 0; i < AnswerCount; i++)
+            Child(games.nGame4.itemParent.gameObject, i.ToString());
 
         // 引导: "1"/"3" 先点地图空位再在学院列表里建造, "2" 是建造进度 (Items[1], 地图空位由代码填入), "4" 学院等级按钮
         var guide = Child(stage, "GuideControl").AddComponent<GuideControl>();

@@ -5,7 +5,7 @@
 //   set path:Type.member value        what typing or dragging does
 //   wait seconds                      let game time pass
 //   show [path]                       print every active Text under path (default: all)
-// Debug.Log/LogError go to standard error. End of input ends the run.
+// Debug.Log/LogError go to standard error. End of input quits the game (OnDestroy runs).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -40,6 +40,8 @@ public static class Host
             }
             seen = PrintScenes(seen);
         }
+        // End of input quits the game: as Unity does on quitting, the scene's objects are destroyed (OnDestroy runs).
+        Engine.Reset();
     }
 
     /// <summary>Registers the scenes, loads "load" and runs the launch until another scene is asked for.</summary>
@@ -62,13 +64,14 @@ public static class Host
         return seen;
     }
 
-    /// <summary>Scene "load": the kept object with LoadControl and AdsControl (its ads config asset).</summary>
+    /// <summary>Scene "load": the kept object with LoadControl, AdsControl (its ads config asset) and the activation-code payment CodeControl.</summary>
     public static void BuildLoad()
     {
         var go = new GameObject("LoadControl");
         go.AddComponent<LoadControl>();
         var ads = go.AddComponent<AdsControl>();
         ads._data_config = Resources.Load<TextAsset>("AdsConfig");
+        go.AddComponent<CodeControl>();
     }
 
     /// <summary>Runs one action line.</summary>
