@@ -3,8 +3,9 @@
 // supplies: the map slots (CollegeBtnData.mapID), the building icons (CollegeBtns.images), the
 // tutorial steps (GuideControl.Items), the save-slot rows and the lists' template rows (rows are
 // copied from child 0; the enrollment and scholarship lists hold a row per college slot), the
-// campus buildings' sub-dialogs (hidden), the college panel's own sub-panels and the ranking's
-// prepared rows. The rest is left blank for the engine stand-in to fill.
+// campus buildings' sub-dialogs (hidden), the college panel's own sub-panels, the rank rows of the
+// college and system panels, the answer buttons of the mental-arithmetic game, and the canvas's
+// reference resolution and size (screen fitting). The rest is left blank for the engine stand-in to fill.
 // Panels are saved inactive, as in a scene; the map slots, which the tutorial raises, carry their
 // scene click (Button.onClick -> itemBtn.btnClick), since the tutorial listens on the Button, and
 // the enrollment and scholarship rows' sliders and the dormitory's extend slider their scene change
@@ -19,6 +20,10 @@ public static class MainScene
 {
     const int SlotCount = 3;
     const int MapSlotCount = 10;
+    const int AnswerCount = 4;
+    const int RankRowCount = 10;
+    const int ReferenceWidth = 1080;
+    const int ReferenceHeight = 1920;
 
     public static void Build()
     {
@@ -52,12 +57,17 @@ public static class MainScene
             images[i] = Child(icons, "icon" + (i + 1)).AddComponent<Image>();
         map.AddComponent<CollegeBtns>().images = images;
 
+        // 屏幕适配: 画布按参考分辨率的宽度缩放 (CanvasScaler), 学校界面取画布大小 (AdaptControl), 地图随学校界面的高度缩放 (MapFitControy)
+        canvas.AddComponent<CanvasScaler>().referenceResolution = new Vector2(ReferenceWidth, ReferenceHeight);
+        canvas.GetComponent<RectTransform>().sizeDelta = new Vector2(ReferenceWidth, ReferenceWidth * Screen.height / (float)Screen.width);
+        canvas.AddComponent<AdaptControl>().Panel = stage;
+        stage.AddComponent<MapFitControy>().mapPanel = map.transform;
+
         var ui = Child(stage, "UIManage").AddComponent<UIManage>();
         Panels(ui);
         // 学院列表的行从第 0 行复制
         ui.collegeListPanel.itemParent = Child(ui.collegeListPanel.gameObject, "itemParent").transform;
         Child(ui.collegeListPanel.itemParent.gameObject, "0");
-        Panels(Child(stage, "GameListManager").AddComponent<GameListManager>());
         // 录取, 报到, 毕业, 评估和晋级的列表也从第 0 行复制
         Row(ui.detailsPanel, "itemParent", out ui.detailsPanel.itemParent);
         Row(ui.reportPanel, "itemParent", out ui.reportPanel.itemParent);
@@ -133,15 +143,15 @@ public static class MainScene
             Row(ui.nSchoolDataPanel, rows);
 
         // 学院界面 (子面板在首次显示时才取到): 各列表的行从第 0 行复制; 评分与毕业历史是学院自己的子面板; 缺教师的提示有自己的框;
-        // 排行、毕业去向与专利的行在其弹窗里, 排行只显示场景里已有的 10 行
+        // 排行、毕业去向与专利的行在其弹窗里, 排行只显示场景里备好的行
         CollegePanel colg = ui.collegePanel;
         colg.nScorePanel = Child(colg.gameObject, "nScorePanel", false).AddComponent<ScorePanel>();
         colg.nHistoryPanel = Child(colg.gameObject, "nHistoryPanel", false).AddComponent<HistoryPanel>();
         colg.nHistoryPanel.xqItemParent = Child(Child(colg.nHistoryPanel.gameObject, "xqPanel", false), "xqItemParent").transform;
         colg.nTeachingTxt = Child(Child(colg.gameObject, "lackPanel"), "nTeachingTxt").AddComponent<Text>();
         colg.phParent = colg.transform.Find("phPanel/phParent");
-        for (int i = 0; i < 10; i++)
-            Child(colg.phParent.gameObject, i.ToString());
+        for (int i = 0; i < RankRowCount; i++)
+            Child(colg.phParent.gameObject, i.ToString(), false);
         Row(ui.collegeXQPanel, "itemParent");
         foreach (string rows in new[] { "zpPanel/Scroll_ZP/Viewport/Content", "recruitNPCPanel/Scroll View/Viewport/Content",
             "majorPanel/Scroll View/Viewport/Content", "xxkPanel/Scroll View/Viewport/Content",
@@ -157,6 +167,21 @@ public static class MainScene
         ui.achievementPanel.patentParent = ui.achievementPanel.transform.Find("patentPanel/patentParent");
         foreach (string rows in new[] { "wzPanel/Viewport/Content", "zlPanel/Viewport/Content", "jxPanel/Viewport/Content", "patentPanel/patentParent" })
             Row(ui.achievementPanel, rows);
+
+        // 系统界面排行榜: 场景里备好的行
+        var system = ui.systemPanel;
+        system.phPanel = Child(system.gameObject, "phPanel").transform;
+        system.phParent = Child(system.phPanel.gameObject, "phParent").transform;
+        for (int i = 0; i < RankRowCount; i++)
+            Child(system.phParent.gameObject, i.ToString(), false);
+
+        // 小游戏列表的行从第 0 行复制; 速算的答案按钮
+        var games = Child(stage, "GameListManager").AddComponent<GameListManager>();
+        Panels(games);
+        Row(ui.nGameListPanel, "itemParent", out ui.nGameListPanel.itemParent);
+        games.nGame4.itemParent = Child(games.nGame4.gameObject, "itemParent").transform;
+        for (int i = 0; i < AnswerCount; i++)
+            Child(games.nGame4.itemParent.gameObject, i.ToString());
 
         // 引导: "1"/"3" 先点地图空位再在学院列表里建造, "2" 是建造进度 (Items[1], 地图空位由代码填入), "4" 学院等级按钮
         var guide = Child(stage, "GuideControl").AddComponent<GuideControl>();
