@@ -98,8 +98,8 @@ namespace UnityEngine
             RunFrames(Frames(seconds, 0));
         }
 
-        /// <summary>Destroys every object (OnDestroy runs), drops pending work and sets the time to 0.
-        /// The registered scenes stay.</summary>
+        /// <summary>Destroys every object (OnDestroy runs), drops pending work, sets the time to 0 and
+        /// starts Random anew. The registered scenes stay.</summary>
         public static void Reset()
         {
             foreach (GameObject root in s_Roots.ToArray())
@@ -113,6 +113,7 @@ namespace UnityEngine
             s_Loaded.Clear();
             s_Loading = false;
             frame = 0;
+            Random.InitState(0);
             SceneRequests.Clear();
             Errors.Clear();
         }

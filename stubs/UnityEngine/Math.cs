@@ -151,7 +151,13 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static readonly System.Random s_Random = new System.Random();
+        private static System.Random s_Random = new System.Random(0);
+
+        /// <summary>Starts the sequence anew from a seed, so a run is repeatable.</summary>
+        public static void InitState(int seed)
+        {
+            s_Random = new System.Random(seed);
+        }
 
         /// <summary>min inclusive, max exclusive; min when they are equal, (max, min] when max is below min.</summary>
         public static int Range(int minInclusive, int maxExclusive)

@@ -1,4 +1,17 @@
+using System;
+using System.IO;
+using System.Runtime.CompilerServices;
 using Xunit;
 
 // The engine stand-in and PlayerPrefs are process-wide, as in Unity: tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+static class TestData
+{
+    /// <summary>Each run saves into a folder of its own, so no run sees an earlier run's saves.</summary>
+    [ModuleInitializer]
+    internal static void FreshSaves()
+    {
+        Environment.SetEnvironmentVariable("UNITY_DATA", Path.Combine(Path.GetTempPath(), "schoolmaster-tests-" + Guid.NewGuid().ToString("N")));
+    }
+}

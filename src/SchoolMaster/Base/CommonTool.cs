@@ -3,16 +3,12 @@
 /// </summary>
 public static class CommonTool
 {
-    private static readonly System.Random _random = new System.Random();
-
     /// <summary>
     /// 随机整数, 不含上限
     /// </summary>
     public static int Random(int min, int max)
     {
-        if (max <= min)
-            return min;
-        return _random.Next(min, max);
+        return UnityEngine.Random.Range(min, max);
     }
 
     /// <summary>
@@ -20,7 +16,7 @@ public static class CommonTool
     /// </summary>
     public static float Random(float min, float max)
     {
-        return min + (max - min) * (float)_random.NextDouble();
+        return UnityEngine.Random.Range(min, max);
     }
 
     /// <summary>
