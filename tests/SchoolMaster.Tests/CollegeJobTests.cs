@@ -301,7 +301,7 @@ public class CollegeJobTests : ServerTests
 
         Host.Do("call CollegePanel.Close");
         TriggFixed depart = Conf.TriggFixeds["DepartBdStu"];
-        Reach(4, depart.month, depart.day);
+        Reach(5, depart.month, depart.day);
         Settle();
         Host.Do("call UIManage.ShowCollegePanel true 101");
         Host.Do("call CollegePanel.HistoryPanel");

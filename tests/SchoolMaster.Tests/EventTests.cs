@@ -74,11 +74,26 @@ public class EventTests
     [InlineData(1, 4, "DepartBdStu")]
     [InlineData(2, 3, "DepartMdStu")]
     [InlineData(3, 3, "DepartDdStu")]
-    public void EachKindGraduatesAndItsReportFollows(int kind, int year, string key)
+    public void EachKindGraduatesAfterItsYearsOfStudyAndItsReportFollows(int kind, int years, string key)
     {
         SchoolData school = RichGame();
-        school.CollegeMgr.GetData(101).StudentMgr.NewGrade(kind).SetInfos(new System.Collections.Generic.Dictionary<int, int> { { 1, 20 } }, 1000);
+        StudentData cohort = school.CollegeMgr.GetData(101).StudentMgr.NewGrade(kind);
+        cohort.SetInfos(new System.Collections.Generic.Dictionary<int, int> { { 2, 20 } }, 1000);
+        int year = school.Syear + years;
         TriggFixed depart = ConfManager.Instance.TriggFixeds[key];
+
+        // 入学后第 years - 1 年的毕业日: 还没读完, 不毕业
+        Reach(year - 1, depart.month, depart.day);
+        Settle();
+        Assert.Equal(0, cohort.Depart);
+
+        // 最后一年: 学期末先晋级, 再毕业
+        cohort.Attr.Add(0, 0, 0, 12, 0);
+        TriggFixed grow = ConfManager.Instance.TriggFixeds["StudentGrow2"];
+        Reach(year, grow.month, grow.day);
+        Expect("StudentGrow");
+        Settle();
+        Assert.Equal(2, cohort.Levels[3]);
         Reach(year, depart.month, depart.day);
         Expect(key);
         Assert.Contains("共20人", Popup.Content.text);

@@ -112,7 +112,7 @@ public class StudentJobTests
         int year = school.Syear;
         StudentData bachelors = Cohort(school, 1, 6, 200);
         StudentData doctors = Cohort(school, 3, 1, 10);
-        StageManager.Instance.TimeMgr.Init(CommonTool.TimeToInt(year + 3, 7, 6));
+        StageManager.Instance.TimeMgr.Init(CommonTool.TimeToInt(year + 4, 7, 6));
         school.CollegeMgr.Graduate(1);
         Assert.True(bachelors.UpCount > 0 && bachelors.WorkCount > 0);
         Assert.Equal(new Dictionary<int, int> { { 2, bachelors.UpCount } }, bachelors.UpInfos);
@@ -131,8 +131,8 @@ public class StudentJobTests
         Assert.True(UIManage.nInstace.nStudentDataPanel.gameObject.activeSelf);
         Host.Do("call StudentDataPanel.Close");
 
-        // 博士毕业在第 3 年, 没有升学一栏
-        StageManager.Instance.TimeMgr.Init(CommonTool.TimeToInt(year + 2, 7, 7));
+        // 博士读 3 年毕业, 没有升学一栏
+        StageManager.Instance.TimeMgr.Init(CommonTool.TimeToInt(year + 3, 7, 7));
         school.CollegeMgr.Graduate(3);
         Host.Do("call UIManage.ShowGraduationPanel true 博士");
         Assert.Equal(Txt("graduationDesc3"), T(panel, "title"));
