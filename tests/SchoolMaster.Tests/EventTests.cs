@@ -109,6 +109,23 @@ public class EventTests
         Assert.False(Shows("DepartReport" + kind));
     }
 
+    [Fact]
+    public void TheExamShowsTheSignUpsThatTheAdmissionThenAdmitsFrom()
+    {
+        SchoolData school = RichGame();
+        EnrollData enroll = school.CollegeMgr.GetData(101).EnrollMgr.GetData(2);
+        enroll.SetPlan(20, 8000);
+        int sign = enroll.Expect(8000);
+        Assert.True(sign > 0);
+        Reach(1, 12, 25);
+        Expect("EnrollMdTest");
+        Assert.Contains("共" + sign + "人", Popup.Content.text);
+        Settle();
+        Reach(2, 3, 20);
+        Expect("EnrollMdAdm");
+        Assert.Equal(new[] { sign, Math.Min(sign, 20) }, new[] { enroll.Sign, enroll.Real });
+    }
+
     [Theory]
     [InlineData("ActivityHold")]
     [InlineData("ContestHold")]

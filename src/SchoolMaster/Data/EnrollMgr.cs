@@ -83,12 +83,22 @@ namespace SchoolMaster.Data
         }
 
         /// <summary>
+        /// 报名: 按计划的学费算出报名人数, 研究生和博士在入学考试时, 本科在录取时
+        /// </summary>
+        public void SignWork()
+        {
+            sign = Expect(plan_fee);
+            Save(false);
+        }
+
+        /// <summary>
         /// Admits up to the plan count from the sign-ups, each student drawn from the score bands
         /// of the kind weighted by the college level's weight column.
         /// </summary>
         public void AdmWork()
         {
-            sign = Expect(plan_fee);
+            if ((StudentType)kind == StudentType.本科)
+                sign = Expect(plan_fee);
             real = 0;
             min_score = 0;
             max_score = 0;

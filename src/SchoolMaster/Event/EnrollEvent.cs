@@ -121,6 +121,20 @@ namespace SchoolMaster.Event
 		}
 	}
 
+	//入学考试触发: 各学院按计划算出报名人数后排入事件
+	public class EnrollTestTrigger : EnrollTrigger
+	{
+		public EnrollTestTrigger(StageManager stage, int kind, string name):base(stage, kind, name){}
+
+		//触发处理
+		protected override void OnWork()
+		{
+			if (_main_info.CollegeMgr.CanEnroll (_kind))
+				foreach (CollegeData item in _main_info.CollegeMgr.Datas.Values) item.EnrollMgr.GetData (_kind).SignWork ();
+			base.OnWork ();
+		}
+	}
+
 	//入学考试事件: 显示报名人数
 	public class EnrollTestHandler : BasicHandler
 	{
@@ -182,12 +196,12 @@ namespace SchoolMaster.Event
 		public EnrollDdPlanHandler(StageManager stage):base(stage, StudentType.博士, "EnrollDdPlan"){}
 	}
 
-	public class EnrollMdTestTrigger : EnrollTrigger
+	public class EnrollMdTestTrigger : EnrollTestTrigger
 	{
 		public EnrollMdTestTrigger(StageManager stage):base(stage, 2, "EnrollMdTest"){}
 	}
 
-	public class EnrollDdTestTrigger : EnrollTrigger
+	public class EnrollDdTestTrigger : EnrollTestTrigger
 	{
 		public EnrollDdTestTrigger(StageManager stage):base(stage, 3, "EnrollDdTest"){}
 	}
