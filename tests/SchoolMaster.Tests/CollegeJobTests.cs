@@ -203,6 +203,13 @@ public class CollegeJobTests : ServerTests
         Transform named = teachers.npcPanel.transform.Find("Scroll View/Viewport/Content");
         TeacherNpc npc = college.TeacherMgr.Npcs.Datas.Values.First();
         Assert.Equal(new[] { npc.Name }, Rows(named, "nameT"));
+        int fee = npc.Wage * Conf.TeacherLevels[npc.Level].fire_cost;
+        money = Money;
+        Attr.Money.Update(fee - 1);
+        Press(named.GetChild(0), "Button");
+        Assert.Equal(string.Format(Txt("Result1Desc"), fee), One);
+        Assert.Single(college.TeacherMgr.Npcs.Datas);
+        Attr.Money.Update(money);
         Press(named.GetChild(0), "Button");
         Assert.Equal(string.Format(Txt("Error2Desc"), DescribeTool.ValueAddUnit(npc.Wage * Conf.TeacherLevels[npc.Level].fire_cost)), Yes());
         Assert.Empty(college.TeacherMgr.Npcs.Datas);
