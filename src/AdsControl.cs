@@ -121,7 +121,15 @@ public class AdsControl : MonoBehaviour, IAdsControl {
     }
 
     public bool CanReward() {
-        return true;
+        try {
+            foreach (string key in _data_loader.AdsList1) {
+                if (_advert_dict[key].CanReward())
+                    return true;
+            }
+        } catch (Exception ex) {
+            Debug.LogError(ex.Message);
+        }
+        return false;
     }
 
     /// <summary>
@@ -164,8 +172,19 @@ public class AdsControl : MonoBehaviour, IAdsControl {
     }
 
     public bool ShowReward(AdCallback call) {
-		call (name, AdvertType.Reward);
-        return true;
+        try {
+            foreach (string key in _data_loader.AdsList1) {
+                if (_advert_dict[key].ShowReward((string name, AdvertType type) => {
+                    DoCallback(call, name, type);
+                }))
+                    return true;
+            }
+            StartLoad(AdvertType.Reward, string.Empty);
+        } catch (Exception ex) {
+            Debug.LogError(ex.Message);
+        }
+        DoCallback(call, string.Empty, AdvertType.None);
+        return false;
     }
 
     public bool ShowAdvert(AdCallback call) {

@@ -169,6 +169,9 @@ public class CollegeJobTests : ServerTests
         Assert.Equal(Conf.RecruitKinds[3].npc, Rows(market, "nameT").Length);
         List<TeacherNpc> free = college.RecruitMgr.Npcs.Datas.Values.ToList();
         Host.Do("call CollegePanel.UpdateZP");
+        Assert.Equal(Txt("adsDesc1"), Toast);
+        Host.Do("wait 1");
+        Host.Do("call CollegePanel.UpdateZP");
         Host.Do("wait 6");
         Assert.Empty(college.RecruitMgr.Npcs.Datas.Values.Intersect(free));
         int lowest = college.RecruitMgr.Npcs.Datas.Values.Min(t => t.Point);

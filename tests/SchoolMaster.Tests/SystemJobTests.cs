@@ -68,6 +68,7 @@ public class SystemJobTests : ServerTests
         Assert.Equal(impact + 10, school.Attr.Impact.Value);
 
         Host.Do("call Canvas/TipsPanel/twoPanel/YesBtn:itemBtn.btnClick");
+        Host.Do("wait 6");
         Assert.Equal(impact + 20, school.Attr.Impact.Value);
         Assert.Equal(new[] { "stat clickAD1 1", "stat showAD1 1" }, CallUmeng.Instance.Records.Skip(sent));
     }
