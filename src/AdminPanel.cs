@@ -696,7 +696,7 @@ public class AdminPanel : FormControl
     {
         CooperationClick press = (CooperationClick)btn.nData;
 
-        StageManager.Instance.School.CooperaMgr.GetData(press.kind).Act.Append(press.xqID);
+        StageManager.Instance.School.CooperaMgr.GetData(press.kind).DoInvite(press.xqID);
         itemBtn newDD = new itemBtn();
         newDD.nData = press.kind;
         XQClick(newDD);

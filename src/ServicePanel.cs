@@ -360,13 +360,13 @@ public class ServicePanel : FormControl
         }
     }
     /// <summary>
-    /// Queues the partner on the kind's Act list, then redraws the list by calling XQClick with a
+    /// Invites the partner (DoInvite schedules its arrival), then redraws the list by calling XQClick with a
     /// temporary itemBtn that carries only the kind.
     /// </summary>
     public void YQClick(itemBtn nBtn)
     {
         CooperationClick click = (CooperationClick)nBtn.nData;
-        StageManager.Instance.School.CooperaMgr.GetData(click.kind).Act.Append(click.xqID);
+        StageManager.Instance.School.CooperaMgr.GetData(click.kind).DoInvite(click.xqID);
         // itemBtn is created with new; if it is a MonoBehaviour, Unity warns about this and the
         // object is not attached to a GameObject, but nData is still read from it.
         itemBtn btn = new itemBtn();

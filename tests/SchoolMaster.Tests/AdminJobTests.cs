@@ -183,6 +183,8 @@ public class AdminJobTests
         row("第二中学").Find("zzBtn").GetComponent<itemBtn>().btnClick();
         Assert.Equal(new[] { 1 }, high.Info.Datas.Keys);
         Assert.Equal(Txt("NumberDesc") + 1, T(admin, "hzPanel/Viewport/Content/0/Text").text);
+        PlayUntil("CooperaArrive", 11);
+        Assert.InRange(high.Info.Value(1), 11, 13);
     }
 
     [Fact]

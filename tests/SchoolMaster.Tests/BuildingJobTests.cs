@@ -278,14 +278,14 @@ public class BuildingJobTests
         Assert.Contains(1, highs.Act.Datas);
         TickOn(panel.aiToggle, PathOf(panel.aiToggle.transform) + ":ToggleBtn.btnClick");
         Assert.Equal(1, highs.Auto.Value);
-        Press(partners.GetChild(0), "zzBtn");
-        Assert.Equal(new[] { "第二中学" }, Names(partners));
+        Press(partners.GetChild(1), "zzBtn");
+        Assert.Equal(new[] { "第一中学" }, Names(partners));
         Host.Do("call ServicePanel.XQClose");
 
-        // Auto on: the partner not yet invited this year is invited and arrives before the centre is done.
+        // The invited partner arrives before the centre is done.
         long expend = school.GetExpend();
         Until("ServicePanel", "ServiceBuild", Conf.ServiceItems[1].build_days + 2);
-        Assert.InRange(highs.Info.Value(5), 11, 13);
+        Assert.InRange(highs.Info.Value(1), 31, 33);
         Assert.Equal(expend + Conf.ServiceLevels[1][1].keep_cost, school.GetExpend());
     }
 
