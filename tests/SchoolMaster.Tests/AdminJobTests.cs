@@ -210,8 +210,9 @@ public class AdminJobTests
         Host.Do("call ActivityPanel.YesClick");
         Assert.Equal(new[] { 2 }, school.GovernMgr.Activity.Datas);
 
-        // 比赛只列出有同名社团的
+        // 比赛只列出有同名社团的, 还在建的不算
         school.AssociaMgr.Append(2);
+        school.AssociaMgr.DoBuild(1);
         Host.Do("call UIManage.ShowCompetitionPanel true");
         Assert.Equal(new[] { Conf.ContestItems[2].name }, Names(UI.nCompetitionPanel, "itemParent"));
         Host.Do("call Canvas/StagePanel/UIManage/nCompetitionPanel/itemParent/0/Panel/openBtn:itemBtn.btnClick");

@@ -230,8 +230,8 @@ namespace SchoolMaster.Data
         public bool CanJoin(ContestItem conf)
         {
             // A contest can be joined only when association data exists under the same id as the
-            // contest.
-            return root.AssociaMgr.GetData(conf.id) != null;
+            // contest and that club is built (a club still being built is at level 0).
+            return root.AssociaMgr.GetData(conf.id) != null && root.AssociaMgr.GetData(conf.id).Level > 0;
         }
 
 
