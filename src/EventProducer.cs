@@ -42,7 +42,7 @@ public class EventProducer : IEventProducer<SchoolData>
 
     /// <summary>
     /// Fires only the "must" entries for today; a key already recorded in the yearly or monthly
-    /// trigger history is skipped so a reload does not fire it twice.
+    /// trigger history (its event finished) is skipped so a reload does not fire it twice.
     /// </summary>
     void LoadMust()
     {
@@ -89,7 +89,6 @@ public class EventProducer : IEventProducer<SchoolData>
                 }
 
                 _trigger_dict[v.key].Work();
-                RecordMust(v);
             }
             catch (Exception e)
             {
@@ -109,7 +108,7 @@ public class EventProducer : IEventProducer<SchoolData>
             try
             {
                 // An unregistered key is logged and skipped; unlike LoadMust, this pass does not
-                // consult the trigger history, it only records fired "must" entries in it.
+                // consult the trigger history.
                 if (!_trigger_dict.ContainsKey(v.key))
                 {
                     Debug.LogError(v.key);
@@ -128,7 +127,6 @@ public class EventProducer : IEventProducer<SchoolData>
                     continue;
                 }
                 _trigger_dict[v.key].Work();
-                RecordMust(v);
             }
             catch (Exception e)
             {
@@ -138,11 +136,13 @@ public class EventProducer : IEventProducer<SchoolData>
     }
 
     /// <summary>
-    /// Records a fired "must" entry in the yearly or monthly history that LoadMust checks.
+    /// Records a "must" entry in the yearly or monthly history that LoadMust checks, when the
+    /// event of that key finishes (EventManager.Finish), so one still open at quit fires again.
     /// </summary>
-    void RecordMust(TriggFixed v)
+    public void RecordMust(string key)
     {
-        if (v.must == 0)
+        TriggFixed v;
+        if (!ConfManager.Instance.TriggFixeds.TryGetValue(key, out v) || v.must == 0)
         {
             return;
         }

@@ -206,20 +206,26 @@ public class EventTests
     }
 
     [Fact]
-    public void ReloadingOnTheDayOfAMustTriggerDoesNotFireItAgain()
+    public void ReloadingOnTheDayOfAMustTriggerFiresItAgainOnlyIfItsPopupWasStillOpen()
     {
         StageManager stage = NewGame();
         stage.School.Attr.Money.Update(100000000L);
         Reach(1, 12, 1);
         Expect("MonthSettle");
+        System.Action reload = () =>
+        {
+            Host.Start();
+            Host.Do("call StartManager.OnStartClick");
+            Host.Do("call OnfileControl.ContinueClick 0");
+            Host.Do("call SchoolNamePanel.Close");
+            Host.Do("call StageManager.StartWork");
+        };
+        reload();
+        Expect("MonthSettle");
         Host.Do("call PopupControl.OnButtonClick 0");
-        long money = stage.School.Attr.Money.Value;
+        long money = StageManager.Instance.School.Attr.Money.Value;
 
-        Host.Start();
-        Host.Do("call StartManager.OnStartClick");
-        Host.Do("call OnfileControl.ContinueClick 0");
-        Host.Do("call SchoolNamePanel.Close");
-        Host.Do("call StageManager.StartWork");
+        reload();
         Assert.Equal(CommonTool.TimeToInt(1, 12, 1), StageManager.Instance.TimeMgr.CurrentTime);
         Assert.False(Shows("MonthSettle"));
         Assert.Equal(money, StageManager.Instance.School.Attr.Money.Value);

@@ -86,7 +86,7 @@ namespace SchoolMaster.Base
 		}
 
 		/// <summary>
-		/// 处理器结束事件: 关闭弹窗, 显示下一个; 已结束的事件再次结束时忽略
+		/// 处理器结束事件: 记下必发事件, 关闭弹窗, 显示下一个; 已结束的事件再次结束时忽略
 		/// </summary>
 		public void Finish(EventInfo ev)
 		{
@@ -95,6 +95,7 @@ namespace SchoolMaster.Base
 				return;
 			}
 			_current = null;
+			_stage_manager.EventPdr.RecordMust(ev.name);
 			_stage_manager.PopupControl.Close();
 			Start();
 		}
