@@ -1,6 +1,7 @@
 // The host example: does the engine's part of starting the game. It builds scene "load" (and
 // scene "main" when the game asks for it) from the root objects and components the code expects,
-// runs frames, and reads the player's actions from standard input, one a line:
+// runs frames, and reads the player's actions from standard input, one a line (public members
+// only, as a scene binds them):
 //   call [path:]Type.Method args...   what a scene button bound to that method does
 //   set path:Type.member value        what typing or dragging does
 //   wait seconds                      let game time pass
@@ -107,7 +108,7 @@ public static class Host
         Type type;
         string member = Target(words[0], out path, out type);
         string[] args = words[1].Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-        MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static)
+        MethodInfo m = type.GetMethods(BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static)
             .FirstOrDefault(x => x.Name == member && x.GetParameters().Length == args.Length);
         if (m == null)
             throw new ArgumentException("no method " + type.Name + "." + member + " with " + args.Length + " arguments");
@@ -128,9 +129,9 @@ public static class Host
         string member = Target(words[0], out path, out type);
         string value = words[1];
         object target = Find(path, type);
-        const BindingFlags flags = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
+        const BindingFlags flags = BindingFlags.Public | BindingFlags.Instance;
         PropertyInfo p = type.GetProperty(member, flags);
-        if (p != null)
+        if (p != null && p.GetSetMethod() != null)
         {
             p.SetValue(target, Convert(value, p.PropertyType));
             return;

@@ -28,7 +28,7 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
 
         // A click or submit presses the button: onClick runs while it is active and interactable.
-        private void Press()
+        public void Press()
         {
             if (!gameObject.activeInHierarchy || !interactable)
                 return;
