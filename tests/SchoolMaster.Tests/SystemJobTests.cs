@@ -303,11 +303,15 @@ public class SystemJobTests : ServerTests
         CodeControl pay = AdsControl.Instance.GetComponent<CodeControl>();
         var results = new List<PayResult>();
         pay.PayCallback = (id, result) => results.Add(result);
+        // An item of the test's own, so the codes reach the comparison.
+        pay.Init(8, "test-secret", "0123456789abcdef");
+        pay.AddData(1, "test_code", "01");
         pay.Pay(1, "0123456789abcdef0123456789abcdef");
         pay.Pay(1, "");
         pay.Pay(1);
         Assert.Equal(new[] { PayResult.PayError, PayResult.PayError, PayResult.PayError }, results);
-        Assert.Null(pay.GetData(1));
+        Assert.Equal(0, pay.GetData(1).Count);
+        Assert.False(PlayerPrefs.HasKey("test_code"));
     }
 
     [Theory]
