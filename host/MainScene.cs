@@ -143,12 +143,14 @@ public static class MainScene
             Row(ui.nSchoolDataPanel, rows);
 
         // 学院界面 (子面板在首次显示时才取到): 各列表的行从第 0 行复制; 评分与毕业历史是学院自己的子面板; 缺教师的提示有自己的框;
+        // 招聘建议框是招聘页的 TipPanel (CloseRecruitTip 关的就是它);
         // 排行、毕业去向与专利的行在其弹窗里, 排行只显示场景里备好的行
         CollegePanel colg = ui.collegePanel;
         colg.nScorePanel = Child(colg.gameObject, "nScorePanel", false).AddComponent<ScorePanel>();
         colg.nHistoryPanel = Child(colg.gameObject, "nHistoryPanel", false).AddComponent<HistoryPanel>();
         colg.nHistoryPanel.xqItemParent = Child(Child(colg.nHistoryPanel.gameObject, "xqPanel", false), "xqItemParent").transform;
         colg.nTeachingTxt = Child(Child(colg.gameObject, "lackPanel"), "nTeachingTxt").AddComponent<Text>();
+        colg.recruitTipPanel = Child(colg.transform.Find("zpPanel").gameObject, "TipPanel", false);
         colg.phParent = colg.transform.Find("phPanel/phParent");
         for (int i = 0; i < RankRowCount; i++)
             Child(colg.phParent.gameObject, i.ToString(), false);

@@ -126,7 +126,7 @@ public class CollegeJobTests : ServerTests
         Assert.Equal(Txt("Error1Desc"), One);
         Assert.True(tip.gameObject.activeSelf);
 
-        const string row = "Canvas/StagePanel/UIManage/collegePanel/recruitTipPanel/ItemPanel/0";
+        const string row = "Canvas/StagePanel/UIManage/collegePanel/zpPanel/TipPanel/ItemPanel/0";
         Host.Do("set " + row + "/Slider:UnityEngine.UI.Slider.value 1");
         Host.Do("call " + row + ":RecruitItem.RecruitSlider");
         int n = item.GetComponent<RecruitItem>().recruitXZ;
@@ -134,6 +134,9 @@ public class CollegeJobTests : ServerTests
         Press(tip, "YesBtn");
         Assert.Equal(count + n, college.TeacherMgr.GetCount(1));
         Assert.Equal(Txt("Result3Desc"), Toast);
+        Press(kinds.GetChild(0), "Btn");
+        Host.Do("call CollegePanel.CloseRecruitTip");
+        Assert.False(tip.gameObject.activeSelf);
 
         Attr.Money.Update(0L);
         Press(kinds.GetChild(1), "Btn");
