@@ -1,6 +1,8 @@
 // Stand-in for the game's web server. Answers what the game asks of its fixed hosts:
 //   .../info.txt         server info for the ServerSDK stand-in (contacts, version, force-update
-//                        flag, save/rank URLs pointing at this server, game list)
+//                        flag, save/rank URLs, which the UnityWebRequest stand-in sends here,
+//                        game list): the text of the data file InfoFile, by default info.txt
+//                        beside the server, read on each request
 //   .../words.json       the banned-word list
 //   /rank/save.php       score upload: keeps the latest score per user_key and kind, answers
 //                        {"rank": the uploader's place, "ranks": the list best first}
@@ -10,6 +12,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -35,6 +38,8 @@ namespace GameServer
         private readonly object _lock = new object();
 
         public List<string> DebugLog { get; } = new List<string>();
+
+        public string InfoFile { get; set; } = Path.Combine(AppContext.BaseDirectory, "info.txt");
 
         public static readonly string[] Words = { "傻瓜", "笨蛋", "垃圾" };
 
@@ -87,21 +92,8 @@ namespace GameServer
         {
             string path = url.AbsolutePath;
             NameValueCollection q = HttpUtility.ParseQueryString(url.Query);
-            string self = url.Scheme + "://" + url.Authority;
             if (path.EndsWith("/info.txt"))
-            {
-                return JsonSerializer.Serialize(new Dictionary<string, object>
-                {
-                    ["version"] = "1.0.0",
-                    ["force_upd"] = false,
-                    ["qq_group"] = "123456789",
-                    ["wx_public"] = "game_studio",
-                    ["dy_number"] = "987654321",
-                    ["save_url"] = self + "/rank/save.php",
-                    ["rank_url"] = self + "/rank/list.php",
-                    ["games"] = new[] { new Dictionary<string, string> { ["name"] = "示例游戏", ["url"] = self + "/games/1" } },
-                });
-            }
+                return File.ReadAllText(InfoFile);
             if (path.EndsWith("/words.json"))
                 return JsonSerializer.Serialize(Words);
             if (path == "/debug.php")

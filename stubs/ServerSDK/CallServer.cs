@@ -112,7 +112,7 @@ namespace ServerSDK
 
         public void ShowVersion()
         {
-            ShowPanel("VersionPanel", "当前版本: " + _version);
+            ShowPanel("VersionPanel", "最新版本: " + _version);
         }
 
         public void ShowGameList()

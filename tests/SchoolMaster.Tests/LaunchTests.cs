@@ -19,7 +19,7 @@ public class LaunchTests : ServerTests
         Engine.RegisterScene("load", Host.BuildLoad);
         Engine.Reset();
         Engine.LoadScene("load");
-        string saveUrl = "http://127.0.0.1:" + _port + "/rank/save.php";
+        string saveUrl = "http://game.example/rank/save.php";
         int infoFrame = -1;
         int frame = 0;
         while (Engine.SceneRequests.Count == 0 && frame < 1000)

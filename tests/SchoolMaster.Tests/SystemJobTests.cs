@@ -192,10 +192,20 @@ public class SystemJobTests : ServerTests
         Host.Do("call SystemPanel.UpdateClick");
         Host.Do("call SystemPanel.RecommendClick");
         Transform sdk = GameObject.Find("ServerSDK").transform;
-        Assert.Equal("当前版本: 1.0.0", Shown(sdk, "VersionPanel/Text"));
-        Assert.Equal("示例游戏 http://127.0.0.1:" + _port + "/games/1", Shown(sdk, "GameListPanel/Text"));
+        Assert.Equal("最新版本: 1.0.0", Shown(sdk, "VersionPanel/Text"));
+        Assert.Equal("示例游戏 http://game.example/games/1", Shown(sdk, "GameListPanel/Text"));
         Host.Do("call SystemPanel.ForumClick");
         Assert.Equal("暂未开放!", PanelAnima.nInstace.Text1.text);
+    }
+
+    [Fact]
+    public void AForcedUpdateInTheServerInfoShowsTheUpdatePrompt()
+    {
+        _server.InfoFile = Path.GetTempFileName();
+        File.WriteAllText(_server.InfoFile, "{\"version\": \"1.1.0\", \"force_upd\": true}");
+        Host.Start();
+        File.Delete(_server.InfoFile);
+        Assert.Equal("发现新版本 1.1.0, 请更新后继续游戏", Shown(GameObject.Find("ServerSDK").transform, "ForceUpdPanel/Text"));
     }
 
     [Fact]
