@@ -193,10 +193,20 @@ public class SystemJobTests : ServerTests
         Host.Do("call SystemPanel.UpdateClick");
         Host.Do("call SystemPanel.RecommendClick");
         Transform sdk = GameObject.Find("ServerSDK").transform;
-        Assert.Equal("当前版本: 1.0.0", Shown(sdk, "VersionPanel/Text"));
-        Assert.Equal("示例游戏 http://127.0.0.1:" + _port + "/games/1", Shown(sdk, "GameListPanel/Text"));
+        Assert.Equal("最新版本: 1.0.0", Shown(sdk, "VersionPanel/Text"));
+        Assert.Equal("示例游戏 http://game.example/games/1", Shown(sdk, "GameListPanel/Text"));
         Host.Do("call SystemPanel.ForumClick");
         Assert.Equal("暂未开放!", PanelAnima.nInstace.Text1.text);
+    }
+
+    [Fact]
+    public void AForcedUpdateInTheServerInfoShowsTheUpdatePrompt()
+    {
+        _server.InfoFile = Path.GetTempFileName();
+        File.WriteAllText(_server.InfoFile, "{\"version\": \"1.1.0\", \"force_upd\": true}");
+        Host.Start();
+        File.Delete(_server.InfoFile);
+        Assert.Equal("发现新版本 1.1.0, 请更新后继续游戏", Shown(GameObject.Find("ServerSDK").transform, "ForceUpdPanel/Text"));
     }
 
     [Fact]
@@ -299,14 +309,20 @@ public class SystemJobTests : ServerTests
     public void ActivationCodeCheckRefusesAWrongOrAnEmptyCode()
     {
         Host.Start();
+        // The host, as a scene button, reaches public methods only, not the key's encoding.
+        Assert.Throws<ArgumentException>(() => Host.Do("call CodeControl.Encode 0"));
         CodeControl pay = AdsControl.Instance.GetComponent<CodeControl>();
         var results = new List<PayResult>();
         pay.PayCallback = (id, result) => results.Add(result);
+        // An item of the test's own, so the codes reach the comparison.
+        pay.Init(8, "test-secret", "0123456789abcdef");
+        pay.AddData(1, "test_code", "01");
         pay.Pay(1, "0123456789abcdef0123456789abcdef");
         pay.Pay(1, "");
         pay.Pay(1);
         Assert.Equal(new[] { PayResult.PayError, PayResult.PayError, PayResult.PayError }, results);
-        Assert.Null(pay.GetData(1));
+        Assert.Equal(0, pay.GetData(1).Count);
+        Assert.False(PlayerPrefs.HasKey("test_code"));
     }
 
     [Theory]
