@@ -212,23 +212,33 @@ public class EventTests
         stage.School.Attr.Money.Update(100000000L);
         Reach(1, 12, 1);
         Expect("MonthSettle");
-        System.Action reload = () =>
-        {
-            Host.Start();
-            Host.Do("call StartManager.OnStartClick");
-            Host.Do("call OnfileControl.ContinueClick 0");
-            Host.Do("call SchoolNamePanel.Close");
-            Host.Do("call StageManager.StartWork");
-        };
-        reload();
+        Continue();
         Expect("MonthSettle");
         Host.Do("call PopupControl.OnButtonClick 0");
         long money = StageManager.Instance.School.Attr.Money.Value;
 
-        reload();
+        Continue();
         Assert.Equal(CommonTool.TimeToInt(1, 12, 1), StageManager.Instance.TimeMgr.CurrentTime);
         Assert.False(Shows("MonthSettle"));
         Assert.Equal(money, StageManager.Instance.School.Attr.Money.Value);
+    }
+
+    [Fact]
+    public void ANewStudentReportOpenAtQuitShowsAgainOnContinueWithoutRegisteringTwice()
+    {
+        SchoolData school = RichGame();
+        EnrollData enroll = school.CollegeMgr.GetData(101).EnrollMgr.GetData(1);
+        enroll.SetPlan(100, school.CollegeMgr.GetData(101).EnrollMgr.MaxFee(1) / 4);
+        school.CollegeMgr.EnrollPub(1, 1, 0.5f);
+        school.CollegeMgr.StudentAdm(1);
+        Reach(2, 8, 30);
+        Expect("EnrollReport");
+        int count = school.CollegeMgr.GetStuCount();
+        Assert.True(count > 0);
+
+        Continue();
+        Expect("EnrollReport");
+        Assert.Equal(count, StageManager.Instance.School.CollegeMgr.GetStuCount());
     }
 
     [Fact]

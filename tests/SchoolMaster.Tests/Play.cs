@@ -22,6 +22,17 @@ public static class Play
         return StageManager.Instance;
     }
 
+    /// <summary>Quits and continues slot 0 from the start screen, the clock running.</summary>
+    internal static StageManager Continue()
+    {
+        Host.Start();
+        Host.Do("call StartManager.OnStartClick");
+        Host.Do("call OnfileControl.ContinueClick 0");
+        Host.Do("call SchoolNamePanel.Close");
+        Host.Do("call StageManager.StartWork");
+        return StageManager.Instance;
+    }
+
     /// <summary>A new game with money and a built level-3 college, so every kind of student can enrol.</summary>
     internal static SchoolData RichGame()
     {
