@@ -21,7 +21,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        IPhonePlayer = 8,
-        LinuxPlayer = 13,
+        IPhonePlayer,
+        LinuxPlayer,
     }
 }

@@ -41,12 +41,11 @@ namespace Wind.Advertisements
 
     public class Error
     {
-        public int ErrorCode { get; set; }
         public string Message { get; set; }
 
         public override string ToString()
         {
-            return ErrorCode + " " + Message;
+            return Message;
         }
     }
 
@@ -100,7 +99,7 @@ namespace Wind.Advertisements
         {
             if (!Ready())
             {
-                _listener?.OnError(this, new Error { ErrorCode = 600100, Message = "ad not ready" });
+                _listener?.OnError(this, new Error { Message = "ad not ready" });
                 return;
             }
             _ready = false;
