@@ -8,7 +8,7 @@
 //                        {"rank": the uploader's place, "ranks": the list best first}
 //   /rank/list.php       the rank list of a kind
 //   /debug.php           debug messages, kept in DebugLog and printed
-// Start: dotnet run --project stubs/GameServer -- [port]   (default 5080, or GAME_SERVER_PORT)
+// Start: dotnet run --project stubs/GameServer -- [port]   (default 5080)
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -156,12 +156,7 @@ namespace GameServer
 
         public static void Main(string[] args)
         {
-            int port = 5080;
-            string env = Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
-            if (args.Length > 0)
-                port = int.Parse(args[0]);
-            else if (!string.IsNullOrEmpty(env))
-                port = int.Parse(env);
+            int port = args.Length > 0 ? int.Parse(args[0]) : 5080;
             var server = new Server();
             server.Start(port);
             Console.WriteLine("GameServer listening on http://127.0.0.1:" + port + "/");

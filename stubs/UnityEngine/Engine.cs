@@ -1,6 +1,6 @@
 // Stand-in for Unity's player loop and scene loading, and the driver that the host example and
-// the tests use to run it (Unity has no such class). Time is simulated: every frame advances
-// Time.time by FrameTime. A frame: Start for scripts not started yet, Update, due Invokes, due
+// the tests use to run it (Unity has no such class). Time is simulated: every frame is FrameTime
+// long. A frame: Start for scripts not started yet, Update, due Invokes, due
 // coroutines, then the objects Destroy was called on go, then requested scenes load.
 // Awake and OnEnable run when a script is added to an active object or its object becomes active;
 // before Awake, every public or [SerializeField] field left null gets its blank object (a child

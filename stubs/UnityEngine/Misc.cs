@@ -13,8 +13,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get { return Engine.FrameTime; } }
-
-        public static float time { get { return (float)(Engine.frame * (double)Engine.FrameTime); } }
     }
 
     public static class Screen
@@ -57,18 +55,12 @@ namespace UnityEngine
                 }
                 return null;
             }
-            if (typeof(T) == typeof(Sprite))
-                return new Sprite { name = Path.GetFileName(path) } as T;
             return null;
         }
     }
 
     public class TextAsset : Object
     {
-        public TextAsset() : this("")
-        {
-        }
-
         public TextAsset(string text)
         {
             this.text = text;

@@ -1,6 +1,6 @@
 // Stand-in for Unity's UnityEngine.Object: name, Instantiate, Destroy (done at the end of the
-// frame), DontDestroyOnLoad, and the overloaded ==, != and bool by which a destroyed object
-// equals null. Also the SerializeField and AddComponentMenu attributes.
+// frame), DontDestroyOnLoad, and the overloaded == and != by which a destroyed object equals
+// null. Also the SerializeField and AddComponentMenu attributes.
 using System;
 
 namespace UnityEngine
@@ -60,11 +60,6 @@ namespace UnityEngine
         public static bool operator !=(Object x, Object y)
         {
             return !(x == y);
-        }
-
-        public static implicit operator bool(Object exists)
-        {
-            return !IsNull(exists);
         }
 
         public override bool Equals(object other)

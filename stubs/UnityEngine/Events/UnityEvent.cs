@@ -47,11 +47,6 @@ namespace UnityEngine.Events
             m_Calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            m_Calls.RemoveAll(d => d.Equals(call));
-        }
-
         public void Invoke(T0 arg0)
         {
             foreach (Delegate d in m_Calls.ToArray())
