@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.Component, Behaviour and MonoBehaviour (Invoke by method name,
 // coroutines), Transform and RectTransform. The blank scene's rules: Transform.Find on a name
 // not there makes that child blank, GetChild past the last child makes blank children up to it.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -48,13 +47,6 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(IEnumerator routine)
         {
-            if (routine == null)
-                throw new NullReferenceException("routine is null");
-            if (!m_GameObject.activeInHierarchy)
-            {
-                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
-                return null;
-            }
             return Engine.StartCoroutine(this, routine);
         }
 

@@ -59,12 +59,7 @@ namespace UnityEngine
         /// then its fields are filled and its active scripts get Awake/OnEnable.</summary>
         public static void LoadScene(string name)
         {
-            Action build;
-            if (!s_Scenes.TryGetValue(name, out build))
-            {
-                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
-                return;
-            }
+            Action build = s_Scenes[name];
             foreach (GameObject root in s_Roots.ToArray())
                 if (!root.m_DontDestroy)
                     DestroyNow(root);
@@ -141,11 +136,7 @@ namespace UnityEngine
                     call.due += call.every;
                 else
                     s_Invokes.Remove(call);
-                MethodInfo m = Method(call.owner.GetType(), call.method);
-                if (m == null)
-                    Debug.LogError("Trying to Invoke method: " + call.owner.GetType().Name + "." + call.method + " couldn't be called.");
-                else
-                    Call(call.owner, m);
+                Call(call.owner, Method(call.owner.GetType(), call.method));
             }
 
             foreach (Coroutine co in s_Coroutines.ToArray())
@@ -209,14 +200,6 @@ namespace UnityEngine
         {
             if ((object)p == (object)t.m_Parent)
                 return;
-            for (Transform a = p; (object)a != null; a = a.m_Parent)
-            {
-                if ((object)a == (object)t)
-                {
-                    Debug.LogError("Cannot make a transform a child of itself or of its own children.");
-                    return;
-                }
-            }
             if ((object)t.m_Parent != null)
                 t.m_Parent.m_Children.Remove(t);
             else
@@ -261,13 +244,6 @@ namespace UnityEngine
             GameObject go = target as GameObject;
             if ((object)go == null && target is Component c)
                 go = c.m_GameObject;
-            if ((object)go == null)
-                return;
-            if ((object)go.m_Transform.m_Parent != null)
-            {
-                Debug.Log("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
-                return;
-            }
             go.m_DontDestroy = true;
         }
 
@@ -275,11 +251,6 @@ namespace UnityEngine
         {
             if ((object)obj == null || obj.m_Destroyed)
                 return;
-            if (obj is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not allowed.");
-                return;
-            }
             if (!s_ToDestroy.Contains(obj))
                 s_ToDestroy.Add(obj);
         }

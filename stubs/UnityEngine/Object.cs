@@ -29,8 +29,6 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object
         {
-            if ((object)original == null)
-                throw new ArgumentException("The Object you want to instantiate is null.");
             return (T)Engine.Clone(original);
         }
 
