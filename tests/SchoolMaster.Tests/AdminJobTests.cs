@@ -10,7 +10,7 @@ using Xunit;
 using static Play;
 
 /// <summary>The administration building, the school's money and its statistics, played through the host's scene "main".</summary>
-public class AdminJobTests
+public class AdminJobTests : ServerTests
 {
     private const string Admin = "Canvas/StagePanel/UIManage/adminPanel";
     private static ConfManager Conf { get { return ConfManager.Instance; } }

@@ -8,10 +8,12 @@ using Xunit;
 
 static class TestData
 {
-    /// <summary>Each run saves into a folder of its own, so no run sees an earlier run's saves.</summary>
+    /// <summary>Each run saves into a folder of its own, so no run sees an earlier run's saves; the folder goes when the run ends.</summary>
     [ModuleInitializer]
     internal static void FreshSaves()
     {
-        Environment.SetEnvironmentVariable("UNITY_DATA", Path.Combine(Path.GetTempPath(), "schoolmaster-tests-" + Guid.NewGuid().ToString("N")));
+        string dir = Path.Combine(Path.GetTempPath(), "schoolmaster-tests-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("UNITY_DATA", dir);
+        AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (Directory.Exists(dir)) Directory.Delete(dir, true); };
     }
 }

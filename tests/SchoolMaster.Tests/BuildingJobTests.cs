@@ -8,7 +8,7 @@ using Xunit;
 using static Play;
 
 /// <summary>The campus buildings' jobs (J43–J51), played through the panels of the host's scene "main".</summary>
-public class BuildingJobTests
+public class BuildingJobTests : ServerTests
 {
     private static ConfManager Conf { get { return ConfManager.Instance; } }
 

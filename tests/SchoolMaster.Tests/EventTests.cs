@@ -8,7 +8,7 @@ using Xunit;
 using static Play;
 
 /// <summary>The dated events of a running game, played through the host's scene "main".</summary>
-public class EventTests
+public class EventTests : ServerTests
 {
     [Fact]
     public void DaysPassOnlyWhileNoPanelOrPopupIsOpen()

@@ -10,7 +10,7 @@ using Xunit;
 using static Play;
 
 /// <summary>The student cycle's screens (enrollment, graduation, promotions, scholarships), played through the host's scene "main".</summary>
-public class StudentJobTests
+public class StudentJobTests : ServerTests
 {
     private const string UI = "Canvas/StagePanel/UIManage/";
 
