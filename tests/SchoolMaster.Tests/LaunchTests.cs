@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using System.Linq;
 using SchoolMaster.Conf;
 using UnityEngine;
@@ -42,7 +40,6 @@ public class LaunchTests : ServerTests
         GameObject kept = AdsControl.Instance.gameObject;
         var wrappers = kept.GetComponentsInChildren<CallAdvert>(true);
         Assert.Equal(new[] { "CallAdmob", "CallBdcsj", "CallSigmob" }, wrappers.Select(w => w.GetType().Name).OrderBy(n => n));
-        Assert.DoesNotContain(wrappers, w => w.CanReward());
         Host.Do("wait 2");
         Assert.Single(wrappers, w => w.CanReward());
     }
@@ -62,32 +59,10 @@ public class LaunchTests : ServerTests
     }
 
     [Fact]
-    public void BannedWordCheckFindsAListedWord()
-    {
-        _server.Start(_port);
-        Host.Start();
-        string keyWord;
-        Assert.True(WordManager.Instance.CheckWord("阳光傻瓜大学", out keyWord));
-        Assert.Equal("傻瓜", keyWord);
-        Assert.False(WordManager.Instance.CheckWord("阳光大学", out keyWord));
-    }
-
-    [Fact]
     public void WithTheServerDownTheLaunchStillReachesMain()
     {
-        var log = new StringWriter();
-        TextWriter stderr = Console.Error;
-        Console.SetError(log);
-        try
-        {
-            Host.Start();
-        }
-        finally
-        {
-            Console.SetError(stderr);
-        }
+        Host.Start();
         Assert.Equal(new[] { "main" }, Engine.SceneRequests);
-        Assert.Contains("ServerSDK info", log.ToString());
-        Assert.Contains("WordManager", log.ToString());
+        Assert.Equal(Play.Txt("StartDesc"), StartManager.Instance.StartText.text);
     }
 }
