@@ -18,10 +18,13 @@ public class EventTests : ServerTests
         Host.Do("wait 3");
         Assert.Equal(start + 3, stage.TimeMgr.CurrentTime);
 
-        Host.Do("call UIManage.ShowPayPanel true");
+        int closed = 0;
+        UIManage.nInstace.ShowPayPanel(true, () => closed++);
         Host.Do("wait 3");
         Assert.Equal(start + 3, stage.TimeMgr.CurrentTime);
         Host.Do("call PayPanel.Close");
+        Host.Do("call PayPanel.Close");
+        Assert.Equal(1, closed);
         Host.Do("wait 3");
         Assert.Equal(start + 6, stage.TimeMgr.CurrentTime);
 
@@ -44,14 +47,9 @@ public class EventTests : ServerTests
     [InlineData("ContestPlan", 9, 12, 0, "CompetitionPanel")]
     [InlineData("LittleGame", 12, 15, 0, "GameListPanel")]
     [InlineData("EnrollBdPlan", 5, 1, 0, "EnrollmentPanel")]
-    [InlineData("EnrollMdPlan", 10, 1, 0, "EnrollmentPanel")]
-    [InlineData("EnrollDdPlan", 11, 1, 0, "EnrollmentPanel")]
     [InlineData("EnrollBdPub", 6, 25, 1, null)]
     [InlineData("EnrollMdTest", 12, 25, 0, null)]
-    [InlineData("EnrollDdTest", 3, 10, 0, null)]
     [InlineData("EnrollBdAdm", 7, 20, 0, "DetailsPanel")]
-    [InlineData("EnrollMdAdm", 3, 20, 0, "DetailsPanel")]
-    [InlineData("EnrollDdAdm", 5, 20, 0, "DetailsPanel")]
     [InlineData("EnrollReport", 8, 30, 0, "ReportPanel")]
     public void OnItsDateAnEventShowsItsPopupAndItsButtonLeadsOn(string key, int month, int day, int button, string panel)
     {

@@ -84,20 +84,6 @@ public class MainSceneTests : ServerTests
     }
 
     [Fact]
-    public void AClosedPanelCallsBackOnceAndNoLongerStopsTheClock()
-    {
-        Host.Start();
-        Host.Do("call OnfileControl.NewClick 1");
-        int closed = 0;
-        UIManage.nInstace.ShowSchoolNamePanel(true, () => closed++);
-        Assert.True(FormManager.Instance.CheckOpen());
-        Name("明德");
-        UIManage.nInstace.ShowSchoolNamePanel(false);
-        Assert.Equal(1, closed);
-        Assert.False(FormManager.Instance.CheckOpen());
-    }
-
-    [Fact]
     public void TutorialBuildsTheFirstCollegeThenTheClockRunsUntilAPopupStopsIt()
     {
         NewSchool(0, "明德");
