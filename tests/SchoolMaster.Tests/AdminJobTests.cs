@@ -146,6 +146,10 @@ public class AdminJobTests : ServerTests
         Host.Do("call " + rows + "0(Clone)/xqBtn:itemBtn.btnClick");
         Assert.Equal(Txt("TipsDesc6"), Toast);
         Assert.False(admin.hqXQPanel.activeSelf);
+
+        Host.Do("call AdminPanel.Close");
+        PlayUntil("LogistcUpgrade", Conf.LogistcLevels[1][1].next_days + 2);
+        Assert.Equal(2, school.LogistcMgr.Datas[1].Level);
     }
 
     [Fact]

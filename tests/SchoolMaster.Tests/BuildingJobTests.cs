@@ -146,11 +146,13 @@ public class BuildingJobTests : ServerTests
     }
 
     [Fact]
-    public void J45_DormitoryShowsItsRoomsAndExpandsWithinMoneyAndLimit()
+    public void J45_DormitoryShowsItsRoomsExpandsWithinMoneyAndLimitAndUpgradesPerBed()
     {
         SchoolData school = NewGame().School;
         DormtryData dorm = school.DormtryMgr.Datas[1];
         DormtryLevel level = Conf.DormtryLevels[1][1];
+        Assert.Equal(Conf.DormtryItems[1].init_capacity, dorm.Capacity);
+        Assert.Equal(ConfigType.ErrorCode.扩建数量不对, dorm.CanExpend(Conf.DormtryItems[1].expend_limit + 1));
         school.Attr.Money.Update(level.expend_cost * 150L);
         Show("DormitoryPanel");
         DormitoryPanel panel = UIManage.nInstace.dormitoryPanel;
@@ -172,6 +174,7 @@ public class BuildingJobTests : ServerTests
         Assert.Equal(Txt("Result3Desc"), Toast);
         Assert.Equal(0, school.Attr.Money.Value);
         Assert.Equal(Txt("ExtensionDesc1"), T(row, "kjBtn/Text"));
+        Assert.Equal(ConfigType.ErrorCode.不能扩容, dorm.CanExpend(1));
 
         int capacity = dorm.Capacity;
         long expend = school.GetExpend();
@@ -180,10 +183,18 @@ public class BuildingJobTests : ServerTests
         Assert.Equal(capacity + 150, dorm.Capacity);
         Assert.Equal(expend + level.keep_cost * 150, school.GetExpend());
         Assert.Equal(Txt("MaintainDesc") + Money(level.keep_cost * dorm.Capacity), T(row, "whT"));
+
+        // The upgrade is paid per bed.
+        school.Attr.Money.Update((long)level.next_cost * dorm.Capacity);
+        Press(row, "sjBtn");
+        Yes();
+        Assert.Equal(0, school.Attr.Money.Value);
+        Until("DormitoryPanel", "DormtryUpgrade", dorm.Days + 2);
+        Assert.Equal(2, dorm.Level);
     }
 
     [Fact]
-    public void J46_LibrariesOfTheSchoolsCollegesAreBuiltAndAutoBuyBooks()
+    public void J46_LibrariesOfTheSchoolsCollegesAreBuiltAutoBuyBooksAndUpgrade()
     {
         SchoolData school = RichGame();
         Show("VenuePanel");
@@ -214,6 +225,14 @@ public class BuildingJobTests : ServerTests
         int bought = library.Books.Value - books;
         Assert.InRange(bought, Conf.LibraryLevels[101][1].min_buy, Conf.LibraryLevels[101][1].max_buy);
         Assert.Equal(string.Format(Txt("LibraryBookNotify"), bought, bought * Conf.LibraryItems[101].book_price), Toast);
+
+        school.Attr.Money.Update(Conf.LibraryLevels[101][1].next_cost);
+        Show("VenuePanel");
+        Press(panel.itemParent.GetChild(0), "Button");
+        Yes();
+        Assert.Equal(0, school.Attr.Money.Value);
+        Until("VenuePanel", "LibraryUpgrade", Conf.LibraryLevels[101][1].next_days + 2);
+        Assert.Equal(2, library.Level);
     }
 
     [Fact]
@@ -230,6 +249,7 @@ public class BuildingJobTests : ServerTests
         Yes();
         Transform row = panel.itemParent.GetChild(0);
         Assert.Equal(string.Format(Txt("TimeDesc3"), item.build_days), T(row, "Button/timeT"));
+        Assert.Equal(ConfigType.ErrorCode.已经创建了, school.StadiumMgr.DoBuild(1));
         TickOn(panel.aiToggle, "SportVenuePanel.AIToggle");
         Assert.Equal(1, school.StadiumMgr.Open.Value);
 
@@ -245,6 +265,7 @@ public class BuildingJobTests : ServerTests
         Press(row, "Button");
         Yes();
         Assert.Equal(0, school.Attr.Money.Value);
+        Assert.Equal(ConfigType.ErrorCode.不能升级, school.StadiumMgr.GetData(1).CanUpgrade());
         float power = school.StadiumMgr.GetEffect(-1, EffectType.StudentPower);
         Until("SportVenuePanel", "StadiumUpgrade", level.next_days + 2);
         Show("SportVenuePanel");
@@ -253,7 +274,7 @@ public class BuildingJobTests : ServerTests
     }
 
     [Fact]
-    public void J48_ServiceCentreOpensAtItsLevelAndManagesItsPartners()
+    public void J48_ServiceCentreOpensAtItsLevelManagesItsPartnersAndUpgrades()
     {
         SchoolData school = NewGame().School;
         Unlock(school, "ServicePanel", "service");
@@ -287,10 +308,18 @@ public class BuildingJobTests : ServerTests
         Until("ServicePanel", "ServiceBuild", Conf.ServiceItems[1].build_days + 2);
         Assert.InRange(highs.Info.Value(1), 31, 33);
         Assert.Equal(expend + Conf.ServiceLevels[1][1].keep_cost, school.GetExpend());
+
+        school.Attr.Money.Update(Conf.ServiceLevels[1][1].next_cost);
+        Show("ServicePanel");
+        Press(row, "sjBtn");
+        Yes();
+        Assert.Equal(0, school.Attr.Money.Value);
+        Until("ServicePanel", "ServiceUpgrade", Conf.ServiceLevels[1][1].next_days + 2);
+        Assert.Equal(2, school.ServiceMgr.Datas[1].Level);
     }
 
     [Fact]
-    public void J49_ClubsOpenAtTheirLevelAreFoundedAndSupported()
+    public void J49_ClubsOpenAtTheirLevelAreFoundedSupportedAndUpgraded()
     {
         SchoolData school = NewGame().School;
         Unlock(school, "CorporationPanel", "associa");
@@ -324,6 +353,14 @@ public class BuildingJobTests : ServerTests
         Until("CorporationPanel", "AssociaBuild", Conf.AssociaItems[1].build_days + 2);
         Assert.Equal(1, school.AssociaMgr.Datas[1].Level);
         Assert.Equal(expend + Conf.AssociaLevels[1][1].keep_cost, school.GetExpend());
+
+        school.Attr.Money.Update(Conf.AssociaLevels[1][1].next_cost);
+        Show("CorporationPanel");
+        Press(panel.itemParent.GetChild(0), "ShowXQ/sjBtn");
+        Yes();
+        Assert.Equal(0, school.Attr.Money.Value);
+        Until("CorporationPanel", "AssociaUpgrade", Conf.AssociaLevels[1][1].next_days + 2);
+        Assert.Equal(2, school.AssociaMgr.Datas[1].Level);
     }
 
     [Fact]

@@ -64,7 +64,7 @@ public class CollegeJobTests : ServerTests
     private static long Money { get { return Attr.Money.Value; } }
 
     [Fact]
-    public void AMapSlotBuildsACollegeTheSchoolLevelAllowsAndShowsItUnderConstruction()
+    public void AMapSlotBuildsACollegeTheSchoolLevelAndMoneyAllowAndShowsItUnderConstruction()
     {
         SchoolData school = NewGame().School;
         long money = school.Attr.Money.Value;
@@ -75,6 +75,10 @@ public class CollegeJobTests : ServerTests
         Press(list.GetChild(2), "openBtn");
         Assert.Equal("等级不够", One);
         Assert.Null(school.CollegeMgr.GetData(103));
+        school.Attr.Money.Update(Conf.BuildItem1s[101].build_cost - 1);
+        Press(list.GetChild(0), "openBtn");
+        Assert.Equal("货币不够", One);
+        school.Attr.Money.Update(money);
         Press(list.GetChild(0), "openBtn");
         Assert.Equal(Txt("Result1Desc"), Toast);
         Assert.Equal(money - Conf.BuildItem1s[101].build_cost, school.Attr.Money.Value);
@@ -223,7 +227,7 @@ public class CollegeJobTests : ServerTests
     }
 
     [Fact]
-    public void ResearchStartsOnlyWithALeaderAndAPauseReturnsTheSelfFundedRest()
+    public void ResearchStartsOnlyWithALeaderAPauseReturnsTheSelfFundedRestAndFiringTheLeaderPausesIt()
     {
         CollegeData college = College();
         ProjectMgr projects = college.ProjectMgr;
@@ -257,10 +261,17 @@ public class CollegeJobTests : ServerTests
         Press(research.tipPanel, "YesBtn");
         Assert.Equal(0, Money);
         Assert.Equal(ProjectState.Going, projects.GetData(first.id).State);
+
+        // 负责人被辞退时暂停
+        Host.Do("call CollegePanel.Close");
+        Attr.Money.Update(100000000L);
+        college.TeacherMgr.FireNpc(projects.GetData(first.id).Master);
+        Expect("ProjectPause");
+        Assert.Equal(ProjectState.Pause, projects.GetData(first.id).State);
     }
 
     [Fact]
-    public void FacilitiesMajorsAndElectivesListWhatTheCollegeHasAndOpenAtTheirCost()
+    public void FacilitiesMajorsAndElectivesListWhatTheCollegeHasAndOpenAtTheirCostAfterTheirDays()
     {
         CollegeData college = College();
         Host.Do("call CollegePanel.SSXQClick");
@@ -277,6 +288,19 @@ public class CollegeJobTests : ServerTests
         Host.Do("call FacilitiesPanel.CreatBtn");
         Assert.Equal(Txt("TipsDesc7"), Toast);
         Assert.False(facilities.creatPanel.gameObject.activeSelf);
+        int first = Conf.CbuildItem2s[101].Values.OrderBy(c => c.build_days).First().id;
+        Host.Do("call CollegePanel.Close");
+        PlayUntil("CbuildBuild", Conf.CbuildItem2s[101][first].build_days + 2);
+        Settle();
+        Host.Do("call UIManage.ShowCollegePanel true 101");
+        Host.Do("call CollegePanel.SSXQClick");
+        long money = Money;
+        Press(facilities.itemParent.GetChild(college.CbuildMgr.Datas.Keys.ToList().IndexOf(first)), "SJBtn");
+        Yes();
+        Assert.Equal(money - Conf.CbuildLevels[first][1].next_cost, Money);
+        Host.Do("call CollegePanel.Close");
+        PlayUntil("CbuildUpgrade", Conf.CbuildLevels[first][1].next_days + 2);
+        Assert.Equal(2, college.CbuildMgr.GetData(first).Level);
 
         // 专业: 未开的可开设, 钱不够时不开; 配置里更多的专业留一行待解锁
         Host.Do("call CollegePanel.Close");
@@ -297,6 +321,9 @@ public class CollegeJobTests : ServerTests
         Host.Do("call CollegePanel.ShowXXKPanel");
         Transform electives = Panel.xxkPanel.transform.Find("Scroll View/Viewport/Content");
         Assert.Equal(new[] { Txt("attractDesc2") + college.ElectivMgr.Progress + "%" }, Rows(electives, "nameT"));
+        Host.Do("call CollegePanel.Close");
+        PlayUntil("SubjectOpen", Conf.SubjectItem1s[1011].days + 2);
+        Assert.Equal(SubjectState.Opened, college.SubjectMgr.Datas[1011].State);
     }
 
     [Fact]

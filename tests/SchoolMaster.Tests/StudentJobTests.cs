@@ -75,7 +75,7 @@ public class StudentJobTests : ServerTests
         Host.Do("call UIManage.ShowEnrollmentPanel true 本科");
         Assert.Equal("120/" + max, T(panel, "itemParent/0/rsSlider/nVluae"));
         Assert.Equal(string.Format(Txt("NumberDesc1"), enroll.Expect(6000)), T(panel, "itemParent/0/descT"));
-        Assert.True(enroll.Expect(6000) > 0);
+        Assert.True(enroll.Expect(6000) > enroll.Expect(8000));
     }
 
     [Fact]
@@ -86,6 +86,8 @@ public class StudentJobTests : ServerTests
         enroll.SetPlan(150, 4000);
         school.CollegeMgr.StudentAdm(1);
         Assert.Equal(System.Math.Min(150, enroll.Expect(4000)), enroll.Real);
+        Assert.Equal(enroll.Real, enroll.Students.Values.Sum());
+        Assert.InRange(enroll.MinScore, 0, enroll.MaxScore);
 
         Host.Do("call UIManage.ShowDetailsPanel true 本科");
         DetailsPanel details = UIManage.nInstace.detailsPanel;
@@ -100,6 +102,8 @@ public class StudentJobTests : ServerTests
 
         int real = enroll.Real;
         school.CollegeMgr.StudentReg();
+        Assert.Equal(real, school.CollegeMgr.GetData(101).StudentMgr.GetCount(1));
+        Assert.Equal(new[] { 0, 150 }, new[] { enroll.Real, enroll.PlanCount });
         Host.Do("call UIManage.ShowReportPanel true");
         ReportPanel report = UIManage.nInstace.reportPanel;
         Assert.Equal(ConfManager.Instance.StudentKinds[1].name + ":" + real, T(report, "itemParent/0/bkT"));
