@@ -104,7 +104,23 @@ public class CollegeJobTests : ServerTests
         Assert.StartsWith("1:", conds[1]);
         Assert.StartsWith("<color=#F12D2D>2:", conds[2]);
 
-        college.Attr.Level.Update(3);
+        // 重点学院做完两个课题 (各一篇文章) 并建成一座设施, 月初升为一流学院
+        college.Attr.Level.Update(2);
+        college.CbuildMgr.DoBuild(Conf.CbuildItem2s[101].Keys.First());
+        int lead = college.TeacherMgr.Npcs.Datas.Keys.First();
+        foreach (int id in Conf.ProjectItem2s[101].Keys)
+        {
+            college.ProjectMgr.Start(id, lead, 0);
+            for (int day = 0; day < 30 && college.ProjectMgr.GetData(id).State != ProjectState.Over; day++)
+            {
+                college.ProjectMgr.GetData(id).Conti(lead);
+                Host.Do("wait 1");
+                Settle();
+            }
+        }
+        PlayUntil("CollegeUpg", 60);
+        Assert.Equal(3, college.Attr.Level.Value);
+        Host.Do("call UIManage.ShowCollegePanel true 101");
         Host.Do("call CollegePanel.LevelBtnClick");
         Assert.Equal(Txt("maxLevelDesc"), One);
     }
