@@ -202,19 +202,22 @@ public class AdminJobTests
         Host.Do("call UIManage.ShowActivityPanel true");
         Transform[] shown = Rows(UI.activityPanel, "itemParent");
         Assert.Equal(new[] { 1, 2 }.Select(id => Txt("SpendDesc") + Conf.ActivityCosts[school.Attr.Level.Value][id].cost.ValueAddUnit()), shown.Select(r => T(r, "coinT").text));
+        // 运动会在定计划的这一年 10 月举办
+        Assert.Equal(string.Format(Txt("TimeDesc"), 5, 10, 20), T(shown[0], "timeT").text);
         Host.Do("call " + rows + "0/Panel/openBtn:itemBtn.btnClick");
         Host.Do("call " + rows + "0(Clone)/Panel/openBtn:itemBtn.btnClick");
         Host.Do("call " + rows + "0/Panel/closeBtn:itemBtn.btnClick");
         Host.Do("call ActivityPanel.YesClick");
         Assert.Equal(new[] { 2 }, school.GovernMgr.Activity.Datas);
 
-        // 比赛只列出有同名社团的
-        school.AssociaMgr.Append(2);
+        // 比赛只列出有同名社团的; 篮球联赛也在这一年 11 月
+        school.AssociaMgr.Append(1);
         Host.Do("call UIManage.ShowCompetitionPanel true");
-        Assert.Equal(new[] { Conf.ContestItems[2].name }, Names(UI.nCompetitionPanel, "itemParent"));
+        Assert.Equal(new[] { Conf.ContestItems[1].name }, Names(UI.nCompetitionPanel, "itemParent"));
+        Assert.Equal(string.Format(Txt("TimeDesc"), 5, 11, 20), T(Rows(UI.nCompetitionPanel, "itemParent")[0], "timeT").text);
         Host.Do("call Canvas/StagePanel/UIManage/nCompetitionPanel/itemParent/0/Panel/openBtn:itemBtn.btnClick");
         Host.Do("call CompetitionPanel.YesClick");
-        Assert.Equal(new[] { 2 }, school.GovernMgr.Contest.Datas);
+        Assert.Equal(new[] { 1 }, school.GovernMgr.Contest.Datas);
     }
 
     [Theory]
