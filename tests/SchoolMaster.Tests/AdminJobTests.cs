@@ -241,6 +241,7 @@ public class AdminJobTests
             case "loan":
                 Host.Do("call PopupControl.OnButtonClick 1");
                 LoanPanel loan = UI.nLoanPanel;
+                Assert.Equal("消耗名声：" + level.loan_repute, T(loan, "renownT").text);
                 Assert.Equal(school.GovernMgr.LoanCalc(1).ValueAddUnit(), T(loan, "backT/valueT").text);
                 Host.Do("set Canvas/StagePanel/UIManage/nLoanPanel/yearT/Dropdown:UnityEngine.UI.Dropdown.value 2");
                 int monthly = (level.loan_money * 110 / 100 - 1) / 60 + 1;
@@ -266,6 +267,11 @@ public class AdminJobTests
                 long sponsored = school.Attr.Money.Value - 1000;
                 Assert.InRange(sponsored, System.Math.Max(-(1000 + profit), level.sponsor_money[0]), level.sponsor_money[1]);
                 Assert.Equal(new[] { form.first, form.second }, Buttons());
+                // 结算前钱又花掉了: 提示本月的亏损
+                school.Attr.Money.Update(-profit - 1);
+                Host.Do("call PopupControl.OnButtonClick 0");
+                Assert.Equal("资金不足，本月亏损" + -profit + "，无法结算", Toast);
+                school.Attr.Money.Update(1000 + sponsored);
                 Host.Do("call PopupControl.OnButtonClick 0");
                 Assert.Equal(1000 + sponsored + profit, school.Attr.Money.Value);
                 break;
@@ -328,6 +334,7 @@ public class AdminJobTests
         Host.Do("call UIManage.ShowSchoolDataPanel true");
         SchoolDataPanel data = UI.nSchoolDataPanel;
         Assert.Equal(Txt("LoanDesc5") + refund.ValueAddUnit(), data.statisticsPanel.loanT.text);
+        Assert.Equal("收入：" + school.GetIncome().ValueAddUnit(), data.statisticsPanel.profitT.text);
         Host.Do("call SchoolDataPanel.LSClick");
         Assert.Equal(Conf.TeacherLevels.Values.Select(l => l.name), Names(data.allTeacherPanel, "itemParent"));
         Host.Do("call SchoolDataPanel.XSClick");

@@ -319,6 +319,8 @@ public class CollegeJobTests : ServerTests
         StudentXQPanel students = Panel.studentXQPanel;
         Assert.Equal(Conf.StudentGrades[1].Values.Select(g => g.name), Rows(students.bkParent, "nameT"));
         Assert.Equal(Txt("TotalDesc") + 20, Text(students.bkParent.GetChild(0), "allT"));
+        DepartCalc1 e = Conf.DepartCalc1s[1][1][1];
+        Assert.Equal("待业" + e.nfree_weight / 100f + "%，升学" + e.up_weight / 100f + "%", Text(students.bkParent.GetChild(0), "eT/desc"));
         Host.Do("call CollegePanel.HistoryPanel");
         Assert.Equal(Txt("TipsDesc6"), Toast);
 

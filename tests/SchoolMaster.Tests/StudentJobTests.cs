@@ -121,7 +121,7 @@ public class StudentJobTests
         GraduationPanel panel = UIManage.nInstace.graduationPanel;
         Assert.Equal(Txt("graduationDesc1"), T(panel, "title"));
         Assert.Equal(Txt("graduationDesc4") + 200, T(panel, "itemParent/0/allNumberT"));
-        Assert.Equal(Txt("graduationDesc7") + bachelors.NfreeRate.ToString("0.00") + "%", T(panel, "itemParent/0/jyT"));
+        Assert.Equal("去向落实率：" + bachelors.NfreeRate.ToString("0.00") + "%", T(panel, "itemParent/0/jyT"));
         Assert.Equal(Txt("graduationDesc5") + bachelors.UpCount, T(panel, "itemParent/0/yjsNumberT"));
         Host.Do("call " + UI + "graduationPanel/itemParent/0/xqBtn:itemBtn.btnClick");
         Assert.Equal(ConfManager.Instance.SchoolLevels[2].name, T(panel, "xqItemParent/0/nameT"));
