@@ -52,6 +52,8 @@ public class SystemJobTests : ServerTests
         Game1 game = Games.nGame1;
         Assert.True(game.gameObject.activeSelf);
         Assert.False(UIManage.nInstace.nGameListPanel.gameObject.activeSelf);
+        Color odd = Tile(game.itemParent, true).GetComponent<Image>().color;
+        Assert.All(new[] { odd.r, odd.g, odd.b }, c => Assert.InRange(c, 0f, 1f));
 
         // Level 1 cleared, a miss, level 2 cleared, then level 3 times out: level 2's reward.
         float impact = school.Attr.Impact.Value;
