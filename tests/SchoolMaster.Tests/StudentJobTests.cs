@@ -224,13 +224,14 @@ public class StudentJobTests
         SchoolData school = RichGame();
         TeacherMgr teachers = school.CollegeMgr.GetData(101).TeacherMgr;
         int[] before = { teachers.GetCount(1), teachers.GetCount(2) };
-        teachers.Attr.Study = 100;
-        Reach(2, 1, 18);
+        // 一学期教学攒下的成长只够一部分教师晋升
+        PlayUntil("TeacherGrow", 200);
         Expect("TeacherGrow");
         Host.Do("call PopupControl.OnButtonClick 0");
         int up1 = before[0] - teachers.GetCount(1);
         int up2 = before[1] + up1 - teachers.GetCount(2);
         Assert.True(up1 + up2 > 0);
+        Assert.True(teachers.GetCount(1) > 0);
         var panel = UIManage.nInstace.teacjerPromotionPanel;
         Dictionary<int, TeacherLevel> levels = ConfManager.Instance.TeacherLevels;
         Assert.Equal(levels[1].name + ":" + up1, T(panel, "itemParent/0/bkT"));
@@ -238,6 +239,13 @@ public class StudentJobTests
         Assert.Equal(levels[3].name + ":0", T(panel, "itemParent/0/bsT"));
         Host.Do("call SchoolMaster.TeacjerPromotionPanel.Close");
         Assert.False(Shows("TeacherGrow"));
+
+        // 学生多于教学名额时, 每个教学日只长 1 点
+        Cohort(school, 1, 1, new[] { 1, 2, 3 }.Sum(teachers.MaxTeach) + 1);
+        school.Attr.Teach = 1;
+        float study = teachers.Attr.Study;
+        Host.Do("wait 1");
+        Assert.Equal(study + 1, teachers.Attr.Study);
     }
 
     [Fact]
