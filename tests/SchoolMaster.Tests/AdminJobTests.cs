@@ -208,20 +208,23 @@ public class AdminJobTests : ServerTests
         Host.Do("call UIManage.ShowActivityPanel true");
         Transform[] shown = Rows(UI.activityPanel, "itemParent");
         Assert.Equal(new[] { 1, 2 }.Select(id => Txt("SpendDesc") + Conf.ActivityCosts[school.Attr.Level.Value][id].cost.ValueAddUnit()), shown.Select(r => T(r, "coinT").text));
+        // 运动会在定计划的这一年 10 月举办
+        Assert.Equal(string.Format(Txt("TimeDesc"), 5, 10, 20), T(shown[0], "timeT").text);
         Host.Do("call " + rows + "0/Panel/openBtn:itemBtn.btnClick");
         Host.Do("call " + rows + "0(Clone)/Panel/openBtn:itemBtn.btnClick");
         Host.Do("call " + rows + "0/Panel/closeBtn:itemBtn.btnClick");
         Host.Do("call ActivityPanel.YesClick");
         Assert.Equal(new[] { 2 }, school.GovernMgr.Activity.Datas);
 
-        // 比赛只列出有同名社团的, 还在建的不算
-        school.AssociaMgr.Append(2);
-        school.AssociaMgr.DoBuild(1);
+        // 比赛只列出有同名社团的, 还在建的不算; 篮球联赛也在这一年 11 月
+        school.AssociaMgr.Append(1);
+        school.AssociaMgr.DoBuild(2);
         Host.Do("call UIManage.ShowCompetitionPanel true");
-        Assert.Equal(new[] { Conf.ContestItems[2].name }, Names(UI.nCompetitionPanel, "itemParent"));
+        Assert.Equal(new[] { Conf.ContestItems[1].name }, Names(UI.nCompetitionPanel, "itemParent"));
+        Assert.Equal(string.Format(Txt("TimeDesc"), 5, 11, 20), T(Rows(UI.nCompetitionPanel, "itemParent")[0], "timeT").text);
         Host.Do("call Canvas/StagePanel/UIManage/nCompetitionPanel/itemParent/0/Panel/openBtn:itemBtn.btnClick");
         Host.Do("call CompetitionPanel.YesClick");
-        Assert.Equal(new[] { 2 }, school.GovernMgr.Contest.Datas);
+        Assert.Equal(new[] { 1 }, school.GovernMgr.Contest.Datas);
     }
 
     [Theory]
@@ -245,6 +248,7 @@ public class AdminJobTests : ServerTests
             case "loan":
                 Host.Do("call PopupControl.OnButtonClick 1");
                 LoanPanel loan = UI.nLoanPanel;
+                Assert.Equal("消耗名声：" + level.loan_repute, T(loan, "renownT").text);
                 Assert.Equal(school.GovernMgr.LoanCalc(1).ValueAddUnit(), T(loan, "backT/valueT").text);
                 Host.Do("set Canvas/StagePanel/UIManage/nLoanPanel/yearT/Dropdown:UnityEngine.UI.Dropdown.value 2");
                 int monthly = (level.loan_money * 110 / 100 - 1) / 60 + 1;
@@ -270,6 +274,11 @@ public class AdminJobTests : ServerTests
                 long sponsored = school.Attr.Money.Value - 1000;
                 Assert.InRange(sponsored, System.Math.Max(-(1000 + profit), level.sponsor_money[0]), level.sponsor_money[1]);
                 Assert.Equal(new[] { form.first, form.second }, Buttons());
+                // 结算前钱又花掉了: 提示本月的亏损
+                school.Attr.Money.Update(-profit - 1);
+                Host.Do("call PopupControl.OnButtonClick 0");
+                Assert.Equal("资金不足，本月亏损" + -profit + "，无法结算", Toast);
+                school.Attr.Money.Update(1000 + sponsored);
                 Host.Do("call PopupControl.OnButtonClick 0");
                 Assert.Equal(1000 + sponsored + profit, school.Attr.Money.Value);
                 break;
@@ -332,6 +341,7 @@ public class AdminJobTests : ServerTests
         Host.Do("call UIManage.ShowSchoolDataPanel true");
         SchoolDataPanel data = UI.nSchoolDataPanel;
         Assert.Equal(Txt("LoanDesc5") + refund.ValueAddUnit(), data.statisticsPanel.loanT.text);
+        Assert.Equal("收入：" + school.GetIncome().ValueAddUnit(), data.statisticsPanel.profitT.text);
         Host.Do("call SchoolDataPanel.LSClick");
         Assert.Equal(Conf.TeacherLevels.Values.Select(l => l.name), Names(data.allTeacherPanel, "itemParent"));
         Host.Do("call SchoolDataPanel.XSClick");

@@ -125,7 +125,7 @@ public class StudentJobTests : ServerTests
         GraduationPanel panel = UIManage.nInstace.graduationPanel;
         Assert.Equal(Txt("graduationDesc1"), T(panel, "title"));
         Assert.Equal(Txt("graduationDesc4") + 200, T(panel, "itemParent/0/allNumberT"));
-        Assert.Equal(Txt("graduationDesc7") + bachelors.NfreeRate.ToString("0.00") + "%", T(panel, "itemParent/0/jyT"));
+        Assert.Equal("去向落实率：" + bachelors.NfreeRate.ToString("0.00") + "%", T(panel, "itemParent/0/jyT"));
         Assert.Equal(Txt("graduationDesc5") + bachelors.UpCount, T(panel, "itemParent/0/yjsNumberT"));
         Host.Do("call " + UI + "graduationPanel/itemParent/0/xqBtn:itemBtn.btnClick");
         Assert.Equal(ConfManager.Instance.SchoolLevels[2].name, T(panel, "xqItemParent/0/nameT"));
@@ -228,13 +228,14 @@ public class StudentJobTests : ServerTests
         SchoolData school = RichGame();
         TeacherMgr teachers = school.CollegeMgr.GetData(101).TeacherMgr;
         int[] before = { teachers.GetCount(1), teachers.GetCount(2) };
-        teachers.Attr.Study = 100;
-        Reach(2, 1, 18);
+        // 一学期教学攒下的成长只够一部分教师晋升
+        PlayUntil("TeacherGrow", 200);
         Expect("TeacherGrow");
         Host.Do("call PopupControl.OnButtonClick 0");
         int up1 = before[0] - teachers.GetCount(1);
         int up2 = before[1] + up1 - teachers.GetCount(2);
         Assert.True(up1 + up2 > 0);
+        Assert.True(teachers.GetCount(1) > 0);
         var panel = UIManage.nInstace.teacjerPromotionPanel;
         Dictionary<int, TeacherLevel> levels = ConfManager.Instance.TeacherLevels;
         Assert.Equal(levels[1].name + ":" + up1, T(panel, "itemParent/0/bkT"));
@@ -242,6 +243,13 @@ public class StudentJobTests : ServerTests
         Assert.Equal(levels[3].name + ":0", T(panel, "itemParent/0/bsT"));
         Host.Do("call SchoolMaster.TeacjerPromotionPanel.Close");
         Assert.False(Shows("TeacherGrow"));
+
+        // 学生多于教学名额时, 每个教学日只长 1 点
+        Cohort(school, 1, 1, new[] { 1, 2, 3 }.Sum(teachers.MaxTeach) + 1);
+        school.Attr.Teach = 1;
+        float study = teachers.Attr.Study;
+        Host.Do("wait 1");
+        Assert.Equal(study + 1, teachers.Attr.Study);
     }
 
     [Fact]
