@@ -217,8 +217,12 @@ public class AdminJobTests : ServerTests
         Assert.Equal(new[] { 2 }, school.GovernMgr.Activity.Datas);
 
         // 比赛只列出有同名社团的, 还在建的不算; 篮球联赛也在这一年 11 月
-        school.AssociaMgr.Append(1);
-        school.AssociaMgr.DoBuild(2);
+        school.AssociaMgr.DoBuild(1);
+        Host.Do("call UIManage.ShowCompetitionPanel true");
+        Assert.Empty(Names(UI.nCompetitionPanel, "itemParent"));
+        Host.Do("call CompetitionPanel.Close");
+        school.AssociaMgr.GetData(1).Change(BuildState.Build, 1);
+        Host.Do("wait 1");
         Host.Do("call UIManage.ShowCompetitionPanel true");
         Assert.Equal(new[] { Conf.ContestItems[1].name }, Names(UI.nCompetitionPanel, "itemParent"));
         Assert.Equal(string.Format(Txt("TimeDesc"), 5, 11, 20), T(Rows(UI.nCompetitionPanel, "itemParent")[0], "timeT").text);
