@@ -219,7 +219,7 @@ public class CollegeJobTests : ServerTests
     [Fact]
     public void ResearchStartsOnlyWithALeaderAndAPauseReturnsTheSelfFundedRest()
     {
-        CollegeData college = College();
+        CollegeData college = College(3);
         ProjectMgr projects = college.ProjectMgr;
         Host.Do("call CollegePanel.KYClick");
         ResearchPanel research = Panel.researchpanel;
@@ -251,6 +251,17 @@ public class CollegeJobTests : ServerTests
         Press(research.tipPanel, "YesBtn");
         Assert.Equal(0, Money);
         Assert.Equal(ProjectState.Going, projects.GetData(first.id).State);
+
+        // 申报经费按学院的等级 (一流学院 60%-90%), 不按学校的等级
+        ProjectItem next = Conf.ProjectItem2s[101].Values.ElementAt(1);
+        Attr.Money.Update(next.fund);
+        college.TeacherMgr.Npcs.CreateNpcs(1, 100);
+        Host.Do("call ResearchPanel.WKSClick");
+        Press(research.wwcParent.GetChild(0), "sbBtn");
+        Press(research.tipPanel.Find("Scroll/Viewport/Content").GetChild(0), "Button");
+        Press(research.tipPanel, "YesBtn");
+        float ratio = 1 + StageManager.Instance.School.CfeelCalc().apply_ratio / 10000f;
+        Assert.InRange(Money * 100 / (next.fund * ratio), 59.5f, 91);
     }
 
     [Fact]

@@ -535,7 +535,7 @@ namespace SchoolMaster.Data {
         public long GetApply(int id) {
             //获取配置
             var confMgr = ConfManager.Instance;
-            var level = this.root.Attr.Level.Value;
+            var level = this.colg.Attr.Level.Value;
             if (!confMgr.ProjectApplys.ContainsKey(level)) return 0L;
             var iconf = confMgr.ProjectItem1s[id];
             var plevel = iconf.level;
