@@ -156,6 +156,7 @@ public class EnrollmentPanel : FormControl
         EnrollmentBackData temp = (EnrollmentBackData)nData.nData;
         float tInput = temp.nItem.Find("rsSlider").GetComponent<Slider>().value;
         temp.nItem.Find("rsSlider/nVluae").GetComponent<Text>().text = ((int)tInput).ToString()+"/"+temp.MaxCount;
+        DragBack_XF(nData);
 
         
     }
@@ -168,8 +169,8 @@ public class EnrollmentPanel : FormControl
         var temp1 = StageManager.Instance.School.CollegeMgr.GetData(temp.collegeID);
         float tInput = temp.nItem.Find("xfSlider").GetComponent<Slider>().value;
         temp.nItem.Find("xfSlider/nVluae").GetComponent<Text>().text = ((int)tInput).ToString() + "/" + temp.MaxTuition;
-        // The expected intake shown is recomputed from the chosen fee.
-        temp.nItem.Find("descT").GetComponent<Text>().text = string.Format(DescribeTool.GetShowDesc("NumberDesc1"), temp1.EnrollMgr.GetData(temp.nType).Expect((int)tInput));
+        // The expected intake shown is recomputed from the chosen head-count and fee.
+        temp.nItem.Find("descT").GetComponent<Text>().text = string.Format(DescribeTool.GetShowDesc("NumberDesc1"), temp1.EnrollMgr.GetData(temp.nType).Expect((int)tInput, (int)temp.nItem.Find("rsSlider").GetComponent<Slider>().value));
     }
 
 

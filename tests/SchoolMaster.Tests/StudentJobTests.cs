@@ -58,11 +58,12 @@ public class StudentJobTests
         // 人数超过上限按上限, 空的学费不算; 拖动学费
         Type("enrollmentPanel/itemParent/0/StudentInput", (max + 50).ToString());
         Assert.Equal(max + "/" + max, T(panel, "itemParent/0/rsSlider/nVluae"));
-        Type("enrollmentPanel/itemParent/0/StudentInput", "120");
         Type("enrollmentPanel/itemParent/0/TranslateInput", "");
         Host.Do("set " + UI + "enrollmentPanel/itemParent/0/xfSlider:UnityEngine.UI.Slider.value 6000");
+        Type("enrollmentPanel/itemParent/0/StudentInput", "120");
         Assert.Equal("120/" + max, T(panel, "itemParent/0/rsSlider/nVluae"));
         Assert.Equal("6000/8000", T(panel, "itemParent/0/xfSlider/nVluae"));
+        string preview = T(panel, "itemParent/0/descT");
 
         Host.Do("call EnrollmentPanel.QSClick");
         Host.Do("wait 1");
@@ -71,10 +72,11 @@ public class StudentJobTests
         Assert.Equal(Txt("TipsDesc1"), PanelAnima.nInstace.Text1.text);
         Assert.False(Shows("EnrollBdPlan"));
 
-        // 再打开时显示已定的计划和按它预计的报名人数
+        // 再打开时显示已定的计划和按它预计的报名人数, 与定计划前的预计相同
         Host.Do("call UIManage.ShowEnrollmentPanel true 本科");
         Assert.Equal("120/" + max, T(panel, "itemParent/0/rsSlider/nVluae"));
         Assert.Equal(string.Format(Txt("NumberDesc1"), enroll.Expect(6000)), T(panel, "itemParent/0/descT"));
+        Assert.Equal(preview, T(panel, "itemParent/0/descT"));
         Assert.True(enroll.Expect(6000) > 0);
     }
 

@@ -61,10 +61,18 @@ namespace SchoolMaster.Data
         }
 
         /// <summary>
-        /// Expected sign-ups at a fee: the plan count times the sign_ratio of the fee's share of
-        /// the highest fee, raised by publicity and scaled by the impact and repute bands (percent).
+        /// Expected sign-ups of the plan at a fee.
         /// </summary>
         public int Expect(int fee)
+        {
+            return Expect(fee, plan_count);
+        }
+
+        /// <summary>
+        /// Expected sign-ups at a fee for a head-count: the count times the sign_ratio of the fee's share of
+        /// the highest fee, raised by publicity and scaled by the impact and repute bands (percent).
+        /// </summary>
+        public int Expect(int fee, int count)
         {
             ConfManager conf = ConfManager.Instance;
             int max = colg.EnrollMgr.MaxFee(kind);
@@ -79,7 +87,7 @@ namespace SchoolMaster.Data
                 }
             }
             ratio *= (1 + pub) * root.ImpactCalc().sign_ratio / 100f * root.ReputeCalc().sign_ratio / 100f;
-            return (int)(plan_count * ratio);
+            return (int)(count * ratio);
         }
 
         /// <summary>
