@@ -115,6 +115,7 @@ public class StudentXQPanel : FormControl
         }
         #endregion
 
+        BKClick();
     }
 
     /// <summary>

@@ -322,6 +322,8 @@ public class CollegeJobTests : ServerTests
         Reach(5, depart.month, depart.day);
         Settle();
         Host.Do("call UIManage.ShowCollegePanel true 101");
+        Host.Do("call CollegePanel.XSClick");
+        Assert.Equal(Txt("TotalDesc") + college.StudentMgr.GetCount(1), Text(students.transform, "allText"));
         Host.Do("call CollegePanel.HistoryPanel");
         HistoryPanel history = Panel.nHistoryPanel;
         Assert.Equal(new[] { Txt("graduationDesc4") + 20 }, Rows(history.itemParent, "allNumberT"));
