@@ -222,7 +222,7 @@ namespace SchoolMaster
             // money before the confirm dialog opens.
             int nCion = data.Wage * nTeacherLevel.fire_cost;//解决所需要的点数
             // Only a cost the school can cover reaches the confirm dialog. Otherwise a one-button
-            // notice shows the missing amount.
+            // notice says the fee cannot be paid.
             if (nCion <= nHave)
             {
                 string nStr = string.Format(LanguageTool.Get(nConf.GetShowDesc("Error2Desc")), DescribeTool.ValueAddUnit(nCion));
@@ -230,7 +230,7 @@ namespace SchoolMaster
             }
             else
             {
-                TipsPanel.nInstace.ShowOnePanel(LanguageTool.Get(nConf.GetShowDesc("TipsDesc")), string.Format(LanguageTool.Get(nConf.GetShowDesc("Result1Desc")), nCion));
+                TipsPanel.nInstace.ShowOnePanel(LanguageTool.Get(nConf.GetShowDesc("TipsDesc")), string.Format(LanguageTool.Get(nConf.GetShowDesc("Error3Desc")), DescribeTool.ValueAddUnit(nCion)));
             }
         }
         /// <summary>

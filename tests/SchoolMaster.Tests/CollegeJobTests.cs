@@ -207,7 +207,7 @@ public class CollegeJobTests : ServerTests
         money = Money;
         Attr.Money.Update(fee - 1);
         Press(named.GetChild(0), "Button");
-        Assert.Equal(string.Format(Txt("Result1Desc"), fee), One);
+        Assert.Equal(string.Format(Txt("Error3Desc"), DescribeTool.ValueAddUnit(fee)), One);
         Assert.Single(college.TeacherMgr.Npcs.Datas);
         Attr.Money.Update(money);
         Press(named.GetChild(0), "Button");
