@@ -32,6 +32,11 @@ public class HistoryPanel : MonoBehaviour {
         {
             transform.Find("title").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(manager.GetShowDesc("graduationDesc3"));
         }
+        //隐藏列表项
+        for (int i = 0; i < itemParent.childCount; i++)
+        {
+            itemParent.GetChild(i).gameObject.SetActive(false);
+        }
         //物体初始化
         if (!college.StudentMgr.Datas.ContainsKey((int)dicType))
         {
@@ -40,11 +45,6 @@ public class HistoryPanel : MonoBehaviour {
             return;
         }
         int schoolId = 0;
-        //隐藏列表项
-        for (int i = 0; i < itemParent.childCount; i++)
-        {
-            itemParent.GetChild(i).gameObject.SetActive(false);
-        }
         // Caps how many past years are scanned, counting skipped years too; with a limit of 5 and
         // year 10, only years 10 to 6 are checked.
         int limit = manager.GetConstInt("HistoryWatchLimit");

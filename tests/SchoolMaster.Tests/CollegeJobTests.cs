@@ -334,6 +334,7 @@ public class CollegeJobTests : ServerTests
         Assert.Equal(cohort.UpCount, cohort.UpInfos.Values.Sum());
         Host.Do("call HistoryPanel.yjsBtn");
         Assert.Equal(Txt("TipsDesc6"), Toast);
+        Assert.Empty(Rows(history.itemParent, "allNumberT"));
     }
 
     [Fact]
