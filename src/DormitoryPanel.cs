@@ -341,10 +341,11 @@ public class DormitoryPanel : FormControl
         if (ConfManager.Instance.DormtryLevels[id].ContainsKey(temp.Level + 1))
         {
             DormtryLevel tempLevel1 = ConfManager.Instance.DormtryLevels[id][temp.Level + 1];
-            // The prompt shows the upkeep increase, then the old and new per-unit upkeep.
-            string nTips = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Tipsdesc23")), DescribeTool.ValueAddUnit(tempLevel1.keep_cost - tempInfo.keep_cost),
-                              DescribeTool.ValueAddUnit(tempInfo.keep_cost),
-                              DescribeTool.ValueAddUnit(tempLevel1.keep_cost));
+            // The prompt shows the dormitory's upkeep increase, then its old and new upkeep, as its row
+            // shows it (per-bed upkeep × capacity).
+            string nTips = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Tipsdesc23")), DescribeTool.ValueAddUnit((tempLevel1.keep_cost - tempInfo.keep_cost) * temp.Capacity),
+                              DescribeTool.ValueAddUnit(tempInfo.keep_cost * temp.Capacity),
+                              DescribeTool.ValueAddUnit(tempLevel1.keep_cost * temp.Capacity));
             TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), nTips,
                                 UpgradeBack, id);
         }

@@ -180,6 +180,11 @@ public class BuildingJobTests
         Assert.Equal(capacity + 150, dorm.Capacity);
         Assert.Equal(expend + level.keep_cost * 150, school.GetExpend());
         Assert.Equal(Txt("MaintainDesc") + Money(level.keep_cost * dorm.Capacity), T(row, "whT"));
+
+        // 升级确认与行一样按整栋的维护费 (每床 × 容量)
+        Press(row, "sjBtn");
+        int next = Conf.DormtryLevels[1][2].keep_cost * dorm.Capacity;
+        Assert.Equal(string.Format(Txt("Tipsdesc23"), Money(next - level.keep_cost * dorm.Capacity), Money(level.keep_cost * dorm.Capacity), Money(next)), Asked);
     }
 
     [Fact]
