@@ -50,6 +50,7 @@ public class StudentJobTests
         int max = school.CollegeMgr.GetData(101).TeacherMgr.MaxTeach(1);
         Reach(2, 5, 1);
         Expect("EnrollBdPlan");
+        Assert.StartsWith("2-3学年", Popup.Content.text);
         Host.Do("call PopupControl.OnButtonClick 0");
         EnrollmentPanel panel = UIManage.nInstace.enrollmentPanel;
         Assert.Equal(max + "/" + max, T(panel, "itemParent/0/rsSlider/nVluae"));

@@ -51,7 +51,7 @@ namespace SchoolMaster.Event
 		//窗体处理回调
 		protected override bool OnHandle()
 		{
-			int start_year = _main_info.Syear;
+			int start_year = _main_info.Syear + 1; //新生入学的学年
 
 			base.OnHandle ();
 			_popup_ctrl.StartShow().SetTitle(_form_info.title)
