@@ -159,7 +159,7 @@ public class Game2 : FormControl
 
         // Closes before the tips panel so the panel is shown over the closed game.
         Close();
-        string descStr = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("gameDesc4")), "这里还要读取配置！！！！！");
+        string descStr = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("gameDesc4")), ConfManager.Instance.GameNumbers[nClick].effect_desc);
         TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), descStr, BackDouble, nClick);
 
         Award(nClick);
@@ -204,10 +204,10 @@ public class Game2 : FormControl
     }
 
     /// <summary>
-    /// Only logs, so neither the base reward nor the doubled reward changes school data.
+    /// Applies the game_number row of the guesses taken, as the other games apply their stage's row.
     /// </summary>
     public void Award(int nClick)
     {
-        Debug.Log("发放奖励");
+        StageManager.Instance.School.AddEffect(-1, ConfManager.Instance.GameNumbers[nClick], 1);
     }
 }

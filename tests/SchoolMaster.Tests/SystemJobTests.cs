@@ -46,7 +46,7 @@ public class SystemJobTests : ServerTests
         Assert.Equal(ConfigType.ErrorCode.正确, school.CollegeMgr.DoBuild(2, 102));
         Host.Do("call LayoutControl.GameListClick");
         Transform rows = UIManage.nInstace.nGameListPanel.itemParent;
-        Assert.Equal(new[] { "文学院 找颜色 声望", "理学院 猜数字 " }, Enumerable.Range(0, rows.childCount)
+        Assert.Equal(new[] { "文学院 找颜色 声望", "理学院 猜数字 教师看法" }, Enumerable.Range(0, rows.childCount)
             .Select(i => rows.GetChild(i)).Select(r => Shown(r, "nameT") + " " + Shown(r, "gNameT") + " " + Shown(r, "descT")));
         Host.Do("call Canvas/StagePanel/UIManage/nGameListPanel/itemParent/0/XQBtn:itemBtn.btnClick");
         Game1 game = Games.nGame1;
@@ -73,7 +73,7 @@ public class SystemJobTests : ServerTests
     }
 
     [Fact]
-    public void GuessTheNumberShutsOffTheSideAMissRulesOutAndCountsEveryGuessButGivesNothing()
+    public void GuessTheNumberShutsOffTheSideAMissRulesOutAndPaysTheRowOfTheGuessesTaken()
     {
         SchoolData school = RichGame();
         school.CollegeMgr.DoBuild(2, 102);
@@ -81,7 +81,8 @@ public class SystemJobTests : ServerTests
         UIManage.nInstace.nGameListPanel.itemParent.GetChild(1).Find("XQBtn").GetComponent<itemBtn>().btnClick();
         Game2 game = Games.nGame2;
         Func<int, bool> open = n => game.itemParent.GetChild(n - 1).GetComponent<Button>().interactable;
-        int score = school.Score;
+        TeacherAttr teachers = school.CollegeMgr.GetData(101).TeacherMgr.Attr;
+        float feel = teachers.Feel;
         // 20 first: a miss shuts off 20 only; then upwards from 1, each miss shuts off itself and below.
         game.itemParent.GetChild(19).GetComponent<itemBtn>().btnClick();
         int guesses = 1;
@@ -97,9 +98,11 @@ public class SystemJobTests : ServerTests
             }
         }
         Assert.False(game.gameObject.activeSelf);
-        Assert.Contains("这里还要读取配置", TipBody(true));
+        GameNumber row = ConfManager.Instance.GameNumbers[guesses];
+        Assert.Equal(string.Format(Txt("gameDesc4"), row.effect_desc), TipBody(true));
+        Assert.Equal(feel + row.effects[31], teachers.Feel);
         Host.Do("call Canvas/TipsPanel/twoPanel/YesBtn:itemBtn.btnClick");
-        Assert.Equal(score, school.Score);
+        Assert.Equal(feel + 2 * row.effects[31], teachers.Feel);
     }
 
     [Fact]

@@ -32,6 +32,7 @@ namespace SchoolMaster.Conf {
 		public Dictionary<int, GameColor> GameColors;
 		public Dictionary<int, GameBlack> GameBlacks;
 		public Dictionary<int, GameCalc> GameCalcs;
+		public Dictionary<int, GameNumber> GameNumbers;
 
 		public Dictionary<string, TriggFixed> TriggFixeds;
 		public Dictionary<string, TriggRand1> TriggRand1s;
@@ -214,6 +215,7 @@ namespace SchoolMaster.Conf {
 			GameColors = new Dictionary<int, GameColor>();
 			GameBlacks = new Dictionary<int, GameBlack>();
 			GameCalcs = new Dictionary<int, GameCalc>();
+			GameNumbers = new Dictionary<int, GameNumber>();
 
 			TriggFixeds = new Dictionary<string, TriggFixed>();
 			TriggRand1s = new Dictionary<string, TriggRand1>();
@@ -470,6 +472,13 @@ namespace SchoolMaster.Conf {
 			LoadConf("Config/game_calc", delegate (Hashtable table) {
 				GameCalc info = new GameCalc(table);
 				GameCalcs[info.stage] = info;
+			});
+			yield return null;
+			// Keyed by the guesses taken (click), not by stage.
+			GameNumbers.Clear();
+			LoadConf("Config/game_number", delegate (Hashtable table) {
+				GameNumber info = new GameNumber(table);
+				GameNumbers[info.click] = info;
 			});
 			yield return null;
 

@@ -610,6 +610,17 @@ namespace SchoolMaster.Conf
         }
     }
     /// <summary>
+    /// Guess-the-number reward row, keyed by the guesses taken; its effect slots are parsed by the EffectObject base.
+    /// </summary>
+    public class GameNumber : EffectObject {
+        public int click;
+        public string effect_desc;
+        public GameNumber(Hashtable table) : base(table) {
+            DataParseTool.Parse(table, "click", out click, 0);
+            DataParseTool.Parse(table, "effect_desc", out effect_desc, "");
+        }
+    }
+    /// <summary>
     /// Shared base for rows identified by id; a missing column gives id 0 and empty name and desc.
     /// </summary>
     public class ItemObject {
