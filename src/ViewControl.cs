@@ -1,13 +1,18 @@
 using UnityEngine;
 
 /// <summary>
-/// 界面视图基类: 唤醒时初始化
+/// 界面视图基类: 唤醒时初始化, 显示时刷新
 /// </summary>
 public class ViewControl : MonoBehaviour
 {
     void Awake()
     {
         OnInit();
+    }
+
+    void OnEnable()
+    {
+        OnRefresh();
     }
 
     /// <summary>

@@ -244,6 +244,10 @@ public class SystemJobTests : ServerTests
         try
         {
             Host.Do("call LanguageTool.Set TChinese");
+            // 状态栏再显示时按新的语言刷新
+            Host.Do("call Canvas/StagePanel/LayoutControl:UnityEngine.GameObject.SetActive false");
+            Host.Do("call Canvas/StagePanel/LayoutControl:UnityEngine.GameObject.SetActive true");
+            Assert.Equal("學院", Shown(StageManager.Instance.LayoutControl.CollegeBtn, "Text"));
             Host.Do("call UIManage.ShowSystemPanel true");
             Host.Do("call SystemPanel.ReturnClick");
             Host.Do("wait 0.1");
