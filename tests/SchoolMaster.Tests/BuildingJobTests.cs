@@ -184,9 +184,11 @@ public class BuildingJobTests : ServerTests
         Assert.Equal(expend + level.keep_cost * 150, school.GetExpend());
         Assert.Equal(Txt("MaintainDesc") + Money(level.keep_cost * dorm.Capacity), T(row, "whT"));
 
-        // The upgrade is paid per bed.
+        // The upgrade is paid per bed; its confirm quotes the upkeep as the row does (per bed × capacity).
         school.Attr.Money.Update((long)level.next_cost * dorm.Capacity);
         Press(row, "sjBtn");
+        int next = Conf.DormtryLevels[1][2].keep_cost * dorm.Capacity;
+        Assert.Equal(string.Format(Txt("Tipsdesc23"), Money(next - level.keep_cost * dorm.Capacity), Money(level.keep_cost * dorm.Capacity), Money(next)), Asked);
         Yes();
         Assert.Equal(0, school.Attr.Money.Value);
         Until("DormitoryPanel", "DormtryUpgrade", dorm.Days + 2);

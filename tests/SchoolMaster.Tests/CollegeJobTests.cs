@@ -233,7 +233,7 @@ public class CollegeJobTests : ServerTests
         money = Money;
         Attr.Money.Update(fee - 1);
         Press(named.GetChild(0), "Button");
-        Assert.Equal(string.Format(Txt("Result1Desc"), fee), One);
+        Assert.Equal(string.Format(Txt("Error3Desc"), DescribeTool.ValueAddUnit(fee)), One);
         Assert.Single(college.TeacherMgr.Npcs.Datas);
         Attr.Money.Update(money);
         Press(named.GetChild(0), "Button");
@@ -245,7 +245,7 @@ public class CollegeJobTests : ServerTests
     [Fact]
     public void ResearchStartsOnlyWithALeaderAPauseReturnsTheSelfFundedRestAndFiringTheLeaderPausesIt()
     {
-        CollegeData college = College();
+        CollegeData college = College(3);
         ProjectMgr projects = college.ProjectMgr;
         Host.Do("call CollegePanel.KYClick");
         ResearchPanel research = Panel.researchpanel;
@@ -277,6 +277,17 @@ public class CollegeJobTests : ServerTests
         Press(research.tipPanel, "YesBtn");
         Assert.Equal(0, Money);
         Assert.Equal(ProjectState.Going, projects.GetData(first.id).State);
+
+        // 申报经费按学院的等级 (一流学院 60%-90%), 不按学校的等级
+        ProjectItem next = Conf.ProjectItem2s[101].Values.ElementAt(1);
+        Attr.Money.Update(next.fund);
+        college.TeacherMgr.Npcs.CreateNpcs(1, 100);
+        Host.Do("call ResearchPanel.WKSClick");
+        Press(research.wwcParent.GetChild(0), "sbBtn");
+        Press(research.tipPanel.Find("Scroll/Viewport/Content").GetChild(0), "Button");
+        Press(research.tipPanel, "YesBtn");
+        float ratio = 1 + StageManager.Instance.School.CfeelCalc().apply_ratio / 10000f;
+        Assert.InRange(Money * 100 / (next.fund * ratio), 59.5f, 91);
 
         // 负责人被辞退时暂停
         Host.Do("call CollegePanel.Close");
@@ -362,6 +373,8 @@ public class CollegeJobTests : ServerTests
         Reach(5, depart.month, depart.day);
         Settle();
         Host.Do("call UIManage.ShowCollegePanel true 101");
+        Host.Do("call CollegePanel.XSClick");
+        Assert.Equal(Txt("TotalDesc") + college.StudentMgr.GetCount(1), Text(students.transform, "allText"));
         Host.Do("call CollegePanel.HistoryPanel");
         HistoryPanel history = Panel.nHistoryPanel;
         Assert.Equal(new[] { Txt("graduationDesc4") + 20 }, Rows(history.itemParent, "allNumberT"));
@@ -372,6 +385,7 @@ public class CollegeJobTests : ServerTests
         Assert.Equal(cohort.UpCount, cohort.UpInfos.Values.Sum());
         Host.Do("call HistoryPanel.yjsBtn");
         Assert.Equal(Txt("TipsDesc6"), Toast);
+        Assert.Empty(Rows(history.itemParent, "allNumberT"));
     }
 
     [Fact]
