@@ -66,11 +66,11 @@ public class AdminJobTests
         // 帮助: 只列出学校等级已达到的提示
         school.Attr.Level.Update(1);
         Host.Do("call LayoutControl.HelpBtn");
-        Assert.Equal(new[] { "money", "college" }, Names(UI.nHelpPanel, "itemParent"));
+        Assert.Equal(new[] { "资金", "学院" }, Names(UI.nHelpPanel, "itemParent"));
         Host.Do("call HelpPanel.ClosePanel");
         school.Attr.Level.Update(2);
         Host.Do("call LayoutControl.HelpBtn");
-        Assert.Equal(new[] { "money", "college", "coopera" }, Names(UI.nHelpPanel, "itemParent"));
+        Assert.Equal(new[] { "资金", "学院", "合作" }, Names(UI.nHelpPanel, "itemParent"));
         Host.Do("call HelpPanel.ClosePanel");
 
         // 资金警告: 钱少于到新学年前的预计支出时出现, 点开说出这笔支出
