@@ -281,23 +281,30 @@ public class SchoolDataTests
         Assert.Equal(money - npc.Wage * Conf.TeacherLevels[npc.Level].fire_cost, school.Attr.Money.Value);
         Assert.Equal(staff, college.TeacherMgr.Npcs.TotalCount());
 
-        // Research runs on its fund, pauses when the fund is spent, and pauses when its master leaves.
+        // Research: a 基础研究 master of 能力48 with the lab built adds both rates, 48 × 1.2 points a day;
+        // the project runs to its end, and a project pauses when its master leaves.
+        int lab = Conf.CbuildItem2s[item.id].Keys.First();
+        Assert.Equal(ErrorCode.正确, college.CbuildMgr.DoBuild(lab));
+        Days(time, Conf.CbuildItem2s[item.id][lab].build_days);
         var paused = new List<ProjectPause>();
         school.OnProjectPause += (id, why) => paused.Add(why);
         var proj = college.ProjectMgr.GetNStart().First();
         Assert.True(proj.fund < proj.rate * proj.point);
         var master = college.TeacherMgr.Npcs.Datas.Values.First();
+        master.Skill = Conf.TeacherSkill1s.Values.First(s => s.college == item.id).id;
+        master.Point = 48;
         Assert.Equal(ErrorCode.正确, college.ProjectMgr.Start(proj.id, master.Ident, 0));
         var data = college.ProjectMgr.GetData(proj.id);
         Days(time, 1);
-        Assert.True(data.Point > 0);
+        Assert.Equal(57.6, data.Point, 3);
         for (int i = 0; i < 1000 && data.State == ProjectState.Going; i++)
             Days(time, 1);
-        Assert.Equal(new[] { ProjectPause.NoMoney }, paused);
-        Assert.Equal(ErrorCode.正确, data.Conti(master.Ident));
+        Assert.Equal(ProjectState.Over, data.State);
+        var next = college.ProjectMgr.GetNStart().First();
+        Assert.Equal(ErrorCode.正确, college.ProjectMgr.Start(next.id, master.Ident, 0));
         Assert.Equal(ErrorCode.正确, college.TeacherMgr.FireNpc(master.Ident));
-        Assert.Equal(ProjectState.Pause, data.State);
-        Assert.Equal(new[] { ProjectPause.NoMoney, ProjectPause.NoTeacher }, paused);
+        Assert.Equal(ProjectState.Pause, college.ProjectMgr.GetData(next.id).State);
+        Assert.Equal(new[] { ProjectPause.NoTeacher }, paused);
     }
 
     [Fact]
