@@ -282,8 +282,6 @@ public class AdminJobTests
         SchoolData school = RichGame();
         CollegeData college = school.CollegeMgr.GetData(101);
         college.ElectivMgr.Info.Update(1011, school.TimeMgr.CurrentTime);
-        ProjectItem project = college.ProjectMgr.GetNStart().First();
-        college.ProjectMgr.Start(project.id, college.TeacherMgr.Npcs.Datas.Values.First().Ident, 0);
         Settle();
 
         // 10月多了百名教师, 又没有补贴, 钱不够, 贷款一年后结算
@@ -322,6 +320,8 @@ public class AdminJobTests
         Settle();
 
         // 学校数据的五页
+        ProjectItem project = college.ProjectMgr.GetNStart().First();
+        college.ProjectMgr.Start(project.id, college.TeacherMgr.Npcs.Datas.Values.First().Ident, 0);
         Host.Do("call UIManage.ShowSchoolDataPanel true");
         SchoolDataPanel data = UI.nSchoolDataPanel;
         Assert.Equal(Txt("LoanDesc5") + refund.ValueAddUnit(), data.statisticsPanel.loanT.text);

@@ -242,6 +242,7 @@ public class CollegeJobTests : ServerTests
         Assert.Equal(money, Money);
         Assert.Equal(Txt("ContiDesc"), Text(research.yksParent.GetChild(0), "zzBtn/Text"));
         long need = projects.GetData(first.id).NeedMoney();
+        Assert.Equal(first.fund, need);
         Attr.Money.Update(need - 1);
         Press(research.yksParent.GetChild(0), "zzBtn");
         Press(research.tipPanel.Find("Scroll/Viewport/Content").GetChild(0), "Button");

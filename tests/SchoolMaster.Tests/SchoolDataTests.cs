@@ -282,14 +282,13 @@ public class SchoolDataTests
         Assert.Equal(staff, college.TeacherMgr.Npcs.TotalCount());
 
         // Research: a 基础研究 master of 能力48 with the lab built adds both rates, 48 × 1.2 points a day;
-        // the project runs to its end, and a project pauses when its master leaves.
+        // the fund covers its points, so it runs to its end, and a project pauses when its master leaves.
         int lab = Conf.CbuildItem2s[item.id].Keys.First();
         Assert.Equal(ErrorCode.正确, college.CbuildMgr.DoBuild(lab));
         Days(time, Conf.CbuildItem2s[item.id][lab].build_days);
         var paused = new List<ProjectPause>();
         school.OnProjectPause += (id, why) => paused.Add(why);
         var proj = college.ProjectMgr.GetNStart().First();
-        Assert.True(proj.fund < proj.rate * proj.point);
         var master = college.TeacherMgr.Npcs.Datas.Values.First();
         master.Skill = Conf.TeacherSkill1s.Values.First(s => s.college == item.id).id;
         master.Point = 48;
