@@ -300,9 +300,10 @@ public class AdminJobTests
         school.Attr.Money.Update(100000000L);
         college.StudentMgr.NewGrade(1).SetInfos(new Dictionary<int, int> { { 1, 20 } }, 1000);
 
-        // 3月15日补贴看广告翻倍, 4月的账单列出它和还款
+        // 3月15日补贴(国内政府看法不满, 减两成)看广告翻倍, 4月的账单列出它和还款
         PlayUntil("SubsidyPlan", 200);
         int subsidy = school.GovernMgr.GetSubsidy();
+        Assert.Equal(school.SfeelCalc().subsidy * 4 / 5, subsidy);
         Host.Do("call PopupControl.OnButtonClick 1");
         Host.Do("wait 6");
         Assert.Equal(2 * subsidy, school.GovernMgr.GetSubsidy());
@@ -325,6 +326,7 @@ public class AdminJobTests
         Host.Do("call UIManage.ShowSchoolDataPanel true");
         SchoolDataPanel data = UI.nSchoolDataPanel;
         Assert.Equal(Txt("LoanDesc5") + refund.ValueAddUnit(), data.statisticsPanel.loanT.text);
+        Assert.Equal("不满：补贴减少20%，申报经费减少20%", data.statisticsPanel.homeViewDesc.text);
         Host.Do("call SchoolDataPanel.LSClick");
         Assert.Equal(Conf.TeacherLevels.Values.Select(l => l.name), Names(data.allTeacherPanel, "itemParent"));
         Host.Do("call SchoolDataPanel.XSClick");
