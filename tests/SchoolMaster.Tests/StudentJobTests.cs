@@ -252,34 +252,34 @@ public class StudentJobTests
         StudentData other = Cohort(second, 1, 1, 40);
         Reach(2, 11, 10);
         Expect("StbonusGive");
-        school.Attr.Money.Update(250);
+        school.Attr.Money.Update(250000);
         Host.Do("call PopupControl.OnButtonClick 0");
         ScholarshipPanel panel = UIManage.nInstace.nScholarshipPanel;
         const string row = "nScholarshipPanel/itemParent/";
         Assert.Equal(new[] { "0/150", "0/40" }, new[] { 0, 1 }.Select(i => T(panel, "itemParent/" + i + "/pSlider/valueT")));
 
-        // 人数超过学生数按学生数; 价格 3 x 150 超出 250 的资金
+        // 人数超过学生数按学生数; 每人 3000 x 150 超出 25万 的资金
         Type(row + "0/InputField", "999");
         Host.Do("set " + UI + row + "0/Dropdown:UnityEngine.UI.Dropdown.value 2");
         Assert.Equal("150/150", T(panel, "itemParent/0/pSlider/valueT"));
-        Assert.Equal(Txt("priceDesc1") + (250 - 450), T(panel, "surplusT"));
+        Assert.Equal(Txt("priceDesc1") + (250000 - 450000).ValueAddUnit(), T(panel, "surplusT"));
         Assert.Equal(Txt("priceDesc2"), PanelAnima.nInstace.Text1.text);
         Host.Do("call ScholarshipPanel.YesBtn");
         Assert.True(panel.gameObject.activeSelf);
-        Assert.Equal(250, school.Attr.Money.Value);
+        Assert.Equal(250000, school.Attr.Money.Value);
 
-        // 120 x 1 + 30 x 1 在预算内: 扣钱, 动力按 power*人数/学生数 加给该学院在校的各届
+        // 120 x 1000 + 30 x 1000 在预算内: 扣钱, 动力按 power*人数/学生数 加给该学院在校的各届
         Host.Do("set " + UI + row + "0/pSlider:UnityEngine.UI.Slider.value 120");
         Host.Do("set " + UI + row + "0/Dropdown:UnityEngine.UI.Dropdown.value 0");
         Type(row + "1/InputField", "30");
-        Assert.Equal(Txt("priceDesc") + 150, T(panel, "allPriceT"));
-        float power = ConfManager.Instance.StbonusLevels[3][1].power * 120 / 150f;
-        float power2 = ConfManager.Instance.StbonusLevels[1][1].power * 30 / 40f;
+        Assert.Equal(Txt("priceDesc") + 150000.ValueAddUnit(), T(panel, "allPriceT"));
+        float power = ConfManager.Instance.StbonusLevels[3][1000].power * 120 / 150f;
+        float power2 = ConfManager.Instance.StbonusLevels[1][1000].power * 30 / 40f;
         Assert.Equal(Txt("powerDesc1") + "+" + power.ToString("0.00"), T(panel, "itemParent/0/powerT"));
         float[] before = { bachelors.Attr.Power, masters.Attr.Power, other.Attr.Power };
         Host.Do("call ScholarshipPanel.YesBtn");
         Assert.False(panel.gameObject.activeSelf);
-        Assert.Equal(250 - 150, school.Attr.Money.Value);
+        Assert.Equal(250000 - 150000, school.Attr.Money.Value);
         Assert.Equal(new[] { before[0] + power, before[1] + power, before[2] + power2 }, new[] { bachelors.Attr.Power, masters.Attr.Power, other.Attr.Power });
         Assert.False(Shows("StbonusGive"));
     }
