@@ -66,11 +66,11 @@ public class AdminJobTests : ServerTests
         // 帮助: 只列出学校等级已达到的提示
         school.Attr.Level.Update(1);
         Host.Do("call LayoutControl.HelpBtn");
-        Assert.Equal(new[] { "money", "college" }, Names(UI.nHelpPanel, "itemParent"));
+        Assert.Equal(new[] { "资金", "学院" }, Names(UI.nHelpPanel, "itemParent"));
         Host.Do("call HelpPanel.ClosePanel");
         school.Attr.Level.Update(2);
         Host.Do("call LayoutControl.HelpBtn");
-        Assert.Equal(new[] { "money", "college", "coopera" }, Names(UI.nHelpPanel, "itemParent"));
+        Assert.Equal(new[] { "资金", "学院", "合作" }, Names(UI.nHelpPanel, "itemParent"));
         Host.Do("call HelpPanel.ClosePanel");
 
         // 资金警告: 钱少于到新学年前的预计支出时出现, 点开说出这笔支出
@@ -302,8 +302,6 @@ public class AdminJobTests : ServerTests
         SchoolData school = RichGame();
         CollegeData college = school.CollegeMgr.GetData(101);
         college.ElectivMgr.Info.Update(1011, school.TimeMgr.CurrentTime);
-        ProjectItem project = college.ProjectMgr.GetNStart().First();
-        college.ProjectMgr.Start(project.id, college.TeacherMgr.Npcs.Datas.Values.First().Ident, 0);
         Settle();
 
         // 10月多了百名教师, 又没有补贴, 钱不够, 贷款一年后结算
@@ -322,9 +320,10 @@ public class AdminJobTests : ServerTests
         school.Attr.Money.Update(100000000L);
         college.StudentMgr.NewGrade(1).SetInfos(new Dictionary<int, int> { { 1, 20 } }, 1000);
 
-        // 3月15日补贴看广告翻倍, 4月的账单列出它和还款
+        // 3月15日补贴(国内政府看法不满, 减两成)看广告翻倍, 4月的账单列出它和还款
         PlayUntil("SubsidyPlan", 200);
         int subsidy = school.GovernMgr.GetSubsidy();
+        Assert.Equal(school.SfeelCalc().subsidy * 4 / 5, subsidy);
         Host.Do("call PopupControl.OnButtonClick 1");
         Host.Do("wait 6");
         Assert.Equal(2 * subsidy, school.GovernMgr.GetSubsidy());
@@ -342,10 +341,13 @@ public class AdminJobTests : ServerTests
         Settle();
 
         // 学校数据的五页
+        ProjectItem project = college.ProjectMgr.GetNStart().First();
+        college.ProjectMgr.Start(project.id, college.TeacherMgr.Npcs.Datas.Values.First().Ident, 0);
         Host.Do("call UIManage.ShowSchoolDataPanel true");
         SchoolDataPanel data = UI.nSchoolDataPanel;
         Assert.Equal(Txt("LoanDesc5") + refund.ValueAddUnit(), data.statisticsPanel.loanT.text);
         Assert.Equal("收入：" + school.GetIncome().ValueAddUnit(), data.statisticsPanel.profitT.text);
+        Assert.Equal("不满：补贴减少20%，申报经费减少20%", data.statisticsPanel.homeViewDesc.text);
         Host.Do("call SchoolDataPanel.LSClick");
         Assert.Equal(Conf.TeacherLevels.Values.Select(l => l.name), Names(data.allTeacherPanel, "itemParent"));
         Host.Do("call SchoolDataPanel.XSClick");

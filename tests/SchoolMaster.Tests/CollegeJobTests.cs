@@ -268,6 +268,7 @@ public class CollegeJobTests : ServerTests
         Assert.Equal(money, Money);
         Assert.Equal(Txt("ContiDesc"), Text(research.yksParent.GetChild(0), "zzBtn/Text"));
         long need = projects.GetData(first.id).NeedMoney();
+        Assert.Equal(first.fund, need);
         Attr.Money.Update(need - 1);
         Press(research.yksParent.GetChild(0), "zzBtn");
         Press(research.tipPanel.Find("Scroll/Viewport/Content").GetChild(0), "Button");
@@ -295,6 +296,19 @@ public class CollegeJobTests : ServerTests
         college.TeacherMgr.FireNpc(projects.GetData(first.id).Master);
         Expect("ProjectPause");
         Assert.Equal(ProjectState.Pause, projects.GetData(first.id).State);
+
+        // 擅长该类课题的负责人 (能力48) 与建成的实验室各加 10%: 每天 57.6
+        int lab = Conf.CbuildItem2s[101].Keys.First();
+        college.CbuildMgr.DoBuild(lab);
+        college.CbuildMgr.Datas[lab].Change(BuildState.Build, 1);
+        TeacherNpc master = college.TeacherMgr.Npcs.GetData(projects.GetData(next.id).Master);
+        master.Skill = Conf.TeacherSkill1s.Values.First(s => s.college == 101).id;
+        master.Point = 48;
+        Settle();
+        Host.Do("wait 1");
+        float point = projects.GetData(next.id).Point;
+        Host.Do("wait 1");
+        Assert.Equal(point + 57.6f, projects.GetData(next.id).Point, 3);
     }
 
     [Fact]
