@@ -41,7 +41,7 @@ namespace GameServer
 
         public string InfoFile { get; set; } = Path.Combine(AppContext.BaseDirectory, "info.txt");
 
-        public static readonly string[] Words = { "傻瓜", "笨蛋", "垃圾" };
+        private static readonly string[] _words = { "傻瓜", "笨蛋", "垃圾" };
 
         public void Start(int port)
         {
@@ -95,7 +95,7 @@ namespace GameServer
             if (path.EndsWith("/info.txt"))
                 return File.ReadAllText(InfoFile);
             if (path.EndsWith("/words.json"))
-                return JsonSerializer.Serialize(Words);
+                return JsonSerializer.Serialize(_words);
             if (path == "/debug.php")
             {
                 string line = q["user_key"] + ": " + q["debug_msg"];

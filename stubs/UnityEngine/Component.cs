@@ -53,7 +53,7 @@ namespace UnityEngine
         public void StopCoroutine(Coroutine routine)
         {
             if (routine != null)
-                routine.m_Done = true;
+                routine._done = true;
         }
     }
 

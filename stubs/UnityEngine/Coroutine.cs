@@ -14,41 +14,41 @@ namespace UnityEngine
 
     public sealed class WaitForSeconds : YieldInstruction
     {
-        internal readonly float m_Seconds;
+        internal readonly float _seconds;
 
         public WaitForSeconds(float seconds)
         {
-            m_Seconds = seconds;
+            _seconds = seconds;
         }
     }
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get; internal set; } = true;
+        internal bool _done = true;
     }
 
     public sealed class Coroutine : YieldInstruction
     {
-        internal readonly MonoBehaviour m_Owner;
-        internal bool m_Done;
-        private readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
-        private object m_Wait;
-        private int m_ResumeFrame;
+        internal readonly MonoBehaviour _owner;
+        internal bool _done;
+        private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
+        private object _wait;
+        private int _resume_frame;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            m_Owner = owner;
-            m_Stack.Push(routine);
+            _owner = owner;
+            _stack.Push(routine);
         }
 
         internal bool Ready(int frame)
         {
-            if (frame < m_ResumeFrame)
+            if (frame < _resume_frame)
                 return false;
-            if (m_Wait is Coroutine c)
-                return c.m_Done;
-            if (m_Wait is AsyncOperation op)
-                return op.isDone;
+            if (_wait is Coroutine c)
+                return c._done;
+            if (_wait is AsyncOperation op)
+                return op._done;
             return true;
         }
 
@@ -56,23 +56,23 @@ namespace UnityEngine
         {
             try
             {
-                while (m_Stack.Count > 0 && !m_Done)
+                while (_stack.Count > 0 && !_done)
                 {
-                    IEnumerator e = m_Stack.Peek();
+                    IEnumerator e = _stack.Peek();
                     if (!e.MoveNext())
                     {
-                        m_Stack.Pop();
+                        _stack.Pop();
                         continue;
                     }
                     object y = e.Current;
                     if (y is IEnumerator nested)
                     {
-                        m_Stack.Push(nested);
+                        _stack.Push(nested);
                         continue;
                     }
-                    m_Wait = y;
+                    _wait = y;
                     WaitForSeconds w = y as WaitForSeconds;
-                    m_ResumeFrame = Engine.frame + (w != null ? Engine.Frames(w.m_Seconds, 1) : 1);
+                    _resume_frame = Engine.frame + (w != null ? Engine.Frames(w._seconds, 1) : 1);
                     return;
                 }
             }
@@ -80,7 +80,7 @@ namespace UnityEngine
             {
                 Engine.Report(ex);
             }
-            m_Done = true;
+            _done = true;
         }
     }
 }

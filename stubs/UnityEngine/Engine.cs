@@ -140,9 +140,9 @@ namespace UnityEngine
             }
 
             foreach (Coroutine co in s_Coroutines.ToArray())
-                if (!co.m_Done && co.Ready(frame))
+                if (!co._done && co.Ready(frame))
                     co.Step();
-            s_Coroutines.RemoveAll(co => co.m_Done);
+            s_Coroutines.RemoveAll(co => co._done);
 
             while (s_ToDestroy.Count > 0)
             {
@@ -157,7 +157,7 @@ namespace UnityEngine
                 KeyValuePair<string, AsyncOperation> load = s_SceneLoads[0];
                 s_SceneLoads.RemoveAt(0);
                 LoadScene(load.Key);
-                load.Value.isDone = true;
+                load.Value._done = true;
             }
         }
 
@@ -177,7 +177,7 @@ namespace UnityEngine
         internal static AsyncOperation RequestScene(string name)
         {
             SceneRequests.Add(name);
-            var op = new AsyncOperation { isDone = false };
+            var op = new AsyncOperation { _done = false };
             s_SceneLoads.Add(new KeyValuePair<string, AsyncOperation>(name, op));
             return op;
         }
@@ -400,8 +400,8 @@ namespace UnityEngine
         private static void StopCoroutines(MonoBehaviour mb)
         {
             foreach (Coroutine co in s_Coroutines)
-                if (co.m_Owner == mb)
-                    co.m_Done = true;
+                if (co._owner == mb)
+                    co._done = true;
         }
 
         // ---- serialized fields: blank fill and Instantiate ----

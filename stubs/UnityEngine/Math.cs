@@ -149,7 +149,7 @@ namespace UnityEngine
         private static System.Random s_Random = new System.Random(0);
 
         /// <summary>Starts the sequence anew from a seed, so a run is repeatable.</summary>
-        public static void InitState(int seed)
+        internal static void InitState(int seed)
         {
             s_Random = new System.Random(seed);
         }

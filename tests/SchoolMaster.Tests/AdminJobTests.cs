@@ -357,5 +357,14 @@ public class AdminJobTests : ServerTests
         Host.Do("call SchoolDataPanel.XXKClick");
         Assert.Equal(new[] { Conf.ElectivItem1s[1011].name }, Names(data.electivePanel, "itemParent"));
         Assert.False(data.statisticsPanel.gameObject.activeSelf);
+
+        // 捐出两件2级专利, 国内政府看法满意: 补贴加两成
+        PatentData patent = college.PatentMgr.GetData(2);
+        foreach (int id in new[] { 10102, 10202 })
+        {
+            patent.Append(id);
+            patent.Donate(id);
+        }
+        Assert.Equal(school.SfeelCalc().subsidy * 6 / 5, school.GovernMgr.CalcSubsidy(school.SfeelCalc()));
     }
 }

@@ -273,6 +273,10 @@ public class BuildingJobTests : ServerTests
         Show("SportVenuePanel");
         Assert.Equal(Txt("MaintainDesc") + Money(Conf.StadiumLevels[1][2].keep_cost), T(row, "whT"));
         Assert.Equal(2 * power, school.StadiumMgr.GetEffect(-1, EffectType.StudentPower), 3);
+
+        // 开放的体育馆在教学日挣的钱, 月初记作上月收入
+        PlayUntil("MonthSettle", 10);
+        Assert.True(school.StadiumMgr.GetLastfit() > 0);
     }
 
     [Fact]

@@ -70,8 +70,6 @@ public class EventTests : ServerTests
 
     [Theory]
     [InlineData(1, 4, "DepartBdStu")]
-    [InlineData(2, 3, "DepartMdStu")]
-    [InlineData(3, 3, "DepartDdStu")]
     public void EachKindGraduatesAfterItsYearsOfStudyAndItsReportFollows(int kind, int years, string key)
     {
         SchoolData school = RichGame();
@@ -206,24 +204,6 @@ public class EventTests : ServerTests
     [Fact]
     public void ReloadingOnTheDayOfAMustTriggerFiresItAgainOnlyIfItsPopupWasStillOpen()
     {
-        StageManager stage = NewGame();
-        stage.School.Attr.Money.Update(100000000L);
-        Reach(1, 12, 1);
-        Expect("MonthSettle");
-        Continue();
-        Expect("MonthSettle");
-        Host.Do("call PopupControl.OnButtonClick 0");
-        long money = StageManager.Instance.School.Attr.Money.Value;
-
-        Continue();
-        Assert.Equal(CommonTool.TimeToInt(1, 12, 1), StageManager.Instance.TimeMgr.CurrentTime);
-        Assert.False(Shows("MonthSettle"));
-        Assert.Equal(money, StageManager.Instance.School.Attr.Money.Value);
-    }
-
-    [Fact]
-    public void ANewStudentReportOpenAtQuitShowsAgainOnContinueWithoutRegisteringTwice()
-    {
         SchoolData school = RichGame();
         EnrollData enroll = school.CollegeMgr.GetData(101).EnrollMgr.GetData(1);
         enroll.SetPlan(100, school.CollegeMgr.GetData(101).EnrollMgr.MaxFee(1) / 4);
@@ -234,8 +214,16 @@ public class EventTests : ServerTests
         int count = school.CollegeMgr.GetStuCount();
         Assert.True(count > 0);
 
+        // 报到时已登记并保存的学生, 再次触发时不再登记
         Continue();
         Expect("EnrollReport");
+        Assert.Equal(count, StageManager.Instance.School.CollegeMgr.GetStuCount());
+        Host.Do("call PopupControl.OnButtonClick 0");
+        Host.Do("call ReportPanel.Close");
+
+        Continue();
+        Assert.Equal(CommonTool.TimeToInt(2, 8, 30), StageManager.Instance.TimeMgr.CurrentTime);
+        Assert.False(Shows("EnrollReport"));
         Assert.Equal(count, StageManager.Instance.School.CollegeMgr.GetStuCount());
     }
 

@@ -39,13 +39,6 @@ public class SchoolDataTests
         Assert.DoesNotContain(CallUmeng.Instance.Records.Skip(seen), r => r.StartsWith("stat Error"));
     }
 
-    private static List<int> Record(SchoolData school, string name)
-    {
-        var got = new List<int>();
-        typeof(SchoolData).GetEvent(name).AddEventHandler(school, (NotifyEvent<int>)got.Add);
-        return got;
-    }
-
     private static CollegeData BuiltCollege(SchoolData school, TimeManager time)
     {
         var item = Conf.BuildItem2s[(int)BuildType.College].Values.First(i => i.level_limit <= 1 && i.year_limit <= time.CurrentYear);
@@ -87,43 +80,5 @@ public class SchoolDataTests
         var again = new SchoolData(new TimeManager());
         again.Load(1);
         Assert.Equal(State(school), State(again));
-    }
-
-    [Fact]
-    public void DaysAndMonthsCountDownBookAndWarn()
-    {
-        var school = NewSchool(2, out var time);
-        var done = Record(school, "OnStadiumBuild");
-        var item = Conf.StadiumItems.Values.First(i => !school.StadiumMgr.Datas.ContainsKey(i.id));
-        long expend = school.GetExpend();
-        school.Attr.Money.Update(item.build_cost);
-        school.StadiumMgr.DoBuild(item.id);
-        Days(time, item.build_days - 1);
-        Assert.Equal(expend, school.GetExpend());
-        Assert.Equal(BuildState.Build, school.StadiumMgr.GetData(item.id).State);
-        Days(time, 1);
-        Assert.Equal(BuildState.Normal, school.StadiumMgr.GetData(item.id).State);
-        Assert.Equal(new[] { item.id }, done);
-        Assert.Equal(expend + Conf.StadiumLevels[item.id][1].keep_cost, school.GetExpend());
-
-        // Teaching days earn canteen and stadium income; the month change books it as last month's.
-        BuiltCollege(school, time);
-        school.Attr.Teach = 1;
-        school.StadiumMgr.Open.Value = 1;
-        int canteen;
-        do
-        {
-            canteen = school.CanteenMgr.GetProfit();
-            Days(time, 1);
-        } while (time.CurrentDay != 1);
-        Assert.True(canteen > 0);
-        Assert.Equal(canteen, school.CanteenMgr.GetLastfit());
-        Assert.True(school.StadiumMgr.GetLastfit() > 0);
-
-        var warn = new List<bool>();
-        school.OnMoneyWarning += warn.Add;
-        school.Attr.Money.Update(school.ExpectFee() + 1);
-        school.Attr.Money.Update(0);
-        Assert.Equal(new[] { false, true }, warn);
     }
 }

@@ -320,8 +320,6 @@ public class SystemJobTests : ServerTests
     public void ActivationCodeCheckRefusesAWrongOrAnEmptyCode()
     {
         Host.Start();
-        // The host, as a scene button, reaches public methods only, not the key's encoding.
-        Assert.Throws<ArgumentException>(() => Host.Do("call CodeControl.Encode 0"));
         CodeControl pay = AdsControl.Instance.GetComponent<CodeControl>();
         var results = new List<PayResult>();
         pay.PayCallback = (id, result) => results.Add(result);

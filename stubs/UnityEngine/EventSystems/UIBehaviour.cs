@@ -3,10 +3,10 @@ namespace UnityEngine.EventSystems
 {
     public abstract class UIBehaviour : MonoBehaviour
     {
-        /// <summary>Active in the hierarchy and enabled.</summary>
+        /// <summary>Active in the hierarchy (a script here is not disabled on its own).</summary>
         public virtual bool IsActive()
         {
-            return m_Enabled;
+            return gameObject.activeInHierarchy;
         }
     }
 }

@@ -11,11 +11,11 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
-        internal readonly List<Delegate> m_Calls = new List<Delegate>();
+        internal readonly List<Delegate> _calls = new List<Delegate>();
 
         public void RemoveAllListeners()
         {
-            m_Calls.Clear();
+            _calls.Clear();
         }
     }
 
@@ -24,17 +24,17 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call)
         {
-            m_Calls.Add(call);
+            _calls.Add(call);
         }
 
         public void RemoveListener(UnityAction call)
         {
-            m_Calls.RemoveAll(d => d.Equals(call));
+            _calls.RemoveAll(d => d.Equals(call));
         }
 
         public void Invoke()
         {
-            foreach (Delegate d in m_Calls.ToArray())
+            foreach (Delegate d in _calls.ToArray())
                 ((UnityAction)d)();
         }
     }
@@ -44,12 +44,12 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call)
         {
-            m_Calls.Add(call);
+            _calls.Add(call);
         }
 
         public void Invoke(T0 arg0)
         {
-            foreach (Delegate d in m_Calls.ToArray())
+            foreach (Delegate d in _calls.ToArray())
                 ((UnityAction<T0>)d)(arg0);
         }
     }

@@ -7,38 +7,30 @@ namespace UnityEngine.UI
 {
     public abstract class Graphic : UIBehaviour
     {
-        [SerializeField] private Color m_Color = Color.white;
-        [SerializeField] private bool m_RaycastTarget = true;
-
-        public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-
-        public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
+        public Color color;
+        public bool raycastTarget;
     }
 
     public class Text : Graphic
     {
-        [SerializeField] private string m_Text = "";
+        private string _text = "";
 
         /// <summary>null is kept as "".</summary>
-        public virtual string text
+        public string text
         {
-            get { return m_Text; }
-            set { m_Text = value ?? ""; }
+            get { return _text; }
+            set { _text = value ?? ""; }
         }
     }
 
     public class Image : Graphic
     {
-        [SerializeField] private Sprite m_Sprite;
-
-        public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
+        public Sprite sprite;
     }
 
     public class CanvasScaler : UIBehaviour
     {
-        [SerializeField] private Vector2 m_ReferenceResolution = new Vector2(800f, 600f);
-
-        public Vector2 referenceResolution { get { return m_ReferenceResolution; } set { m_ReferenceResolution = value; } }
+        public Vector2 referenceResolution;
     }
 
     public class GraphicRaycaster : UIBehaviour
