@@ -45,32 +45,32 @@ namespace UnityEngine.UI
     /// <summary>A mesh as a vertex list and a triangle index list.</summary>
     public class VertexHelper
     {
-        private readonly List<UIVertex> m_Vertices = new List<UIVertex>();
-        private readonly List<int> m_Indices = new List<int>();
+        private readonly List<UIVertex> _vertices = new List<UIVertex>();
+        private readonly List<int> _indices = new List<int>();
 
         public void Clear()
         {
-            m_Vertices.Clear();
-            m_Indices.Clear();
+            _vertices.Clear();
+            _indices.Clear();
         }
 
         /// <summary>Fills stream with three vertices per triangle.</summary>
         public void GetUIVertexStream(List<UIVertex> stream)
         {
             stream.Clear();
-            foreach (int i in m_Indices)
-                stream.Add(m_Vertices[i]);
+            foreach (int i in _indices)
+                stream.Add(_vertices[i]);
         }
 
         public void AddUIVertexTriangleStream(List<UIVertex> verts)
         {
             if (verts == null)
                 return;
-            int start = m_Vertices.Count;
+            int start = _vertices.Count;
             for (int i = 0; i < verts.Count; i++)
             {
-                m_Vertices.Add(verts[i]);
-                m_Indices.Add(start + i);
+                _vertices.Add(verts[i]);
+                _indices.Add(start + i);
             }
         }
     }
