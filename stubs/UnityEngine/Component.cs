@@ -8,15 +8,15 @@ namespace UnityEngine
 {
     public class Component : Object
     {
-        internal GameObject m_GameObject;
+        internal GameObject _game_object;
 
-        public GameObject gameObject { get { return m_GameObject; } }
+        public GameObject gameObject { get { return _game_object; } }
 
-        public Transform transform { get { return m_GameObject.m_Transform; } }
+        public Transform transform { get { return _game_object._transform; } }
 
         public T GetComponent<T>()
         {
-            return m_GameObject.GetComponent<T>();
+            return _game_object.GetComponent<T>();
         }
     }
 
@@ -26,9 +26,9 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool m_Awoken;
-        internal bool m_Enabled;
-        internal bool m_Started;
+        internal bool _awoken;
+        internal bool _enabled;
+        internal bool _started;
 
         public void Invoke(string methodName, float time)
         {
@@ -59,18 +59,18 @@ namespace UnityEngine
 
     public class Transform : Component
     {
-        internal Transform m_Parent;
-        internal readonly List<Transform> m_Children = new List<Transform>();
-        [SerializeField] private Vector3 m_LocalPosition;
-        [SerializeField] private Vector3 m_LocalScale = Vector3.one;
+        internal Transform _parent;
+        internal readonly List<Transform> _children = new List<Transform>();
+        [SerializeField] private Vector3 _local_position;
+        [SerializeField] private Vector3 _local_scale = Vector3.one;
 
-        public Vector3 localPosition { get { return m_LocalPosition; } set { m_LocalPosition = value; } }
+        public Vector3 localPosition { get { return _local_position; } set { _local_position = value; } }
 
-        public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
+        public Vector3 localScale { get { return _local_scale; } set { _local_scale = value; } }
 
-        public Transform parent { get { return m_Parent; } }
+        public Transform parent { get { return _parent; } }
 
-        public int childCount { get { return m_Children.Count; } }
+        public int childCount { get { return _children.Count; } }
 
         public void SetParent(Transform p)
         {
@@ -79,9 +79,9 @@ namespace UnityEngine
 
         public Transform GetChild(int index)
         {
-            while (index >= m_Children.Count)
-                Engine.NewChild(this, m_Children.Count.ToString());
-            return m_Children[index];
+            while (index >= _children.Count)
+                Engine.NewChild(this, _children.Count.ToString());
+            return _children[index];
         }
 
         /// <summary>Child by name or "a/b" path, inactive ones too; a missing one is made blank.</summary>
@@ -91,9 +91,9 @@ namespace UnityEngine
             foreach (string part in n.Split('/'))
             {
                 Transform next = null;
-                foreach (Transform child in t.m_Children)
+                foreach (Transform child in t._children)
                 {
-                    if (child.m_GameObject.m_Name == part)
+                    if (child._game_object._name == part)
                     {
                         next = child;
                         break;
@@ -107,8 +107,8 @@ namespace UnityEngine
 
     public class RectTransform : Transform
     {
-        [SerializeField] private Vector2 m_SizeDelta = new Vector2(100f, 100f);
+        [SerializeField] private Vector2 _size_delta = new Vector2(100f, 100f);
 
-        public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
+        public Vector2 sizeDelta { get { return _size_delta; } set { _size_delta = value; } }
     }
 }

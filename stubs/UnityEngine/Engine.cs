@@ -61,7 +61,7 @@ namespace UnityEngine
         {
             Action build = s_Scenes[name];
             foreach (GameObject root in s_Roots.ToArray())
-                if (!root.m_DontDestroy)
+                if (!root._dont_destroy)
                     DestroyNow(root);
             s_Loading = true;
             try
@@ -118,14 +118,14 @@ namespace UnityEngine
             frame++;
             foreach (MonoBehaviour mb in s_Ticked.ToArray())
             {
-                if (mb.m_Enabled && !mb.m_Started && !mb.m_Destroyed)
+                if (mb._enabled && !mb._started && !mb._destroyed)
                 {
-                    mb.m_Started = true;
+                    mb._started = true;
                     Send(mb, "Start");
                 }
             }
             foreach (MonoBehaviour mb in s_Ticked.ToArray())
-                if (mb.m_Enabled && mb.m_Started && !mb.m_Destroyed)
+                if (mb._enabled && mb._started && !mb._destroyed)
                     Send(mb, "Update");
 
             foreach (InvokeCall call in s_Invokes.ToArray())
@@ -192,30 +192,30 @@ namespace UnityEngine
         internal static Transform NewChild(Transform parent, string name)
         {
             var go = new GameObject(name);
-            SetParent(go.m_Transform, parent);
-            return go.m_Transform;
+            SetParent(go._transform, parent);
+            return go._transform;
         }
 
         internal static void SetParent(Transform t, Transform p)
         {
-            if ((object)p == (object)t.m_Parent)
+            if ((object)p == (object)t._parent)
                 return;
-            if ((object)t.m_Parent != null)
-                t.m_Parent.m_Children.Remove(t);
+            if ((object)t._parent != null)
+                t._parent._children.Remove(t);
             else
-                s_Roots.Remove(t.m_GameObject);
-            t.m_Parent = p;
+                s_Roots.Remove(t._game_object);
+            t._parent = p;
             if ((object)p != null)
-                p.m_Children.Add(t);
+                p._children.Add(t);
             else
-                s_Roots.Add(t.m_GameObject);
-            Refresh(t.m_GameObject);
+                s_Roots.Add(t._game_object);
+            Refresh(t._game_object);
         }
 
         internal static Component Add(GameObject go, Type type)
         {
             if (typeof(Transform).IsAssignableFrom(type))
-                return go.m_Transform;
+                return go._transform;
             var c = (Component)Activator.CreateInstance(type, true);
             Attach(go, c);
             if (s_Loading)
@@ -233,8 +233,8 @@ namespace UnityEngine
 
         private static void Attach(GameObject go, Component c)
         {
-            c.m_GameObject = go;
-            go.m_Components.Add(c);
+            c._game_object = go;
+            go._components.Add(c);
             if (c is MonoBehaviour mb && (Method(mb.GetType(), "Start") != null || Method(mb.GetType(), "Update") != null))
                 s_Ticked.Add(mb);
         }
@@ -243,13 +243,13 @@ namespace UnityEngine
         {
             GameObject go = target as GameObject;
             if ((object)go == null && target is Component c)
-                go = c.m_GameObject;
-            go.m_DontDestroy = true;
+                go = c._game_object;
+            go._dont_destroy = true;
         }
 
         internal static void Destroy(Object obj)
         {
-            if ((object)obj == null || obj.m_Destroyed)
+            if ((object)obj == null || obj._destroyed)
                 return;
             if (!s_ToDestroy.Contains(obj))
                 s_ToDestroy.Add(obj);
@@ -257,30 +257,30 @@ namespace UnityEngine
 
         private static void DestroyNow(Object obj)
         {
-            if (obj.m_Destroyed)
+            if (obj._destroyed)
                 return;
             GameObject go = obj as GameObject;
             if ((object)go != null)
             {
-                foreach (Transform child in go.m_Transform.m_Children.ToArray())
-                    DestroyNow(child.m_GameObject);
-                foreach (Component c in go.m_Components.ToArray())
+                foreach (Transform child in go._transform._children.ToArray())
+                    DestroyNow(child._game_object);
+                foreach (Component c in go._components.ToArray())
                     Kill(c);
-                go.m_Destroyed = true;
-                Transform parent = go.m_Transform.m_Parent;
+                go._destroyed = true;
+                Transform parent = go._transform._parent;
                 if ((object)parent != null)
-                    parent.m_Children.Remove(go.m_Transform);
+                    parent._children.Remove(go._transform);
                 else
                     s_Roots.Remove(go);
             }
             else if (obj is Component c)
             {
                 Kill(c);
-                c.m_GameObject.m_Components.Remove(c);
+                c._game_object._components.Remove(c);
             }
             else
             {
-                obj.m_Destroyed = true;
+                obj._destroyed = true;
             }
         }
 
@@ -288,18 +288,18 @@ namespace UnityEngine
         {
             if (c is MonoBehaviour mb)
             {
-                if (mb.m_Enabled)
+                if (mb._enabled)
                 {
-                    mb.m_Enabled = false;
+                    mb._enabled = false;
                     Send(mb, "OnDisable");
                 }
                 StopCoroutines(mb);
                 s_Invokes.RemoveAll(call => call.owner == mb);
                 s_Ticked.Remove(mb);
-                if (mb.m_Awoken)
+                if (mb._awoken)
                     Send(mb, "OnDestroy");
             }
-            c.m_Destroyed = true;
+            c._destroyed = true;
         }
 
         // ---- activation and messages ----
@@ -308,33 +308,33 @@ namespace UnityEngine
         {
             if (s_Loading)
                 return;
-            foreach (Component c in go.m_Components.ToArray())
+            foreach (Component c in go._components.ToArray())
                 if (c is MonoBehaviour mb)
                     RefreshBehaviour(mb);
-            foreach (Transform child in go.m_Transform.m_Children.ToArray())
-                Refresh(child.m_GameObject);
+            foreach (Transform child in go._transform._children.ToArray())
+                Refresh(child._game_object);
         }
 
         private static void RefreshBehaviour(MonoBehaviour mb)
         {
-            if (mb.m_Destroyed)
+            if (mb._destroyed)
                 return;
-            if (mb.m_GameObject.activeInHierarchy)
+            if (mb._game_object.activeInHierarchy)
             {
-                if (!mb.m_Awoken)
+                if (!mb._awoken)
                 {
-                    mb.m_Awoken = true;
+                    mb._awoken = true;
                     Send(mb, "Awake");
                 }
-                if (!mb.m_Enabled && !mb.m_Destroyed && mb.m_GameObject.activeInHierarchy)
+                if (!mb._enabled && !mb._destroyed && mb._game_object.activeInHierarchy)
                 {
-                    mb.m_Enabled = true;
+                    mb._enabled = true;
                     Send(mb, "OnEnable");
                 }
             }
-            else if (mb.m_Enabled)
+            else if (mb._enabled)
             {
-                mb.m_Enabled = false;
+                mb._enabled = false;
                 Send(mb, "OnDisable");
                 StopCoroutines(mb);
             }
@@ -459,14 +459,14 @@ namespace UnityEngine
                 object v = null;
                 if (ft == typeof(GameObject))
                 {
-                    v = c.transform.Find(f.Name).m_GameObject;
+                    v = c.transform.Find(f.Name)._game_object;
                 }
                 else if (typeof(Component).IsAssignableFrom(ft))
                 {
                     if (!IsEngineType(ft))
                         v = FindInScene(ft);
                     if (v == null && !ft.IsAbstract)
-                        v = c.transform.Find(f.Name).m_GameObject.GetComponent(ft);
+                        v = c.transform.Find(f.Name)._game_object.GetComponent(ft);
                 }
                 else if (ft == typeof(string))
                 {
@@ -498,12 +498,12 @@ namespace UnityEngine
 
         private static Component FindIn(GameObject go, Type type)
         {
-            foreach (Component c in go.m_Components)
-                if (type.IsInstanceOfType(c) && !c.m_Destroyed)
+            foreach (Component c in go._components)
+                if (type.IsInstanceOfType(c) && !c._destroyed)
                     return c;
-            foreach (Transform child in go.m_Transform.m_Children)
+            foreach (Transform child in go._transform._children)
             {
-                Component found = FindIn(child.m_GameObject, type);
+                Component found = FindIn(child._game_object, type);
                 if (found != null)
                     return found;
             }
@@ -514,13 +514,13 @@ namespace UnityEngine
         {
             GameObject src = original as GameObject;
             if ((object)src == null && original is Component oc)
-                src = oc.m_GameObject;
+                src = oc._game_object;
             if ((object)src == null)
                 throw new NotSupportedException("Instantiate of " + original.GetType().Name);
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             var created = new List<Component>();
             GameObject copy = CloneTree(src, null, map, created);
-            copy.m_Name = src.m_Name + "(Clone)";
+            copy._name = src._name + "(Clone)";
             foreach (KeyValuePair<Object, Object> pair in map)
                 if (pair.Key is Component)
                     foreach (FieldInfo f in SerializedFields(pair.Key.GetType(), false))
@@ -542,17 +542,17 @@ namespace UnityEngine
 
         private static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map, List<Component> created)
         {
-            var go = new GameObject(src.m_Name);
-            go.m_ActiveSelf = src.m_ActiveSelf;
+            var go = new GameObject(src._name);
+            go._active_self = src._active_self;
             if ((object)parent != null)
             {
                 s_Roots.Remove(go);
-                go.m_Transform.m_Parent = parent;
-                parent.m_Children.Add(go.m_Transform);
+                go._transform._parent = parent;
+                parent._children.Add(go._transform);
             }
             map[src] = go;
-            map[src.m_Transform] = go.m_Transform;
-            foreach (Component c in src.m_Components)
+            map[src._transform] = go._transform;
+            foreach (Component c in src._components)
             {
                 if (c is Transform)
                     continue;
@@ -561,8 +561,8 @@ namespace UnityEngine
                 map[c] = cc;
                 created.Add(cc);
             }
-            foreach (Transform child in src.m_Transform.m_Children)
-                CloneTree(child.m_GameObject, go.m_Transform, map, created);
+            foreach (Transform child in src._transform._children)
+                CloneTree(child._game_object, go._transform, map, created);
             return go;
         }
 

@@ -7,33 +7,33 @@ namespace UnityEngine
 {
     public sealed class GameObject : Object
     {
-        internal readonly List<Component> m_Components = new List<Component>();
-        internal readonly Transform m_Transform;
-        internal bool m_ActiveSelf = true;
-        internal bool m_DontDestroy;
+        internal readonly List<Component> _components = new List<Component>();
+        internal readonly Transform _transform;
+        internal bool _active_self = true;
+        internal bool _dont_destroy;
 
         public GameObject(string name)
         {
-            m_Name = name;
+            _name = name;
             // Every object here is a UI object, so its transform is a RectTransform.
-            m_Transform = new RectTransform();
-            m_Transform.m_GameObject = this;
-            m_Components.Add(m_Transform);
+            _transform = new RectTransform();
+            _transform._game_object = this;
+            _components.Add(_transform);
             Engine.AddRoot(this);
         }
 
-        public Transform transform { get { return m_Transform; } }
+        public Transform transform { get { return _transform; } }
 
         public GameObject gameObject { get { return this; } }
 
-        public bool activeSelf { get { return m_ActiveSelf; } }
+        public bool activeSelf { get { return _active_self; } }
 
         public bool activeInHierarchy
         {
             get
             {
-                for (Transform t = m_Transform; (object)t != null; t = t.m_Parent)
-                    if (!t.m_GameObject.m_ActiveSelf)
+                for (Transform t = _transform; (object)t != null; t = t._parent)
+                    if (!t._game_object._active_self)
                         return false;
                 return true;
             }
@@ -41,9 +41,9 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
-            if (m_ActiveSelf == value)
+            if (_active_self == value)
                 return;
-            m_ActiveSelf = value;
+            _active_self = value;
             Engine.Refresh(this);
         }
 
@@ -54,7 +54,7 @@ namespace UnityEngine
 
         internal Component GetComponent(Type type)
         {
-            foreach (Component c in m_Components)
+            foreach (Component c in _components)
                 if (type.IsInstanceOfType(c))
                     return c;
             if (!type.IsSubclassOf(typeof(Component)) || type.IsAbstract)
@@ -82,12 +82,12 @@ namespace UnityEngine
 
         private static void Collect<T>(GameObject go, bool includeInactive, List<T> list)
         {
-            foreach (Component c in go.m_Components)
+            foreach (Component c in go._components)
                 if (c is T t)
                     list.Add(t);
-            foreach (Transform child in go.m_Transform.m_Children)
-                if (includeInactive || child.m_GameObject.m_ActiveSelf)
-                    Collect(child.m_GameObject, includeInactive, list);
+            foreach (Transform child in go._transform._children)
+                if (includeInactive || child._game_object._active_self)
+                    Collect(child._game_object, includeInactive, list);
         }
 
         /// <summary>The first active object of that name in the scene, or null.</summary>
@@ -104,13 +104,13 @@ namespace UnityEngine
 
         private static GameObject FindActive(GameObject go, string name)
         {
-            if (!go.m_ActiveSelf)
+            if (!go._active_self)
                 return null;
-            if (go.m_Name == name)
+            if (go._name == name)
                 return go;
-            foreach (Transform child in go.m_Transform.m_Children)
+            foreach (Transform child in go._transform._children)
             {
-                GameObject found = FindActive(child.m_GameObject, name);
+                GameObject found = FindActive(child._game_object, name);
                 if ((object)found != null)
                     return found;
             }

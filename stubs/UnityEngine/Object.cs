@@ -7,23 +7,23 @@ namespace UnityEngine
 {
     public class Object
     {
-        internal string m_Name = "";
-        internal bool m_Destroyed;
+        internal string _name = "";
+        internal bool _destroyed;
 
         public string name
         {
             get
             {
                 Component c = this as Component;
-                return c != null && (object)c.m_GameObject != null ? c.m_GameObject.m_Name : m_Name;
+                return c != null && (object)c._game_object != null ? c._game_object._name : _name;
             }
             set
             {
                 Component c = this as Component;
-                if (c != null && (object)c.m_GameObject != null)
-                    c.m_GameObject.m_Name = value;
+                if (c != null && (object)c._game_object != null)
+                    c._game_object._name = value;
                 else
-                    m_Name = value;
+                    _name = value;
             }
         }
 
@@ -44,7 +44,7 @@ namespace UnityEngine
 
         private static bool IsNull(Object o)
         {
-            return (object)o == null || o.m_Destroyed;
+            return (object)o == null || o._destroyed;
         }
 
         public static bool operator ==(Object x, Object y)
