@@ -219,11 +219,16 @@ public class CallAdmob : CallAdvert
     }
 
     /// <summary>
-    /// Builds and requests a new banner view on every call. True means the request was issued, not
-    /// that the banner loaded. Size and position are fixed, whatever width, height and pos say.
+    /// Destroys any previous banner view, then builds and requests a new one on every call. True
+    /// means the request was issued, not that the banner loaded. Size and position are fixed,
+    /// whatever width, height and pos say.
     /// </summary>
     public override bool ShowBanner(int width, int height, int pos, string name = "Banner")
     {
+        if (_banner_ad != null)
+        {
+            _banner_ad.Destroy();
+        }
         RequestBanner();
         return true;
     }

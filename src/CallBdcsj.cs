@@ -97,6 +97,8 @@ public class CallBdcsj : CallAdvert
             showBannerAd(width, height);
             return true;
         }
+        // No banner yet: request one, so a later call can show it.
+        loadBannerAd();
         return false;
     }
 
@@ -303,7 +305,7 @@ public class CallBdcsj : CallAdvert
         {
             Debug.LogError("AdLoadListener OnError: type " + type + " err " + message);
             // Only the interstitial retries through the controller. A banner load error is only
-            // logged, and no new banner is requested.
+            // logged; the next ShowBanner requests a new banner.
             if (type == 2)
             {
                 handler._insert_ad = null;

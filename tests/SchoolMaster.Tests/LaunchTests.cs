@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using SchoolMaster.Conf;
 using UnityEngine;
 using Xunit;
@@ -40,7 +43,18 @@ public class LaunchTests : ServerTests
         GameObject kept = AdsControl.Instance.gameObject;
         var wrappers = kept.GetComponentsInChildren<CallAdvert>(true);
         Assert.Equal(new[] { "CallAdmob", "CallBdcsj", "CallSigmob" }, wrappers.Select(w => w.GetType().Name).OrderBy(n => n));
+        // A banner asked for twice: the first view goes, so one banner loads; the csj banner loads for the next ask.
+        CallAdvert admob = kept.GetComponent<CallAdmob>(), csj = kept.GetComponent<CallBdcsj>();
+        admob.ShowBanner(320, 50, 0);
+        admob.ShowBanner(320, 50, 0);
+        Assert.False(csj.ShowBanner(320, 50, 0));
+        TextWriter err = Console.Error;
+        var log = new StringWriter();
+        Console.SetError(log);
         Host.Do("wait 2");
+        Console.SetError(err);
+        Assert.Single(Regex.Matches(log.ToString(), "OnBannerLoaded"));
+        Assert.True(csj.ShowBanner(320, 50, 0));
         Assert.Single(wrappers, w => w.CanReward());
     }
 
