@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// Google Mobile Ads implementation. Each interstitial or rewarded ad object is used for one show.
-/// After close or load failure it is dropped and the controller is asked to load the next.
+/// After close, load failure or show failure it is dropped and the controller is asked to load the next.
 /// </summary>
 public class CallAdmob : CallAdvert
 {
@@ -186,6 +186,9 @@ public class CallAdmob : CallAdvert
     public void OnRewardFailedToShow(object sender, AdErrorEventArgs args)
     {
         Debug.Log("OnRewardFailedToShow " + args.Message);
+        DoCallback(AdvertType.None);
+        _reward_ad = null;
+        _ctrl.StartLoad(AdvertType.Reward, _name);
     }
 
     public void OnRewardClosed(object sender, System.EventArgs args)

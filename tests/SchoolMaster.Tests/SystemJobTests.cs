@@ -314,6 +314,13 @@ public class SystemJobTests : ServerTests
         Assert.EndsWith(" Reward", Assert.Single(got.Skip(1)));
         Host.Do("wait 2");
         Assert.NotSame(shown, ready());
+        // A loaded admob reward ad that fails to show reports None.
+        CallAdmob admob = ads.GetComponent<CallAdmob>();
+        admob.LoadReward();
+        Host.Do("wait 2");
+        Assert.True(admob.ShowReward(call));
+        admob.OnRewardFailedToShow(null, new GoogleMobileAds.Api.AdErrorEventArgs());
+        Assert.Equal("admob None", got.Last());
     }
 
     [Fact]
