@@ -594,12 +594,14 @@ public class CallBdcsj : CallAdvert
         }
 
         /// <summary>
-        /// Reward is reported before the close. The amount and name arguments are not used.
+        /// A verified reward is reported before the close; an unverified one is not, so the close
+        /// reports None. The amount and name arguments are not used.
         /// </summary>
         public void OnRewardVerify(bool rewardVerify, int rewardAmount, string rewardName)
         {
             Debug.Log("RewardPlayListener OnRewardVerify");
-            handler.DoCallback(AdvertType.Reward);
+            if (rewardVerify)
+                handler.DoCallback(AdvertType.Reward);
         }
 
         public void OnVideoSkip()
