@@ -59,7 +59,7 @@ public class DebugControl : MonoBehaviour {
     url.Append("&game_id=");
     url.Append(10004);
     url.Append("&debug_msg=");
-    url.Append(info);
+    url.Append(NetworkTool.UrlEncode(info));
     url.Append("&user_key=");
     url.Append(DeviceTool.UniqueCode());
     NetworkTool.AsyncGet(this, url.ToString(), null);
