@@ -360,6 +360,7 @@ public class AdsControl : MonoBehaviour, IAdsControl {
             } else {
                 Debug.Log("Ads Data Load " + request.error);
             }
+            request.Dispose();
         }
 
         private bool ParseData(string data) {
@@ -399,12 +400,17 @@ public class AdsControl : MonoBehaviour, IAdsControl {
                         name = item.Key.ToString();
                         if (_control._advert_dict.ContainsKey(name)) {
                             hs.Add(name);
-                            _ads_list.Add(name);
+                            if (!dict.ContainsKey("adslist"))
+                                _ads_list.Add(name);
                             // A weight that is not an integer throws; the exception is caught
                             // below and ParseData returns false.
                             _ads_dict[name] = int.Parse(item.Value.ToString());
                         }
                     }
+                    // A list section has already given the order; the weights then only feed
+                    // AdsList2.
+                    if (dict.ContainsKey("adslist"))
+                        return true;
                     // Higher weights are sorted first. Networks without a weight are appended
                     // after the sort.
                     _ads_list.Sort((string key1, string key2) => {

@@ -9,7 +9,7 @@ using System.Net.Http;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest : IDisposable
     {
         public enum Result
         {
@@ -85,6 +85,10 @@ namespace UnityEngine.Networking
                 error = "Cannot connect to destination host: " + ex.Message;
             }
             return new UnityWebRequestAsyncOperation();
+        }
+
+        public void Dispose()
+        {
         }
     }
 
