@@ -58,13 +58,13 @@ public class EventProducer : IEventProducer<SchoolData>
                     continue;
                 }
 
-                // A positive month marks a yearly entry, checked against Ytrigg; a negative month
-                // marks a monthly entry, checked against Mtrigg.
+                // A positive month marks a yearly entry, checked against Ytrigg; a zero or negative
+                // month marks a monthly entry, checked against Mtrigg.
                 if (v.month > 0 && _stage_manager.School.Ytrigg.Exist(v.key))
                 {
                     continue;
                 }
-                if (v.month < 0 && _stage_manager.School.Mtrigg.Exist(v.key))
+                if (v.month <= 0 && _stage_manager.School.Mtrigg.Exist(v.key))
                 {
                     continue;
                 }
@@ -150,7 +150,7 @@ public class EventProducer : IEventProducer<SchoolData>
         {
             _stage_manager.School.Ytrigg.Append(v.key);
         }
-        if (v.month < 0)
+        if (v.month <= 0)
         {
             _stage_manager.School.Mtrigg.Append(v.key);
         }

@@ -225,6 +225,15 @@ public class EventTests : ServerTests
         Assert.Equal(CommonTool.TimeToInt(2, 8, 30), StageManager.Instance.TimeMgr.CurrentTime);
         Assert.False(Shows("EnrollReport"));
         Assert.Equal(count, StageManager.Instance.School.CollegeMgr.GetStuCount());
+
+        // 月份 0 (每月) 的必发事件也只触发一次
+        Action monthly = () => ConfManager.Instance.TriggFixeds["MonthSettle"].month = 0;
+        monthly();
+        Reach(2, 12, 1);
+        Expect("MonthSettle");
+        Host.Do("call PopupControl.OnButtonClick 0");
+        Continue(monthly);
+        Assert.False(Shows("MonthSettle"));
     }
 
     [Fact]

@@ -22,10 +22,11 @@ public static class Play
         return StageManager.Instance;
     }
 
-    /// <summary>Quits and continues slot 0 from the start screen, the clock running.</summary>
-    internal static StageManager Continue()
+    /// <summary>Quits and continues slot 0 from the start screen, the clock running; loaded runs once the config is loaded.</summary>
+    internal static StageManager Continue(Action loaded = null)
     {
         Host.Start();
+        loaded?.Invoke();
         Host.Do("call StartManager.OnStartClick");
         Host.Do("call OnfileControl.ContinueClick 0");
         Host.Do("call SchoolNamePanel.Close");
