@@ -119,9 +119,15 @@ public class StudentJobTests : ServerTests
         int year = school.Syear;
         StudentData bachelors = Cohort(school, 1, 6, 200);
         StudentData doctors = Cohort(school, 3, 1, 10);
+        // 科研加成补满待业的一段时, 预测和毕业都人人升学或就业
+        DepartCalc1 dept = ConfManager.Instance.DepartCalc1s[3][1][6];
+        bachelors.StudyConf(6).up_weight = 10000 - dept.up_weight - dept.work_weight - bachelors.QualtConf().work_weight;
+        bachelors.Predict(out int work, out int up, out _, out _, out _, out _);
+        Assert.Equal(200, work + up);
         StageManager.Instance.TimeMgr.Init(CommonTool.TimeToInt(year + 4, 7, 6));
         school.CollegeMgr.Graduate(1);
         Assert.True(bachelors.UpCount > 0 && bachelors.WorkCount > 0);
+        Assert.Equal(200, bachelors.UpCount + bachelors.WorkCount);
         Assert.Equal(new Dictionary<int, int> { { 2, bachelors.UpCount } }, bachelors.UpInfos);
 
         Host.Do("call UIManage.ShowGraduationPanel true 本科");

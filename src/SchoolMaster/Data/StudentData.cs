@@ -231,9 +231,9 @@ namespace SchoolMaster.Data
                 itstudy = StudyConf(level);//科研率
                 for (var i = 0; i < itinfo.Value; i++)
                 {
-                    up_range = itdept.up_weight;
+                    up_range = itstudy != null && itdept.up_weight > 0 ? itdept.up_weight + itstudy.up_weight : itdept.up_weight;
                     // One roll in 0..9999 against basis-point weights: a student continues study
-                    // if roll < up + study bonus; if not, the roll is reduced by the band used and
+                    // if roll < up + study bonus; if not, the roll is reduced by that study band and
                     // tested against the work band.
                     random = CommonTool.Random(0, 10000);
                     if (itstudy != null && itdept.up_weight > 0 && random < itdept.up_weight + itstudy.up_weight)
@@ -258,8 +258,8 @@ namespace SchoolMaster.Data
                     }
                     else
                     {
-                        // up_range stays the base up weight unless the study branch set it; e.g.
-                        // up 3000, roll 5000 leaves 2000 to compare with work + bonus.
+                        // up_range is the whole study band, the study bonus included; e.g. up
+                        // 3000 and bonus 50, roll 5000 leaves 1950 to compare with work + quality bonus.
                         random -= up_range;
                         if (itdept.work_weight > 0 && random < itdept.work_weight + qualt.work_weight)
                         {
@@ -332,7 +332,7 @@ namespace SchoolMaster.Data
                 itstudy = StudyConf(level);//科研
                 for (var i = 0; i < itinfo.Value; i++)
                 {
-                    up_range = itdept.up_weight;
+                    up_range = itstudy != null && itdept.up_weight > 0 ? itdept.up_weight + itstudy.up_weight : itdept.up_weight;
                     random = CommonTool.Random(0, 10000);
                     if (itstudy != null && itdept.up_weight > 0 && random < itdept.up_weight + itstudy.up_weight)
                     {
