@@ -365,6 +365,16 @@ public class CollegeJobTests : ServerTests
         Host.Do("call CollegePanel.Close");
         PlayUntil("SubjectOpen", Conf.SubjectItem1s[1011].days + 2);
         Assert.Equal(SubjectState.Opened, college.SubjectMgr.Datas[1011].State);
+
+        // 开设不需天数的专业: 下一天开成
+        Settle();
+        college.Attr.Level.Update(2);
+        Host.Do("wait 1");
+        Settle();
+        Conf.SubjectItem1s[1012].days = 0;
+        college.SubjectMgr.Datas[1012].Open();
+        PlayUntil("SubjectOpen", 2);
+        Assert.Equal(SubjectState.Opened, college.SubjectMgr.Datas[1012].State);
     }
 
     [Fact]

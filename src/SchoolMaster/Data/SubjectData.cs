@@ -67,16 +67,18 @@ namespace SchoolMaster.Data
         }
 
         /// <summary>
-        /// Counts down only while days are positive. The open event fires once, on the day the
-        /// counter reaches zero.
+        /// Counts down while days are positive. The open event fires once, on the day the counter
+        /// reaches zero; a subject opening in zero days opens on the next day.
         /// </summary>
         protected override void DayHandle()
         {
-            if (this.days <= 0)
+            if (this.days <= 0 && this.state != SubjectState.Opening)
 
                 return;
 
-            --this.days;
+            if (this.days > 0)
+
+                --this.days;
             if (this.days == 0 && this.state == SubjectState.Opening)
             {
                 this.state = SubjectState.Opened;
