@@ -69,8 +69,10 @@ namespace SchoolMaster.Data
         /// <param name="key">键值</param>
         public void Delete(string key)
         {
-            // Does not remove the key from the tracked set, so a deleted key is still listed and
-            // still wiped by a later DelDatas.
+            // The key also leaves the tracked set and the stored key list, so Contain no longer
+            // finds it.
+            keys.Remove(head + key);
+            SaveKeys();
             PlayerPrefs.DeleteKey(head + key);
             PlayerPrefs.Save();
         }
@@ -82,9 +84,10 @@ namespace SchoolMaster.Data
         {
             foreach (string s in keys)
             {
-                // Substring match against full prefixed keys, so a short key can match a longer
-                // one or the slot prefix.
-                if (s.Contains(key))
+                // Prefix match against full prefixed keys: a manager or college stores nothing
+                // under its own key and is found through its children's keys (its key + id or
+                // "_part"), so a key is present when a stored key starts with it.
+                if (s.StartsWith(head + key))
                     return true;
             }
             return false;
