@@ -213,12 +213,15 @@ public class LayoutControl : ViewControl
             {
                 //开始引导
                 PanelAnima.nInstace.TypingAnima(LanguageTool.Get( ConfManager.Instance.GetShowDesc("IntroductionDesc1")), () => {
-                    // Sleeping blocks the calling thread for a second before the tutorial starts.
-                    System.Threading.Thread.Sleep(1000);
-                    GuideControl.Instance.StartGuide("1", null);
+                    // The tutorial starts a second later, waited on the frame loop.
+                    Invoke("StartGuide", 1f);
                 });
             }
         }, null);
+    }
+    void StartGuide()
+    {
+        GuideControl.Instance.StartGuide("1", null);
     }
     public void HelpBtn()
     {

@@ -1,3 +1,5 @@
+using System.Collections;
+using UnityEngine;
 using UnityEngine.UI;
 using System.Text.RegularExpressions;
 using SchoolMaster.Conf;
@@ -55,13 +57,17 @@ public class SchoolNamePanel : FormControl {
                 ConfManager.Instance.GetConstInt("SchoolInitMoney").ValueAddUnit(),
                 ConfManager.Instance.GetConstInt("SubsidyMoney").ValueAddUnit()),
                 ()=>{
-                    // Sleep blocks the calling thread for two seconds before the next guide step
-                    // starts.
-                    System.Threading.Thread.Sleep(2000);
-                    GuideControl.Instance.StartGuide("3", null);
+                    // The next guide step starts two seconds later on the frame loop; the panel is
+                    // closed by then, so PanelAnima runs the wait.
+                    PanelAnima.nInstace.StartCoroutine(DelayGuide());
                 });
         }else{
             erroTxt.text = erroText;
         }
+    }
+
+    IEnumerator DelayGuide(){
+        yield return new WaitForSeconds(2f);
+        GuideControl.Instance.StartGuide("3", null);
     }
 }

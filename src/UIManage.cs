@@ -96,10 +96,8 @@ public class UIManage : MonoBehaviour
                 // The guide starts only after the typing animation reports it has finished.
                 PanelAnima.nInstace.TypingAnima(desc, delegate ()
                 {
-                    // Thread.Sleep blocks the calling thread for the full 2000 ms before the guide
-                    // starts.
-                    System.Threading.Thread.Sleep(2000);
-                    GuideControl.Instance.StartGuide("1", null);
+                    // The guide starts two seconds later, waited on the frame loop.
+                    Invoke("StartGuide", 2f);
                 });
 
                 break;
@@ -120,6 +118,11 @@ public class UIManage : MonoBehaviour
                 StageManager.Instance.StartWork();
                 break;
         }
+    }
+
+    void StartGuide()
+    {
+        GuideControl.Instance.StartGuide("1", null);
     }
 
 

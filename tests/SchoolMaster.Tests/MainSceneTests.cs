@@ -76,8 +76,12 @@ public class MainSceneTests : ServerTests
         Assert.Equal("明德" + Txt("SchoolDesc"), StageManager.Instance.LayoutControl.NameText.text);
         Text intro = PanelAnima.nInstace.TypingText;
         Assert.True(intro.gameObject.activeSelf);
-        Host.Do("wait 5");
+        // The game runs on after the intro; the guide starts two seconds later.
+        Host.Do("wait 2.5");
         Assert.False(intro.gameObject.activeSelf);
+        Assert.False(GuideControl.Instance.BgImg.activeSelf);
+        Host.Do("wait 2.5");
+        Assert.True(GuideControl.Instance.BgImg.activeSelf);
         ConfManager conf = ConfManager.Instance;
         Assert.Equal(string.Format(Txt("IntroductionDesc"), "明德", conf.GetConstInt("SchoolInitMoney").ValueAddUnit(),
             conf.GetConstInt("SubsidyMoney").ValueAddUnit()), intro.text);
@@ -146,8 +150,11 @@ public class MainSceneTests : ServerTests
         Assert.Equal(shown, new[] { bar.NameText.text, bar.MoneyText.text, bar.TimeText.text });
         Assert.False(UIManage.nInstace.schoolNamePanel.gameObject.activeSelf);
 
-        // Named but no college yet: the intro plays again, then guide "1" raises a map slot.
-        Host.Do("wait 5");
+        // Named but no college yet: the intro plays again, then guide "1" raises a map slot two seconds later.
+        Host.Do("wait 2.5");
+        Assert.False(PanelAnima.nInstace.TypingText.gameObject.activeSelf);
+        Assert.False(GuideControl.Instance.BgImg.activeSelf);
+        Host.Do("wait 2.5");
         Assert.True(GuideControl.Instance.BgImg.activeSelf);
         Assert.Same(GameObject.Find("slot1").transform, GuideControl.Instance.Items[0].objs[0].images[0].transform.parent);
     }
