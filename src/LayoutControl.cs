@@ -139,7 +139,7 @@ public class LayoutControl : ViewControl
         if (flag)
         {
             // flag appends the lock text; ShowData passes true only from OnRefresh.
-            TimeText.text += " " + _lock_desc;
+            TimeText.text += " " + LanguageTool.Get(_lock_desc);
         }
     }
     #endregion

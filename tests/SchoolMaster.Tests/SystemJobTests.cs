@@ -263,6 +263,7 @@ public class SystemJobTests : ServerTests
             Host.Do("call Canvas/StagePanel/LayoutControl:UnityEngine.GameObject.SetActive false");
             Host.Do("call Canvas/StagePanel/LayoutControl:UnityEngine.GameObject.SetActive true");
             Assert.Equal("學院", Shown(StageManager.Instance.LayoutControl.CollegeBtn, "Text"));
+            Assert.EndsWith(" (暫停)", StageManager.Instance.LayoutControl.TimeText.text);
             Host.Do("call UIManage.ShowSystemPanel true");
             Host.Do("call SystemPanel.ReturnClick");
             Host.Do("wait 0.1");
