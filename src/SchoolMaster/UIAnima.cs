@@ -23,6 +23,8 @@ namespace SchoolMaster
         public static void ShowPanelAnima(Transform nPanel, CallFunc callFunc = null)
         {
             dicCallFunc = callFunc;
+            // A hide still running on the panel is stopped, so it does not close the panel again.
+            DOTween.Kill(nPanel);
             // The panel starts at 0.3 scale and grows to full size over AnimaTime seconds.
             nPanel.localScale = minVextor;
             nPanel.gameObject.SetActive(true);
@@ -33,7 +35,7 @@ namespace SchoolMaster
         {
             // The panel is deactivated only after the shrink finishes, and then the stored
             // callback runs.
-            nPanel.DOScale(minVextor, AnimaTime).onComplete = () =>
+            nPanel.DOScale(minVextor, AnimaTime).SetId(nPanel).onComplete = () =>
             {
                 nPanel.gameObject.SetActive(false);
                 if (dicCallFunc != null)

@@ -175,6 +175,11 @@ public class MainSceneTests : ServerTests
         Assert.True(tips.onePanel.activeSelf);
         Assert.Equal(Txt("TipsDesc"), tips.onePanel.transform.Find("Title").GetComponent<Text>().text);
         Assert.Equal("货币不够", tips.onePanel.transform.Find("Scroll/Viewport/Body").GetComponent<Text>().text);
+        // Shown again while its close still shrinks it, the pop-up stays.
+        Host.Do("call SchoolMaster.TipsPanel.CloseOnePanel");
+        ConfigType.ShowErorrCode(ConfigType.ErrorCode.货币不够);
+        Host.Do("wait 0.6");
+        Assert.True(tips.onePanel.activeSelf);
 
         // A second confirmation waits until the first is closed.
         tips.ShowTwoPanel("一", "第一条");
