@@ -269,7 +269,7 @@ public class ServicePanel : FormControl
     /// <summary>
     /// Opens the partner list for cooperation kind c, where nData holds the kind id. The auto
     /// toggle is shown only when invite is 1 or -1, each with its own label. With no partners the
-    /// panel is not opened and only a tip is shown.
+    /// panel is closed (or not opened) and a tip is shown.
     /// </summary>
     public void XQClick(itemBtn nBtn)
     {
@@ -307,6 +307,7 @@ public class ServicePanel : FormControl
 
         if (item.Count < 1)
         {
+            XQClose();
             PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc6")));
         }
         else
@@ -376,7 +377,7 @@ public class ServicePanel : FormControl
     }
     /// <summary>
     /// Ends the cooperation by removing the partner from Info, then redraws; when the last partner
-    /// is removed, the redraw shows the empty tip.
+    /// is removed, the redraw closes the list and shows the empty tip.
     /// </summary>
     public void ZZClick(itemBtn nBtn)
     {

@@ -307,6 +307,11 @@ public class BuildingJobTests : ServerTests
         Assert.Equal(1, highs.Auto.Value);
         Press(partners.GetChild(1), "zzBtn");
         Assert.Equal(new[] { "第一中学" }, Names(partners));
+        // Ending the last one closes the list and counts 0.
+        Press(partners.GetChild(0), "zzBtn");
+        Assert.False(panel.xqPanel.gameObject.activeSelf);
+        Assert.Equal(Txt("CooperationDesc1") + 0, T(row, "xqBtn/Text"));
+        highs.Info.Update(1, 30);
         Host.Do("call ServicePanel.XQClose");
 
         // The invited partner arrives before the centre is done.
