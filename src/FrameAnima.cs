@@ -38,6 +38,7 @@ public class FrameAnima : MonoBehaviour
         ShowImage.gameObject.SetActive(true);
         now_time = 0f;
         show_index = 0;
+        dicShowNumber = 0;
         HandleImage(false);
     }
 
@@ -71,8 +72,8 @@ public class FrameAnima : MonoBehaviour
             dicShowNumber += 1;
             if (randomShow.Length != 0)
             {
-	            // dicShowNumber is not cleared by Show. Hiding starts once it exceeds showNumber,
-	            // for example on the third counted wrap when showNumber is 2.
+	            // Show clears dicShowNumber. Hiding starts once it exceeds showNumber, for example
+	            // on the third counted wrap when showNumber is 2.
 	            if (dicShowNumber > showNumber)
 	            {
 		            Hide();	            

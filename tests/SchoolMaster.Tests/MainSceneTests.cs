@@ -160,6 +160,26 @@ public class MainSceneTests : ServerTests
     }
 
     [Fact]
+    public void ALoopingAnimationShownAgainPlaysItsLoopsAgain()
+    {
+        Host.Start();
+        var go = new GameObject("anima");
+        go.SetActive(false);
+        FrameAnima anima = go.AddComponent<FrameAnima>();
+        anima.LoopFlag = true;
+        anima.FrameTime = 0.1f;
+        anima.ShowSprites = new Sprite[3];
+        anima.randomTime = new[] { 1, 2 };
+        anima.randomShow = new[] { 2, 3 };
+        // Hidden for 1 s, then shown for three passes of 3 frames, about 0.9 s, each time.
+        go.SetActive(true);
+        Host.Do("wait 2.5");
+        Assert.False(anima.ShowImage.gameObject.activeSelf);
+        Host.Do("wait 1");
+        Assert.True(anima.ShowImage.gameObject.activeSelf);
+    }
+
+    [Fact]
     public void ToastsAndConfirmationsShowTheirText()
     {
         Host.Start();
