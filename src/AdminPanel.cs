@@ -425,8 +425,8 @@ public class AdminPanel : FormControl
         ConfigType.ErrorCode error = StageManager.Instance.School.LogistcMgr.DoBuild(id);
         if (error == ConfigType.ErrorCode.正确)
         {
-            PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result1Desc")));
             CreatHQ();
+            PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result1Desc")));
             InitHQPanel();
             CloseHQCreat();
         }

@@ -223,9 +223,9 @@ public class VenuePanel : FormControl
 
         if (err == ConfigType.ErrorCode.正确)
         {
-            PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result1Desc")));
-
             CreatBtn();
+
+            PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result1Desc")));
 
             InitUI();
             CloseCreatVenue();

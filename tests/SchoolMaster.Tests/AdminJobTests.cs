@@ -129,7 +129,7 @@ public class AdminJobTests : ServerTests
         Confirm();
         Assert.Equal(BuildState.Build, school.LogistcMgr.Datas[2].State);
         Assert.Equal(1000000 - Conf.LogistcItems[2].build_cost, school.Attr.Money.Value);
-        Assert.Equal(Txt("TipsDesc7"), Toast);
+        Assert.Equal(Txt("Result1Desc"), Toast);
         Assert.False(admin.hqCreatPanel.activeSelf);
 
         // 升级后勤处: 提示维护费的变化, 确认后付费进入升级

@@ -208,7 +208,7 @@ public class BuildingJobTests : ServerTests
         Assert.Equal(string.Format(Txt("Tipsdesc24"), Money(Conf.LibraryLevels[101][1].keep_cost)), Asked);
         Yes();
         Assert.Equal(money - Conf.LibraryItems[101].build_cost, school.Attr.Money.Value);
-        Assert.Equal(Txt("TipsDesc7"), Toast);
+        Assert.Equal(Txt("Result1Desc"), Toast);
         TickOn(panel.aiToggle, "VenuePanel.AIToggle");
         Assert.Equal(1, school.LibraryMgr.Auto.Value);
 
