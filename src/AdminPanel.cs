@@ -659,12 +659,11 @@ public class AdminPanel : FormControl
             curT++;
         }
 
-        // Adds a progress row when CanteenShops has more entries than partners listed. The row is
-        // a fresh clone that is never reused, so each call appends another one below the hidden
-        // rows.
+        // Adds a progress row when CanteenShops has more entries than partners listed. The row
+        // after the partners is reused, and cloned only when there is none yet.
         if (ConfManager.Instance.CanteenShops.Count > curT)
         {
-            Transform itemT = GameObject.Instantiate(Content.GetChild(0).gameObject).transform;
+            Transform itemT = curT < Content.childCount ? Content.GetChild(curT) : GameObject.Instantiate(Content.GetChild(0).gameObject).transform;
             itemT.SetParent(Content);
             itemT.gameObject.SetActive(true);
             itemT.localScale = new Vector3(1, 1, 1);

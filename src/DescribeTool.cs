@@ -91,7 +91,7 @@ public static class DescribeTool
             {
                 if (wan1 % 10 == 0)
                 {
-                    return wan.ToString() + "." + wan1.ToString() + "亿";
+                    return wan.ToString() + "." + (wan1 / 10).ToString() + "亿";
                 }
                 else
                 {

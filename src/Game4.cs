@@ -284,6 +284,7 @@ public class Game4 : FormControl
         if (nTime <= 0)
         {
             errorCount--;
+            transform.Find("ScoreT").GetComponent<Text>().text = LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("gameDesc2")) + errorCount.ToString();
             if (errorCount <= 0)
             {
                 PassLevel(dicLevel);

@@ -153,6 +153,7 @@ public class GuideControl : MonoBehaviour
         {
 
             BgImg.SetActive(false);
+            AnimaImg.gameObject.SetActive(false);
             // Marked done only after the last step, so a tutorial left partway starts again.
             PlayerPrefs.SetInt(save_key + guide_item.Key, 1);
             PlayerPrefs.Save();

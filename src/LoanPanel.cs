@@ -31,9 +31,8 @@ public class LoanPanel : FormControl
         paly.onValueChanged.RemoveAllListeners();
         paly.ClearOptions();
         paly.AddOptions(items);
-        // Treats the first loan's year as a 1-based position, so a first term of 1 selects index
-        // 0; other first years pick a different index.
-        paly.value = firstValue-1;
+        // The first loan's term is the first option, index 0.
+        paly.value = 0;
         DropdownChange(paly.value);
         paly.onValueChanged.AddListener(DropdownChange);
     }

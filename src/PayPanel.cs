@@ -128,7 +128,9 @@ public class PayPanel : FormControl
                 default: break;
             }
         }
-
+        // Rows past the ones filled now are hidden, as an earlier fill may have used more.
+        for (int i = nIndex; i < zpParent.childCount; i++)
+            zpParent.GetChild(i).gameObject.SetActive(false);
     }
 
     /// <summary>

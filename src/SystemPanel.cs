@@ -115,6 +115,9 @@ public class SystemPanel : FormControl
             var nGongXiang = value["ranks"] as ArrayList;
             phPanel.Find("Text").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("rankDesc")) + nSelfRank.ToString();
 
+            // Rows past this reply's entries are hidden, as an earlier reply may have held more.
+            for (int i = nGongXiang.Count; i < phParent.childCount; i++)
+                phParent.GetChild(i).gameObject.SetActive(false);
             for (int i = 0; i < nGongXiang.Count; i++)
             {
                 // Only as many entries are shown as there are prepared rows under phParent. The
