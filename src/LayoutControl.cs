@@ -139,7 +139,7 @@ public class LayoutControl : ViewControl
         if (flag)
         {
             // flag appends the lock text; ShowData passes true only from OnRefresh.
-            TimeText.text += " " + _lock_desc;
+            TimeText.text += " " + LanguageTool.Get(_lock_desc);
         }
     }
     #endregion
@@ -213,12 +213,15 @@ public class LayoutControl : ViewControl
             {
                 //开始引导
                 PanelAnima.nInstace.TypingAnima(LanguageTool.Get( ConfManager.Instance.GetShowDesc("IntroductionDesc1")), () => {
-                    // Sleeping blocks the calling thread for a second before the tutorial starts.
-                    System.Threading.Thread.Sleep(1000);
-                    GuideControl.Instance.StartGuide("1", null);
+                    // The tutorial starts a second later, waited on the frame loop.
+                    Invoke("StartGuide", 1f);
                 });
             }
         }, null);
+    }
+    void StartGuide()
+    {
+        GuideControl.Instance.StartGuide("1", null);
     }
     public void HelpBtn()
     {

@@ -208,7 +208,7 @@ public class BuildingJobTests : ServerTests
         Assert.Equal(string.Format(Txt("Tipsdesc24"), Money(Conf.LibraryLevels[101][1].keep_cost)), Asked);
         Yes();
         Assert.Equal(money - Conf.LibraryItems[101].build_cost, school.Attr.Money.Value);
-        Assert.Equal(Txt("TipsDesc7"), Toast);
+        Assert.Equal(Txt("Result1Desc"), Toast);
         TickOn(panel.aiToggle, "VenuePanel.AIToggle");
         Assert.Equal(1, school.LibraryMgr.Auto.Value);
 
@@ -307,6 +307,11 @@ public class BuildingJobTests : ServerTests
         Assert.Equal(1, highs.Auto.Value);
         Press(partners.GetChild(1), "zzBtn");
         Assert.Equal(new[] { "第一中学" }, Names(partners));
+        // Ending the last one closes the list and counts 0.
+        Press(partners.GetChild(0), "zzBtn");
+        Assert.False(panel.xqPanel.gameObject.activeSelf);
+        Assert.Equal(Txt("CooperationDesc1") + 0, T(row, "xqBtn/Text"));
+        highs.Info.Update(1, 30);
         Host.Do("call ServicePanel.XQClose");
 
         // The invited partner arrives before the centre is done.

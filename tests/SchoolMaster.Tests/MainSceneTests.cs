@@ -76,8 +76,12 @@ public class MainSceneTests : ServerTests
         Assert.Equal("明德" + Txt("SchoolDesc"), StageManager.Instance.LayoutControl.NameText.text);
         Text intro = PanelAnima.nInstace.TypingText;
         Assert.True(intro.gameObject.activeSelf);
-        Host.Do("wait 5");
+        // The game runs on after the intro; the guide starts two seconds later.
+        Host.Do("wait 2.5");
         Assert.False(intro.gameObject.activeSelf);
+        Assert.False(GuideControl.Instance.BgImg.activeSelf);
+        Host.Do("wait 2.5");
+        Assert.True(GuideControl.Instance.BgImg.activeSelf);
         ConfManager conf = ConfManager.Instance;
         Assert.Equal(string.Format(Txt("IntroductionDesc"), "明德", conf.GetConstInt("SchoolInitMoney").ValueAddUnit(),
             conf.GetConstInt("SubsidyMoney").ValueAddUnit()), intro.text);
@@ -146,10 +150,33 @@ public class MainSceneTests : ServerTests
         Assert.Equal(shown, new[] { bar.NameText.text, bar.MoneyText.text, bar.TimeText.text });
         Assert.False(UIManage.nInstace.schoolNamePanel.gameObject.activeSelf);
 
-        // Named but no college yet: the intro plays again, then guide "1" raises a map slot.
-        Host.Do("wait 5");
+        // Named but no college yet: the intro plays again, then guide "1" raises a map slot two seconds later.
+        Host.Do("wait 2.5");
+        Assert.False(PanelAnima.nInstace.TypingText.gameObject.activeSelf);
+        Assert.False(GuideControl.Instance.BgImg.activeSelf);
+        Host.Do("wait 2.5");
         Assert.True(GuideControl.Instance.BgImg.activeSelf);
         Assert.Same(GameObject.Find("slot1").transform, GuideControl.Instance.Items[0].objs[0].images[0].transform.parent);
+    }
+
+    [Fact]
+    public void ALoopingAnimationShownAgainPlaysItsLoopsAgain()
+    {
+        Host.Start();
+        var go = new GameObject("anima");
+        go.SetActive(false);
+        FrameAnima anima = go.AddComponent<FrameAnima>();
+        anima.LoopFlag = true;
+        anima.FrameTime = 0.1f;
+        anima.ShowSprites = new Sprite[3];
+        anima.randomTime = new[] { 1, 2 };
+        anima.randomShow = new[] { 2, 3 };
+        // Hidden for 1 s, then shown for three passes of 3 frames, about 0.9 s, each time.
+        go.SetActive(true);
+        Host.Do("wait 2.5");
+        Assert.False(anima.ShowImage.gameObject.activeSelf);
+        Host.Do("wait 1");
+        Assert.True(anima.ShowImage.gameObject.activeSelf);
     }
 
     [Fact]
@@ -168,6 +195,11 @@ public class MainSceneTests : ServerTests
         Assert.True(tips.onePanel.activeSelf);
         Assert.Equal(Txt("TipsDesc"), tips.onePanel.transform.Find("Title").GetComponent<Text>().text);
         Assert.Equal("货币不够", tips.onePanel.transform.Find("Scroll/Viewport/Body").GetComponent<Text>().text);
+        // Shown again while its close still shrinks it, the pop-up stays.
+        Host.Do("call SchoolMaster.TipsPanel.CloseOnePanel");
+        ConfigType.ShowErorrCode(ConfigType.ErrorCode.货币不够);
+        Host.Do("wait 0.6");
+        Assert.True(tips.onePanel.activeSelf);
 
         // A second confirmation waits until the first is closed.
         tips.ShowTwoPanel("一", "第一条");
