@@ -20,6 +20,11 @@ public class ElectivePanel : MonoBehaviour
         var tData = ConfManager.Instance.BuildItem2s[1];
 
         int index = 0;
+        // All rows are hidden first, so rows left from a longer earlier list stay hidden.
+        for (int i = 0; i < itemParent.childCount; i++)
+        {
+            itemParent.GetChild(i).gameObject.SetActive(false);
+        }
         foreach(var temp in tData)
         {
             // Configured colleges that the school has not built are skipped.
@@ -66,8 +71,7 @@ public class ElectivePanel : MonoBehaviour
             }
         }
 
-        // index ends as the number of running electives shown. Leftover rows from a longer earlier
-        // list stay visible.
+        // index ends as the number of running electives shown.
         transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("NumberDesc")) + index.ToString();
     }
 }

@@ -32,6 +32,10 @@ public class EstimatePanel : FormControl {
     public void InitUI() {
         Dictionary<int, CollegeItem> dataList = ConfManager.Instance.CollegeItems;
         int indexItem = 0;
+        // All rows are hidden first, so rows left from a longer earlier list stay hidden.
+        for (int i = 0; i < itemParent.childCount; i++) {
+            itemParent.GetChild(i).gameObject.SetActive(false);
+        }
         foreach (KeyValuePair<int, CollegeItem> item in dataList) {
             CollegeItem collegeItem = item.Value;
             CollegeData collegeData = StageManager.Instance.School.CollegeMgr.GetData(collegeItem.id);

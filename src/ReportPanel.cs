@@ -16,6 +16,11 @@ public class ReportPanel : FormControl
     public void InitUI() {
         Dictionary<int, CollegeData> cDatas = StageManager.Instance.School.CollegeMgr.Datas;
         int nIndex = 0;
+        // All rows are hidden first, so rows left from a longer earlier list stay hidden.
+        for (int i = 0; i < itemParent.childCount; i++)
+        {
+            itemParent.GetChild(i).gameObject.SetActive(false);
+        }
         foreach (KeyValuePair<int, CollegeData> item in cDatas)
         {
             CollegeData cData = item.Value;

@@ -301,6 +301,9 @@ public class AdminJobTests : ServerTests
     {
         SchoolData school = RichGame();
         CollegeData college = school.CollegeMgr.GetData(101);
+        Host.Do("call UIManage.ShowSchoolDataPanel true");
+        Assert.Empty(Names(UI.nSchoolDataPanel.electivePanel, "itemParent"));
+        Host.Do("call SchoolDataPanel.Close");
         college.ElectivMgr.Info.Update(1011, school.TimeMgr.CurrentTime);
         Settle();
 

@@ -90,6 +90,11 @@ public class CollegeJobTests : ServerTests
         Transform all = UIManage.nInstace.collegeXQPanel.itemParent;
         Assert.Equal(new[] { "文学院" }, Rows(all, "nameT"));
         Assert.Equal(Txt("arrangeDesc"), Text(all.GetChild(0), "typeT"));
+        // 建设中的学院不进报告和期末预测: 列表的行都隐藏
+        Host.Do("call UIManage.ShowReportPanel true");
+        Assert.Empty(Rows(UIManage.nInstace.reportPanel.itemParent, "nameT"));
+        Host.Do("call EstimatePanel.InitUI");
+        Assert.Empty(Rows(UIManage.nInstace.nEstimatePanel.itemParent, "nameT"));
     }
 
     [Fact]
