@@ -127,17 +127,17 @@ public class EstimatePanel : FormControl {
                 confManager.GetShowDesc("graduationDesc15")
             );
         }
-        // Without any students of this level, a tip is shown and the panel stays as it was.
+        // Rows from a previous level are hidden first, because the new level can have fewer
+        // grades or none.
+        for (int i = 0; i < xqListParent.childCount; i++) {
+            xqListParent.GetChild(i).gameObject.SetActive(false);
+        }
+        // Without any students of this level, a tip is shown over the emptied list.
         if (!collegeData.StudentMgr.Datas.ContainsKey((int)dicType)) {
             PanelAnima.nInstace.ShowText1(LanguageTool.Get(confManager.GetShowDesc("TipsDesc6")));
             return;
         }
         int indexItem = 0;
-        // Rows from a previous level are hidden first, because the new level can have fewer
-        // grades.
-        for (int i = 0; i < xqListParent.childCount; i++) {
-            xqListParent.GetChild(i).gameObject.SetActive(false);
-        }
         int studyDate = StageManager.Instance.School.Syear;
         foreach (StudentGrade grade in confManager.StudentGrades[(int)dicType].Values) {
             int year = studyDate + grade.year;

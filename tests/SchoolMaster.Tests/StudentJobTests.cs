@@ -179,6 +179,7 @@ public class StudentJobTests : ServerTests
         // 没有研究生: 提示
         Host.Do("call EstimatePanel.yjsBtn");
         Assert.Equal(Txt("TipsDesc6"), PanelAnima.nInstace.Text1.text);
+        Assert.False(panel.xqListParent.GetChild(0).gameObject.activeSelf);
         Host.Do("call EstimatePanel.CloseXQListPanel");
         Host.Do("call EstimatePanel.Close");
         Assert.Equal(0, school.Attr.Teach);
