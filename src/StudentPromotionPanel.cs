@@ -34,9 +34,8 @@ public class StudentPromotionPanel : FormControl
         {
             itemParent.GetChild(i).gameObject.SetActive(false);
         }
-        // dict defaults to null, but the loop needs a real dictionary, so callers must always pass
-        // one. An empty one shows no rows.
-        foreach (KeyValuePair<int, Dictionary<int, int>> item in dict)
+        // Without a dictionary (the declared default), as with an empty one, no row is shown.
+        foreach (KeyValuePair<int, Dictionary<int, int>> item in dict ?? new Dictionary<int, Dictionary<int, int>>())
         {
             Transform obj = null;
             if (cout < itemParent.childCount)

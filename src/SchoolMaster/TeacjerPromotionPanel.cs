@@ -23,7 +23,8 @@ namespace SchoolMaster
                 itemParent.GetChild(j).gameObject.SetActive(false);
             }
             int i = 0;
-            foreach (var val in dict)
+            // Without a dictionary (the declared default) no row is shown.
+            foreach (var val in dict ?? new Dictionary<int, Dictionary<int, int>>())
             {
                 Transform nTrans = null;
                 if (i < itemParent.childCount)

@@ -247,6 +247,10 @@ public class StudentJobTests : ServerTests
         Assert.Equal(levels[3].name + ":0", T(panel, "itemParent/0/bsT"));
         Host.Do("call SchoolMaster.TeacjerPromotionPanel.Close");
         Assert.False(Shows("TeacherGrow"));
+        // 不带名单打开: 没有行
+        Host.Do("call UIManage.ShowTeacherPromotionPanel true");
+        Assert.False(panel.itemParent.GetChild(0).gameObject.activeSelf);
+        Host.Do("call SchoolMaster.TeacjerPromotionPanel.Close");
 
         // 学生多于教学名额时, 每个教学日只长 1 点
         Cohort(school, 1, 1, new[] { 1, 2, 3 }.Sum(teachers.MaxTeach) + 1);
