@@ -278,7 +278,7 @@ public class ResearchPanel : FormControl
             {
                 return -1;
             }
-            return 1;
+            return npc1.Ability(projectID) < npc2.Ability(projectID) ? 1 : 0;
         });
         // While no leader is chosen, the leader slot shows a placeholder and blank details. Once a
         // leader is chosen, the loop below fills the slot instead.
