@@ -411,7 +411,7 @@ public class ResearchPanel : FormControl
             {
                 if (needMoney > 0)
                 {
-                    TipsPanel.nInstace.ShowOnePanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), LanguageTool.Get(ConfManager.Instance.GetShowDesc("DeclarationTipDesc") + DescribeTool.ValueAddUnit(needMoney)), null, null);
+                    TipsPanel.nInstace.ShowOnePanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), LanguageTool.Get(ConfManager.Instance.GetShowDesc("DeclarationTipDesc")) + DescribeTool.ValueAddUnit(needMoney), null, null);
                 }
                 else
                 {
