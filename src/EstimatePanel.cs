@@ -169,14 +169,18 @@ public class EstimatePanel : FormControl {
                 + "%";
             itemTransfrom.Find("salaryT").GetComponent<Text>().text =
                 LanguageTool.Get(confManager.GetShowDesc("graduationDesc8")) + avg_wage.ToString();
-            // Bachelor and master rows show the further-study rate. Doctor rows blank that field
-            // and yjsNumberT.
+            // Bachelor and master rows show the further-study count and rate. Doctor rows blank
+            // both fields.
             if (studentType == StudentType.本科) {
+                itemTransfrom.Find("yjsNumberT").GetComponent<Text>().text =
+                    LanguageTool.Get(confManager.GetShowDesc("graduationDesc5")) + up_count.ToString();
                 itemTransfrom.Find("sxlT").GetComponent<Text>().text =
                     LanguageTool.Get(confManager.GetShowDesc("EnrollmentRateDesc"))
                     + System.Convert.ToDouble(up_rate).ToString("0.00")
                     + "%";
             } else if (studentType == StudentType.研究生) {
+                itemTransfrom.Find("yjsNumberT").GetComponent<Text>().text =
+                    LanguageTool.Get(confManager.GetShowDesc("graduationDesc6")) + up_count.ToString();
                 itemTransfrom.Find("sxlT").GetComponent<Text>().text =
                     LanguageTool.Get(confManager.GetShowDesc("EnrollmentRateDesc"))
                     + System.Convert.ToDouble(up_rate).ToString("0.00")
