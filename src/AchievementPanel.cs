@@ -318,10 +318,11 @@ public class AchievementPanel : FormControl
 
     /// <summary>
     /// Tab switch: the current tab's button is made non-interactable, and the other two are
-    /// enabled.
+    /// enabled. The tab is kept for the rebuild after a patent action.
     /// </summary>
     public void WZClick()
     {
+        dicType = AchievenmentType.论文;
         this.wzPanel.SetActive(true);
         zlPanel.SetActive(false);
         jxPanel.SetActive(false);
@@ -332,6 +333,7 @@ public class AchievementPanel : FormControl
 
     public void ZLClick()
     {
+        dicType = AchievenmentType.专利;
         this.wzPanel.SetActive(false);
         zlPanel.SetActive(true);
         jxPanel.SetActive(false);
@@ -342,6 +344,7 @@ public class AchievementPanel : FormControl
 
     public void JXClick()
     {
+        dicType = AchievenmentType.奖项;
         this.wzPanel.SetActive(false);
         zlPanel.SetActive(false);
         jxPanel.SetActive(true);
