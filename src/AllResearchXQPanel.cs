@@ -98,10 +98,10 @@ public class AllResearchXQPanel : FormControl
                         spic++;
                     }
                 }
-
-                //研究科目数
-                transform.Find("jxText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("ConductDesc")) + ":" + spic.ToString();
             }
         }
+
+        //研究科目数
+        transform.Find("jxText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("ConductDesc")) + ":" + spic.ToString();
     }
 }
