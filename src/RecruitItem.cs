@@ -19,7 +19,7 @@ public class RecruitItem :MonoBehaviour
     public void InitData(RecruitCalc nRecruitCalc)
     {
         this.dicRecruitCalc = nRecruitCalc;
-        this.recruitMax = UnityEngine.Random.Range(nRecruitCalc.min,nRecruitCalc.max);
+        this.recruitMax = UnityEngine.Random.Range(nRecruitCalc.min,nRecruitCalc.max + 1);
 
         transform.Find("nameT").GetComponent<Text>().text = ConfManager.Instance.TeacherLevels[nRecruitCalc.teacher_lv].name;
         nSlider.value = 0;
