@@ -31,9 +31,13 @@ public class ScholarshipPanel : FormControl {
 
         var o = ConfManager.Instance.BuildItem2s[(int)BuildType.College];
         var i = 0;
-        // Rows are rebuilt on every open, so stale faculty keys from an earlier open must not
-        // survive.
+        // Rows are rebuilt on every open, so stale faculty keys and rows from an earlier open must
+        // not survive.
         trfList.Clear();
+        for (int j = 0; j < itemParent.childCount; j++)
+        {
+            itemParent.GetChild(j).gameObject.SetActive(false);
+        }
 
         foreach (var item in o)
         {
