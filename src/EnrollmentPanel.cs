@@ -118,7 +118,9 @@ public class EnrollmentPanel : FormControl
    
         if (nInput.transform.GetComponent<InputField>().text!="")
         {
-            var input = int.Parse(nInput.transform.GetComponent<InputField>().text);
+            // A lone sign counts as 0 and a number too long for int is still capped below.
+            long input;
+            long.TryParse(nInput.transform.GetComponent<InputField>().text, out input);
             if (input> temp1.MaxCount)
             {
                 input = temp1.MaxCount;
@@ -140,8 +142,9 @@ public class EnrollmentPanel : FormControl
         {
             return;
         }
-        // Non-numeric text makes int.Parse throw.
-        var input = int.Parse(nInput.transform.GetComponent<InputField>().text);
+        // A lone sign counts as 0 and a number too long for int is still capped below.
+        long input;
+        long.TryParse(nInput.transform.GetComponent<InputField>().text, out input);
         if (input > temp1.MaxTuition)
         {
             input = temp1.MaxTuition;

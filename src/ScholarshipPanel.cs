@@ -133,14 +133,15 @@ public class ScholarshipPanel : FormControl {
 
     /// <summary>
     /// Applies typed text to the slider, clamped to its maximum. An empty field leaves the slider
-    /// unchanged, and text that is not an integer makes int.Parse throw.
+    /// unchanged; a lone sign counts as 0 and a number too long for int is still capped.
     /// </summary>
     public void InputEnd(ItemInput nInput){
         var kData = (ScholarshipValue)nInput.nData;
         var slider = nInput.transform.parent.Find("pSlider").transform.GetComponent<Slider>();
         if(nInput.transform.GetComponent<InputField>().text!=""){
-            var v = int.Parse(nInput.transform.GetComponent<InputField>().text);
-            if (v > slider.maxValue) v = (int)slider.maxValue;
+            long v;
+            long.TryParse(nInput.transform.GetComponent<InputField>().text, out v);
+            if (v > slider.maxValue) v = (long)slider.maxValue;
             slider.value = v;
             // Clearing the field keeps the slider as the single source of the count.
             nInput.transform.GetComponent<InputField>().text = null;
