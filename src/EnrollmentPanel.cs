@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using SchoolMaster;
@@ -204,16 +203,19 @@ public class EnrollmentPanel : FormControl
         var test =tImage.DOScale(new Vector2(0.5f, 0.5f), 0.2f);
         SoundControl.nInstace.PlaySoundEffect("Seal");
         test.onComplete = () => {
-            // This sleep runs on the main thread and freezes the whole game for a second before
-            // the panel closes.
-            Thread.Sleep(1000);
-            Close();
-            animaPanel.gameObject.SetActive(false);
-            PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc1")));
+            // The panel closes a second later, waited on the frame loop.
+            Invoke("QSEnd", 1f);
         };
         
         
      
+    }
+
+    void QSEnd()
+    {
+        Close();
+        animaPanel.gameObject.SetActive(false);
+        PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc1")));
     }
 }
 

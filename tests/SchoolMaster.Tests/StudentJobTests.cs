@@ -67,7 +67,7 @@ public class StudentJobTests : ServerTests
         string preview = T(panel, "itemParent/0/descT");
 
         Host.Do("call EnrollmentPanel.QSClick");
-        Host.Do("wait 1");
+        Host.Do("wait 1.5");
         Assert.Equal(new[] { 120, 6000 }, new[] { enroll.PlanCount, enroll.PlanFee });
         Assert.False(panel.gameObject.activeSelf);
         Assert.Equal(Txt("TipsDesc1"), PanelAnima.nInstace.Text1.text);
