@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using SchoolMaster;
@@ -118,7 +117,9 @@ public class EnrollmentPanel : FormControl
    
         if (nInput.transform.GetComponent<InputField>().text!="")
         {
-            var input = int.Parse(nInput.transform.GetComponent<InputField>().text);
+            // A lone sign counts as 0 and a number too long for int is still capped below.
+            long input;
+            long.TryParse(nInput.transform.GetComponent<InputField>().text, out input);
             if (input> temp1.MaxCount)
             {
                 input = temp1.MaxCount;
@@ -140,8 +141,9 @@ public class EnrollmentPanel : FormControl
         {
             return;
         }
-        // Non-numeric text makes int.Parse throw.
-        var input = int.Parse(nInput.transform.GetComponent<InputField>().text);
+        // A lone sign counts as 0 and a number too long for int is still capped below.
+        long input;
+        long.TryParse(nInput.transform.GetComponent<InputField>().text, out input);
         if (input > temp1.MaxTuition)
         {
             input = temp1.MaxTuition;
@@ -201,16 +203,19 @@ public class EnrollmentPanel : FormControl
         var test =tImage.DOScale(new Vector2(0.5f, 0.5f), 0.2f);
         SoundControl.nInstace.PlaySoundEffect("Seal");
         test.onComplete = () => {
-            // This sleep runs on the main thread and freezes the whole game for a second before
-            // the panel closes.
-            Thread.Sleep(1000);
-            Close();
-            animaPanel.gameObject.SetActive(false);
-            PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc1")));
+            // The panel closes a second later, waited on the frame loop.
+            Invoke("QSEnd", 1f);
         };
         
         
      
+    }
+
+    void QSEnd()
+    {
+        Close();
+        animaPanel.gameObject.SetActive(false);
+        PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc1")));
     }
 }
 

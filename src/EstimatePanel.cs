@@ -32,6 +32,10 @@ public class EstimatePanel : FormControl {
     public void InitUI() {
         Dictionary<int, CollegeItem> dataList = ConfManager.Instance.CollegeItems;
         int indexItem = 0;
+        // All rows are hidden first, so rows left from a longer earlier list stay hidden.
+        for (int i = 0; i < itemParent.childCount; i++) {
+            itemParent.GetChild(i).gameObject.SetActive(false);
+        }
         foreach (KeyValuePair<int, CollegeItem> item in dataList) {
             CollegeItem collegeItem = item.Value;
             CollegeData collegeData = StageManager.Instance.School.CollegeMgr.GetData(collegeItem.id);
@@ -123,17 +127,17 @@ public class EstimatePanel : FormControl {
                 confManager.GetShowDesc("graduationDesc15")
             );
         }
-        // Without any students of this level, a tip is shown and the panel stays as it was.
+        // Rows from a previous level are hidden first, because the new level can have fewer
+        // grades or none.
+        for (int i = 0; i < xqListParent.childCount; i++) {
+            xqListParent.GetChild(i).gameObject.SetActive(false);
+        }
+        // Without any students of this level, a tip is shown over the emptied list.
         if (!collegeData.StudentMgr.Datas.ContainsKey((int)dicType)) {
             PanelAnima.nInstace.ShowText1(LanguageTool.Get(confManager.GetShowDesc("TipsDesc6")));
             return;
         }
         int indexItem = 0;
-        // Rows from a previous level are hidden first, because the new level can have fewer
-        // grades.
-        for (int i = 0; i < xqListParent.childCount; i++) {
-            xqListParent.GetChild(i).gameObject.SetActive(false);
-        }
         int studyDate = StageManager.Instance.School.Syear;
         foreach (StudentGrade grade in confManager.StudentGrades[(int)dicType].Values) {
             int year = studyDate + grade.year;
@@ -165,14 +169,18 @@ public class EstimatePanel : FormControl {
                 + "%";
             itemTransfrom.Find("salaryT").GetComponent<Text>().text =
                 LanguageTool.Get(confManager.GetShowDesc("graduationDesc8")) + avg_wage.ToString();
-            // Bachelor and master rows show the further-study rate. Doctor rows blank that field
-            // and yjsNumberT.
+            // Bachelor and master rows show the further-study count and rate. Doctor rows blank
+            // both fields.
             if (studentType == StudentType.本科) {
+                itemTransfrom.Find("yjsNumberT").GetComponent<Text>().text =
+                    LanguageTool.Get(confManager.GetShowDesc("graduationDesc5")) + up_count.ToString();
                 itemTransfrom.Find("sxlT").GetComponent<Text>().text =
                     LanguageTool.Get(confManager.GetShowDesc("EnrollmentRateDesc"))
                     + System.Convert.ToDouble(up_rate).ToString("0.00")
                     + "%";
             } else if (studentType == StudentType.研究生) {
+                itemTransfrom.Find("yjsNumberT").GetComponent<Text>().text =
+                    LanguageTool.Get(confManager.GetShowDesc("graduationDesc6")) + up_count.ToString();
                 itemTransfrom.Find("sxlT").GetComponent<Text>().text =
                     LanguageTool.Get(confManager.GetShowDesc("EnrollmentRateDesc"))
                     + System.Convert.ToDouble(up_rate).ToString("0.00")

@@ -67,7 +67,7 @@ public class StudentJobTests : ServerTests
         string preview = T(panel, "itemParent/0/descT");
 
         Host.Do("call EnrollmentPanel.QSClick");
-        Host.Do("wait 1");
+        Host.Do("wait 1.5");
         Assert.Equal(new[] { 120, 6000 }, new[] { enroll.PlanCount, enroll.PlanFee });
         Assert.False(panel.gameObject.activeSelf);
         Assert.Equal(Txt("TipsDesc1"), PanelAnima.nInstace.Text1.text);
@@ -185,6 +185,7 @@ public class StudentJobTests : ServerTests
         // 没有研究生: 提示
         Host.Do("call EstimatePanel.yjsBtn");
         Assert.Equal(Txt("TipsDesc6"), PanelAnima.nInstace.Text1.text);
+        Assert.False(panel.xqListParent.GetChild(0).gameObject.activeSelf);
         Host.Do("call EstimatePanel.CloseXQListPanel");
         Host.Do("call EstimatePanel.Close");
         Assert.Equal(0, school.Attr.Teach);
@@ -252,6 +253,10 @@ public class StudentJobTests : ServerTests
         Assert.Equal(levels[3].name + ":0", T(panel, "itemParent/0/bsT"));
         Host.Do("call SchoolMaster.TeacjerPromotionPanel.Close");
         Assert.False(Shows("TeacherGrow"));
+        // 不带名单打开: 没有行
+        Host.Do("call UIManage.ShowTeacherPromotionPanel true");
+        Assert.False(panel.itemParent.GetChild(0).gameObject.activeSelf);
+        Host.Do("call SchoolMaster.TeacjerPromotionPanel.Close");
 
         // 学生多于教学名额时, 每个教学日只长 1 点
         Cohort(school, 1, 1, new[] { 1, 2, 3 }.Sum(teachers.MaxTeach) + 1);
