@@ -188,8 +188,8 @@ public class FacilitiesPanel : MonoBehaviour {
             ConfigType.ShowErorrCode(result);
             return;
         }
-        PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result1Desc")));
         CreatBtn();
+        PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result1Desc")));
         InitUI(dicSchoolID);
         CloseCreatPanel();
     }

@@ -215,10 +215,10 @@ public class SportVenuePanel : FormControl
         ConfigType.ErrorCode result = StageManager.Instance.School.StadiumMgr.DoBuild(indent);
         if (result == ConfigType.ErrorCode.正确)
         {
-            PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result1Desc")));
             // CreatBtn refreshes the build list so the venue just started drops out of it, and
             // only then is the sub-panel closed.
             CreatBtn();
+            PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Result1Desc")));
             InitUI();
             creatVenuePanel.gameObject.SetActive(false);
         }
