@@ -265,14 +265,15 @@ public class DormitoryPanel : FormControl
     {
         var nMaxValue = (int)nInput.nData;
         var mSlider = extendSlider.GetComponent<Slider>();
-        // Empty input is ignored; non-numeric text makes int.Parse throw.
+        // Empty input is ignored; a lone sign counts as 0 and a number too long for int is still capped.
         if (extendPanel.Find("InputField").GetComponent<InputField>().text!= "")
         {
-            var input = int.Parse(extendPanel.Find("InputField").GetComponent<InputField>().text);
+            long input;
+            long.TryParse(extendPanel.Find("InputField").GetComponent<InputField>().text, out input);
             // Values above the slider maximum are clamped; the slider clamps negatives itself.
             if (input > mSlider.maxValue)
             {
-                input = (int)mSlider.maxValue;
+                input = (long)mSlider.maxValue;
             }
             mSlider.value = input;
             // Clearing the field leaves the slider as the only record of the chosen amount.
