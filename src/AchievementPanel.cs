@@ -258,7 +258,7 @@ public class AchievementPanel : FormControl
 
     public void ClosePatentPanel()
     {
-        UIAnima.HidPanelAnima(this.patentPanel.transform);
+        UIAnima.HidePanelAnima(this.patentPanel.transform);
     }
 
     //捐赠

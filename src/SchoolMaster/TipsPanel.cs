@@ -34,7 +34,7 @@ namespace SchoolMaster
 
         public void CloseOnePanel()
         {
-            UIAnima.HidPanelAnima(onePanel.transform);
+            UIAnima.HidePanelAnima(onePanel.transform);
         }
         
         public void ShowTwoPanel(string nTitle, string nBody, itemBtn.ClickEvents backEvent = null, object nData = null)
@@ -58,7 +58,7 @@ namespace SchoolMaster
         }
         public void CloseTwoPanel()
         {
-            UIAnima.HidPanelAnima(twoPanel.transform);
+            UIAnima.HidePanelAnima(twoPanel.transform);
         }
 
         public List<TipClass> nTips = new List<TipClass>();

@@ -18,24 +18,24 @@ namespace SchoolMaster
         /// 窗体弹出动画
         /// </summary>
         public static float AnimaTime = 0.5f;
-        public static Vector3 maxVextor = new Vector3(1f, 1f, 1f);
-        public static Vector3 minVextor = new Vector3(0.3f, 0.3f, 0.3f);
+        public static Vector3 maxVector = new Vector3(1f, 1f, 1f);
+        public static Vector3 minVector = new Vector3(0.3f, 0.3f, 0.3f);
         public static void ShowPanelAnima(Transform nPanel, CallFunc callFunc = null)
         {
             dicCallFunc = callFunc;
             // A hide still running on the panel is stopped, so it does not close the panel again.
             DOTween.Kill(nPanel);
             // The panel starts at 0.3 scale and grows to full size over AnimaTime seconds.
-            nPanel.localScale = minVextor;
+            nPanel.localScale = minVector;
             nPanel.gameObject.SetActive(true);
-            nPanel.DOScale(maxVextor, AnimaTime);
+            nPanel.DOScale(maxVector, AnimaTime);
         }
 
-        public static void HidPanelAnima(Transform nPanel)
+        public static void HidePanelAnima(Transform nPanel)
         {
             // The panel is deactivated only after the shrink finishes, and then the stored
             // callback runs.
-            nPanel.DOScale(minVextor, AnimaTime).SetId(nPanel).onComplete = () =>
+            nPanel.DOScale(minVector, AnimaTime).SetId(nPanel).onComplete = () =>
             {
                 nPanel.gameObject.SetActive(false);
                 if (dicCallFunc != null)
