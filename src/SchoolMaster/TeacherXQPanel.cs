@@ -17,7 +17,7 @@ namespace SchoolMaster
         int dicSchoolID;
         int maxNumber;
         int jcNumber;
-        int slidereLevel;
+        int sliderLevel;
         /// <summary>
         /// Child rows are reused in order and cloned from the first child when there are more ranks
         /// than rows, so the parent must keep at least one child. Rows beyond the rank count are
@@ -40,37 +40,37 @@ namespace SchoolMaster
             // same row across refreshes only while that order stays stable.
             foreach (var val in iter)
             {
-                Transform nTans = null;
+                Transform nItem = null;
                 if (i < itemParent.childCount)
                 {
-                    nTans = itemParent.GetChild(i);
+                    nItem = itemParent.GetChild(i);
                 }
                 else
                 {
-                    nTans = GameObject.Instantiate(itemParent.GetChild(0).gameObject).transform;
-                    nTans.SetParent(itemParent);
+                    nItem = GameObject.Instantiate(itemParent.GetChild(0).gameObject).transform;
+                    nItem.SetParent(itemParent);
                     // The scale is reset after reparenting so the clone does not keep a scale
                     // inherited from the move.
-                    nTans.localScale = new Vector3(1, 1, 1);
+                    nItem.localScale = new Vector3(1, 1, 1);
                 }
-                nTans.gameObject.SetActive(true);
-                nTans.Find("nameT").GetComponent<Text>().text = val.Value.name;
-                nTans.Find("numberT").GetComponent<Text>().text = college.TeacherMgr.GetCount(val.Value.level).ToString() + LanguageTool.Get(nConf.GetShowDesc("PeopleDesc"));
-                nTans.Find("wagesT").GetComponent<Text>().text = LanguageTool.Get(nConf.GetShowDesc("WagesDesc")) + ":" + DescribeTool.ValueAddUnit(college.TeacherMgr.GetWage(val.Value.level));
-                nTans.Find("descT").GetComponent<Text>().text = string.Format(LanguageTool.Get(nConf.GetShowDesc("TipsDesc19")), val.Value.name
+                nItem.gameObject.SetActive(true);
+                nItem.Find("nameT").GetComponent<Text>().text = val.Value.name;
+                nItem.Find("numberT").GetComponent<Text>().text = college.TeacherMgr.GetCount(val.Value.level).ToString() + LanguageTool.Get(nConf.GetShowDesc("PeopleDesc"));
+                nItem.Find("wagesT").GetComponent<Text>().text = LanguageTool.Get(nConf.GetShowDesc("WagesDesc")) + ":" + DescribeTool.ValueAddUnit(college.TeacherMgr.GetWage(val.Value.level));
+                nItem.Find("descT").GetComponent<Text>().text = string.Format(LanguageTool.Get(nConf.GetShowDesc("TipsDesc19")), val.Value.name
                     , val.Value.GetCount(1), val.Value.GetCount(2), val.Value.GetCount(3));
                 i++;
                 // Ranks flagged npc == 1 open the special-teacher list instead of the bulk fire
                 // dialog, so the same button is rebound each refresh.
                 if (val.Value.npc == 1)
                 {
-                    nTans.Find("jgBtn").GetComponent<itemBtn>().InitBtn(NpcXQClick, val.Value.level);
-                    nTans.Find("jgBtn/Text").GetComponent<Text>().text = LanguageTool.Get(nConf.GetShowDesc("DetailsDesc"));
+                    nItem.Find("jgBtn").GetComponent<itemBtn>().InitBtn(NpcXQClick, val.Value.level);
+                    nItem.Find("jgBtn/Text").GetComponent<Text>().text = LanguageTool.Get(nConf.GetShowDesc("DetailsDesc"));
                 }
                 else
                 {
-                    nTans.Find("jgBtn").GetComponent<itemBtn>().InitBtn(FireClick, val.Value.level);
-                    nTans.Find("jgBtn/Text").GetComponent<Text>().text = LanguageTool.Get(nConf.GetShowDesc("FireDesc"));
+                    nItem.Find("jgBtn").GetComponent<itemBtn>().InitBtn(FireClick, val.Value.level);
+                    nItem.Find("jgBtn/Text").GetComponent<Text>().text = LanguageTool.Get(nConf.GetShowDesc("FireDesc"));
                 }
             }
         }
@@ -86,9 +86,9 @@ namespace SchoolMaster
         public void ShowTipPanel(int nLevel)
         {
             // The level and max count must be set before ChangeSlider runs, because it reads both.
-            slidereLevel = nLevel;
+            sliderLevel = nLevel;
             var college = StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID);
-            maxNumber = college.TeacherMgr.GetCount(slidereLevel);
+            maxNumber = college.TeacherMgr.GetCount(sliderLevel);
             // Resetting to 0 makes the dialog open with nothing selected to fire.
             nSlider.value = 0;
             ChangeSlider();
@@ -131,13 +131,13 @@ namespace SchoolMaster
             // teachers at 0.25 gives 3, and 0.01 gives 1.
             jcNumber = (int)Mathf.Ceil(maxNumber * nSlider.value);
             tipPanel.transform.Find("Body").GetComponent<Text>().text = jcNumber.ToString() + "/" + maxNumber.ToString();
-            TeacherLevel nTeacherLevel = nConf.TeacherLevels[slidereLevel];
+            TeacherLevel nTeacherLevel = nConf.TeacherLevels[sliderLevel];
             // The cost is wage × fire_cost × count. For example, a wage of 200, fire_cost 3 and 4
             // teachers gives 2400. The product is int and can overflow for large values.
-            int nCion = nTeacherLevel.wage * nTeacherLevel.fire_cost * jcNumber;
+            int nCoin = nTeacherLevel.wage * nTeacherLevel.fire_cost * jcNumber;
             // The mood change is shown as a negative number per fired teacher.
             int nFeel = -nTeacherLevel.fire_feel * jcNumber;
-            tipPanel.transform.Find("jyText").GetComponent<Text>().text = LanguageTool.Get(nConf.GetShowDesc("payforDesc")) + DescribeTool.ValueAddUnit(nCion) + "  " + LanguageTool.Get(nConf.GetShowDesc("TeacherFeelDesc")) + nFeel.ToString();
+            tipPanel.transform.Find("jyText").GetComponent<Text>().text = LanguageTool.Get(nConf.GetShowDesc("payforDesc")) + DescribeTool.ValueAddUnit(nCoin) + "  " + LanguageTool.Get(nConf.GetShowDesc("TeacherFeelDesc")) + nFeel.ToString();
         }
 
         public void CloseTipPanel()
@@ -163,43 +163,43 @@ namespace SchoolMaster
             }
             foreach (var val in iter)
             {
-                Transform nTans = null;
+                Transform nItem = null;
                 if (i < nTrans.childCount)
                 {
-                    nTans = nTrans.GetChild(i);
+                    nItem = nTrans.GetChild(i);
                 }
                 else
                 {
-                    nTans = GameObject.Instantiate(nTrans.GetChild(0).gameObject).transform;
-                    nTans.SetParent(nTrans);
-                    nTans.localScale = new Vector3(1, 1, 1);
+                    nItem = GameObject.Instantiate(nTrans.GetChild(0).gameObject).transform;
+                    nItem.SetParent(nTrans);
+                    nItem.localScale = new Vector3(1, 1, 1);
                 }
-                nTans.gameObject.SetActive(true);
-                nTans.Find("nameT").GetComponent<Text>().text = val.Value.Name;
-                nTans.Find("cionT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("WagesDesc")) + DescribeTool.ValueAddUnit(val.Value.Wage);
-                nTans.Find("ageT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("ageDesc")) + val.Value.Age.ToString();
-                nTans.Find("abilityT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("AbilityDesc")) + val.Value.Point.ToString();
+                nItem.gameObject.SetActive(true);
+                nItem.Find("nameT").GetComponent<Text>().text = val.Value.Name;
+                nItem.Find("cionT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("WagesDesc")) + DescribeTool.ValueAddUnit(val.Value.Wage);
+                nItem.Find("ageT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("ageDesc")) + val.Value.Age.ToString();
+                nItem.Find("abilityT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("AbilityDesc")) + val.Value.Point.ToString();
                 if (val.Value.Skill > 0)
                 {
-                    nTans.Find("beGoodAtT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("beGoodAtDesc")) + ConfManager.Instance.TeacherSkill1s[val.Value.Skill].name;
+                    nItem.Find("beGoodAtT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("beGoodAtDesc")) + ConfManager.Instance.TeacherSkill1s[val.Value.Skill].name;
                 }
                 else
                 {
-                    nTans.Find("beGoodAtT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("beGoodAtDesc")) + LanguageTool.Get(ConfManager.Instance.GetShowDesc("NothingDesc"));
+                    nItem.Find("beGoodAtT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("beGoodAtDesc")) + LanguageTool.Get(ConfManager.Instance.GetShowDesc("NothingDesc"));
                 }
                 // A null project means the teacher has no current assignment, and the TipsDesc4
                 // text is shown instead.
                 if (college.TeacherMgr.GetProj(val.Value) == null)
                 {
-                    nTans.Find("yxT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc4"));
+                    nItem.Find("yxT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc4"));
                 }
                 else
                 {
-                    nTans.Find("yxT").GetComponent<Text>().text = ConfManager.Instance.ProjectItem1s[college.TeacherMgr.GetProj(val.Value).Ident].name;
+                    nItem.Find("yxT").GetComponent<Text>().text = ConfManager.Instance.ProjectItem1s[college.TeacherMgr.GetProj(val.Value).Ident].name;
                 }
                 // Each row carries the dictionary key of the special teacher, which NPCFire uses
                 // to look it up again.
-                nTans.Find("Button").GetComponent<itemBtn>().InitBtn(NPCFire, val.Key);
+                nItem.Find("Button").GetComponent<itemBtn>().InitBtn(NPCFire, val.Key);
                 i++;
             }
         }
@@ -220,17 +220,17 @@ namespace SchoolMaster
             TeacherLevel nTeacherLevel = nConf.TeacherLevels[data.Level];
             // The cost to fire is the teacher's wage × the rank's fire_cost. It is checked against
             // money before the confirm dialog opens.
-            int nCion = data.Wage * nTeacherLevel.fire_cost;//解决所需要的点数
+            int nCoin = data.Wage * nTeacherLevel.fire_cost;//解决所需要的点数
             // Only a cost the school can cover reaches the confirm dialog. Otherwise a one-button
             // notice says the fee cannot be paid.
-            if (nCion <= nHave)
+            if (nCoin <= nHave)
             {
-                string nStr = string.Format(LanguageTool.Get(nConf.GetShowDesc("Error2Desc")), DescribeTool.ValueAddUnit(nCion));
+                string nStr = string.Format(LanguageTool.Get(nConf.GetShowDesc("Error2Desc")), DescribeTool.ValueAddUnit(nCoin));
                 TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(nConf.GetShowDesc("TipsDesc")), nStr, YesNPCFire, nID);
             }
             else
             {
-                TipsPanel.nInstace.ShowOnePanel(LanguageTool.Get(nConf.GetShowDesc("TipsDesc")), string.Format(LanguageTool.Get(nConf.GetShowDesc("Error3Desc")), DescribeTool.ValueAddUnit(nCion)));
+                TipsPanel.nInstace.ShowOnePanel(LanguageTool.Get(nConf.GetShowDesc("TipsDesc")), string.Format(LanguageTool.Get(nConf.GetShowDesc("Error3Desc")), DescribeTool.ValueAddUnit(nCoin)));
             }
         }
         /// <summary>
