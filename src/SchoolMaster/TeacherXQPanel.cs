@@ -28,8 +28,7 @@ namespace SchoolMaster
             dicSchoolID = nSchoolID;
             ConfManager nConf = ConfManager.Instance;
             var college = StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID);
-            var ss = base.transform.Find("allText").GetComponent<Text>();
-            ss.text = LanguageTool.Get(nConf.GetShowDesc("TotalDesc")) + college.TeacherMgr.GetCount().ToString();
+            base.transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(nConf.GetShowDesc("TotalDesc")) + college.TeacherMgr.GetCount().ToString();
             transform.Find("wagesText").GetComponent<Text>().text = LanguageTool.Get(nConf.GetShowDesc("TotalWageDesc")) + DescribeTool.ValueAddUnit(college.TeacherMgr.GetWage());
             transform.Find("kfText").GetComponent<Text>().text = LanguageTool.Get(nConf.GetShowDesc("ViewDesc")) + ((int)college.TeacherMgr.Attr.Feel).ToString();
             transform.Find("czdText").GetComponent<Text>().text = LanguageTool.Get(nConf.GetShowDesc("GrowDesc")) + ((int)college.TeacherMgr.Attr.Study).ToString();
