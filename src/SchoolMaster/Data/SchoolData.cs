@@ -560,14 +560,14 @@ namespace SchoolMaster.Data
                     }
                     return acount;
                 case CondType.合作数据:
-                    int ccout = 0;
+                    int coopera_count = 0;
                     // lmt_args1 is the cooperation id here. An unknown id yields 0.
                     CooperaData cpr = coopera_mgr.GetData(cond.lmt_args1);
                     if (cpr != null)
                     {
-                        ccout = cpr.Info.Datas.Count;
+                        coopera_count = cpr.Info.Datas.Count;
                     }
-                    return ccout;
+                    return coopera_count;
             }
             return 0;
         }
@@ -784,12 +784,12 @@ namespace SchoolMaster.Data
             ConfManager mgr = ConfManager.Instance;
             // This checks the conditions for the next level. When no condition table exists for
             // it, the school is already at the top level and nothing changes.
-            int cur_level = attr.Level.Value + 1;
-            if (!mgr.SchoolConds.ContainsKey(cur_level))
+            int next_level = attr.Level.Value + 1;
+            if (!mgr.SchoolConds.ContainsKey(next_level))
             {
                 return false;
             }
-            foreach (SchoolCond cond in mgr.SchoolConds[cur_level].Values)
+            foreach (SchoolCond cond in mgr.SchoolConds[next_level].Values)
             {
                 // Every condition of the next level must be met. The first one that falls short
                 // stops the upgrade.
@@ -799,7 +799,7 @@ namespace SchoolMaster.Data
                 }
             }
 
-            attr.Level.Update(cur_level);
+            attr.Level.Update(next_level);
             return true;
         }
 
