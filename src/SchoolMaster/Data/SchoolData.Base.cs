@@ -109,11 +109,11 @@ namespace SchoolMaster.Data {
             this.oprts[id] = (int)PatentStat.Donate;
 
             //增加基础属性
-            var konf = ConfManager.Instance.PatentLevels[this.level];
+            var conf = ConfManager.Instance.PatentLevels[this.level];
             // Donating gives official favour and reputation using the values configured for this
             // patent level.
-            this.root.Attr.Cfeel.Change(konf.donate_cfeel);
-            this.root.Attr.Repute.Change(konf.donate_repute);
+            this.root.Attr.Cfeel.Change(conf.donate_cfeel);
+            this.root.Attr.Repute.Change(conf.donate_repute);
 
             //保存
             this.Save(false);
@@ -131,10 +131,10 @@ namespace SchoolMaster.Data {
             this.oprts[id] = (int)PatentStat.Empower;
 
             //扣市场费用
-            var konf = ConfManager.Instance.PatentLevels[this.level];
+            var conf = ConfManager.Instance.PatentLevels[this.level];
             // The fee is passed to Money.Change exactly as configured, so its sign in the config
             // decides whether money goes down. Money is bounded below at 0 in SchoolAttr.
-            this.root.Attr.Money.Change(konf.empower_fee);
+            this.root.Attr.Money.Change(conf.empower_fee);
 
             //保存
             this.Save(false);
@@ -159,10 +159,10 @@ namespace SchoolMaster.Data {
         protected override void MonthHandle() {
             //分红统计
             var money = 0L;
-            var konf = ConfManager.Instance.PatentLevels[this.level];
+            var conf = ConfManager.Instance.PatentLevels[this.level];
             foreach (var kv in this.oprts) {
                 if (kv.Value != (int)PatentStat.Empower) continue;
-                money += CommonTool.Random(konf.share_dw, konf.share_up + 1);
+                money += CommonTool.Random(conf.share_dw, conf.share_up + 1);
             }
             //保存分红
             if (this.money != money) {
@@ -677,11 +677,11 @@ namespace SchoolMaster.Data {
 
         //执行引进
         public ConfigType.ErrorCode DoRecruit(int kind) {
-            var konf = ConfManager.Instance.RecruitKinds[kind];
-            if (konf.cost > 0) {
-                if (!this.root.Attr.Money.Check(-konf.cost))
+            var conf = ConfManager.Instance.RecruitKinds[kind];
+            if (conf.cost > 0) {
+                if (!this.root.Attr.Money.Check(-conf.cost))
                     return ConfigType.ErrorCode.货币不够;
-                this.root.Attr.Money.Change(-konf.cost);
+                this.root.Attr.Money.Change(-conf.cost);
             }
             return ConfigType.ErrorCode.正确;
         }
@@ -749,7 +749,7 @@ namespace SchoolMaster.Data {
             if (!confMgr.TeacherSkill2s.ContainsKey(ident)) return -1;
             //先随机总权重
             var weightSum = 0;
-            var weightRamdom = 0;
+            var weightRandom = 0;
             var list = confMgr.TeacherSkill2s[ident];
             foreach (var tmp in list) {
                 if (ads) weightSum += tmp.aweight;
@@ -757,14 +757,14 @@ namespace SchoolMaster.Data {
             }
             if (weightSum == 0) return -1;
             //根据权重，计算技能
-            weightRamdom = CommonTool.Random(0, weightSum);
+            weightRandom = CommonTool.Random(0, weightSum);
             foreach (var tmp in list) {
                 if (ads) {
-                    if (weightRamdom < tmp.aweight) return tmp.id;
-                    weightRamdom -= tmp.aweight;
+                    if (weightRandom < tmp.aweight) return tmp.id;
+                    weightRandom -= tmp.aweight;
                 } else {
-                    if (weightRamdom < tmp.weight) return tmp.id;
-                    weightRamdom -= tmp.weight;
+                    if (weightRandom < tmp.weight) return tmp.id;
+                    weightRandom -= tmp.weight;
                 }
             }
             return -1;
@@ -921,8 +921,8 @@ namespace SchoolMaster.Data {
         //处理日
         protected override void DayHandle() {
             //产生合作点数
-            var konf = ConfManager.Instance.SchoolLevels[this.level.Value];
-            this.root.CooperaMgr.HandlePoint(4, konf.organ_point);
+            var conf = ConfManager.Instance.SchoolLevels[this.level.Value];
+            this.root.CooperaMgr.HandlePoint(4, conf.organ_point);
         }
 
         //重置
