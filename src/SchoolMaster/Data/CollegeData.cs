@@ -936,7 +936,7 @@ namespace SchoolMaster.Data
                         // An award key whose hundreds digit is 2 grants a patent, and the
                         // remainder is the patent's level. For example, key 203 appends to the
                         // level-3 patent, stamped with the project's finish time.
-                        if (val.Key/100 == 2)
+                        if (val.Key/100 == (int)ProjectAward.专利)
                         {
                             patent_mgr.GetData(val.Key%100).Append(item.id, data.Otime);
                         }

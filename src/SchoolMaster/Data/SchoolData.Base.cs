@@ -35,7 +35,7 @@ namespace SchoolMaster.Data {
         public int Ncount() {
             var n = 0;
             foreach (var kv in this.oprts)
-                if (kv.Value == 0) ++n;
+                if (kv.Value == (int)PatentStat.None) ++n;
             return n;
         }
 
@@ -43,7 +43,7 @@ namespace SchoolMaster.Data {
         public int Ocount() {
             var n = 0;
             foreach (var kv in this.oprts)
-                if (kv.Value == 3) ++n;
+                if (kv.Value == (int)PatentStat.Expiry) ++n;
             return n;
         }
 
@@ -51,7 +51,7 @@ namespace SchoolMaster.Data {
         public int Ecount() {
             var n = 0;
             foreach (var kv in this.oprts)
-                if (kv.Value == 2) ++n;
+                if (kv.Value == (int)PatentStat.Empower) ++n;
             return n;
         }
 
@@ -59,7 +59,7 @@ namespace SchoolMaster.Data {
         public int Dcount() {
             var n = 0;
             foreach (var kv in this.oprts)
-                if (kv.Value == 1) ++n;
+                if (kv.Value == (int)PatentStat.Donate) ++n;
             return n;
         }
 
@@ -67,7 +67,7 @@ namespace SchoolMaster.Data {
         public int Nrandom() {
             var n = new List<int>();
             foreach (var kv in this.oprts)
-                if (kv.Value == 0) n.Add(kv.Key);
+                if (kv.Value == (int)PatentStat.None) n.Add(kv.Key);
             if (n.Count == 0) return -1;
             return n[CommonTool.Random(0, n.Count)];
         }
