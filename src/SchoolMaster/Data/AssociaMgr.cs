@@ -219,7 +219,7 @@ namespace SchoolMaster.Data
         protected override void DayHandle()
         {
             // No points or popularity accrue on days with no teaching.
-            if (root.Attr.Teach != 0)
+            if (root.Attr.Teach != TeachState.停课)
             {
                 ConfManager conf = ConfManager.Instance;
                 int day = root.TimeMgr.CurrentDay;

@@ -138,7 +138,7 @@ namespace SchoolMaster.Data
         protected override void DayHandle()
         {
             ConfManager conf = ConfManager.Instance;
-            if (skind > 0 && root.Attr.Teach != 0)
+            if (skind > 0 && root.Attr.Teach != TeachState.停课)
             {
                 BusinessField bf = conf.BusinessFields[field];
                 SchoolLevel level = conf.SchoolLevels[root.Attr.Level.Value];

@@ -499,7 +499,7 @@ namespace SchoolMaster.Data
 
         protected override void DayHandle()
         {
-            if (root.Attr.Teach != 0)
+            if (root.Attr.Teach != TeachState.停课)
             {
                 ConfManager conf = ConfManager.Instance;
                 // Canteen 1 supplies the meal standard and canteen 2 the tenant level. Both must

@@ -1035,7 +1035,7 @@ namespace SchoolMaster.Data
         protected override void MonthHandle()
         {
             // 检查教师数量是否合理
-            if (root.Attr.Teach != 0)
+            if (root.Attr.Teach != TeachState.停课)
             {
                 if (TeacherEnough() == false)
                 {

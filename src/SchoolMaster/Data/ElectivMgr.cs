@@ -69,7 +69,7 @@ namespace SchoolMaster.Data
 
         protected override void DayHandle()
         {
-            if (root.Attr.Teach == 0)
+            if (root.Attr.Teach == TeachState.停课)
             {
                 return;
             }

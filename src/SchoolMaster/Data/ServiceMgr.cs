@@ -124,7 +124,7 @@ namespace SchoolMaster.Data
             {
                 ServiceLevel conf = config.ServiceLevels[ident][level];
                 root.CooperaMgr.HandlePoint(config.ServiceItems[ident].coopera, conf.per_point);
-                if (root.Attr.Teach != 0)
+                if (root.Attr.Teach != TeachState.停课)
                 {
                     count.Value = (int)(root.CollegeMgr.GetStuCount() * conf.count_ratio);
                 }

@@ -337,7 +337,7 @@ namespace SchoolMaster.Data
         /// </summary>
         protected override void DayHandle()
         {
-            if (root.Attr.Teach == 0)
+            if (root.Attr.Teach == TeachState.停课)
             {
                 return;
             }
