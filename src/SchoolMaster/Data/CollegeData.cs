@@ -342,7 +342,7 @@ namespace SchoolMaster.Data
         private bool ReduceScount(int count)
         {
             StudentData data;
-            int kind = 1;
+            int kind = (int)StudentType.本科;
             ConfManager conf = ConfManager.Instance;
             if (!conf.StudentGrades.ContainsKey(kind)) return false;
             foreach(StudentGrade grade in conf.StudentGrades[kind].Values)
