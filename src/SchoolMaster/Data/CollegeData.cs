@@ -867,7 +867,7 @@ namespace SchoolMaster.Data
             {
                 return 0;
             }
-            float power = (float)(conf.StbonusLevels[cLevel][level].power * count);
+            float power = conf.StbonusLevels[cLevel][level].power * count;
             power /= student_mgr.GetCount();
             return power;
         }
