@@ -104,11 +104,11 @@ namespace SchoolMaster.Data
             // 利息=贷款金额×利率
             int interest = (int)(money * config.SchoolLoans[year].rate / 100f);
             // Number of monthly instalments for the term.
-            int difmin = year * 12;
+            int months = year * 12;
             money += interest;
             // Ceiling division, so the instalments always cover principal plus interest. For
             // example, 10500 over 24 months gives 10499 / 24 + 1 = 438, and 438 × 24 = 10512.
-            return (money - 1) / difmin + 1;
+            return (money - 1) / months + 1;
         }
 
 
