@@ -288,7 +288,7 @@ namespace SchoolMaster.Data
             ConfManager conf = ConfManager.Instance;
             CanteenItem item = conf.CanteenItems[ident];
             // Only canteen 1 gets the initial meal standard and its matching popularity.
-            if (ident == 1)
+            if (ident == (int)CanteenIdent.自营食堂)
             {
                 profit.Value = conf.GetConstInt("CanteenInitProfit");
                 popular.Value = conf.CanteenRates[profit.Value].popular;
@@ -504,7 +504,7 @@ namespace SchoolMaster.Data
                 ConfManager conf = ConfManager.Instance;
                 // Canteen 1 supplies the meal standard and canteen 2 the tenant level. Both must
                 // exist, or this throws.
-                CanteenData size = GetData(1), type = GetData(2);
+                CanteenData size = GetData((int)CanteenIdent.自营食堂), type = GetData((int)CanteenIdent.招商食堂);
                 // The rate row is read before the ContainsKey check below, so a missing key
                 // already throws here.
                 CanteenRate r1 = conf.CanteenRates[size.Profit.Value];
