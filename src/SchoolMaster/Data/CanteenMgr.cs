@@ -185,11 +185,11 @@ namespace SchoolMaster.Data
             {
                 return;
             }
-            int db = ConfManager.Instance.GetConstInt("CanteenShopPopular");
+            int step = ConfManager.Instance.GetConstInt("CanteenShopPopular");
             shops.Remove(id);
             // Removing a shop lowers popularity by one step, which runs HandleShop again through
             // OnValueChange.
-            popular.Change(-db);
+            popular.Change(-step);
         }
 
         public ConfigType.ErrorCode CanUpgrade()
@@ -215,11 +215,11 @@ namespace SchoolMaster.Data
             ConfManager conf = ConfManager.Instance;
             int count = ShopCount;
             int now = popular.Intv;
-            int args = conf.GetConstInt("CanteenShopPopular");
+            int step = conf.GetConstInt("CanteenShopPopular");
             // Each shop needs CanteenShopPopular popularity. With a step of 1000 and 2 shops, a
             // third arrives at 3000 or more and one leaves below 1000. The gap between the two
             // thresholds prevents flapping.
-            if (now >= (count + 1) * args)
+            if (now >= (count + 1) * step)
             {
                 List<CanteenShop> list = new List<CanteenShop>();
                 foreach (CanteenShop conf_shop in conf.CanteenShops.Values)
@@ -240,7 +240,7 @@ namespace SchoolMaster.Data
                     root.DoCanteenEnter(one.id);
                 }
             }
-            else if (now < (count - 1) * args)
+            else if (now < (count - 1) * step)
             {
                 // A random tenant leaves; only one shop changes per popularity change.
                 List<int> list = new List<int>(shops.Keys);
@@ -504,29 +504,29 @@ namespace SchoolMaster.Data
                 ConfManager conf = ConfManager.Instance;
                 // Canteen 1 supplies the meal standard and canteen 2 the tenant level. Both must
                 // exist, or this throws.
-                CanteenData size = GetData((int)CanteenIdent.自营食堂), type = GetData((int)CanteenIdent.招商食堂);
+                CanteenData own = GetData((int)CanteenIdent.自营食堂), leased = GetData((int)CanteenIdent.招商食堂);
                 // The rate row is read before the ContainsKey check below, so a missing key
                 // already throws here.
-                CanteenRate r1 = conf.CanteenRates[size.Profit.Value];
-                CanteenLevel r2 = conf.CanteenLevels[type.Ident][type.Level];
+                CanteenRate r1 = conf.CanteenRates[own.Profit.Value];
+                CanteenLevel r2 = conf.CanteenLevels[leased.Ident][leased.Level];
                 // Canteen 2's popularity grows daily by the standard's popular_point, boosted by
                 // popular_ratio in units of 1/10000.
-                type.Popular.Change(r1.popular_point * (1 + r2.popular_ratio / 10000f));
-                if (conf.CanteenRates.ContainsKey(size.Profit.Value))
+                leased.Popular.Change(r1.popular_point * (1 + r2.popular_ratio / 10000f));
+                if (conf.CanteenRates.ContainsKey(own.Profit.Value))
                 {
                     int count = root.CollegeMgr.GetStuCount() + root.CollegeMgr.GetTchCount();
-                    float ratio = size.Popular.Intv + type.Popular.Intv;
+                    float ratio = own.Popular.Intv + leased.Popular.Intv;
                     int add = count * r1.profit;
                     // Income is split by popularity share. Below a combined 10000, canteen 1 earns
                     // its popularity/10000 of the total; otherwise it earns its share of the sum.
                     // For example, 100 people × 5 at popularity 6000+6000 earns 500 × 0.5 = 250.
                     if (ratio < 10000)
                     {
-                        add = (int)((size.Popular.Intv / 10000f) * add);
+                        add = (int)((own.Popular.Intv / 10000f) * add);
                     }
                     else
                     {
-                        add = (int)((size.Popular.Intv / ratio) * add);
+                        add = (int)((own.Popular.Intv / ratio) * add);
                     }
                     profit.Value += add;
                 }
