@@ -255,10 +255,10 @@ namespace SchoolMaster.Data
             }
             // Points below the limit simply accumulate. Reaching the limit triggers an unlock and
             // carries the overflow forward.
-            float db = this.point.Value + point;
-            if (db < limit.Value)
+            float total = this.point.Value + point;
+            if (total < limit.Value)
             {
-                this.point.Value = db;
+                this.point.Value = total;
                 return;
             }
             ConfManager conf = ConfManager.Instance;
@@ -278,7 +278,7 @@ namespace SchoolMaster.Data
                 root.DoAssociaUnlock(one.id);
                 // Only the overflow above the old limit is kept before a new limit is drawn. Any
                 // surplus beyond the new limit waits for the next day.
-                this.point.Value = db - limit.Value;
+                this.point.Value = total - limit.Value;
                 limit.Value = CommonTool.Random(conf.GetConstInt("AssociaLimitMin"), conf.GetConstInt("AssociaLimitMax") + 1);
             }
         }

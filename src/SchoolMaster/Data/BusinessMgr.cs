@@ -148,8 +148,8 @@ namespace SchoolMaster.Data
                 profit += (int)(popular.Value * add);
                 // Popularity drifts by a random percentage between change_dw and change_up of its
                 // current value, so a shop at 0 stays at 0.
-                float db = popular.Value * CommonTool.Random(bf.change_dw, bf.change_up) / 100;
-                popular.Change(db);
+                float delta = popular.Value * CommonTool.Random(bf.change_dw, bf.change_up) / 100;
+                popular.Change(delta);
             }
         }
 
