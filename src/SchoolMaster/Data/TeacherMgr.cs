@@ -375,27 +375,27 @@ namespace SchoolMaster.Data
         {
             int rand;
             int total = 0;
-            TeacherLevel byt;
+            TeacherLevel lconf;
 
             int num = 0;
-            int math = 0;
+            int eligible = 0;
             foreach (KeyValuePair<int, int> item in this.stat.Datas)
             {
                 if (item.Value <= 0)
 
                     continue;
 
-                byt = ConfManager.Instance.TeacherLevels[item.Key];
-                if (byt.up_point <= 0)
+                lconf = ConfManager.Instance.TeacherLevels[item.Key];
+                if (lconf.up_point <= 0)
 
                     continue;
 
-                math += item.Value;
+                eligible += item.Value;
             }
 
             // Example: study 3 with 10 eligible teachers gives 30 points, which buys three
             // promotions at up_point 10.
-            float point = this.attr.Study * math;
+            float point = this.attr.Study * eligible;
             Dictionary<int, int> pool = new Dictionary<int, int>();
             Dictionary<int, int> ups = new Dictionary<int, int>();
             foreach (KeyValuePair<int, int> item in this.stat.Datas)
@@ -404,17 +404,17 @@ namespace SchoolMaster.Data
 
                     continue;
 
-                byt = ConfManager.Instance.TeacherLevels[item.Key];
-                if (byt.up_point <= 0)
+                lconf = ConfManager.Instance.TeacherLevels[item.Key];
+                if (lconf.up_point <= 0)
 
                     continue;
 
-                if (point < byt.up_point)
+                if (point < lconf.up_point)
 
                     continue;
 
                 ups[item.Key] = 0;
-                pool[item.Key] = item.Value * byt.up_weight;
+                pool[item.Key] = item.Value * lconf.up_weight;
 
                 total += pool[item.Key];
             }
@@ -428,7 +428,7 @@ namespace SchoolMaster.Data
                     {
                         // Leftover points are spread back over the original headcount to become
                         // the new per-teacher study.
-                        this.attr.Study = point / math;
+                        this.attr.Study = point / eligible;
 
                         int next;
                         Dictionary<int , int> cur = new Dictionary<int, int>(this.stat.Datas);
@@ -492,8 +492,8 @@ namespace SchoolMaster.Data
                 
                 else
                 {
-                    byt = ConfManager.Instance.TeacherLevels[rand];
-                    if (point < byt.up_point)
+                    lconf = ConfManager.Instance.TeacherLevels[rand];
+                    if (point < lconf.up_point)
 
                         total = 0;
                     
@@ -501,10 +501,10 @@ namespace SchoolMaster.Data
                     {
                         num++;
                         ups[rand]++;
-                        point -= byt.up_point;
+                        point -= lconf.up_point;
 
-                        pool[rand] -= byt.up_weight;
-                        total -= byt.up_weight;
+                        pool[rand] -= lconf.up_weight;
+                        total -= lconf.up_weight;
                     }
                 }
             }
@@ -516,19 +516,19 @@ namespace SchoolMaster.Data
         /// </summary>
         public bool ReduceCount(int count)
         {
-            int rand = -1;
+            int level = -1;
             foreach (KeyValuePair<int, int> item in this.stat.Datas)
             {
                 if (item.Value >= count)
 
-                    rand = item.Key;
+                    level = item.Key;
             }
 
-            if (rand < 0)
+            if (level < 0)
 
                 return false;
 
-            this.stat.Append(rand, -count);
+            this.stat.Append(level, -count);
             CalcCount();
 
             return true;
