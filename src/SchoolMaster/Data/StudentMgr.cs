@@ -38,20 +38,20 @@ namespace SchoolMaster.Data
         }
 
         /// <summary>
-        /// Looks up by intake year, despite the parameter name; returns null when either the kind
+        /// Looks up by intake year; returns null when either the kind
         /// or the year has no cohort.
         /// </summary>
-        public StudentData GetData(int kind, int grade)
+        public StudentData GetData(int kind, int year)
         {
             if (!this.datas.ContainsKey(kind))
 
                 return null;
 
-            if (!this.datas[kind].ContainsKey(grade))
+            if (!this.datas[kind].ContainsKey(year))
 
                 return null;
 
-            return this.datas[kind][grade];
+            return this.datas[kind][year];
         }
 
         /// <summary>
@@ -337,7 +337,7 @@ namespace SchoolMaster.Data
             StudentLevel item;
 
             ConfManager conf = ConfManager.Instance;
-            Dictionary<int, int> ups = new Dictionary<int, int>();
+            Dictionary<int, int> downs = new Dictionary<int, int>();
 
             foreach (KeyValuePair<int, int> item2 in data.Levels)
             {
@@ -357,13 +357,13 @@ namespace SchoolMaster.Data
                     count = item2.Value;
 
                 total += count;
-                ups[item.level] = count;
+                downs[item.level] = count;
                 data.Attr.ChgGrow(item.level, - count * item.dw_limit);
             }
 
             if (total > 0)
 
-                data.Dwgrade(ups);
+                data.Dwgrade(downs);
 
             return total;
         }
