@@ -379,13 +379,13 @@ namespace SchoolMaster.Data
             var result = 0.0f;
 
             // An empty cohort returns 0 and avoids a divide by zero.
-            var bumf = count * 1.0f;
-            if (bumf == 0)
+            var students = count * 1.0f;
+            if (students == 0)
                 return result;
             var conf = ConfManager.Instance;
             // Teachers per student; 5 teachers and 100 students give 0.05, matched against each
             // inclusive band, first match wins.
-            var ratio = teach_count / bumf;//老师生师比
+            var ratio = teach_count / students;//老师生师比
             foreach (var itgrow in conf.StudentGrows)
             {
                 if (ratio <= itgrow.ratio_up && ratio >= itgrow.ratio_dw)
