@@ -142,7 +142,7 @@ namespace SchoolMaster.Data
         public List<int> HandleUpg()
         {
             int target;
-            bool same;
+            bool met;
             List<int> ret = new List<int>();
 
             ConfManager conf = ConfManager.Instance;
@@ -155,19 +155,19 @@ namespace SchoolMaster.Data
                 // is skipped.
                 if (conf.CollegeConds.ContainsKey(target))
                 {
-                    same = true;
+                    met = true;
 
-                    foreach (CollegeCond mode in conf.CollegeConds[target].Values)
+                    foreach (CollegeCond cond in conf.CollegeConds[target].Values)
                     {
-                        if (item.CondValue(mode) < mode.lmt_value)
+                        if (item.CondValue(cond) < cond.lmt_value)
                         {
-                            same = false;
+                            met = false;
 
                             break;
                         }
                     }
 
-                    if (same)
+                    if (met)
                     {
                         item.Attr.Level.Update(target);
 
