@@ -285,20 +285,20 @@ namespace SchoolMaster.Data
         /// </summary>
         protected override void Init(Hashtable table)
         {
-            int stateInt = 0;
+            int tmp = 0;
             float popularFloat = 0f;
             DataParseTool.Parse(table, "ident", ref ident);
             DataParseTool.Parse(table, "days", ref days);
             DataParseTool.Parse(table, "level", ref level);
-            DataParseTool.Parse(table, "books", ref stateInt);
-            books.Value = stateInt;
+            DataParseTool.Parse(table, "books", ref tmp);
+            books.Value = tmp;
 
             DataParseTool.Parse(table, "popular", ref popularFloat);
             popular.Value = popularFloat;
 
-            DataParseTool.Parse(table, "state", ref stateInt);
+            DataParseTool.Parse(table, "state", ref tmp);
             // State is saved as an int and cast back to BuildState.
-            state = (BuildState)stateInt;
+            state = (BuildState)tmp;
         }
 
 
