@@ -342,7 +342,7 @@ namespace SchoolMaster.Data
         private bool ReduceScount(int count)
         {
             StudentData data;
-            int kind = 1;
+            int kind = (int)StudentType.本科;
             ConfManager conf = ConfManager.Instance;
             if (!conf.StudentGrades.ContainsKey(kind)) return false;
             foreach(StudentGrade grade in conf.StudentGrades[kind].Values)
@@ -867,7 +867,7 @@ namespace SchoolMaster.Data
             {
                 return 0;
             }
-            float power = (float)(conf.StbonusLevels[cLevel][level].power * count);
+            float power = conf.StbonusLevels[cLevel][level].power * count;
             power /= student_mgr.GetCount();
             return power;
         }
@@ -936,7 +936,7 @@ namespace SchoolMaster.Data
                         // An award key whose hundreds digit is 2 grants a patent, and the
                         // remainder is the patent's level. For example, key 203 appends to the
                         // level-3 patent, stamped with the project's finish time.
-                        if (val.Key/100 == 2)
+                        if (val.Key/100 == (int)ProjectAward.专利)
                         {
                             patent_mgr.GetData(val.Key%100).Append(item.id, data.Otime);
                         }
@@ -1035,7 +1035,7 @@ namespace SchoolMaster.Data
         protected override void MonthHandle()
         {
             // 检查教师数量是否合理
-            if (root.Attr.Teach != 0)
+            if (root.Attr.Teach != TeachState.停课)
             {
                 if (TeacherEnough() == false)
                 {
