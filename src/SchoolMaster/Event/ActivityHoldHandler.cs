@@ -25,11 +25,11 @@ namespace SchoolMaster.Event
             ActivityItem item_conf = confMgr.ActivityItems[id];
             // ActivityHold is called before base.OnHandle and applies its effects whatever the
             // player clicks afterwards.
-            bool dosuc = _main_info.GovernMgr.ActivityHold(item_conf);
+            bool held = _main_info.GovernMgr.ActivityHold(item_conf);
 
             base.OnHandle();
 
-            if (dosuc)
+            if (held)
             {
                 ActivityCost cost_conf = confMgr.ActivityCosts[_main_info.Attr.Level.Value][id];
                 ActivityType type = (ActivityType)item_conf.kind;
