@@ -21,7 +21,7 @@ namespace SchoolMaster.Event
         /// </summary>
         protected override bool OnHandle()
         {
-            string hintctt = string.Empty;
+            string content = string.Empty;
             int syear = _main_info.Syear;
             ConfManager confMgr = ConfManager.Instance;
             int id = int.Parse(_event_info.args["id"].ToString());
@@ -37,20 +37,20 @@ namespace SchoolMaster.Event
                 case -1:
                     // popular is shown as an absolute value, because the sign is carried by the
                     // text of the result.
-                    hintctt = string.Format(LanguageTool.Get(comp_conf.desc), LanguageTool.Get(item_conf.name), LanguageTool.Get(associ_conf.name), Mathf.Abs(comp_conf.popular));
+                    content = string.Format(LanguageTool.Get(comp_conf.desc), LanguageTool.Get(item_conf.name), LanguageTool.Get(associ_conf.name), Mathf.Abs(comp_conf.popular));
                     break;
                 case 0:
-                    hintctt = string.Format(LanguageTool.Get(comp_conf.desc), syear, syear + 1, LanguageTool.Get(item_conf.name), LanguageTool.Get(associ_conf.name), Mathf.Abs(comp_conf.popular));
+                    content = string.Format(LanguageTool.Get(comp_conf.desc), syear, syear + 1, LanguageTool.Get(item_conf.name), LanguageTool.Get(associ_conf.name), Mathf.Abs(comp_conf.popular));
                     break;
                 case 1:
-                    hintctt = string.Format(LanguageTool.Get(comp_conf.desc), syear, syear + 1, LanguageTool.Get(item_conf.name), DescribeTool.ValueAddUnit(comp_conf.money), LanguageTool.Get(associ_conf.name), Mathf.Abs(comp_conf.popular), Mathf.Abs(comp_conf.impact));
+                    content = string.Format(LanguageTool.Get(comp_conf.desc), syear, syear + 1, LanguageTool.Get(item_conf.name), DescribeTool.ValueAddUnit(comp_conf.money), LanguageTool.Get(associ_conf.name), Mathf.Abs(comp_conf.popular), Mathf.Abs(comp_conf.impact));
                     break;
                 default:
 
                     break;
             }
 
-            _popup_ctrl.StartShow().SetTitle(_form_info.title).SetContent(hintctt)
+            _popup_ctrl.StartShow().SetTitle(_form_info.title).SetContent(content)
                                     .AddButton(_form_info.first, Finish)
                                     .FinishShow();
 
