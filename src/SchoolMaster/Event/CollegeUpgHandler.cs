@@ -29,7 +29,7 @@ namespace SchoolMaster.Event
             ConfManager conf = ConfManager.Instance;
             List<int> upg_list = _event_info.args["list"] as List<int>;
             // Format string takes {0} college name and {1} level name, e.g. "{0} reached {1}".
-            string _fmt = LanguageTool.Get(conf.GetShowDesc("CollegeUpgDesc"));
+            string fmt = LanguageTool.Get(conf.GetShowDesc("CollegeUpgDesc"));
 
             StringBuilder sb = new StringBuilder(LanguageTool.Get(_form_info.content));
 
@@ -43,7 +43,7 @@ namespace SchoolMaster.Event
                 // Each entry starts on a new line below the form's intro text; an empty list
                 // leaves only the intro.
                 sb.Append("\n");
-                sb.Append(string.Format(_fmt, LanguageTool.Get(college_item.name), LanguageTool.Get(cur_level.name)));
+                sb.Append(string.Format(fmt, LanguageTool.Get(college_item.name), LanguageTool.Get(cur_level.name)));
             }
 
             base.OnHandle();
