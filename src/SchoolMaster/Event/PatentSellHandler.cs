@@ -30,7 +30,7 @@ namespace SchoolMaster.Event
             // popup.
             int project_id = pt_data.Nrandom();
             if (project_id < 0) { return false; }
-            ProjectItem pt_item = confMgr.ProjectItem1s[project_id];
+            ProjectItem proj_conf = confMgr.ProjectItem1s[project_id];
 
             base.OnHandle();
             _popup_ctrl.StartShow()
@@ -38,7 +38,7 @@ namespace SchoolMaster.Event
                         .SetContent(string.Format(LanguageTool.Get(_form_info.content), 
                                                   LanguageTool.Get(colg_conf.name), 
                                                   LanguageTool.Get(pt_conf.name),
-                                                  LanguageTool.Get(pt_item.name),
+                                                  LanguageTool.Get(proj_conf.name),
                                                   pt_conf.donate_repute,
                                                   pt_conf.donate_cfeel,
                                                   DescribeTool.ValueAddUnit(pt_conf.empower_fee)))
