@@ -6,7 +6,7 @@ public class LoanPanel : FormControl
 {
     public void InitUI()
     {
-        UnityEngine.UI.Dropdown paly = transform.Find("yearT/Dropdown").GetComponent<UnityEngine.UI.Dropdown>();
+        UnityEngine.UI.Dropdown dropdown = transform.Find("yearT/Dropdown").GetComponent<UnityEngine.UI.Dropdown>();
         transform.Find("yearT/descT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("LoanDesc"));
         SchoolLevel level=SchoolMaster.Conf.ConfManager.Instance.SchoolLevels[StageManager.Instance.School.Attr.Level.Value];
         transform.Find("renownT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("LoanDesc3"))+ level.loan_repute;
@@ -18,40 +18,40 @@ public class LoanPanel : FormControl
         List<UnityEngine.UI.Dropdown.OptionData> items = new List<UnityEngine.UI.Dropdown.OptionData>();
         foreach (SchoolLoan loan in SchoolMaster.Conf.ConfManager.Instance.SchoolLoans.Values)
         {
-            UnityEngine.UI.Dropdown.OptionData iuu = new UnityEngine.UI.Dropdown.OptionData();
+            UnityEngine.UI.Dropdown.OptionData option = new UnityEngine.UI.Dropdown.OptionData();
             if (firstValue == -1)
             {
                 firstValue = loan.year;
             }
-            iuu.text = loan.year.ToString();
-            items.Add(iuu);
+            option.text = loan.year.ToString();
+            items.Add(option);
         }
         // Listeners are removed before the options and value change so that refilling does not
         // fire DropdownChange; it is called once by hand below.
-        paly.onValueChanged.RemoveAllListeners();
-        paly.ClearOptions();
-        paly.AddOptions(items);
+        dropdown.onValueChanged.RemoveAllListeners();
+        dropdown.ClearOptions();
+        dropdown.AddOptions(items);
         // The first loan's term is the first option, index 0.
-        paly.value = 0;
-        DropdownChange(paly.value);
-        paly.onValueChanged.AddListener(DropdownChange);
+        dropdown.value = 0;
+        DropdownChange(dropdown.value);
+        dropdown.onValueChanged.AddListener(DropdownChange);
     }
     public void YesBtn()
     {
-        UnityEngine.UI.Dropdown play = transform.Find("yearT/Dropdown").GetComponent<UnityEngine.UI.Dropdown>();
+        UnityEngine.UI.Dropdown dropdown = transform.Find("yearT/Dropdown").GetComponent<UnityEngine.UI.Dropdown>();
         // The term is read back by parsing the option text, so option labels must stay plain
         // integers.
-        int key = int.Parse(play.options[play.value].text);
+        int key = int.Parse(dropdown.options[dropdown.value].text);
         StageManager.Instance.School.GovernMgr.LoanStart(key);
         Close();
         PanelAnima.nInstace.ShowText1(LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("LoanDesc4")));
     }
     public void DropdownChange(int value)
     {
-        UnityEngine.UI.Dropdown play = transform.Find("yearT/Dropdown").GetComponent<UnityEngine.UI.Dropdown>();
+        UnityEngine.UI.Dropdown dropdown = transform.Find("yearT/Dropdown").GetComponent<UnityEngine.UI.Dropdown>();
         // Uses the dropdown's current value, not the value argument; the two match when called
         // from the listener.
-        int key = int.Parse(play.options[play.value].text);
+        int key = int.Parse(dropdown.options[dropdown.value].text);
         transform.Find("backT/valueT").GetComponent<UnityEngine.UI.Text>().text =DescribeTool.ValueAddUnit( StageManager.Instance.School.GovernMgr.LoanCalc(key));
         transform.Find("backT/descT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("LoanDesc2"));
     }
