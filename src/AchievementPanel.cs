@@ -53,114 +53,114 @@ public class AchievementPanel : FormControl
         // All three lists are rebuilt on every call, whichever tab is shown.
         var col = StageManager.Instance.School.CollegeMgr.GetData(nSchoolID);
         //论文
-        var meilorz = 0;
+        var index = 0;
         var datas = ConfManager.Instance.ArticleLevels;
 
-        var tans = this.wzPanel.transform.Find("Viewport/Content");
+        var content = this.wzPanel.transform.Find("Viewport/Content");
         // All rows are hidden first; only rows that are filled are shown again, so leftovers from
         // a longer earlier list stay hidden.
-        for (var i = 0; i < tans.childCount; i++)
+        for (var i = 0; i < content.childCount; i++)
         {
-            tans.GetChild(i).gameObject.SetActive(false);
+            content.GetChild(i).gameObject.SetActive(false);
         }
         // Every configured paper level gets a row; levels the college does not have show a count
         // of 0.
         foreach (KeyValuePair<int, ArticleLevel> item in datas)
         {
-            Transform thistans = null;
-            if (meilorz < tans.childCount)
-                thistans = tans.GetChild(meilorz);
+            Transform row = null;
+            if (index < content.childCount)
+                row = content.GetChild(index);
             else
             {
-                thistans = GameObject.Instantiate(tans.GetChild(0).gameObject).transform;
-                thistans.SetParent(tans);
-                thistans.localScale = new Vector3(1f, 1f, 1f);
+                row = GameObject.Instantiate(content.GetChild(0).gameObject).transform;
+                row.SetParent(content);
+                row.localScale = new Vector3(1f, 1f, 1f);
             }
-            thistans.gameObject.SetActive(true);
+            row.gameObject.SetActive(true);
 
-            thistans.Find("LevelT").GetComponent<UnityEngine.UI.Text>().text = item.Value.name;
+            row.Find("LevelT").GetComponent<UnityEngine.UI.Text>().text = item.Value.name;
             if (col.Article.Datas.ContainsKey(item.Key))
-                thistans.Find("NumberT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("NumberDesc")) + col.Article.Datas[item.Key].ToString();
+                row.Find("NumberT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("NumberDesc")) + col.Article.Datas[item.Key].ToString();
             else
-                thistans.Find("NumberT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("NumberDesc")) + 0.ToString();
+                row.Find("NumberT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("NumberDesc")) + 0.ToString();
 
-            meilorz++;
+            index++;
         }
 
         var datas1 = col.PatentMgr.Datas;
-        var meilorz1 = 0;
-        var tans1 = this.zlPanel.transform.Find("Viewport/Content");
-        for (var i = 0; i < tans1.childCount; i++)
+        var index1 = 0;
+        var content1 = this.zlPanel.transform.Find("Viewport/Content");
+        for (var i = 0; i < content1.childCount; i++)
         {
-            tans1.GetChild(i).gameObject.SetActive(false);
+            content1.GetChild(i).gameObject.SetActive(false);
         }
         // Only patent levels the college holds get a row. Each level key must also exist in
         // PatentLevels or the lookup throws.
         foreach (var item in datas1)
         {
-            Transform thistans = null;
-            if (meilorz1 < tans1.childCount)
+            Transform row = null;
+            if (index1 < content1.childCount)
             {
-                thistans = tans1.GetChild(meilorz1);
+                row = content1.GetChild(index1);
             }
             else
             {
-                thistans = GameObject.Instantiate(tans1.GetChild(0).gameObject).transform;
-                thistans.SetParent(tans1);
-                thistans.localScale = new Vector3(1f, 1f, 1f);
+                row = GameObject.Instantiate(content1.GetChild(0).gameObject).transform;
+                row.SetParent(content1);
+                row.localScale = new Vector3(1f, 1f, 1f);
             }
-            thistans.gameObject.SetActive(true);
+            row.gameObject.SetActive(true);
 
-            thistans.Find("LevelT").GetComponent<UnityEngine.UI.Text>().text = ConfManager.Instance.PatentLevels[item.Key].name;
-            thistans.Find("NumberT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("NumberDesc")) + item.Value.Count.ToString();
-            thistans.Find("PriceT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("ReapDesc1")) + item.Value.Money.ToString();
-            thistans.Find("handleT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc2")) + item.Value.Ncount().ToString();
-            thistans.Find("grantT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc1")) + item.Value.Ecount().ToString();
+            row.Find("LevelT").GetComponent<UnityEngine.UI.Text>().text = ConfManager.Instance.PatentLevels[item.Key].name;
+            row.Find("NumberT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("NumberDesc")) + item.Value.Count.ToString();
+            row.Find("PriceT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("ReapDesc1")) + item.Value.Money.ToString();
+            row.Find("handleT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc2")) + item.Value.Ncount().ToString();
+            row.Find("grantT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc1")) + item.Value.Ecount().ToString();
 
             // The button carries the college and level so that the detail view can find this
             // patent group.
             var backinfo = new PatentBack();
             backinfo.nLevel = item.Key;
             backinfo.collegeID = nSchoolID;
-            thistans.Find("Button").GetComponent<itemBtn>().InitBtn(ZLXQClick, backinfo);
+            row.Find("Button").GetComponent<itemBtn>().InitBtn(ZLXQClick, backinfo);
 
-            meilorz1++;
+            index1++;
         }
 
         //奖项
-        var meilorz2 = 0;
+        var index2 = 0;
         // Awards come from configuration keyed by the college id. Each award id must also exist in
         // AwardsItem1s, and its level in AwardsLevels.
         var datas2 = ConfManager.Instance.AwardsItem2s[nSchoolID];
-        var tans2 = this.jxPanel.transform.Find("Viewport/Content");
+        var content2 = this.jxPanel.transform.Find("Viewport/Content");
 
-        for (var i = 0; i < tans2.childCount; i++)
+        for (var i = 0; i < content2.childCount; i++)
         {
-            tans2.GetChild(i).gameObject.SetActive(false);
+            content2.GetChild(i).gameObject.SetActive(false);
         }
         foreach (KeyValuePair<int, AwardsItem> item in datas2)
         {
-            Transform thistans = null;
-            if (meilorz2 < tans2.childCount)
+            Transform row = null;
+            if (index2 < content2.childCount)
             {
-                thistans = tans2.GetChild(meilorz2);
+                row = content2.GetChild(index2);
             }
             else
             {
-                thistans = GameObject.Instantiate(tans2.GetChild(0).gameObject).transform;
-                thistans.SetParent(tans2);
-                thistans.localScale = new Vector3(1f, 1f, 1f);
+                row = GameObject.Instantiate(content2.GetChild(0).gameObject).transform;
+                row.SetParent(content2);
+                row.localScale = new Vector3(1f, 1f, 1f);
             }
-            thistans.gameObject.SetActive(true);
-            thistans.Find("NameT").GetComponent<UnityEngine.UI.Text>().text = item.Value.name;
+            row.gameObject.SetActive(true);
+            row.Find("NameT").GetComponent<UnityEngine.UI.Text>().text = item.Value.name;
             var level = ConfManager.Instance.AwardsItem1s[item.Key].level;
-            thistans.Find("LevelT").GetComponent<UnityEngine.UI.Text>().text = ConfManager.Instance.AwardsLevels[level].name;
+            row.Find("LevelT").GetComponent<UnityEngine.UI.Text>().text = ConfManager.Instance.AwardsLevels[level].name;
             if (col.Awards.Datas.ContainsKey(item.Key))
-                thistans.Find("NumberT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("NumberDesc")) + col.Awards.Datas[item.Key].ToString();
+                row.Find("NumberT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("NumberDesc")) + col.Awards.Datas[item.Key].ToString();
             else
-                thistans.Find("NumberT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("NumberDesc")) + 0.ToString();
+                row.Find("NumberT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("NumberDesc")) + 0.ToString();
 
-            meilorz2++;
+            index2++;
         }
     }
 
@@ -184,32 +184,32 @@ public class AchievementPanel : FormControl
         //添加
         var data = StageManager.Instance.School.CollegeMgr.GetData(nBack.collegeID).PatentMgr.Datas[nBack.nLevel];
         var nInfo = data.Oprts;
-        var meilorz = 0;
+        var index = 0;
 
         foreach (var item in nInfo)
         {
-            Transform thistans = null;
-            if (meilorz < patentParent.childCount)
+            Transform row = null;
+            if (index < patentParent.childCount)
             {
-                thistans = patentParent.GetChild(meilorz);
+                row = patentParent.GetChild(index);
             }
             else
             {
                 // Cloned rows also get their local position reset here, unlike the other lists.
-                thistans = GameObject.Instantiate(patentParent.GetChild(0).gameObject).transform;
-                thistans.SetParent(patentParent);
-                thistans.localScale = new Vector3(1f, 1f, 1f);
-                thistans.localPosition = Vector3.zero;
+                row = GameObject.Instantiate(patentParent.GetChild(0).gameObject).transform;
+                row.SetParent(patentParent);
+                row.localScale = new Vector3(1f, 1f, 1f);
+                row.localPosition = Vector3.zero;
             }
-            thistans.gameObject.SetActive(true);
+            row.gameObject.SetActive(true);
 
             var iteminfo = ConfManager.Instance.ProjectItem1s[item.Key];
-            thistans.Find("nameT").GetComponent<UnityEngine.UI.Text>().text = iteminfo.name;
+            row.Find("nameT").GetComponent<UnityEngine.UI.Text>().text = iteminfo.name;
             int year = 0, month = 0, day = 0;
             // Times and Oprts must share keys; a project with an operation but no time throws
             // here.
             CommonTool.IntToTime(data.Times[item.Key], out year, out month, out day);
-            thistans.Find("timeT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc5")) + string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TimeDesc")), year, month, day);
+            row.Find("timeT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc5")) + string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TimeDesc")), year, month, day);
 
             var isBMA = false;
 
@@ -217,38 +217,38 @@ public class AchievementPanel : FormControl
             switch (item.Value)
             {
                 case 0:
-                    thistans.Find("typeT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TypeDesc")) + LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc6"));
+                    row.Find("typeT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TypeDesc")) + LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc6"));
                     isBMA = true;
                     break;
                 case 1:
-                    thistans.Find("typeT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TypeDesc")) + LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc7"));
+                    row.Find("typeT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TypeDesc")) + LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc7"));
                     break;
                 case 2:
-                    thistans.Find("typeT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TypeDesc")) + LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc8"));
+                    row.Find("typeT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TypeDesc")) + LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc8"));
                     break;
                 case 3:
-                    thistans.Find("typeT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TypeDesc")) + LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc9"));
+                    row.Find("typeT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TypeDesc")) + LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc9"));
                     break;
             }
             // Only state 0 offers donate and license buttons. Each button gets its own payload
             // carrying the project id.
             if (isBMA)
             {
-                thistans.Find("patentBtn").gameObject.SetActive(true);
-                thistans.Find("grantBtn").gameObject.SetActive(true);
+                row.Find("patentBtn").gameObject.SetActive(true);
+                row.Find("grantBtn").gameObject.SetActive(true);
                 var itemBack = new PatentBack();
                 itemBack.collegeID = nBack.collegeID;
                 itemBack.nLevel = nBack.nLevel;
                 itemBack.projectID = item.Key;
-                thistans.Find("patentBtn").GetComponent<itemBtn>().InitBtn(DonationClick, itemBack);
-                thistans.Find("grantBtn").GetComponent<itemBtn>().InitBtn(GrantClick, itemBack);
+                row.Find("patentBtn").GetComponent<itemBtn>().InitBtn(DonationClick, itemBack);
+                row.Find("grantBtn").GetComponent<itemBtn>().InitBtn(GrantClick, itemBack);
             }
             else
             {
-                thistans.Find("patentBtn").gameObject.SetActive(false);
-                thistans.Find("grantBtn").gameObject.SetActive(false);
+                row.Find("patentBtn").gameObject.SetActive(false);
+                row.Find("grantBtn").gameObject.SetActive(false);
             }
-            meilorz++;
+            index++;
 
         }
 

@@ -18,7 +18,7 @@ public class ActivityPanel : FormControl
     {
         var confm = ConfManager.Instance;
         var items = confm.ActivityItems;
-        int meilorz = 0;
+        int index = 0;
 
         var governmgr = StageManager.Instance.School.GovernMgr;
         var year = governmgr.Root.TimeMgr.CurrentYear;
@@ -41,40 +41,40 @@ public class ActivityPanel : FormControl
                 continue;
             }
 
-            Transform thistans = null;
-            if (meilorz < this.itemParent.childCount)
-                thistans = this.itemParent.GetChild(meilorz);
+            Transform row = null;
+            if (index < this.itemParent.childCount)
+                row = this.itemParent.GetChild(index);
             else
             {
-                thistans = GameObject.Instantiate(this.itemParent.GetChild(0).gameObject).transform;
-                thistans.SetParent(this.itemParent);
-                thistans.localScale = new Vector3(1f, 1f, 1f);
+                row = GameObject.Instantiate(this.itemParent.GetChild(0).gameObject).transform;
+                row.SetParent(this.itemParent);
+                row.localScale = new Vector3(1f, 1f, 1f);
             }
-            thistans.gameObject.SetActive(true);
-            thistans.Find("nameT").GetComponent<UnityEngine.UI.Text>().text = temp.name;
+            row.gameObject.SetActive(true);
+            row.Find("nameT").GetComponent<UnityEngine.UI.Text>().text = temp.name;
             // Cost is looked up by school level, then activity id. Both keys must exist in
             // ActivityCosts.
-            thistans.Find("coinT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(confm.GetShowDesc("SpendDesc")) + DescribeTool.ValueAddUnit(confm.ActivityCosts[level][temp.id].cost);
+            row.Find("coinT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(confm.GetShowDesc("SpendDesc")) + DescribeTool.ValueAddUnit(confm.ActivityCosts[level][temp.id].cost);
             // The shown date is the current year plus the activity's year offset.
-            thistans.Find("timeT").GetComponent<UnityEngine.UI.Text>().text = string.Format(LanguageTool.Get(confm.GetShowDesc("TimeDesc")), year + temp.add_year, temp.hold_month, temp.hold_day);
-            thistans.Find("descT").GetComponent<UnityEngine.UI.Text>().text = temp.desc;
+            row.Find("timeT").GetComponent<UnityEngine.UI.Text>().text = string.Format(LanguageTool.Get(confm.GetShowDesc("TimeDesc")), year + temp.add_year, temp.hold_month, temp.hold_day);
+            row.Find("descT").GetComponent<UnityEngine.UI.Text>().text = temp.desc;
 
 
             // The button state comes from the saved data rather than saveClick; both match at this
             // point, since saveClick was just copied.
             if(governmgr.Activity.Datas.Contains(temp.id))
             {
-                thistans.Find("Panel/openBtn").gameObject.SetActive(false);
-                thistans.Find("Panel/closeBtn").gameObject.SetActive(true);
+                row.Find("Panel/openBtn").gameObject.SetActive(false);
+                row.Find("Panel/closeBtn").gameObject.SetActive(true);
             }
             else
             {
-                thistans.Find("Panel/openBtn").gameObject.SetActive(true);
-                thistans.Find("Panel/closeBtn").gameObject.SetActive(false);
+                row.Find("Panel/openBtn").gameObject.SetActive(true);
+                row.Find("Panel/closeBtn").gameObject.SetActive(false);
             }
-            thistans.Find("Panel/openBtn").GetComponent<itemBtn>().InitBtn(OpenClick, item.Value.id);
-            thistans.Find("Panel/closeBtn").GetComponent<itemBtn>().InitBtn(CloseClick, item.Value.id);
-            meilorz++;
+            row.Find("Panel/openBtn").GetComponent<itemBtn>().InitBtn(OpenClick, item.Value.id);
+            row.Find("Panel/closeBtn").GetComponent<itemBtn>().InitBtn(CloseClick, item.Value.id);
+            index++;
         }
     }
 
