@@ -18,7 +18,7 @@ public class AllResearchXQPanel : FormControl
     public void InitUI()
     {
         //专业科目数
-        int  spic = 0;
+        int  index = 0;
         // Only colleges keyed in config group 1 are scanned; a college the school has but that is
         // missing from this group never appears.
         Dictionary<int, BuildItem> buildItems = ConfManager.Instance.BuildItem2s[1];
@@ -39,16 +39,16 @@ public class AllResearchXQPanel : FormControl
                 ProjectMgr pMgr = StageManager.Instance.School.CollegeMgr.GetData(bit.id).ProjectMgr;
                 foreach (KeyValuePair<int, ProjectData> projectPair in pMgr.Datas)
                 {
-                    // Projects in any other state are skipped and do not advance spic, so the rows
+                    // Projects in any other state are skipped and do not advance index, so the rows
                     // stay packed with no gaps.
                     if (projectPair.Value.State == ProjectState.Going || projectPair.Value.State == ProjectState.Pause)
                     {
                         Transform tran = null;
                         // Rows are reused in order; when the pool runs out, child 0 is cloned, so
                         // the prefab row must always exist under jxParent.
-                        if (spic < jxParent.childCount)
+                        if (index < jxParent.childCount)
                         {
-                            tran = jxParent.GetChild(spic);
+                            tran = jxParent.GetChild(index);
                         }
                         else
                         {
@@ -94,14 +94,14 @@ public class AllResearchXQPanel : FormControl
                         {
                             tran.Find("typeT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TypeDesc")) + LanguageTool.Get(ConfManager.Instance.GetShowDesc("SuspensionDesc"));
                         }
-                        // spic counts rows used so far and is also the next free row index.
-                        spic++;
+                        // index counts rows used so far and is also the next free row index.
+                        index++;
                     }
                 }
             }
         }
 
         //研究科目数
-        transform.Find("jxText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("ConductDesc")) + ":" + spic.ToString();
+        transform.Find("jxText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("ConductDesc")) + ":" + index.ToString();
     }
 }

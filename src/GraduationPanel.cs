@@ -27,7 +27,7 @@ public class GraduationPanel : FormControl
         Dictionary<int, CollegeData> data = StageManager.Instance.School.CollegeMgr.Datas;
         // Counts rows actually filled, not college ids; colleges without this student type are
         // skipped and leave no gap.
-        int schoolId = 0;
+        int index = 0;
         //隐藏列表项
         for (int i = 0; i < itemParent.childCount; i++)
         {
@@ -40,8 +40,8 @@ public class GraduationPanel : FormControl
             if (student == null)//这个学校没有这个类型的学生
                 continue;
             Transform meun = null;
-            if (schoolId < itemParent.childCount)
-                meun = itemParent.GetChild(schoolId);
+            if (index < itemParent.childCount)
+                meun = itemParent.GetChild(index);
             else
             {
                 // Clones child 0, which may have been hidden by the loop above; the clone is
@@ -91,7 +91,7 @@ public class GraduationPanel : FormControl
             }
             // The trend button is bound for every type, including 博士.
             meun.Find("sjBtn").GetComponent<itemBtn>().InitBtn(SJBtn, student);
-            schoolId++;
+            index++;
         }
     }
     

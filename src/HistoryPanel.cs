@@ -44,7 +44,7 @@ public class HistoryPanel : MonoBehaviour {
             PanelAnima.nInstace.ShowText1(LanguageTool.Get(manager.GetShowDesc("TipsDesc6")));
             return;
         }
-        int schoolId = 0;
+        int index = 0;
         // Caps how many past years are scanned, counting skipped years too; with a limit of 5 and
         // year 10, only years 10 to 6 are checked.
         int limit = manager.GetConstInt("HistoryWatchLimit");
@@ -57,8 +57,8 @@ public class HistoryPanel : MonoBehaviour {
             if (student == null || student.Depart <= 0)//这个学校没有这个类型的学生
                 continue;
             Transform meun = null;
-            if (schoolId < itemParent.childCount)
-                meun = itemParent.GetChild(schoolId);
+            if (index < itemParent.childCount)
+                meun = itemParent.GetChild(index);
             else
             {
                 meun = GameObject.Instantiate(itemParent.GetChild(0).gameObject).transform;
@@ -96,10 +96,10 @@ public class HistoryPanel : MonoBehaviour {
                 meun.Find("sxlT").GetComponent<UnityEngine.UI.Text>().text = "";
             }
             meun.Find("sjBtn").GetComponent<itemBtn>().InitBtn(SJBtn, student);
-            schoolId++;
+            index++;
         }
         // Shown when the type exists but no scanned year had data.
-        if (schoolId < 1)
+        if (index < 1)
         {
             //提示"此学校无此层次学生"
             PanelAnima.nInstace.ShowText1(LanguageTool.Get(manager.GetShowDesc("TipsDesc6")));

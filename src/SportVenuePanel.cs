@@ -37,7 +37,7 @@ public class SportVenuePanel : FormControl
             creatItemParent.GetChild(i).gameObject.SetActive(false);
         }
         Dictionary<int, StadiumItem> dict = ConfManager.Instance.StadiumItems;
-        int cout = 0;
+        int index = 0;
         // Only config venues that are not yet in StadiumMgr.Datas get a row, so each venue can be
         // built only once from here.
         foreach (KeyValuePair<int, StadiumItem> item in dict)
@@ -45,9 +45,9 @@ public class SportVenuePanel : FormControl
             if (!StageManager.Instance.School.StadiumMgr.Datas.ContainsKey(item.Key))
             {
                 Transform obj = null;
-                if (cout < creatItemParent.childCount)
+                if (index < creatItemParent.childCount)
                 {
-                   obj = creatItemParent.GetChild(cout);
+                   obj = creatItemParent.GetChild(index);
                 }
                 else
                 {
@@ -66,12 +66,12 @@ public class SportVenuePanel : FormControl
                 obj.Find("cionT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("CostDesc")) + DescribeTool.ValueAddUnit(item.Value.build_cost);
                 obj.Find("Button").GetComponent<itemBtn>().InitBtn(ClickCreat, item.Key);
 
-                cout++;
+                index++;
             }
         }
         // If every venue is already built, the empty sub-panel is closed again and a tip is shown
         // instead.
-        if(cout<1)
+        if(index<1)
         {
             creatVenuePanel.gameObject.SetActive(false);
             PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc7")));
@@ -108,16 +108,16 @@ public class SportVenuePanel : FormControl
         }
         // Rows are reused by index in the order of Datas, and a clone of child 0 is added when
         // more rows are needed.
-        int cout = 0;
+        int index = 0;
         int upKeep = 0;
         // Rows past the last venue are never hidden here, so this relies on the venue count never
         // going down.
         foreach (KeyValuePair<int, StadiumData> item in dict)
         {
             Transform obj = null;
-            if (cout < itemParent.childCount)
+            if (index < itemParent.childCount)
             {
-                 obj = itemParent.GetChild(cout);
+                 obj = itemParent.GetChild(index);
             }
             else
             {
@@ -191,7 +191,7 @@ public class SportVenuePanel : FormControl
             // This runs on every pass, so the last pass leaves the full total. With no venues it
             // never runs and the old text stays.
             transform.Find("UpkeepText").GetComponent<Text>().text =LanguageTool.Get(ConfManager.Instance.GetShowDesc("mMaintainDesc"))+DescribeTool.ValueAddUnit( upKeep);
-            cout++;
+            index++;
         }
     }
 

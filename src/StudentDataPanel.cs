@@ -46,9 +46,9 @@ public class StudentDataPanel : FormControl
         // level with a count above zero.
         DepartCalc2 calc4 = nStudentData.StudyConf(2);
         study.Find("descT").GetComponent<Text>().text = string.Format(calc4.desc, Mathf.Abs(calc4.up_weight) / 100.0f);
-        int cout = 5;
+        int index = 5;
         //隐藏其他物体
-        for (int i = cout; i < itemParent.childCount; i++)
+        for (int i = index; i < itemParent.childCount; i++)
         {
             itemParent.GetChild(i).gameObject.SetActive(false);
         }
@@ -60,7 +60,7 @@ public class StudentDataPanel : FormControl
                 int count = nStudentData.Levels[item.Key];
                 if (count > 0)
                 {
-                    Transform obj =itemParent.GetChild(cout);
+                    Transform obj =itemParent.GetChild(index);
                     obj.gameObject.SetActive(true);
                     obj.Find("nameT").GetComponent<Text>().text = item.Value.name + ": " + count + LanguageTool.Get(ConfManager.Instance.GetShowDesc("PeopleDesc"));
                     // Config is looked up by college level, then student kind, then student level.
@@ -68,7 +68,7 @@ public class StudentDataPanel : FormControl
                     DepartCalc1 calc5= confManager.DepartCalc1s[nStudentData.Colg.Attr.Level.Value][nStudentData.Kind][item.Key];
 
                     obj.Find("descT").GetComponent<Text>().text =string.Format( calc5.desc, Mathf.Abs(calc5.nfree_weight) / 100.0f, Mathf.Abs(calc5.up_weight) / 100.0f,calc5.wage_dw,calc5.wage_up);
-                    cout++;
+                    index++;
                 }
 
             }

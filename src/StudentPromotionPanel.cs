@@ -28,7 +28,7 @@ public class StudentPromotionPanel : FormControl
             transform.Find("title").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("PromotionDesc2"));
         }
 
-        int cout = 0;
+        int index = 0;
         // Every row is hidden first, so colleges missing from this dict show no stale row.
         for (int i = 0; i < itemParent.childCount; i++)
         {
@@ -38,9 +38,9 @@ public class StudentPromotionPanel : FormControl
         foreach (KeyValuePair<int, Dictionary<int, int>> item in dict ?? new Dictionary<int, Dictionary<int, int>>())
         {
             Transform obj = null;
-            if (cout < itemParent.childCount)
+            if (index < itemParent.childCount)
             {
-                obj = itemParent.GetChild(cout);
+                obj = itemParent.GetChild(index);
             }
             else
             {
@@ -81,7 +81,7 @@ public class StudentPromotionPanel : FormControl
 
             }
 
-            cout++;
+            index++;
         }
     }
 }
