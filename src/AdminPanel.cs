@@ -508,7 +508,7 @@ public class AdminPanel : FormControl
     /// </summary>
     void InitHZPanel()
     {
-        var govendMgr = StageManager.Instance.School.GovernMgr;
+        var governMgr = StageManager.Instance.School.GovernMgr;
         Transform Content = hzPanel.transform.Find("Viewport/Content");
 
         var source = ConfManager.Instance.CooperaKinds;

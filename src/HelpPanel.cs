@@ -18,14 +18,14 @@ public class HelpPanel : FormControl
         // Rows already shown are not hidden first, so this relies on the unlocked count never
         // shrinking between calls.
         Dictionary<string, PromptItem> items=ConfManager.Instance.PromptItems;
-        int lelvel = StageManager.Instance.School.Attr.Level.Value;
+        int level = StageManager.Instance.School.Attr.Level.Value;
         int i = 0;
         foreach (KeyValuePair<string, PromptItem> pair in items)
         {
             PromptItem data = pair.Value;
             // A tip appears once the school level reaches its required level, so equal levels
             // count as unlocked.
-            if (lelvel >= data.level)
+            if (level >= data.level)
             {
                 Transform meun = null;
                 if (i < itemParent.childCount)

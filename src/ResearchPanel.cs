@@ -206,7 +206,7 @@ public class ResearchPanel : FormControl
         // xzID of 0 means no leader has been chosen yet. It is cleared before each new popup so
         // that a teacher picked for a previous project is not carried over.
         xzID = 0;
-        ShowTipe(item, clickTipType.申报, id);
+        ShowTip(item, clickTipType.申报, id);
         tipPanel.Find("descT").GetComponent<Text>().text = DescribeTool.GetShowDesc("TipsDesc17");
     }
     /// <summary>
@@ -219,7 +219,7 @@ public class ResearchPanel : FormControl
         ProjectItem item = ConfManager.Instance.ProjectItem1s[id];
         tipPanel.gameObject.SetActive(true);
         xzID = 0;
-        ShowTipe(item, clickTipType.自研, id);
+        ShowTip(item, clickTipType.自研, id);
         tipPanel.Find("descT").GetComponent<Text>().text = DescribeTool.GetShowDesc("TipsDesc18");
     }
     /// <summary>
@@ -248,12 +248,12 @@ public class ResearchPanel : FormControl
         tipPanel.gameObject.SetActive(true);
         // Resuming goes through the popup because Conti needs a leader to be chosen again.
         xzID = 0;
-        ShowTipe(item, clickTipType.继续, id);
+        ShowTip(item, clickTipType.继续, id);
     }
     /// <summary>
     /// 弹出任务发布框
     /// </summary>
-    private void ShowTipe(ProjectItem nProjectItem, clickTipType nClick, int projectID)
+    private void ShowTip(ProjectItem nProjectItem, clickTipType nClick, int projectID)
     {
         tipPanel.Find("title").GetComponent<Text>().text = nProjectItem.name;
         ProjectMgr mgr = StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).ProjectMgr;
@@ -379,10 +379,10 @@ public class ResearchPanel : FormControl
     public void XZClick(itemBtn btn)
     {
         List<object> datas = (List<object>)btn.nData;
-        // xzID is set before ShowTipe runs, because ShowTipe reads it to decide which teacher goes
+        // xzID is set before ShowTip runs, because ShowTip reads it to decide which teacher goes
         // in the leader slot.
         xzID = (int)datas[3];
-        ShowTipe((ProjectItem)datas[0], (clickTipType)datas[1], (int)datas[2]);
+        ShowTip((ProjectItem)datas[0], (clickTipType)datas[1], (int)datas[2]);
     }
     /// <summary>
     /// 确认任务发布

@@ -198,21 +198,21 @@ public class SportVenuePanel : FormControl
     //点击创建按钮
     public void ClickCreat(itemBtn btn)
     {
-        int indent = (int)btn.nData;
+        int ident = (int)btn.nData;
 
         // The confirmation quotes the level 1 upkeep, which the new venue will cost once it is
         // built.
-        StadiumLevel stadiumLevel = ConfManager.Instance.StadiumLevels[indent][1];
+        StadiumLevel stadiumLevel = ConfManager.Instance.StadiumLevels[ident][1];
 
         string desc = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Tipsdesc24")), DescribeTool.ValueAddUnit(stadiumLevel.keep_cost));
-        TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), desc, CreatBack, indent);
+        TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), desc, CreatBack, ident);
     }
 
     //建造触发事件
     public void CreatBack(itemBtn btn)
     {
-        int indent = (int)btn.nData;
-        ConfigType.ErrorCode result = StageManager.Instance.School.StadiumMgr.DoBuild(indent);
+        int ident = (int)btn.nData;
+        ConfigType.ErrorCode result = StageManager.Instance.School.StadiumMgr.DoBuild(ident);
         if (result == ConfigType.ErrorCode.正确)
         {
             // CreatBtn refreshes the build list so the venue just started drops out of it, and
@@ -233,20 +233,20 @@ public class SportVenuePanel : FormControl
 
     public void UpgradeClick(itemBtn btn)
     {
-        int indent = (int)btn.nData;
-        StadiumData data= StageManager.Instance.School.StadiumMgr.Datas[indent];
-        StadiumLevel levle = ConfManager.Instance.StadiumLevels[indent][data.Level];
+        int ident = (int)btn.nData;
+        StadiumData data= StageManager.Instance.School.StadiumMgr.Datas[ident];
+        StadiumLevel level = ConfManager.Instance.StadiumLevels[ident][data.Level];
 
         // The prompt only opens if a next level exists in config. Otherwise the click does
         // nothing.
-        if (ConfManager.Instance.StadiumLevels[indent].ContainsKey(data.Level + 1))
+        if (ConfManager.Instance.StadiumLevels[ident].ContainsKey(data.Level + 1))
         {
-            StadiumLevel nextlevle = ConfManager.Instance.StadiumLevels[indent][data.Level + 1];
+            StadiumLevel nextLevel = ConfManager.Instance.StadiumLevels[ident][data.Level + 1];
 
             // Format arguments are the upkeep increase, then the current upkeep, then the new
             // upkeep. For example, 300 to 500 gives 200, 300, 500.
-            string desc = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Tipsdesc23")), DescribeTool.ValueAddUnit(nextlevle.keep_cost - levle.keep_cost), DescribeTool.ValueAddUnit(levle.keep_cost), DescribeTool.ValueAddUnit(nextlevle.keep_cost));
-            TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), desc, UpgradeBack, indent);
+            string desc = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Tipsdesc23")), DescribeTool.ValueAddUnit(nextLevel.keep_cost - level.keep_cost), DescribeTool.ValueAddUnit(level.keep_cost), DescribeTool.ValueAddUnit(nextLevel.keep_cost));
+            TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), desc, UpgradeBack, ident);
         }
        
     }
@@ -254,13 +254,13 @@ public class SportVenuePanel : FormControl
     //升级触发事件
     public void UpgradeBack(itemBtn btn)
     {
-        int indent = (int)btn.nData;
+        int ident = (int)btn.nData;
         // The check is repeated at confirm time, because the state may have changed while the
         // prompt was open.
-        ConfigType.ErrorCode result = StageManager.Instance.School.StadiumMgr.Datas[indent].CanUpgrade();
+        ConfigType.ErrorCode result = StageManager.Instance.School.StadiumMgr.Datas[ident].CanUpgrade();
         if (result == ConfigType.ErrorCode.正确)
         {
-            StageManager.Instance.School.StadiumMgr.Datas[indent].Upgrade();
+            StageManager.Instance.School.StadiumMgr.Datas[ident].Upgrade();
             InitUI();
         }
         else

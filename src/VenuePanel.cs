@@ -208,18 +208,18 @@ public class VenuePanel : FormControl
 
     public void ClickCreat(itemBtn btn)
     {
-        int librarytIdent = (int)btn.nData;
-        LibraryLevel libraryLevel = ConfManager.Instance.LibraryLevels[librarytIdent][1];
+        int libraryIdent = (int)btn.nData;
+        LibraryLevel libraryLevel = ConfManager.Instance.LibraryLevels[libraryIdent][1];
 
         string show = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Tipsdesc24")), DescribeTool.ValueAddUnit(libraryLevel.keep_cost));
-        TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), show, CreatBack, librarytIdent);
+        TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), show, CreatBack, libraryIdent);
     }
 
     public void CreatBack(itemBtn btn)
     {
-        int librarytIdent = (int)btn.nData;
+        int libraryIdent = (int)btn.nData;
 
-        ConfigType.ErrorCode err = StageManager.Instance.School.LibraryMgr.DoBuild(librarytIdent);
+        ConfigType.ErrorCode err = StageManager.Instance.School.LibraryMgr.DoBuild(libraryIdent);
 
         if (err == ConfigType.ErrorCode.正确)
         {
