@@ -685,9 +685,9 @@ public class AdminPanel : FormControl
     {
         CooperationClick press = (CooperationClick)btn.nData;
         StageManager.Instance.School.CooperaMgr.GetData(press.kind).Info.Remove(press.xqID);
-        itemBtn newDD = new itemBtn();
-        newDD.nData = press.kind;
-        XQClick(newDD);
+        itemBtn kindBtn = new itemBtn();
+        kindBtn.nData = press.kind;
+        XQClick(kindBtn);
         InitHZPanel();
     }
 
@@ -696,9 +696,9 @@ public class AdminPanel : FormControl
         CooperationClick press = (CooperationClick)btn.nData;
 
         StageManager.Instance.School.CooperaMgr.GetData(press.kind).DoInvite(press.xqID);
-        itemBtn newDD = new itemBtn();
-        newDD.nData = press.kind;
-        XQClick(newDD);
+        itemBtn kindBtn = new itemBtn();
+        kindBtn.nData = press.kind;
+        XQClick(kindBtn);
         Debug.LogError("点击了邀请!");
     }
 

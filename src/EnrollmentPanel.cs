@@ -101,10 +101,10 @@ public class EnrollmentPanel : FormControl
 
             // A throwaway ItemSlider carries the data so the label handlers can fill the texts
             // once without a drag.
-            ItemSlider temp99 = new ItemSlider();
-            temp99.nData = temp1;
-            DragBack_RS(temp99);
-            DragBack_XF(temp99);
+            ItemSlider slider = new ItemSlider();
+            slider.nData = temp1;
+            DragBack_RS(slider);
+            DragBack_XF(slider);
         }
     }
 
@@ -168,11 +168,11 @@ public class EnrollmentPanel : FormControl
     public void DragBack_XF(ItemSlider nData)
     {
         EnrollmentBackData temp = (EnrollmentBackData)nData.nData;
-        var temp1 = StageManager.Instance.School.CollegeMgr.GetData(temp.collegeID);
+        var college = StageManager.Instance.School.CollegeMgr.GetData(temp.collegeID);
         float tInput = temp.nItem.Find("xfSlider").GetComponent<Slider>().value;
         temp.nItem.Find("xfSlider/nVluae").GetComponent<Text>().text = ((int)tInput).ToString() + "/" + temp.MaxTuition;
         // The expected intake shown is recomputed from the chosen head-count and fee.
-        temp.nItem.Find("descT").GetComponent<Text>().text = string.Format(DescribeTool.GetShowDesc("NumberDesc1"), temp1.EnrollMgr.GetData(temp.nType).Expect((int)tInput, (int)temp.nItem.Find("rsSlider").GetComponent<Slider>().value));
+        temp.nItem.Find("descT").GetComponent<Text>().text = string.Format(DescribeTool.GetShowDesc("NumberDesc1"), college.EnrollMgr.GetData(temp.nType).Expect((int)tInput, (int)temp.nItem.Find("rsSlider").GetComponent<Slider>().value));
     }
 
 
@@ -200,9 +200,9 @@ public class EnrollmentPanel : FormControl
         animaPanel.gameObject.SetActive(true);
         var tImage = animaPanel.Find("Image");
         tImage.localScale = new Vector2(1, 1);
-        var test =tImage.DOScale(new Vector2(0.5f, 0.5f), 0.2f);
+        var tween =tImage.DOScale(new Vector2(0.5f, 0.5f), 0.2f);
         SoundControl.nInstace.PlaySoundEffect("Seal");
-        test.onComplete = () => {
+        tween.onComplete = () => {
             // The panel closes a second later, waited on the frame loop.
             Invoke("QSEnd", 1f);
         };

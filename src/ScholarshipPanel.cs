@@ -29,7 +29,7 @@ public class ScholarshipPanel : FormControl {
     public void InitUI(){
         syPrice = StageManager.Instance.School.Attr.Money.Value;
 
-        var o = ConfManager.Instance.BuildItem2s[(int)BuildType.College];
+        var buildItems = ConfManager.Instance.BuildItem2s[(int)BuildType.College];
         var i = 0;
         // Rows are rebuilt on every open, so stale faculty keys and rows from an earlier open must
         // not survive.
@@ -39,60 +39,60 @@ public class ScholarshipPanel : FormControl {
             itemParent.GetChild(j).gameObject.SetActive(false);
         }
 
-        foreach (var item in o)
+        foreach (var item in buildItems)
         {
             if (StageManager.Instance.School.CollegeMgr.Datas.ContainsKey(item.Key))
             {
-                var d = StageManager.Instance.School.CollegeMgr.Datas[item.Key];
+                var college = StageManager.Instance.School.CollegeMgr.Datas[item.Key];
 
                 // Only faculties whose building is in the normal state get a row; others are
                 // skipped and do not advance the row index.
-                if (d.Build.State == BuildState.Normal)
+                if (college.Build.State == BuildState.Normal)
                 {
-                    Transform b = null;
+                    Transform row = null;
                     if(i < itemParent.childCount){
-                        b = itemParent.GetChild(i);
+                        row = itemParent.GetChild(i);
                     }else{
                         // Extra rows are cloned from the first child, so the template row must
                         // always exist under itemParent.
-                        b = GameObject.Instantiate(itemParent.GetChild(0).gameObject).transform;
-                        b.SetParent(itemParent);
-                        b.localScale = new Vector3(1, 1, 1);
+                        row = GameObject.Instantiate(itemParent.GetChild(0).gameObject).transform;
+                        row.SetParent(itemParent);
+                        row.localScale = new Vector3(1, 1, 1);
                     }
-                    b.gameObject.SetActive(true);
-                    b.Find("nameT").GetComponent<Text>().text = item.Value.name;
+                    row.gameObject.SetActive(true);
+                    row.Find("nameT").GetComponent<Text>().text = item.Value.name;
                     // A faculty cannot fund more students than it has, so the slider's upper bound
                     // is its student count.
-                    b.Find("pSlider").GetComponent<Slider>().maxValue = d.StudentMgr.GetCount();
-                    ScholarshipValue f = new ScholarshipValue();
-                    f.nCollegeData = d;
-                    b.Find("pSlider").GetComponent<ItemSlider>().InitSlider(pSlider, f);
-                    b.Find("InputField").GetComponent<ItemInput>().InitInput(InputEnd, f);
-                    b.Find("pSlider").GetComponent<Slider>().value = 0;
-                    trfList[item.Key] = b;
+                    row.Find("pSlider").GetComponent<Slider>().maxValue = college.StudentMgr.GetCount();
+                    ScholarshipValue scholarship = new ScholarshipValue();
+                    scholarship.nCollegeData = college;
+                    row.Find("pSlider").GetComponent<ItemSlider>().InitSlider(pSlider, scholarship);
+                    row.Find("InputField").GetComponent<ItemInput>().InitInput(InputEnd, scholarship);
+                    row.Find("pSlider").GetComponent<Slider>().value = 0;
+                    trfList[item.Key] = row;
 
                     // Dropdown options are the keys of the bonus table for the faculty's level;
                     // each key is parsed back as a per-student price.
-                    var p = ConfManager.Instance.StbonusLevels[d.Attr.Level.Value];
-                    var l = new List<Dropdown.OptionData>();
-                    var c = b.Find("Dropdown").GetComponent<Dropdown>();
-                    foreach (var item2 in p)
+                    var bonusLevels = ConfManager.Instance.StbonusLevels[college.Attr.Level.Value];
+                    var options = new List<Dropdown.OptionData>();
+                    var dropdown = row.Find("Dropdown").GetComponent<Dropdown>();
+                    foreach (var item2 in bonusLevels)
                     {
-                        var g = new Dropdown.OptionData();
-                        g.text = item2.Key.ToString();
-                        l.Add(g);
+                        var option = new Dropdown.OptionData();
+                        option.text = item2.Key.ToString();
+                        options.Add(option);
                     }
                     // Listeners are removed before options are reset so that setting value to 0
                     // does not fire a recalculation mid-setup.
-                    c.onValueChanged.RemoveAllListeners();
-                    c.ClearOptions();
-                    c.AddOptions(l);
-                    c.value = 0;
-                    DropdownChange(c.value);
-                    c.onValueChanged.AddListener(DropdownChange);
+                    dropdown.onValueChanged.RemoveAllListeners();
+                    dropdown.ClearOptions();
+                    dropdown.AddOptions(options);
+                    dropdown.value = 0;
+                    DropdownChange(dropdown.value);
+                    dropdown.onValueChanged.AddListener(DropdownChange);
                     // Runs once by hand so the count label shows "0/max" before the player touches
                     // the slider.
-                    pSlider(b.Find("pSlider").GetComponent<ItemSlider>());
+                    pSlider(row.Find("pSlider").GetComponent<ItemSlider>());
                     i++;
                 }
             }
@@ -116,9 +116,9 @@ public class ScholarshipPanel : FormControl {
             var slider = trf.Find("pSlider").GetComponent<Slider>();
             var dropdown = trf.Find("Dropdown").GetComponent<Dropdown>();
             int price = int.Parse(dropdown.options[dropdown.value].text);
-            var animal2 = (ScholarshipValue)slider.transform.GetComponent<ItemSlider>().nData;
+            var scholarship = (ScholarshipValue)slider.transform.GetComponent<ItemSlider>().nData;
             trf.Find("allPriceT").GetComponent<Text>().text = ConfManager.Instance.GetShowDesc("priceDesc").Get() + ((int)slider.value * price).ValueAddUnit();
-            trf.Find("powerT").GetComponent<Text>().text = ConfManager.Instance.GetShowDesc("powerDesc1").Get() + "+" + System.Convert.ToDouble(animal2.nCollegeData.CalcStbonus(price, (int)slider.value)).ToString("0.00");
+            trf.Find("powerT").GetComponent<Text>().text = ConfManager.Instance.GetShowDesc("powerDesc1").Get() + "+" + System.Convert.ToDouble(scholarship.nCollegeData.CalcStbonus(price, (int)slider.value)).ToString("0.00");
             // The total is an int, so large prices times counts can overflow before it is
             // subtracted from the long money value.
             allPrice += price * (int)slider.value;
@@ -152,7 +152,7 @@ public class ScholarshipPanel : FormControl {
     /// Slider change handler; updates the "value/max" label and then the totals.
     /// </summary>
     public void pSlider(ItemSlider nData){
-        var animal2 = (ScholarshipValue)nData.nData;
+        var scholarship = (ScholarshipValue)nData.nData;
         var tran = nData.transform.parent;
         var slider = nData.transform.GetComponent<Slider>();
         var dropdown = tran.Find("Dropdown").GetComponent<Dropdown>();
