@@ -45,7 +45,7 @@ public class CanteenPanel : FormControl
         }
         // Sum of keep_cost over all canteens at their current level, shown as total upkeep after
         // the loop.
-        int downkeep = 0;//维护费
+        int upkeep = 0;//维护费
         foreach (var item in Datas)
         {
            
@@ -55,7 +55,7 @@ public class CanteenPanel : FormControl
             // config id; both are taken to pick the same canteen.
             CanteenLevel confLevel = ConfManager.Instance.CanteenLevels[item.Key][d.Level];//食堂等级
             int keep = confLevel.keep_cost;
-            downkeep += keep;
+            upkeep += keep;
            
 
             Transform btn = null;
@@ -167,7 +167,7 @@ public class CanteenPanel : FormControl
         }
 
 
-        transform.Find("UpkeepText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("mMaintainDesc")) + DescribeTool.ValueAddUnit(downkeep);
+        transform.Find("UpkeepText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("mMaintainDesc")) + DescribeTool.ValueAddUnit(upkeep);
 
         transform.Find("profitText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("ProfitDesc1")) +  DescribeTool.ValueAddUnit(StageManager.Instance.School.CanteenMgr.GetProfit());
     }

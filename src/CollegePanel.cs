@@ -179,11 +179,11 @@ public class CollegePanel : FormControl {
                 // Rank is the position in the returned list plus one, so the server must send
                 // ranks already sorted best first.
                 n_item.Find("rankT").GetComponent<Text>().text = (i + 1).ToString();
-                var n_day = int.Parse(n_data["time"].ToString());
+                var n_time = int.Parse(n_data["time"].ToString());
                 int year = 0;
                 int month = 0;
                 int day = 0;
-                CommonTool.IntToTime(n_day, out year, out month, out day);
+                CommonTool.IntToTime(n_time, out year, out month, out day);
                 n_item.Find("timeT").GetComponent<Text>().text = string.Format(LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("TimeDesc")),
                                                                                year, month, day);
                 n_item.Find("scoreT").GetComponent<Text>().text = LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("scoreDesc")) + n_data["score"].ToString();
@@ -719,10 +719,10 @@ public class CollegePanel : FormControl {
         }
         var title = LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("GradeDesc"));
         var body = LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("GradeBodyDesc2"));
-        var nCity = StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID);
+        var nCollegeData = StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID);
         // The conditions shown are those for the next level; if that level has no entry the
         // college is already at its top level.
-        var nLevel = nCity.Attr.Level.Value + 1;
+        var nLevel = nCollegeData.Attr.Level.Value + 1;
         if (ConfManager.Instance.CollegeConds.ContainsKey(nLevel)) {
             var nConds = ConfManager.Instance.CollegeConds[nLevel];
             body = "<color=#E09749>" + body + ConfManager.Instance.CollegeLevels[nLevel].name + "</color>";
@@ -731,7 +731,7 @@ public class CollegePanel : FormControl {
             foreach (var item in nConds) {
                 string nText = nIndex + ":" + item.Value.desc + "\n";
                 // Any condition whose current value is below its limit is coloured red.
-                if (nCity.CondValue(item.Value) < item.Value.lmt_value) {
+                if (nCollegeData.CondValue(item.Value) < item.Value.lmt_value) {
                     nText = "<color=#F12D2D>" + nText + "</color>";
                 }
                 body += nText;

@@ -18,7 +18,7 @@ public class CompetitionPanel : FormControl
         var mContestItem = ConfManager.Instance.ContestItems;
         var count = 0;
         var govern = StageManager.Instance.School.GovernMgr;
-        var petYear = govern.Root.TimeMgr.CurrentYear;
+        var year = govern.Root.TimeMgr.CurrentYear;
         var level = StageManager.Instance.School.Attr.Level.Value;
         // Copies the current entries so toggling rows does not change Contest.Datas before
         // confirmation.
@@ -54,7 +54,7 @@ public class CompetitionPanel : FormControl
                 it.Find("coinT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("SpendDesc")) + DescribeTool.ValueAddUnit(ConfManager.Instance.ContestCosts[level][item.id].cost);
                 // The shown year is the current year plus the contest's add_year offset; with year
                 // 5 and add_year 1 it shows year 6.
-                it.Find("timeT").GetComponent<Text>().text = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TimeDesc")), petYear + item.add_year, item.hold_month, item.hold_day);
+                it.Find("timeT").GetComponent<Text>().text = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TimeDesc")), year + item.add_year, item.hold_month, item.hold_day);
                 it.Find("descT").GetComponent<Text>().text = item.desc;
                 // contest_rate is divided by 100 for display, so a rate of 250 shows as 2.5; the
                 // association data for item.id must exist or this throws.

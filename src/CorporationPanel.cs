@@ -50,13 +50,13 @@ public class CorporationPanel : FormControl
             tran.Find("nameT").GetComponent<Text>().text = item1.name;
             tran.Find("yxT").GetComponent<Text>().text = "(" + item1.desc + ")";
             tran.Find("djT").GetComponent<Text>().text = DescribeTool.GetShowDesc("LevelDesc") + item.Value.Level.ToString();
-            bool Upgrade = false;
+            bool canUpgrade = false;
             // Clubs with active above zero are upgraded directly; others are only supported or
             // unsupported.
             if (item1.active > 0)
             {
                 tran.Find("sjBtn").gameObject.SetActive(true);
-                Upgrade = true;
+                canUpgrade = true;
                 tran.Find("zcBtn").gameObject.SetActive(false);
                 tran.Find("bzcBtn").gameObject.SetActive(false);
             }
@@ -73,7 +73,7 @@ public class CorporationPanel : FormControl
                     if (ConfManager.Instance.AssociaLevels[item.Key][item.Value.Level].next_cost < 0)
                     {
                         tran.Find("levelT").GetComponent<Text>().text = DescribeTool.GetShowDesc("UpgradeCost") + "max";
-                        Upgrade = false;
+                        canUpgrade = false;
                         tran.Find("zcBtn/Text").GetComponent<Text>().text = DescribeTool.GetShowDesc("UpgradeDesc1");
                         tran.Find("zcBtn").GetComponent<Button>().interactable = false;
                     }
@@ -93,7 +93,7 @@ public class CorporationPanel : FormControl
                 if (cData.next_cost < 0)
                 {
                     tran.Find("levelT").GetComponent<Text>().text = DescribeTool.GetShowDesc("UpgradeCost") + 0;
-                    Upgrade = false;
+                    canUpgrade = false;
                     tran.Find("sjBtn/Text").GetComponent<Text>().text = DescribeTool.GetShowDesc("UpgradeDesc1");
                     tran.Find("sjBtn").GetComponent<Button>().interactable = false;
                 }
@@ -104,7 +104,7 @@ public class CorporationPanel : FormControl
                 // Clubs in the Build state add nothing to the total upkeep and show zero costs.
                 cost += item.Value.KeepCost;
                 tran.Find("whT").GetComponent<Text>().text = DescribeTool.GetShowDesc("MaintainDesc") + DescribeTool.ValueAddUnit(item.Value.KeepCost);
-                if (Upgrade)
+                if (canUpgrade)
                 {
                     tran.Find("sjBtn").GetComponent<itemBtn>().InitBtn(UpgradeClick, item.Key);
                     tran.Find("sjBtn").GetComponent<Button>().interactable = true;
@@ -116,7 +116,7 @@ public class CorporationPanel : FormControl
             {
                 tran.Find("levelT").GetComponent<Text>().text = DescribeTool.GetShowDesc("UpgradeCost") + 0;
                 tran.Find("whT").GetComponent<Text>().text = DescribeTool.GetShowDesc("MaintainDesc") + 0;
-                if (Upgrade)
+                if (canUpgrade)
                 {
                     tran.Find("sjBtn").GetComponent<Button>().interactable = false;
                     tran.Find("sjBtn/Text").GetComponent<Text>().text = DescribeTool.GetShowDesc("BuildDesc");
@@ -129,7 +129,7 @@ public class CorporationPanel : FormControl
                 tran.Find("levelT").GetComponent<Text>().text = DescribeTool.GetShowDesc("UpgradeCost") + DescribeTool.ValueAddUnit(cData.next_cost);
                 cost += cData.keep_cost;
                 tran.Find("whT").GetComponent<Text>().text = DescribeTool.GetShowDesc("MaintainDesc") + DescribeTool.ValueAddUnit(cData.keep_cost);
-                if (Upgrade)
+                if (canUpgrade)
                 {
                     tran.Find("sjBtn").GetComponent<Button>().interactable = false;
                     tran.Find("sjBtn/Text").GetComponent<Text>().text = DescribeTool.GetShowDesc("UpgradingDesc");
@@ -172,8 +172,8 @@ public class CorporationPanel : FormControl
     public void ZCClick(itemBtn btn)
     {
         var nAssociaData = (AssociaData)btn.nData;
-        var item = nAssociaData.CanSupport();
-        if (item == ConfigType.ErrorCode.正确)
+        var result = nAssociaData.CanSupport();
+        if (result == ConfigType.ErrorCode.正确)
         {
             nAssociaData.DoSupport();
             // Rebuilds the whole list so buttons and totals reflect the new support state.
@@ -181,7 +181,7 @@ public class CorporationPanel : FormControl
         }
         else
         {
-            ConfigType.ShowErorrCode(item);
+            ConfigType.ShowErorrCode(result);
         }
     }
     public void BZCClick(itemBtn btn)
@@ -196,20 +196,20 @@ public class CorporationPanel : FormControl
         var tData = (int)btn.nData;
         var nAssociaData = StageManager.Instance.School.AssociaMgr.Datas[tData];
         var config = ConfManager.Instance.AssociaLevels[tData];
-        var nextNeed = config[nAssociaData.Level];
+        var level = config[nAssociaData.Level];
         // The confirm dialog appears only when a next level exists in config; otherwise the click
         // does nothing.
         if (config.ContainsKey(nAssociaData.Level + 1))
         {
-            var config2 = config[nAssociaData.Level + 1];
+            var nextLevel = config[nAssociaData.Level + 1];
             // Arguments are the upkeep increase, current upkeep and new upkeep; from 10 to 15 the
             // increase shows 5.
-            string NotLack = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Tipsdesc23")),
-                                              DescribeTool.ValueAddUnit(config2.keep_cost - nextNeed.keep_cost),
-                                              DescribeTool.ValueAddUnit(nextNeed.keep_cost),
-                                              DescribeTool.ValueAddUnit(config2.keep_cost));
+            string desc = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Tipsdesc23")),
+                                              DescribeTool.ValueAddUnit(nextLevel.keep_cost - level.keep_cost),
+                                              DescribeTool.ValueAddUnit(level.keep_cost),
+                                              DescribeTool.ValueAddUnit(nextLevel.keep_cost));
             TipsPanel.nInstace.ShowTwoPanel(
-                LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), NotLack,
+                LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), desc,
                 UpgradeBack, tData);
         }
     }
@@ -218,15 +218,15 @@ public class CorporationPanel : FormControl
     {
         var nData = (int)btn.nData;
         // Checked again on confirm because state may change while the dialog is open.
-        var item = StageManager.Instance.School.AssociaMgr.Datas[nData].CanUpgrade();
-        if (item == ConfigType.ErrorCode.正确)
+        var result = StageManager.Instance.School.AssociaMgr.Datas[nData].CanUpgrade();
+        if (result == ConfigType.ErrorCode.正确)
         {
             StageManager.Instance.School.AssociaMgr.Datas[nData].Upgrade();
             InitUI();
         }
         else
         {
-            ConfigType.ShowErorrCode(item);
+            ConfigType.ShowErorrCode(result);
         }
     }
     /// <summary>
@@ -279,20 +279,20 @@ public class CorporationPanel : FormControl
     }
     public void ClickCreat(itemBtn btn)
     {
-        var nMapID = (int)btn.nData;
+        var ident = (int)btn.nData;
         // Level 1 is the founding level; its upkeep is quoted in the confirmation.
-        var config = ConfManager.Instance.AssociaLevels[nMapID][1];
-        string NotLack = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Tipsdesc24")),
+        var config = ConfManager.Instance.AssociaLevels[ident][1];
+        string desc = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Tipsdesc24")),
                                               DescribeTool.ValueAddUnit(config.keep_cost));
         TipsPanel.nInstace.ShowTwoPanel(
-            LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), NotLack,
-            CreatBack, nMapID);
+            LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), desc,
+            CreatBack, ident);
     }
     public void CreatBack(itemBtn btn)
     {
         var nData = (int)btn.nData;
-        var item = StageManager.Instance.School.AssociaMgr.DoBuild(nData);
-        if (item == ConfigType.ErrorCode.正确)
+        var result = StageManager.Instance.School.AssociaMgr.DoBuild(nData);
+        if (result == ConfigType.ErrorCode.正确)
         {
             PanelAnima.nInstace.ShowText1(DescribeTool.GetShowDesc("Result1Desc"));
             InitUI();
@@ -301,7 +301,7 @@ public class CorporationPanel : FormControl
         }
         else
         {
-            ConfigType.ShowErorrCode(item);
+            ConfigType.ShowErorrCode(result);
         }
     }
     public void CloseCreatPanel()

@@ -98,9 +98,9 @@ public class DormitoryPanel : FormControl
 
             DormtryLevel tempLevel = ConfManager.Instance.DormtryLevels[tDormtryData.Value.Ident][tDormtryData.Value.Level];
             //查看维护费用
-            int nCount1 = tempLevel.keep_cost * tDormtryData.Value.Capacity;
+            int keepCost = tempLevel.keep_cost * tDormtryData.Value.Capacity;
             tableTransform.Find("whT").GetComponent<Text>().text
-                = LanguageTool.Get(ConfManager.Instance.GetShowDesc("MaintainDesc")) + DescribeTool.ValueAddUnit(nCount1);
+                = LanguageTool.Get(ConfManager.Instance.GetShowDesc("MaintainDesc")) + DescribeTool.ValueAddUnit(keepCost);
 
             tableTransform.Find("pzBtn").GetComponent<itemBtn>().InitBtn(ShowToConfigure, tempLevel.infos);
             tableTransform.Find("pzBtn/Text").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("DicConfigureDesc"));
@@ -108,7 +108,7 @@ public class DormitoryPanel : FormControl
            
 
             DormtryLevel tempConf = ConfManager.Instance.DormtryLevels[tDormtryData.Value.Ident][tDormtryData.Value.Level];
-            UpKeepCost += nCount1;
+            UpKeepCost += keepCost;
             //是否不能升级
             bool isNotUpLevel = false;
             // A negative next_cost marks the top level: it shows a cost of 0 and disables

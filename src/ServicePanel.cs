@@ -30,7 +30,7 @@ public class ServicePanel : FormControl
         SchoolData s = StageManager.Instance.School;
         Dictionary<int, ServiceData> data = s.ServiceMgr.Datas;
         int i = 0;
-        int j = 0;
+        int upkeep = 0;
         foreach (KeyValuePair<int, ServiceData> item in data)
         {
             Transform itemTrans = null;
@@ -77,7 +77,7 @@ public class ServicePanel : FormControl
                 itemTrans.Find("xqBtn/Text").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("CooperationDesc4")) + item.Value.Count.Value;
                 itemTrans.Find("xqBtn").GetComponent<Button>().interactable = false;
             }
-            // Only Normal and Upgrade rows add to the upkeep total j, and they use the upkeep of
+            // Only Normal and Upgrade rows add to the upkeep total, and they use the upkeep of
             // the current level; rows being built show 0 upkeep and are not summed.
             if (item.Value.State == BuildState.Normal || item.Value.State == BuildState.Upgrade)
             {
@@ -87,15 +87,15 @@ public class ServicePanel : FormControl
                 ServiceLevel level = ConfManager.Instance.ServiceLevels[item.Key][item.Value.Level];
                 int cost = level.keep_cost;//维护费
                 itemTrans.Find("whT").GetComponent<Text>().text= LanguageTool.Get(ConfManager.Instance.GetShowDesc("MaintainDesc")) + DescribeTool.ValueAddUnit(cost);
-                j += cost;
+                upkeep += cost;
                 itemTrans.Find("djT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("LevelDesc")) + item.Value.Level;
                 itemTrans.Find("levelT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("UpgradeCost")) + DescribeTool.ValueAddUnit(level.next_cost);
-                bool isCanUp = false;
-                // A negative next_cost marks the top level. isCanUp is true exactly when no
-                // upgrade is possible, despite its name.
+                bool isMax = false;
+                // A negative next_cost marks the top level. isMax is true exactly when no
+                // upgrade is possible.
                 if (level.next_cost < 0)
                 {
-                    isCanUp = true;
+                    isMax = true;
                 }
                 if (item.Value.State == BuildState.Normal)
                 {
@@ -105,7 +105,7 @@ public class ServicePanel : FormControl
                     // The countdown text is cleared, because a reused row may still show the
                     // countdown of an upgrade that has since ended.
                     itemTrans.Find("sjBtn/timeT").GetComponent<Text>().text = "";
-                    if(isCanUp== true)
+                    if(isMax== true)
                     {
                         itemTrans.Find("sjBtn/Text").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("UpgradeDesc1"));
                         itemTrans.Find("sjBtn").GetComponent<Button>().interactable = false;
@@ -138,9 +138,9 @@ public class ServicePanel : FormControl
             
         }
 
-        // j is the sum of keep_cost over all active services, for example 200 + 350 = 550,
+        // upkeep is the sum of keep_cost over all active services, for example 200 + 350 = 550,
         // formatted with its unit.
-        transform.Find("UpkeepText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("mMaintainDesc")) + DescribeTool.ValueAddUnit(j);
+        transform.Find("UpkeepText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("mMaintainDesc")) + DescribeTool.ValueAddUnit(upkeep);
     }
     /// <summary>
     /// Asks for confirmation before upgrading, showing the upkeep difference together with the old
@@ -267,16 +267,16 @@ public class ServicePanel : FormControl
     }
 
     /// <summary>
-    /// Opens the partner list for cooperation kind c, where nData holds the kind id. The auto
+    /// Opens the partner list for a cooperation kind, where nData holds the kind id. The auto
     /// toggle is shown only when invite is 1 or -1, each with its own label. With no partners the
     /// panel is closed (or not opened) and a tip is shown.
     /// </summary>
     public void XQClick(itemBtn nBtn)
     {
         
-        int c = (int)nBtn.nData;
-        Dictionary<int, int> item = StageManager.Instance.School.CooperaMgr.GetData(c).Info.Datas;
-        CooperaKind kind = ConfManager.Instance.CooperaKinds[c];
+        int kindID = (int)nBtn.nData;
+        Dictionary<int, int> item = StageManager.Instance.School.CooperaMgr.GetData(kindID).Info.Datas;
+        CooperaKind kind = ConfManager.Instance.CooperaKinds[kindID];
         if (kind.invite == 1 || kind.invite == -1)
         {
             aiToggle.gameObject.SetActive(true);
@@ -290,8 +290,8 @@ public class ServicePanel : FormControl
             }
             // The callback is bound before isOn is set, so setting isOn can fire AIToggle and
             // write the same Auto value back.
-            aiToggle.GetComponent<ToggleBtn>().InitBtn(AIToggle,c);
-            if(StageManager.Instance.School.CooperaMgr.GetData(c).Auto.Value== 1)
+            aiToggle.GetComponent<ToggleBtn>().InitBtn(AIToggle,kindID);
+            if(StageManager.Instance.School.CooperaMgr.GetData(kindID).Auto.Value== 1)
             {
                 aiToggle.isOn = true;
             }
@@ -314,7 +314,7 @@ public class ServicePanel : FormControl
         {
             xqPanel.gameObject.SetActive(true);
 
-            xqPanel.Find("title").GetComponent<Text>().text = ConfManager.Instance.CooperaKinds[c].name;
+            xqPanel.Find("title").GetComponent<Text>().text = ConfManager.Instance.CooperaKinds[kindID].name;
             // All rows are hidden first, because the partner count drops after ZZClick removes
             // one.
             for (int i = 0; i < xqParentPanel.childCount; i++)
@@ -341,7 +341,7 @@ public class ServicePanel : FormControl
                 itemTrans.Find("nameT").GetComponent<Text>().text = t.name ;
                 itemTrans.Find("gxT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("RelationDesc")) + ":"  + item1.Value;
                 CooperationClick click = new CooperationClick();
-                click.kind = c;
+                click.kind = kindID;
                 click.xqID = item1.Key;
                 // The invite button is shown only when the kind of this partner's config entry has
                 // a positive invite value.

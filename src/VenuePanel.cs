@@ -161,12 +161,12 @@ public class VenuePanel : FormControl
     public void UpgradeClick(itemBtn btn)
     {
         int libraryIdent = (int)btn.nData;
-        LibraryData levels = StageManager.Instance.School.LibraryMgr.Datas[libraryIdent];
-        LibraryLevel libraryLevel = ConfManager.Instance.LibraryLevels[libraryIdent][levels.Level];
-        if (ConfManager.Instance.LibraryLevels[libraryIdent].ContainsKey((levels.Level + 1)))
+        LibraryData library = StageManager.Instance.School.LibraryMgr.Datas[libraryIdent];
+        LibraryLevel libraryLevel = ConfManager.Instance.LibraryLevels[libraryIdent][library.Level];
+        if (ConfManager.Instance.LibraryLevels[libraryIdent].ContainsKey((library.Level + 1)))
         {
-            LibraryLevel libraryLevel1 = ConfManager.Instance.LibraryLevels[libraryIdent][levels.Level + 1];
-            string show = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Tipsdesc23")), DescribeTool.ValueAddUnit(libraryLevel1.keep_cost - libraryLevel.keep_cost), DescribeTool.ValueAddUnit(libraryLevel.keep_cost), DescribeTool.ValueAddUnit(libraryLevel1.keep_cost));
+            LibraryLevel nextLevel = ConfManager.Instance.LibraryLevels[libraryIdent][library.Level + 1];
+            string show = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Tipsdesc23")), DescribeTool.ValueAddUnit(nextLevel.keep_cost - libraryLevel.keep_cost), DescribeTool.ValueAddUnit(libraryLevel.keep_cost), DescribeTool.ValueAddUnit(nextLevel.keep_cost));
             TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), show, UpgradeBack, libraryIdent);
         }
     }
