@@ -216,17 +216,17 @@ public class AchievementPanel : FormControl
             // Values other than 0 to 3 leave the previous type text on a reused row.
             switch (item.Value)
             {
-                case 0:
+                case (int)SchoolMaster.Data.PatentStat.None:
                     row.Find("typeT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TypeDesc")) + LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc6"));
                     isBMA = true;
                     break;
-                case 1:
+                case (int)SchoolMaster.Data.PatentStat.Donate:
                     row.Find("typeT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TypeDesc")) + LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc7"));
                     break;
-                case 2:
+                case (int)SchoolMaster.Data.PatentStat.Empower:
                     row.Find("typeT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TypeDesc")) + LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc8"));
                     break;
-                case 3:
+                case (int)SchoolMaster.Data.PatentStat.Expiry:
                     row.Find("typeT").GetComponent<UnityEngine.UI.Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TypeDesc")) + LanguageTool.Get(ConfManager.Instance.GetShowDesc("grantDesc9"));
                     break;
             }

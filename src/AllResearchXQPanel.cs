@@ -21,7 +21,7 @@ public class AllResearchXQPanel : FormControl
         int  index = 0;
         // Only colleges keyed in config group 1 are scanned; a college the school has but that is
         // missing from this group never appears.
-        Dictionary<int, BuildItem> buildItems = ConfManager.Instance.BuildItem2s[1];
+        Dictionary<int, BuildItem> buildItems = ConfManager.Instance.BuildItem2s[(int)BuildType.College];
 
         // Hides every pooled row first, so rows left over from an earlier call with more projects
         // stay hidden.

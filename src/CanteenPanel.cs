@@ -67,7 +67,7 @@ public class CanteenPanel : FormControl
                 isMax = true;
             }
             //自营
-            if (conf.id == 1)
+            if (conf.id == (int)CanteenIdent.自营食堂)
             {
                 selfSupport.Find("nameT").GetComponent<Text>().text = conf.name;
                 if (isMax)
@@ -107,13 +107,13 @@ public class CanteenPanel : FormControl
                 // Profit is 1-based and dropdown indices are 0-based, so profit 1 selects the
                 // first rate option. This assumes CanteenRates enumerates in the same order as the
                 // profit values.
-                int profit = StageManager.Instance.School.CanteenMgr.Datas[1].Profit.Value;
+                int profit = StageManager.Instance.School.CanteenMgr.Datas[(int)CanteenIdent.自营食堂].Profit.Value;
                
                 nDropdown.value =profit-1;
                 nDropdown.onValueChanged.AddListener(DropdownChange);
             }
             //承包
-            else if (conf.id == 2)
+            else if (conf.id == (int)CanteenIdent.招商食堂)
             {
                 contractSupport.Find("nameT").GetComponent<Text>().text = conf.name;
                 // This text is overwritten just below in both branches.
@@ -223,10 +223,10 @@ public class CanteenPanel : FormControl
     {
         Dropdown nDropdown = selfSupport.Find("Dropdown").GetComponent<Dropdown>();
       
-        int profit = StageManager.Instance.School.CanteenMgr.Datas[1].Profit.Value;
+        int profit = StageManager.Instance.School.CanteenMgr.Datas[(int)CanteenIdent.自营食堂].Profit.Value;
         if (nDropdown.value+1 != profit)
         {
-            StageManager.Instance.School.CanteenMgr.Datas[1].Profit.Update( (nDropdown.value + 1));
+            StageManager.Instance.School.CanteenMgr.Datas[(int)CanteenIdent.自营食堂].Profit.Update( (nDropdown.value + 1));
         }
         InitUI();
     }
@@ -239,7 +239,7 @@ public class CanteenPanel : FormControl
     {
         InitUI();
         listPanel.gameObject.SetActive(true);
-        var canteenData = StageManager.Instance.School.CanteenMgr.Datas[2];
+        var canteenData = StageManager.Instance.School.CanteenMgr.Datas[(int)CanteenIdent.招商食堂];
         var nShops = canteenData.Shops;
 
         //隐藏子物体
@@ -313,7 +313,7 @@ public class CanteenPanel : FormControl
     {
 
         int key =(int)nBtn.nData; 
-        StageManager.Instance.School.CanteenMgr.Datas[2].DelShop(key);
+        StageManager.Instance.School.CanteenMgr.Datas[(int)CanteenIdent.招商食堂].DelShop(key);
       
         ShowCanteen();
 

@@ -42,7 +42,7 @@ public class CollegeListPanel : FormControl
             itemParent.GetChild(i).gameObject.SetActive(false);
         }
 
-        var dics = ConfManager.Instance.BuildItem2s[1];
+        var dics = ConfManager.Instance.BuildItem2s[(int)SchoolMaster.Data.BuildType.College];
         int index = 0;
         // Lists only colleges from BuildItem2s[1] that are not built yet and have open equal to 1.
         foreach (var item in dics)

@@ -17,7 +17,7 @@ public class ElectivePanel : MonoBehaviour
     /// </summary>
     public void InitUI()
     {
-        var tData = ConfManager.Instance.BuildItem2s[1];
+        var tData = ConfManager.Instance.BuildItem2s[(int)BuildType.College];
 
         int index = 0;
         // All rows are hidden first, so rows left from a longer earlier list stay hidden.
