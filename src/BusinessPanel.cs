@@ -72,7 +72,7 @@ public class BusinessPanel : FormControl
                 tran.Find("zsBtn").gameObject.SetActive(false);
                 // The plot key is boxed into the button, and the click handler unboxes it as an
                 // int.
-                tran.Find("zzBtn").GetComponent<itemBtn>().InitBtn(StopClick, (object)pair.Key);
+                tran.Find("zzBtn").GetComponent<itemBtn>().InitBtn(StopClick, pair.Key);
             }
             else
             {
@@ -82,7 +82,7 @@ public class BusinessPanel : FormControl
                 tran.Find("xhT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc15")) + DescribeTool.ValueAddUnit(data.FindCost());
                 tran.Find("zzBtn").gameObject.SetActive(false);
                 tran.Find("zsBtn").gameObject.SetActive(true);
-                tran.Find("zsBtn").GetComponent<itemBtn>().InitBtn(FindClick, (object)pair.Key);
+                tran.Find("zsBtn").GetComponent<itemBtn>().InitBtn(FindClick, pair.Key);
             }
             i++;
         }
