@@ -30,13 +30,11 @@ public class CollegePanel : FormControl {
     int dicSchoolID;
     private void Awake()
     {
-        var n_desc = xxkPanel.transform.Find("desc").GetComponent<Text>();
-        n_desc.text = LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("ElectivHelpDesc"));
+        xxkPanel.transform.Find("desc").GetComponent<Text>().text = LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("ElectivHelpDesc"));
         if (!StageManager.Instance.School.Aguide.Exist("colg")) {
             GuideControl.Instance.StartGuide("4", null);
         }
-        var n_majorDesc = majorPanel.transform.Find("Desc").GetComponent<Text>();
-        n_majorDesc.text = LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("SubjectHelpDesc"));
+        majorPanel.transform.Find("Desc").GetComponent<Text>().text = LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("SubjectHelpDesc"));
     }
 
     public void InitUI(int nSchoolID)

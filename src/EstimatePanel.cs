@@ -94,8 +94,7 @@ public class EstimatePanel : FormControl {
         }
     }
     public void XQClick(itemBtn btn) {
-        int data = (int)btn.nData;
-        dicSchoolID = data;
+        dicSchoolID = (int)btn.nData;
         bkBtn();
     }
     /// <summary>

@@ -17,8 +17,7 @@ public class VenuePanel : FormControl
 
     private void Awake()
     {
-        Transform desc = transform.Find("desc");
-        desc.GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("LibraryHelpDesc"));
+        transform.Find("desc").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("LibraryHelpDesc"));
     }
 
     public void InitUI()
@@ -44,8 +43,7 @@ public class VenuePanel : FormControl
             }
             else
             {
-                GameObject childObj = Instantiate(itemParent.GetChild(0).gameObject);
-                child = childObj.transform;
+                child = Instantiate(itemParent.GetChild(0).gameObject).transform;
                 child.SetParent(itemParent);
                 child.localScale = new Vector3(1f, 1f, 1f);
             }
@@ -134,8 +132,7 @@ public class VenuePanel : FormControl
                 }
                 else
                 {
-                    GameObject childObj = Instantiate(creatItemParent.GetChild(0).gameObject);
-                    child = childObj.transform;
+                    child = Instantiate(creatItemParent.GetChild(0).gameObject).transform;
                     child.SetParent(creatItemParent);
                     child.localScale = new Vector3(1f, 1f, 1f);
                 }
