@@ -103,7 +103,7 @@ public class BusinessPanel : FormControl
         else
             ShowErorrCode(code);
     }
-    public void YesBuild(itemBtn nData)
+    public void YesBuild(itemBtn nBtn)
     {
         // Expanding runs only after the player confirms, and the panel is then redrawn to show the
         // new plot and the changed costs.
@@ -111,17 +111,17 @@ public class BusinessPanel : FormControl
         InitUI();
     }
 
-    public void StopClick(itemBtn nData)
+    public void StopClick(itemBtn nBtn)
     {
-        int key = (int)nData.nData;
+        int key = (int)nBtn.nData;
         // Uses the indexer, so the key must still exist; it comes from the row drawn by the last
         // InitUI call.
         StageManager.Instance.School.BusinessMgr.Datas[key].DelShop();
         InitUI();
     }
-    public void FindClick(itemBtn nData)
+    public void FindClick(itemBtn nBtn)
     {
-        int key = (int)nData.nData;
+        int key = (int)nBtn.nData;
         BusinessData data = StageManager.Instance.School.BusinessMgr.GetData(key);
         // The search costs something and can fail, and the error code's enum name is shown as the
         // message.
@@ -153,9 +153,9 @@ public class BusinessPanel : FormControl
        string tips2 = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc14")), name, iprice, iprice);
        TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), tips2, YesFind, datas);
     }
-    public void YesFind(itemBtn nData)
+    public void YesFind(itemBtn nBtn)
     {
-        List<int> datas = (List<int>)nData.nData;
+        List<int> datas = (List<int>)nBtn.nData;
         StageManager.Instance.School.BusinessMgr.Datas[datas[0]].AddShop(datas[1], datas[2], datas[3]);
         InitUI();
     }

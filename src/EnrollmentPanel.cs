@@ -153,21 +153,21 @@ public class EnrollmentPanel : FormControl
         nInput.transform.GetComponent<InputField>().text = null;
     }
 
-    public void DragBack_RS(ItemSlider nData)
+    public void DragBack_RS(ItemSlider nSlider)
     {
-        EnrollmentBackData temp = (EnrollmentBackData)nData.nData;
+        EnrollmentBackData temp = (EnrollmentBackData)nSlider.nData;
         float tInput = temp.nItem.Find("rsSlider").GetComponent<Slider>().value;
         temp.nItem.Find("rsSlider/nVluae").GetComponent<Text>().text = ((int)tInput).ToString()+"/"+temp.MaxCount;
-        DragBack_XF(nData);
+        DragBack_XF(nSlider);
 
         
     }
 
 
 
-    public void DragBack_XF(ItemSlider nData)
+    public void DragBack_XF(ItemSlider nSlider)
     {
-        EnrollmentBackData temp = (EnrollmentBackData)nData.nData;
+        EnrollmentBackData temp = (EnrollmentBackData)nSlider.nData;
         var college = StageManager.Instance.School.CollegeMgr.GetData(temp.collegeID);
         float tInput = temp.nItem.Find("xfSlider").GetComponent<Slider>().value;
         temp.nItem.Find("xfSlider/nVluae").GetComponent<Text>().text = ((int)tInput).ToString() + "/" + temp.MaxTuition;

@@ -151,13 +151,13 @@ public class ScholarshipPanel : FormControl {
     /// <summary>
     /// Slider change handler; updates the "value/max" label and then the totals.
     /// </summary>
-    public void pSlider(ItemSlider nData){
-        var scholarship = (ScholarshipValue)nData.nData;
-        var tran = nData.transform.parent;
-        var slider = nData.transform.GetComponent<Slider>();
+    public void pSlider(ItemSlider nSlider){
+        var scholarship = (ScholarshipValue)nSlider.nData;
+        var tran = nSlider.transform.parent;
+        var slider = nSlider.transform.GetComponent<Slider>();
         var dropdown = tran.Find("Dropdown").GetComponent<Dropdown>();
         var curr = int.Parse(dropdown.options[dropdown.value].text);
-        nData.transform.Find("valueT").GetComponent<Text>().text = slider.value + "/" + slider.maxValue;
+        nSlider.transform.Find("valueT").GetComponent<Text>().text = slider.value + "/" + slider.maxValue;
         InitTopData();
     }
 
