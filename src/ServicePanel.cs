@@ -275,7 +275,7 @@ public class ServicePanel : FormControl
     {
         
         int kindID = (int)nBtn.nData;
-        Dictionary<int, int> item = StageManager.Instance.School.CooperaMgr.GetData(kindID).Info.Datas;
+        Dictionary<int, int> partners = StageManager.Instance.School.CooperaMgr.GetData(kindID).Info.Datas;
         CooperaKind kind = ConfManager.Instance.CooperaKinds[kindID];
         if (kind.invite == 1 || kind.invite == -1)
         {
@@ -305,7 +305,7 @@ public class ServicePanel : FormControl
             aiToggle.gameObject.SetActive(false);
         }
 
-        if (item.Count < 1)
+        if (partners.Count < 1)
         {
             XQClose();
             PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc6")));
@@ -323,7 +323,7 @@ public class ServicePanel : FormControl
             }
             int j = 0;
 
-            foreach (KeyValuePair<int, int> item1 in item)
+            foreach (KeyValuePair<int, int> partner in partners)
             {
                 Transform itemTrans = null;
                 if (j < xqParentPanel.childCount)
@@ -337,12 +337,12 @@ public class ServicePanel : FormControl
                     itemTrans.localScale = new Vector3(1, 1, 1);
                 }
                 itemTrans.gameObject.SetActive(true);
-                CooperaItem t = ConfManager.Instance.CooperaItem1s[item1.Key];
+                CooperaItem t = ConfManager.Instance.CooperaItem1s[partner.Key];
                 itemTrans.Find("nameT").GetComponent<Text>().text = t.name ;
-                itemTrans.Find("gxT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("RelationDesc")) + ":"  + item1.Value;
+                itemTrans.Find("gxT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("RelationDesc")) + ":"  + partner.Value;
                 CooperationClick click = new CooperationClick();
                 click.kind = kindID;
-                click.xqID = item1.Key;
+                click.xqID = partner.Key;
                 // The invite button is shown only when the kind of this partner's config entry has
                 // a positive invite value.
                 if (ConfManager.Instance.CooperaKinds[t.kind].invite > 0)
