@@ -41,10 +41,10 @@ public class AllStudentXQPanel : FormControl
 
         
         //本科学生
-        int level = 1;
+        int level = (int)StudentType.本科;
         // Degree keys 1, 2 and 3 are used to index StudentGrades and GetStuCount; they must match
         // the config keys.
-        level = 1;
+        level = (int)StudentType.本科;
         Dictionary<int, StudentGrade> gradeDic = ConfManager.Instance.StudentGrades[level];
         // Rows are not created here. Each parent must already hold at least as many children as
         // there are grades for that degree, or GetChild throws.
@@ -69,7 +69,7 @@ public class AllStudentXQPanel : FormControl
         }
 
         //研究生学生
-        level = 2;
+        level = (int)StudentType.研究生;
         gradeDic = ConfManager.Instance.StudentGrades[level];
         // The row index restarts for each degree because each degree writes into its own parent.
         i = 0;
@@ -89,7 +89,7 @@ public class AllStudentXQPanel : FormControl
         }
        
         //博士学生
-        level = 3;
+        level = (int)StudentType.博士;
         gradeDic = ConfManager.Instance.StudentGrades[level];
         i = 0;
         foreach (KeyValuePair<int, StudentGrade> pair in gradeDic)
@@ -117,7 +117,7 @@ public class AllStudentXQPanel : FormControl
 
         // The total counts the whole degree across all grades, unlike the per-grade totals written
         // in InitUI.
-        transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TotalDesc")) +  DescribeTool.ValueAddUnit(StageManager.Instance.School.CollegeMgr.GetStuCount(1));
+        transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TotalDesc")) +  DescribeTool.ValueAddUnit(StageManager.Instance.School.CollegeMgr.GetStuCount((int)StudentType.本科));
         transform.Find("bkBtn").GetComponent<Button>().interactable = false;
         transform.Find("yjsBtn").GetComponent<Button>().interactable = true;
         transform.Find("bsBtn").GetComponent<Button>().interactable = true;
@@ -130,7 +130,7 @@ public class AllStudentXQPanel : FormControl
         Scroll_yjs.gameObject.SetActive(true);
         Scroll_bs.gameObject.SetActive(false);
 
-        transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TotalDesc")) + DescribeTool.ValueAddUnit(StageManager.Instance.School.CollegeMgr.GetStuCount(2));
+        transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TotalDesc")) + DescribeTool.ValueAddUnit(StageManager.Instance.School.CollegeMgr.GetStuCount((int)StudentType.研究生));
         transform.Find("bkBtn").GetComponent<Button>().interactable = true;
         transform.Find("yjsBtn").GetComponent<Button>().interactable = false;
         transform.Find("bsBtn").GetComponent<Button>().interactable = true;
@@ -143,7 +143,7 @@ public class AllStudentXQPanel : FormControl
         Scroll_yjs.gameObject.SetActive(false);
         Scroll_bs.gameObject.SetActive(true);
 
-        transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TotalDesc")) + DescribeTool.ValueAddUnit(StageManager.Instance.School.CollegeMgr.GetStuCount(3));
+        transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TotalDesc")) + DescribeTool.ValueAddUnit(StageManager.Instance.School.CollegeMgr.GetStuCount((int)StudentType.博士));
         transform.Find("bkBtn").GetComponent<Button>().interactable = true;
         transform.Find("yjsBtn").GetComponent<Button>().interactable = true;
         transform.Find("bsBtn").GetComponent<Button>().interactable = false;

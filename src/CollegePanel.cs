@@ -232,11 +232,11 @@ public class CollegePanel : FormControl {
             var nTeacher = nCollegeData.TeacherEnough(item.kind);
             if (nTeacher.Count > 0) {
                 Debug.Log("学校类型:" + item.kind);
-                if (item.kind == 1) {
+                if (item.kind == (int)StudentType.本科) {
                     nText += LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("lackDesc1"));
-                } else if (item.kind == 2) {
+                } else if (item.kind == (int)StudentType.研究生) {
                     nText += LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("lackDesc2"));
-                } else if (item.kind == 3) {
+                } else if (item.kind == (int)StudentType.博士) {
                     nText += LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("lackDesc3"));
                 }
                 foreach (var i in nTeacher) {

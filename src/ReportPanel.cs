@@ -46,9 +46,9 @@ public class ReportPanel : FormControl
                 t.Find("nameT").GetComponent<Text>().text = cItem.name;
                 // StudentKinds keys 1, 2 and 3 must exist. Each label is the kind's name, a colon,
                 // then the count, for example "name:12".
-                t.Find("bkT").GetComponent<Text>().text = ConfManager.Instance.StudentKinds[1].name + ":" + cData.StudentMgr.GetCount(1, 1).ToString();
-                t.Find("yjsT").GetComponent<Text>().text = ConfManager.Instance.StudentKinds[2].name + ":" + cData.StudentMgr.GetCount(2, 1).ToString();
-                t.Find("bsT").GetComponent<Text>().text = ConfManager.Instance.StudentKinds[3].name + ":" + cData.StudentMgr.GetCount(3, 1).ToString();
+                t.Find("bkT").GetComponent<Text>().text = ConfManager.Instance.StudentKinds[(int)StudentType.本科].name + ":" + cData.StudentMgr.GetCount((int)StudentType.本科, 1).ToString();
+                t.Find("yjsT").GetComponent<Text>().text = ConfManager.Instance.StudentKinds[(int)StudentType.研究生].name + ":" + cData.StudentMgr.GetCount((int)StudentType.研究生, 1).ToString();
+                t.Find("bsT").GetComponent<Text>().text = ConfManager.Instance.StudentKinds[(int)StudentType.博士].name + ":" + cData.StudentMgr.GetCount((int)StudentType.博士, 1).ToString();
                 nIndex++;
             }
         }

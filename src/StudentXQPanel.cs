@@ -56,10 +56,10 @@ public class StudentXQPanel : FormControl
 
         Dictionary<int, StudentLevel> dicStudentLevel = ConfManager.Instance.StudentLevels;
 
-        int nType = 1;
+        int nType = (int)StudentType.本科;
 
         #region 本科
-        nType = 1;
+        nType = (int)StudentType.本科;
         Dictionary<int, StudentGrade> dicBKStudentGrade = ConfManager.Instance.StudentGrades[nType];
         // Rows are matched to grades by position. bkParent needs at least as many children as
         // there are grades for type 1, in the dictionary's enumeration order.
@@ -81,7 +81,7 @@ public class StudentXQPanel : FormControl
         #endregion
 
         #region 研究生
-        nType = 2;
+        nType = (int)StudentType.研究生;
         Dictionary<int, StudentGrade> dicYJSStudentGrade = ConfManager.Instance.StudentGrades[nType];
         // The index restarts because each programme has its own row container.
         nIndex = 0;
@@ -99,7 +99,7 @@ public class StudentXQPanel : FormControl
         #endregion
 
         #region 博士
-        nType = 3;
+        nType = (int)StudentType.博士;
         Dictionary<int, StudentGrade> dicBSStudentGrade = ConfManager.Instance.StudentGrades[nType];
         nIndex = 0;
         foreach (KeyValuePair<int, StudentGrade> item in dicBSStudentGrade)
@@ -254,12 +254,12 @@ public class StudentXQPanel : FormControl
         if (dicSchoolID == 0)
         {
             transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TotalDesc"))
-                + StageManager.Instance.School.CollegeMgr.GetStuCount(1);
+                + StageManager.Instance.School.CollegeMgr.GetStuCount((int)StudentType.本科);
         }
         else
         {
             transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TotalDesc"))
-                + StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).StudentMgr.GetCount(1);
+                + StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).StudentMgr.GetCount((int)StudentType.本科);
         }
 
         transform.Find("bkBtn").GetComponent<Button>().interactable = false;
@@ -278,12 +278,12 @@ public class StudentXQPanel : FormControl
         if (dicSchoolID == 0)
         {
             transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TotalDesc"))
-                + StageManager.Instance.School.CollegeMgr.GetStuCount(2);
+                + StageManager.Instance.School.CollegeMgr.GetStuCount((int)StudentType.研究生);
         }
         else
         {
             transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TotalDesc"))
-                + StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).StudentMgr.GetCount(2);
+                + StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).StudentMgr.GetCount((int)StudentType.研究生);
         }
 
         transform.Find("bkBtn").GetComponent<Button>().interactable = true;
@@ -302,12 +302,12 @@ public class StudentXQPanel : FormControl
         if (dicSchoolID == 0)
         {
             transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TotalDesc"))
-                + StageManager.Instance.School.CollegeMgr.GetStuCount(3);
+                + StageManager.Instance.School.CollegeMgr.GetStuCount((int)StudentType.博士);
         }
         else
         {
             transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TotalDesc"))
-                + StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).StudentMgr.GetCount(3);
+                + StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).StudentMgr.GetCount((int)StudentType.博士);
         }
 
         transform.Find("bkBtn").GetComponent<Button>().interactable = true;
