@@ -130,12 +130,12 @@ public class StudentXQPanel : FormControl
         // config at value 0, so the row still explains what the stat does.
         if (nStudentData == null)
         {
-            nTrf.Find("sT").GetComponent<Text>().text = nStudentLevel[6].name + ":" + 0;
-            nTrf.Find("aT").GetComponent<Text>().text = nStudentLevel[5].name + ":" + 0;
-            nTrf.Find("bT").GetComponent<Text>().text = nStudentLevel[4].name + ":" + 0;
-            nTrf.Find("cT").GetComponent<Text>().text = nStudentLevel[3].name + ":" + 0;
-            nTrf.Find("dT").GetComponent<Text>().text = nStudentLevel[2].name + ":" + 0;
-            nTrf.Find("eT").GetComponent<Text>().text = nStudentLevel[1].name + ":" + 0;
+            nTrf.Find("sT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.SSL].name + ":" + 0;
+            nTrf.Find("aT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.SL].name + ":" + 0;
+            nTrf.Find("bT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.AL].name + ":" + 0;
+            nTrf.Find("cT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.BL].name + ":" + 0;
+            nTrf.Find("dT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.CL].name + ":" + 0;
+            nTrf.Find("eT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.ISL].name + ":" + 0;
             nTrf.Find("kfT").GetComponent<Text>().text = DescribeTool.GetShowDesc("ViewDesc") + 0;
             nTrf.Find("ylT").GetComponent<Text>().text = DescribeTool.GetShowDesc("PressureDesc") + 0;
             StudentCalc1 dicStudentCalc1 = nCollegeData.Root.PressConf(0);
@@ -165,12 +165,12 @@ public class StudentXQPanel : FormControl
         else
         {
             // Counts are read per level with the same 6-to-1 order as the labels above.
-            nTrf.Find("sT").GetComponent<Text>().text = nStudentLevel[6].name + ":" + nStudentData.GetCount(6);
-            nTrf.Find("aT").GetComponent<Text>().text = nStudentLevel[5].name + ":" + nStudentData.GetCount(5);
-            nTrf.Find("bT").GetComponent<Text>().text = nStudentLevel[4].name + ":" + nStudentData.GetCount(4);
-            nTrf.Find("cT").GetComponent<Text>().text = nStudentLevel[3].name + ":" + nStudentData.GetCount(3);
-            nTrf.Find("dT").GetComponent<Text>().text = nStudentLevel[2].name + ":" + nStudentData.GetCount(2);
-            nTrf.Find("eT").GetComponent<Text>().text = nStudentLevel[1].name + ":" + nStudentData.GetCount(1);
+            nTrf.Find("sT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.SSL].name + ":" + nStudentData.GetCount((int)StudentLevel.Type.SSL);
+            nTrf.Find("aT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.SL].name + ":" + nStudentData.GetCount((int)StudentLevel.Type.SL);
+            nTrf.Find("bT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.AL].name + ":" + nStudentData.GetCount((int)StudentLevel.Type.AL);
+            nTrf.Find("cT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.BL].name + ":" + nStudentData.GetCount((int)StudentLevel.Type.BL);
+            nTrf.Find("dT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.CL].name + ":" + nStudentData.GetCount((int)StudentLevel.Type.CL);
+            nTrf.Find("eT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.ISL].name + ":" + nStudentData.GetCount((int)StudentLevel.Type.ISL);
             // Attribute values are truncated toward zero for display, so 49.9 shows as 49.
             nTrf.Find("kfT").GetComponent<Text>().text = DescribeTool.GetShowDesc("ViewDesc") + (int)nStudentData.Attr.Feel;
             nTrf.Find("ylT").GetComponent<Text>().text = DescribeTool.GetShowDesc("PressureDesc") + (int)nStudentData.Attr.Press;
@@ -205,32 +205,32 @@ public class StudentXQPanel : FormControl
         Dictionary<int, DepartCalc1> dicDepartCalc1s = ConfManager.Instance.DepartCalc1s[nCollegeData.Attr.Level.Value][nType];
         // Keys 6 down to 1 must exist for every level and programme pair. The two weights are
         // scaled by /100 like the ratios above, so 150 shows as 1.5.
-        DepartCalc1 dicItem = dicDepartCalc1s[6];
+        DepartCalc1 dicItem = dicDepartCalc1s[(int)StudentLevel.Type.SSL];
         nTrf.Find("sT/desc").GetComponent<Text>().text = string.Format(dicItem.desc2,
             Mathf.Abs(dicItem.nfree_weight) / 100f,
             Mathf.Abs(dicItem.up_weight) / 100f);
 
-        dicItem = dicDepartCalc1s[5];
+        dicItem = dicDepartCalc1s[(int)StudentLevel.Type.SL];
         nTrf.Find("aT/desc").GetComponent<Text>().text = string.Format(dicItem.desc2,
             Mathf.Abs(dicItem.nfree_weight) / 100f,
             Mathf.Abs(dicItem.up_weight) / 100f);
 
-        dicItem = dicDepartCalc1s[4];
+        dicItem = dicDepartCalc1s[(int)StudentLevel.Type.AL];
         nTrf.Find("bT/desc").GetComponent<Text>().text = string.Format(dicItem.desc2,
             Mathf.Abs(dicItem.nfree_weight) / 100f,
             Mathf.Abs(dicItem.up_weight) / 100f);
 
-        dicItem = dicDepartCalc1s[3];
+        dicItem = dicDepartCalc1s[(int)StudentLevel.Type.BL];
         nTrf.Find("cT/desc").GetComponent<Text>().text = string.Format(dicItem.desc2,
             Mathf.Abs(dicItem.nfree_weight) / 100f,
             Mathf.Abs(dicItem.up_weight) / 100f);
 
-        dicItem = dicDepartCalc1s[2];
+        dicItem = dicDepartCalc1s[(int)StudentLevel.Type.CL];
         nTrf.Find("dT/desc").GetComponent<Text>().text = string.Format(dicItem.desc2,
             Mathf.Abs(dicItem.nfree_weight) / 100f,
             Mathf.Abs(dicItem.up_weight) / 100f);
 
-        dicItem = dicDepartCalc1s[1];
+        dicItem = dicDepartCalc1s[(int)StudentLevel.Type.ISL];
         nTrf.Find("eT/desc").GetComponent<Text>().text = string.Format(dicItem.desc2,
             Mathf.Abs(dicItem.nfree_weight) / 100f,
             Mathf.Abs(dicItem.up_weight) / 100f);
