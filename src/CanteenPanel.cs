@@ -36,17 +36,17 @@ public class CanteenPanel : FormControl
     {
         // Rebuilds every label, the profit dropdown and both upgrade buttons from current data, so
         // each change handler ends by calling it again.
-        var Datas = (StageManager.Instance.School.CanteenMgr.Datas);
+        var datas = (StageManager.Instance.School.CanteenMgr.Datas);
         // More than two entries is logged but not stopped; the loop still runs and any id other
         // than 1 or 2 only logs an error.
-        if (Datas.Count > 2)
+        if (datas.Count > 2)
         {
             Debug.LogError("~~~~食堂类型数量有错，只能有两个!");
         }
         // Sum of keep_cost over all canteens at their current level, shown as total upkeep after
         // the loop.
         int upkeep = 0;//维护费
-        foreach (var item in Datas)
+        foreach (var item in datas)
         {
            
             CanteenData d = item.Value;
@@ -85,17 +85,17 @@ public class CanteenPanel : FormControl
                 btn = selfSupport.Find("sjBtn");
 
 
-                var dics = ConfManager.Instance.CanteenRates;
+                var rates = ConfManager.Instance.CanteenRates;
 
                 List<Dropdown.OptionData> nDropList = new List<Dropdown.OptionData>();
 
                 Dropdown nDropdown = selfSupport.Find("Dropdown").GetComponent<Dropdown>();
 
-                foreach (var dic in dics)
+                foreach (var rate in rates)
                 {
-                    Dropdown.OptionData tempData = new Dropdown.OptionData();
-                    tempData.text = dic.Value.percent + "%";
-                    nDropList.Add(tempData);
+                    Dropdown.OptionData option = new Dropdown.OptionData();
+                    option.text = rate.Value.percent + "%";
+                    nDropList.Add(option);
                 }
 
                
