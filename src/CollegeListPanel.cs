@@ -70,15 +70,15 @@ public class CollegeListPanel : FormControl
             }
             item1.gameObject.SetActive(true);
             item1.Find("nameT").GetComponent<Text>().text = item.Value.name;
-            var College = ConfManager.Instance.CollegeItems[item.Value.id];
-            var kind = ConfManager.Instance.CollegeKinds[College.kind];
+            var college = ConfManager.Instance.CollegeItems[item.Value.id];
+            var kind = ConfManager.Instance.CollegeKinds[college.kind];
             item1.Find("smT").GetComponent<Text>().text = "(" + kind.name + ")";
             item1.Find("timeT").GetComponent<Text>().text = LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("TimeDesc1")) + item.Value.build_days;
             item1.Find("jfT").GetComponent<Text>().text = LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("CostDesc")) + DescribeTool.ValueAddUnit(item.Value.build_cost);
-            CreateBtnData CreateData = new CreateBtnData();
-            CreateData.itemBtn = collegeBtn;
-            CreateData.collegeID = item.Value.id;
-            item1.Find("openBtn").GetComponent<itemBtn>().InitBtn(CreateBtn, CreateData);
+            CreateBtnData createData = new CreateBtnData();
+            createData.itemBtn = collegeBtn;
+            createData.collegeID = item.Value.id;
+            item1.Find("openBtn").GetComponent<itemBtn>().InitBtn(CreateBtn, createData);
             index++;
         }
         // When no college can be built, the tip text shows instead.
@@ -101,8 +101,8 @@ public class CollegeListPanel : FormControl
         {
             isFirst = true;
         }
-        var Error = StageManager.Instance.School.CollegeMgr.DoBuild(MapID, collegeData.collegeID);
-        if (Error == ConfigType.ErrorCode.正确)
+        var error = StageManager.Instance.School.CollegeMgr.DoBuild(MapID, collegeData.collegeID);
+        if (error == ConfigType.ErrorCode.正确)
         {
             PanelAnima.nInstace.ShowText1(LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("Result1Desc")));
             Close();
@@ -125,7 +125,7 @@ public class CollegeListPanel : FormControl
         }
         else
         {
-            ConfigType.ShowErorrCode(Error);
+            ConfigType.ShowErorrCode(error);
         }
 
     }

@@ -42,7 +42,7 @@ public class DormitoryPanel : FormControl
     {
         var tempDic = StageManager.Instance.School.DormtryMgr.Datas;
         int index = 0;
-        int UpKeepCost = 0;
+        int upkeepCost = 0;
         foreach(var tDormtryData in tempDic)
         {
             Transform tableTransform=null;
@@ -108,7 +108,7 @@ public class DormitoryPanel : FormControl
            
 
             DormtryLevel tempConf = ConfManager.Instance.DormtryLevels[tDormtryData.Value.Ident][tDormtryData.Value.Level];
-            UpKeepCost += keepCost;
+            upkeepCost += keepCost;
             //是否不能升级
             bool isNotUpLevel = false;
             // A negative next_cost marks the top level: it shows a cost of 0 and disables
@@ -199,7 +199,7 @@ public class DormitoryPanel : FormControl
             index++;
         }
         // The footer sums upkeep over every dormitory listed.
-        transform.Find("UpkeepText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("mMaintainDesc")) + DescribeTool.ValueAddUnit(UpKeepCost);
+        transform.Find("UpkeepText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("mMaintainDesc")) + DescribeTool.ValueAddUnit(upkeepCost);
     }
 
     /// <summary>
