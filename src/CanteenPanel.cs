@@ -36,17 +36,17 @@ public class CanteenPanel : FormControl
     {
         // Rebuilds every label, the profit dropdown and both upgrade buttons from current data, so
         // each change handler ends by calling it again.
-        var Datas = (StageManager.Instance.School.CanteenMgr.Datas);
+        var datas = (StageManager.Instance.School.CanteenMgr.Datas);
         // More than two entries is logged but not stopped; the loop still runs and any id other
         // than 1 or 2 only logs an error.
-        if (Datas.Count > 2)
+        if (datas.Count > 2)
         {
             Debug.LogError("~~~~食堂类型数量有错，只能有两个!");
         }
         // Sum of keep_cost over all canteens at their current level, shown as total upkeep after
         // the loop.
-        int downkeep = 0;//维护费
-        foreach (var item in Datas)
+        int upkeep = 0;//维护费
+        foreach (var item in datas)
         {
            
             CanteenData d = item.Value;
@@ -55,7 +55,7 @@ public class CanteenPanel : FormControl
             // config id; both are taken to pick the same canteen.
             CanteenLevel confLevel = ConfManager.Instance.CanteenLevels[item.Key][d.Level];//食堂等级
             int keep = confLevel.keep_cost;
-            downkeep += keep;
+            upkeep += keep;
            
 
             Transform btn = null;
@@ -67,7 +67,7 @@ public class CanteenPanel : FormControl
                 isMax = true;
             }
             //自营
-            if (conf.id == 1)
+            if (conf.id == (int)CanteenIdent.自营食堂)
             {
                 selfSupport.Find("nameT").GetComponent<Text>().text = conf.name;
                 if (isMax)
@@ -85,17 +85,17 @@ public class CanteenPanel : FormControl
                 btn = selfSupport.Find("sjBtn");
 
 
-                var dics = ConfManager.Instance.CanteenRates;
+                var rates = ConfManager.Instance.CanteenRates;
 
                 List<Dropdown.OptionData> nDropList = new List<Dropdown.OptionData>();
 
                 Dropdown nDropdown = selfSupport.Find("Dropdown").GetComponent<Dropdown>();
 
-                foreach (var dic in dics)
+                foreach (var rate in rates)
                 {
-                    Dropdown.OptionData tempData = new Dropdown.OptionData();
-                    tempData.text = dic.Value.percent + "%";
-                    nDropList.Add(tempData);
+                    Dropdown.OptionData option = new Dropdown.OptionData();
+                    option.text = rate.Value.percent + "%";
+                    nDropList.Add(option);
                 }
 
                
@@ -107,13 +107,13 @@ public class CanteenPanel : FormControl
                 // Profit is 1-based and dropdown indices are 0-based, so profit 1 selects the
                 // first rate option. This assumes CanteenRates enumerates in the same order as the
                 // profit values.
-                int profit = StageManager.Instance.School.CanteenMgr.Datas[1].Profit.Value;
+                int profit = StageManager.Instance.School.CanteenMgr.Datas[(int)CanteenIdent.自营食堂].Profit.Value;
                
                 nDropdown.value =profit-1;
                 nDropdown.onValueChanged.AddListener(DropdownChange);
             }
             //承包
-            else if (conf.id == 2)
+            else if (conf.id == (int)CanteenIdent.招商食堂)
             {
                 contractSupport.Find("nameT").GetComponent<Text>().text = conf.name;
                 // This text is overwritten just below in both branches.
@@ -167,7 +167,7 @@ public class CanteenPanel : FormControl
         }
 
 
-        transform.Find("UpkeepText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("mMaintainDesc")) + DescribeTool.ValueAddUnit(downkeep);
+        transform.Find("UpkeepText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("mMaintainDesc")) + DescribeTool.ValueAddUnit(upkeep);
 
         transform.Find("profitText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("ProfitDesc1")) +  DescribeTool.ValueAddUnit(StageManager.Instance.School.CanteenMgr.GetProfit());
     }
@@ -223,10 +223,10 @@ public class CanteenPanel : FormControl
     {
         Dropdown nDropdown = selfSupport.Find("Dropdown").GetComponent<Dropdown>();
       
-        int profit = StageManager.Instance.School.CanteenMgr.Datas[1].Profit.Value;
+        int profit = StageManager.Instance.School.CanteenMgr.Datas[(int)CanteenIdent.自营食堂].Profit.Value;
         if (nDropdown.value+1 != profit)
         {
-            StageManager.Instance.School.CanteenMgr.Datas[1].Profit.Update( (nDropdown.value + 1));
+            StageManager.Instance.School.CanteenMgr.Datas[(int)CanteenIdent.自营食堂].Profit.Update( (nDropdown.value + 1));
         }
         InitUI();
     }
@@ -239,7 +239,7 @@ public class CanteenPanel : FormControl
     {
         InitUI();
         listPanel.gameObject.SetActive(true);
-        var canteenData = StageManager.Instance.School.CanteenMgr.Datas[2];
+        var canteenData = StageManager.Instance.School.CanteenMgr.Datas[(int)CanteenIdent.招商食堂];
         var nShops = canteenData.Shops;
 
         //隐藏子物体
@@ -313,7 +313,7 @@ public class CanteenPanel : FormControl
     {
 
         int key =(int)nBtn.nData; 
-        StageManager.Instance.School.CanteenMgr.Datas[2].DelShop(key);
+        StageManager.Instance.School.CanteenMgr.Datas[(int)CanteenIdent.招商食堂].DelShop(key);
       
         ShowCanteen();
 

@@ -37,7 +37,7 @@ public class SportVenuePanel : FormControl
             creatItemParent.GetChild(i).gameObject.SetActive(false);
         }
         Dictionary<int, StadiumItem> dict = ConfManager.Instance.StadiumItems;
-        int cout = 0;
+        int index = 0;
         // Only config venues that are not yet in StadiumMgr.Datas get a row, so each venue can be
         // built only once from here.
         foreach (KeyValuePair<int, StadiumItem> item in dict)
@@ -45,9 +45,9 @@ public class SportVenuePanel : FormControl
             if (!StageManager.Instance.School.StadiumMgr.Datas.ContainsKey(item.Key))
             {
                 Transform obj = null;
-                if (cout < creatItemParent.childCount)
+                if (index < creatItemParent.childCount)
                 {
-                   obj = creatItemParent.GetChild(cout);
+                   obj = creatItemParent.GetChild(index);
                 }
                 else
                 {
@@ -66,12 +66,12 @@ public class SportVenuePanel : FormControl
                 obj.Find("cionT").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("CostDesc")) + DescribeTool.ValueAddUnit(item.Value.build_cost);
                 obj.Find("Button").GetComponent<itemBtn>().InitBtn(ClickCreat, item.Key);
 
-                cout++;
+                index++;
             }
         }
         // If every venue is already built, the empty sub-panel is closed again and a tip is shown
         // instead.
-        if(cout<1)
+        if(index<1)
         {
             creatVenuePanel.gameObject.SetActive(false);
             PanelAnima.nInstace.ShowText1(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc7")));
@@ -108,16 +108,16 @@ public class SportVenuePanel : FormControl
         }
         // Rows are reused by index in the order of Datas, and a clone of child 0 is added when
         // more rows are needed.
-        int cout = 0;
+        int index = 0;
         int upKeep = 0;
         // Rows past the last venue are never hidden here, so this relies on the venue count never
         // going down.
         foreach (KeyValuePair<int, StadiumData> item in dict)
         {
             Transform obj = null;
-            if (cout < itemParent.childCount)
+            if (index < itemParent.childCount)
             {
-                 obj = itemParent.GetChild(cout);
+                 obj = itemParent.GetChild(index);
             }
             else
             {
@@ -191,28 +191,28 @@ public class SportVenuePanel : FormControl
             // This runs on every pass, so the last pass leaves the full total. With no venues it
             // never runs and the old text stays.
             transform.Find("UpkeepText").GetComponent<Text>().text =LanguageTool.Get(ConfManager.Instance.GetShowDesc("mMaintainDesc"))+DescribeTool.ValueAddUnit( upKeep);
-            cout++;
+            index++;
         }
     }
 
     //点击创建按钮
     public void ClickCreat(itemBtn btn)
     {
-        int indent = (int)btn.nData;
+        int ident = (int)btn.nData;
 
         // The confirmation quotes the level 1 upkeep, which the new venue will cost once it is
         // built.
-        StadiumLevel stadiumLevel = ConfManager.Instance.StadiumLevels[indent][1];
+        StadiumLevel stadiumLevel = ConfManager.Instance.StadiumLevels[ident][1];
 
         string desc = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Tipsdesc24")), DescribeTool.ValueAddUnit(stadiumLevel.keep_cost));
-        TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), desc, CreatBack, indent);
+        TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), desc, CreatBack, ident);
     }
 
     //建造触发事件
     public void CreatBack(itemBtn btn)
     {
-        int indent = (int)btn.nData;
-        ConfigType.ErrorCode result = StageManager.Instance.School.StadiumMgr.DoBuild(indent);
+        int ident = (int)btn.nData;
+        ConfigType.ErrorCode result = StageManager.Instance.School.StadiumMgr.DoBuild(ident);
         if (result == ConfigType.ErrorCode.正确)
         {
             // CreatBtn refreshes the build list so the venue just started drops out of it, and
@@ -233,20 +233,20 @@ public class SportVenuePanel : FormControl
 
     public void UpgradeClick(itemBtn btn)
     {
-        int indent = (int)btn.nData;
-        StadiumData data= StageManager.Instance.School.StadiumMgr.Datas[indent];
-        StadiumLevel levle = ConfManager.Instance.StadiumLevels[indent][data.Level];
+        int ident = (int)btn.nData;
+        StadiumData data= StageManager.Instance.School.StadiumMgr.Datas[ident];
+        StadiumLevel level = ConfManager.Instance.StadiumLevels[ident][data.Level];
 
         // The prompt only opens if a next level exists in config. Otherwise the click does
         // nothing.
-        if (ConfManager.Instance.StadiumLevels[indent].ContainsKey(data.Level + 1))
+        if (ConfManager.Instance.StadiumLevels[ident].ContainsKey(data.Level + 1))
         {
-            StadiumLevel nextlevle = ConfManager.Instance.StadiumLevels[indent][data.Level + 1];
+            StadiumLevel nextLevel = ConfManager.Instance.StadiumLevels[ident][data.Level + 1];
 
             // Format arguments are the upkeep increase, then the current upkeep, then the new
             // upkeep. For example, 300 to 500 gives 200, 300, 500.
-            string desc = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Tipsdesc23")), DescribeTool.ValueAddUnit(nextlevle.keep_cost - levle.keep_cost), DescribeTool.ValueAddUnit(levle.keep_cost), DescribeTool.ValueAddUnit(nextlevle.keep_cost));
-            TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), desc, UpgradeBack, indent);
+            string desc = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Tipsdesc23")), DescribeTool.ValueAddUnit(nextLevel.keep_cost - level.keep_cost), DescribeTool.ValueAddUnit(level.keep_cost), DescribeTool.ValueAddUnit(nextLevel.keep_cost));
+            TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), desc, UpgradeBack, ident);
         }
        
     }
@@ -254,13 +254,13 @@ public class SportVenuePanel : FormControl
     //升级触发事件
     public void UpgradeBack(itemBtn btn)
     {
-        int indent = (int)btn.nData;
+        int ident = (int)btn.nData;
         // The check is repeated at confirm time, because the state may have changed while the
         // prompt was open.
-        ConfigType.ErrorCode result = StageManager.Instance.School.StadiumMgr.Datas[indent].CanUpgrade();
+        ConfigType.ErrorCode result = StageManager.Instance.School.StadiumMgr.Datas[ident].CanUpgrade();
         if (result == ConfigType.ErrorCode.正确)
         {
-            StageManager.Instance.School.StadiumMgr.Datas[indent].Upgrade();
+            StageManager.Instance.School.StadiumMgr.Datas[ident].Upgrade();
             InitUI();
         }
         else

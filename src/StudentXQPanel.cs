@@ -56,10 +56,10 @@ public class StudentXQPanel : FormControl
 
         Dictionary<int, StudentLevel> dicStudentLevel = ConfManager.Instance.StudentLevels;
 
-        int nType = 1;
+        int nType = (int)StudentType.本科;
 
         #region 本科
-        nType = 1;
+        nType = (int)StudentType.本科;
         Dictionary<int, StudentGrade> dicBKStudentGrade = ConfManager.Instance.StudentGrades[nType];
         // Rows are matched to grades by position. bkParent needs at least as many children as
         // there are grades for type 1, in the dictionary's enumeration order.
@@ -81,7 +81,7 @@ public class StudentXQPanel : FormControl
         #endregion
 
         #region 研究生
-        nType = 2;
+        nType = (int)StudentType.研究生;
         Dictionary<int, StudentGrade> dicYJSStudentGrade = ConfManager.Instance.StudentGrades[nType];
         // The index restarts because each programme has its own row container.
         nIndex = 0;
@@ -99,7 +99,7 @@ public class StudentXQPanel : FormControl
         #endregion
 
         #region 博士
-        nType = 3;
+        nType = (int)StudentType.博士;
         Dictionary<int, StudentGrade> dicBSStudentGrade = ConfManager.Instance.StudentGrades[nType];
         nIndex = 0;
         foreach (KeyValuePair<int, StudentGrade> item in dicBSStudentGrade)
@@ -130,12 +130,12 @@ public class StudentXQPanel : FormControl
         // config at value 0, so the row still explains what the stat does.
         if (nStudentData == null)
         {
-            nTrf.Find("sT").GetComponent<Text>().text = nStudentLevel[6].name + ":" + 0;
-            nTrf.Find("aT").GetComponent<Text>().text = nStudentLevel[5].name + ":" + 0;
-            nTrf.Find("bT").GetComponent<Text>().text = nStudentLevel[4].name + ":" + 0;
-            nTrf.Find("cT").GetComponent<Text>().text = nStudentLevel[3].name + ":" + 0;
-            nTrf.Find("dT").GetComponent<Text>().text = nStudentLevel[2].name + ":" + 0;
-            nTrf.Find("eT").GetComponent<Text>().text = nStudentLevel[1].name + ":" + 0;
+            nTrf.Find("sT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.SSL].name + ":" + 0;
+            nTrf.Find("aT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.SL].name + ":" + 0;
+            nTrf.Find("bT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.AL].name + ":" + 0;
+            nTrf.Find("cT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.BL].name + ":" + 0;
+            nTrf.Find("dT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.CL].name + ":" + 0;
+            nTrf.Find("eT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.ISL].name + ":" + 0;
             nTrf.Find("kfT").GetComponent<Text>().text = DescribeTool.GetShowDesc("ViewDesc") + 0;
             nTrf.Find("ylT").GetComponent<Text>().text = DescribeTool.GetShowDesc("PressureDesc") + 0;
             StudentCalc1 dicStudentCalc1 = nCollegeData.Root.PressConf(0);
@@ -165,12 +165,12 @@ public class StudentXQPanel : FormControl
         else
         {
             // Counts are read per level with the same 6-to-1 order as the labels above.
-            nTrf.Find("sT").GetComponent<Text>().text = nStudentLevel[6].name + ":" + nStudentData.GetCount(6);
-            nTrf.Find("aT").GetComponent<Text>().text = nStudentLevel[5].name + ":" + nStudentData.GetCount(5);
-            nTrf.Find("bT").GetComponent<Text>().text = nStudentLevel[4].name + ":" + nStudentData.GetCount(4);
-            nTrf.Find("cT").GetComponent<Text>().text = nStudentLevel[3].name + ":" + nStudentData.GetCount(3);
-            nTrf.Find("dT").GetComponent<Text>().text = nStudentLevel[2].name + ":" + nStudentData.GetCount(2);
-            nTrf.Find("eT").GetComponent<Text>().text = nStudentLevel[1].name + ":" + nStudentData.GetCount(1);
+            nTrf.Find("sT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.SSL].name + ":" + nStudentData.GetCount((int)StudentLevel.Type.SSL);
+            nTrf.Find("aT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.SL].name + ":" + nStudentData.GetCount((int)StudentLevel.Type.SL);
+            nTrf.Find("bT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.AL].name + ":" + nStudentData.GetCount((int)StudentLevel.Type.AL);
+            nTrf.Find("cT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.BL].name + ":" + nStudentData.GetCount((int)StudentLevel.Type.BL);
+            nTrf.Find("dT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.CL].name + ":" + nStudentData.GetCount((int)StudentLevel.Type.CL);
+            nTrf.Find("eT").GetComponent<Text>().text = nStudentLevel[(int)StudentLevel.Type.ISL].name + ":" + nStudentData.GetCount((int)StudentLevel.Type.ISL);
             // Attribute values are truncated toward zero for display, so 49.9 shows as 49.
             nTrf.Find("kfT").GetComponent<Text>().text = DescribeTool.GetShowDesc("ViewDesc") + (int)nStudentData.Attr.Feel;
             nTrf.Find("ylT").GetComponent<Text>().text = DescribeTool.GetShowDesc("PressureDesc") + (int)nStudentData.Attr.Press;
@@ -205,32 +205,32 @@ public class StudentXQPanel : FormControl
         Dictionary<int, DepartCalc1> dicDepartCalc1s = ConfManager.Instance.DepartCalc1s[nCollegeData.Attr.Level.Value][nType];
         // Keys 6 down to 1 must exist for every level and programme pair. The two weights are
         // scaled by /100 like the ratios above, so 150 shows as 1.5.
-        DepartCalc1 dicItem = dicDepartCalc1s[6];
+        DepartCalc1 dicItem = dicDepartCalc1s[(int)StudentLevel.Type.SSL];
         nTrf.Find("sT/desc").GetComponent<Text>().text = string.Format(dicItem.desc2,
             Mathf.Abs(dicItem.nfree_weight) / 100f,
             Mathf.Abs(dicItem.up_weight) / 100f);
 
-        dicItem = dicDepartCalc1s[5];
+        dicItem = dicDepartCalc1s[(int)StudentLevel.Type.SL];
         nTrf.Find("aT/desc").GetComponent<Text>().text = string.Format(dicItem.desc2,
             Mathf.Abs(dicItem.nfree_weight) / 100f,
             Mathf.Abs(dicItem.up_weight) / 100f);
 
-        dicItem = dicDepartCalc1s[4];
+        dicItem = dicDepartCalc1s[(int)StudentLevel.Type.AL];
         nTrf.Find("bT/desc").GetComponent<Text>().text = string.Format(dicItem.desc2,
             Mathf.Abs(dicItem.nfree_weight) / 100f,
             Mathf.Abs(dicItem.up_weight) / 100f);
 
-        dicItem = dicDepartCalc1s[3];
+        dicItem = dicDepartCalc1s[(int)StudentLevel.Type.BL];
         nTrf.Find("cT/desc").GetComponent<Text>().text = string.Format(dicItem.desc2,
             Mathf.Abs(dicItem.nfree_weight) / 100f,
             Mathf.Abs(dicItem.up_weight) / 100f);
 
-        dicItem = dicDepartCalc1s[2];
+        dicItem = dicDepartCalc1s[(int)StudentLevel.Type.CL];
         nTrf.Find("dT/desc").GetComponent<Text>().text = string.Format(dicItem.desc2,
             Mathf.Abs(dicItem.nfree_weight) / 100f,
             Mathf.Abs(dicItem.up_weight) / 100f);
 
-        dicItem = dicDepartCalc1s[1];
+        dicItem = dicDepartCalc1s[(int)StudentLevel.Type.ISL];
         nTrf.Find("eT/desc").GetComponent<Text>().text = string.Format(dicItem.desc2,
             Mathf.Abs(dicItem.nfree_weight) / 100f,
             Mathf.Abs(dicItem.up_weight) / 100f);
@@ -254,12 +254,12 @@ public class StudentXQPanel : FormControl
         if (dicSchoolID == 0)
         {
             transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TotalDesc"))
-                + StageManager.Instance.School.CollegeMgr.GetStuCount(1);
+                + StageManager.Instance.School.CollegeMgr.GetStuCount((int)StudentType.本科);
         }
         else
         {
             transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TotalDesc"))
-                + StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).StudentMgr.GetCount(1);
+                + StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).StudentMgr.GetCount((int)StudentType.本科);
         }
 
         transform.Find("bkBtn").GetComponent<Button>().interactable = false;
@@ -278,12 +278,12 @@ public class StudentXQPanel : FormControl
         if (dicSchoolID == 0)
         {
             transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TotalDesc"))
-                + StageManager.Instance.School.CollegeMgr.GetStuCount(2);
+                + StageManager.Instance.School.CollegeMgr.GetStuCount((int)StudentType.研究生);
         }
         else
         {
             transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TotalDesc"))
-                + StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).StudentMgr.GetCount(2);
+                + StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).StudentMgr.GetCount((int)StudentType.研究生);
         }
 
         transform.Find("bkBtn").GetComponent<Button>().interactable = true;
@@ -302,12 +302,12 @@ public class StudentXQPanel : FormControl
         if (dicSchoolID == 0)
         {
             transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TotalDesc"))
-                + StageManager.Instance.School.CollegeMgr.GetStuCount(3);
+                + StageManager.Instance.School.CollegeMgr.GetStuCount((int)StudentType.博士);
         }
         else
         {
             transform.Find("allText").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("TotalDesc"))
-                + StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).StudentMgr.GetCount(3);
+                + StageManager.Instance.School.CollegeMgr.GetData(dicSchoolID).StudentMgr.GetCount((int)StudentType.博士);
         }
 
         transform.Find("bkBtn").GetComponent<Button>().interactable = true;

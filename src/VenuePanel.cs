@@ -17,8 +17,7 @@ public class VenuePanel : FormControl
 
     private void Awake()
     {
-        Transform desc = transform.Find("desc");
-        desc.GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("LibraryHelpDesc"));
+        transform.Find("desc").GetComponent<Text>().text = LanguageTool.Get(ConfManager.Instance.GetShowDesc("LibraryHelpDesc"));
     }
 
     public void InitUI()
@@ -44,8 +43,7 @@ public class VenuePanel : FormControl
             }
             else
             {
-                GameObject childObj = Instantiate(itemParent.GetChild(0).gameObject);
-                child = childObj.transform;
+                child = Instantiate(itemParent.GetChild(0).gameObject).transform;
                 child.SetParent(itemParent);
                 child.localScale = new Vector3(1f, 1f, 1f);
             }
@@ -134,8 +132,7 @@ public class VenuePanel : FormControl
                 }
                 else
                 {
-                    GameObject childObj = Instantiate(creatItemParent.GetChild(0).gameObject);
-                    child = childObj.transform;
+                    child = Instantiate(creatItemParent.GetChild(0).gameObject).transform;
                     child.SetParent(creatItemParent);
                     child.localScale = new Vector3(1f, 1f, 1f);
                 }
@@ -161,12 +158,12 @@ public class VenuePanel : FormControl
     public void UpgradeClick(itemBtn btn)
     {
         int libraryIdent = (int)btn.nData;
-        LibraryData levels = StageManager.Instance.School.LibraryMgr.Datas[libraryIdent];
-        LibraryLevel libraryLevel = ConfManager.Instance.LibraryLevels[libraryIdent][levels.Level];
-        if (ConfManager.Instance.LibraryLevels[libraryIdent].ContainsKey((levels.Level + 1)))
+        LibraryData library = StageManager.Instance.School.LibraryMgr.Datas[libraryIdent];
+        LibraryLevel libraryLevel = ConfManager.Instance.LibraryLevels[libraryIdent][library.Level];
+        if (ConfManager.Instance.LibraryLevels[libraryIdent].ContainsKey((library.Level + 1)))
         {
-            LibraryLevel libraryLevel1 = ConfManager.Instance.LibraryLevels[libraryIdent][levels.Level + 1];
-            string show = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Tipsdesc23")), DescribeTool.ValueAddUnit(libraryLevel1.keep_cost - libraryLevel.keep_cost), DescribeTool.ValueAddUnit(libraryLevel.keep_cost), DescribeTool.ValueAddUnit(libraryLevel1.keep_cost));
+            LibraryLevel nextLevel = ConfManager.Instance.LibraryLevels[libraryIdent][library.Level + 1];
+            string show = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Tipsdesc23")), DescribeTool.ValueAddUnit(nextLevel.keep_cost - libraryLevel.keep_cost), DescribeTool.ValueAddUnit(libraryLevel.keep_cost), DescribeTool.ValueAddUnit(nextLevel.keep_cost));
             TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), show, UpgradeBack, libraryIdent);
         }
     }
@@ -208,18 +205,18 @@ public class VenuePanel : FormControl
 
     public void ClickCreat(itemBtn btn)
     {
-        int librarytIdent = (int)btn.nData;
-        LibraryLevel libraryLevel = ConfManager.Instance.LibraryLevels[librarytIdent][1];
+        int libraryIdent = (int)btn.nData;
+        LibraryLevel libraryLevel = ConfManager.Instance.LibraryLevels[libraryIdent][1];
 
         string show = string.Format(LanguageTool.Get(ConfManager.Instance.GetShowDesc("Tipsdesc24")), DescribeTool.ValueAddUnit(libraryLevel.keep_cost));
-        TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), show, CreatBack, librarytIdent);
+        TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(ConfManager.Instance.GetShowDesc("TipsDesc")), show, CreatBack, libraryIdent);
     }
 
     public void CreatBack(itemBtn btn)
     {
-        int librarytIdent = (int)btn.nData;
+        int libraryIdent = (int)btn.nData;
 
-        ConfigType.ErrorCode err = StageManager.Instance.School.LibraryMgr.DoBuild(librarytIdent);
+        ConfigType.ErrorCode err = StageManager.Instance.School.LibraryMgr.DoBuild(libraryIdent);
 
         if (err == ConfigType.ErrorCode.正确)
         {
