@@ -34,7 +34,7 @@ public class AdsControl : MonoBehaviour, IAdsControl {
                 return;
             }
 
-            Hashtable data = JsonHelper.jsonDecode(_data_config.text) as Hashtable;
+            Hashtable data = MiniJson.jsonDecode(_data_config.text) as Hashtable;
             if (null == data) {
                 Debug.LogError ("Ads Config None");
                 return;
@@ -366,7 +366,7 @@ public class AdsControl : MonoBehaviour, IAdsControl {
         private bool ParseData(string data) {
             try {
                 string plat_key = _control.GetPlatKey();
-                Hashtable dict = JsonHelper.jsonDecode(data) as Hashtable;
+                Hashtable dict = MiniJson.jsonDecode(data) as Hashtable;
                 // Expects an object keyed by platform, holding an optional "adslist" array and an
                 // optional "adsdict" object mapping names to weights.
                 if (null == dict || !dict.ContainsKey(plat_key))

@@ -1,4 +1,4 @@
-// Stand-in for the MiniJSON script (and its JsonHelper copy): objects decode to Hashtable, arrays to
+// Stand-in for the MiniJSON script: objects decode to Hashtable, arrays to
 // ArrayList, numbers to double; the parsing itself is System.Text.Json's.
 using System;
 using System.Collections;
@@ -100,9 +100,4 @@ public static class MiniJson
                 break;
         }
     }
-}
-
-public static class JsonHelper
-{
-    public static object jsonDecode(string json) { return MiniJson.jsonDecode(json); }
 }
