@@ -55,9 +55,9 @@ public class DebugControl : MonoBehaviour {
     StringBuilder url = new StringBuilder();
     url.Append("http://game.example/debug.php");
     url.Append("?plat_id=");
-    url.Append(1);
+    url.Append(GameConfig.PlatID);
     url.Append("&game_id=");
-    url.Append(10004);
+    url.Append(GameConfig.GameID);
     url.Append("&debug_msg=");
     url.Append(NetworkTool.UrlEncode(info));
     url.Append("&user_key=");

@@ -631,7 +631,7 @@ public class StageManager : MonoBehaviour
 	public string SaveUrl(int kind = 0)
 	{
 		var sb = new StringBuilder();
-		sb.Append("plat_id=");			sb.Append(1);
+		sb.Append("plat_id=");			sb.Append(GameConfig.PlatID);
 		sb.Append("&user_key=");		sb.Append(SystemInfo.deviceUniqueIdentifier);
 		sb.Append("-");				    sb.Append(_school_data.Index);
 		sb.Append("&name=");			sb.Append(NetworkTool.UrlEncode(_school_data.Attr.Name.Value));
@@ -669,7 +669,7 @@ public class StageManager : MonoBehaviour
 	public string RankUrl(int kind = 0)
 	{
 		var sb = new StringBuilder();
-		sb.Append("plat_id=");			sb.Append(1);
+		sb.Append("plat_id=");			sb.Append(GameConfig.PlatID);
 		sb.Append("&kind=");			sb.Append(kind);
 
 		var chars = sb.ToString().ToCharArray();
