@@ -312,12 +312,12 @@ public class Game4 : FormControl
         }
         else
         {
-            int tempLever = dicLevel - 1;
-            SchoolMaster.Conf.GameCalc tempGameCalc = SchoolMaster.Conf.ConfManager.Instance.GameCalcs[tempLever];
+            int tempLevel = dicLevel - 1;
+            SchoolMaster.Conf.GameCalc tempGameCalc = SchoolMaster.Conf.ConfManager.Instance.GameCalcs[tempLevel];
             string body = string.Format(LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("gameDesc4")), tempGameCalc.effect_desc);
-            // tempLever is passed as the button data and read back as an int in BackDouble.
-            TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("TipsDesc")), body, BackDouble, tempLever);
-            Award(tempLever);
+            // tempLevel is passed as the button data and read back as an int in BackDouble.
+            TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("TipsDesc")), body, BackDouble, tempLevel);
+            Award(tempLevel);
         }
         Close();
     }
