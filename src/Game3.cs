@@ -258,7 +258,7 @@ public class Game3 : FormControl
     /// <param name="nBtn"></param>
     public void BackDouble(itemBtn nBtn)
     {
-        int nClick = (int)nBtn.nData;
+        int nLevel = (int)nBtn.nData;
 
         //发送广告投放统计
         CallUmeng.Instance.AppendStat("clickAD1", 1);
@@ -270,15 +270,15 @@ public class Game3 : FormControl
             return;
         }
 
-        AdsControl.Instance.ShowReward((name, type) => OnAdsCallback(name, type, nClick));
+        AdsControl.Instance.ShowReward((name, type) => OnAdsCallback(name, type, nLevel));
     }
 
 
-    private void OnAdsCallback(string name, AdvertType type, int nClick)
+    private void OnAdsCallback(string name, AdvertType type, int nLevel)
     {
         if (type == AdvertType.Reward)
         {
-            Award(nClick);
+            Award(nLevel);
 
             CallUmeng.Instance.AppendStat("showAD1", 1);
         }

@@ -325,7 +325,7 @@ public class Game4 : FormControl
     public void BackDouble(itemBtn nBtn)
     {
         // Captured before the asynchronous ad so the callback awards the same stage.
-        int nClick = (int)nBtn.nData;
+        int nLevel = (int)nBtn.nData;
         CallUmeng.Instance.AppendStat("clickAD1" , 1);
         if (!AdsControl.Instance.CanReward())
         {
@@ -334,7 +334,7 @@ public class Game4 : FormControl
             return;
         }
         AdsControl.Instance.ShowReward(
-            (string name, AdvertType type) => { OnAdsCallback(name, type,nClick); }
+            (string name, AdvertType type) => { OnAdsCallback(name, type,nLevel); }
         );
     }
     /// <summary>
@@ -342,13 +342,13 @@ public class Game4 : FormControl
     /// </summary>
     /// <param name="name">广告位置名</param>
     /// <param name="type">广告类型</param>
-    private void OnAdsCallback(string name, AdvertType type,int nClick)
+    private void OnAdsCallback(string name, AdvertType type,int nLevel)
     {
         // Only a completed rewarded ad grants the second award; any other type just reports it and
         // counts a close.
         if (type == AdvertType.Reward)
         {
-            Award(nClick);
+            Award(nLevel);
             CallUmeng.Instance.AppendStat("showAD1" , 1);
         }
         else
