@@ -180,25 +180,25 @@ public class LayoutControl : ViewControl
         SchoolData tempStageData = StageManager.Instance.School;
 
         // 获取下一等级
-        int nextDesc = tempStageData.Attr.Level.Value + 1;
+        int nextLevel = tempStageData.Attr.Level.Value + 1;
         // With no conditions for the next level the school is at the top, and the max-level text
         // is shown.
-        if (ConfManager.Instance.SchoolConds.ContainsKey(nextDesc))
+        if (ConfManager.Instance.SchoolConds.ContainsKey(nextLevel))
         {
-            Dictionary<int, SchoolCond> tempSchoolCond = ConfManager.Instance.SchoolConds[nextDesc];
-            bodyStr = "<color=#E09749>" + bodyStr + ConfManager.Instance.SchoolLevels[nextDesc].name + "</color>";
+            Dictionary<int, SchoolCond> tempSchoolCond = ConfManager.Instance.SchoolConds[nextLevel];
+            bodyStr = "<color=#E09749>" + bodyStr + ConfManager.Instance.SchoolLevels[nextLevel].name + "</color>";
             bodyStr += "\n";
-            int nIndex11 = 1;
+            int nIndex = 1;
             foreach (var item in tempSchoolCond)
             {
-                string nTemp = nIndex11.ToString() + ":" + item.Value.desc + "\n";
+                string nTemp = nIndex.ToString() + ":" + item.Value.desc + "\n";
                 // Each condition the school has not met yet is shown in red.
                 if (tempStageData.CondValue(item.Value) < item.Value.lmt_value)
                 {
                     nTemp = "<color=#F12D2D>" + nTemp + "</color>";
                 }
                 bodyStr += nTemp;
-                nIndex11++;
+                nIndex++;
             }
         }
         else
