@@ -13,7 +13,7 @@ public class Game1 : FormControl
 {
     public Transform itemParent;
 
-    private float offict = 3;
+    private float offset = 3;
     private float sizeX = 100;
 
     int nTime = 0;

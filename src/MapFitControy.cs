@@ -11,13 +11,13 @@ public class MapFitControy : MonoBehaviour
     /// Reference map size the map is scaled from.
     /// </summary>
     Vector2 consultV=new Vector2(2560,1440);
-    float offect = 330;
+    float offset = 330;
     void Awake()
     {
         Vector2 selfV=GetComponent<RectTransform>().sizeDelta;
         // Height left for the map after reserving 330 units; for example 1080 high gives 750 and a
         // scale of about 0.52.
-        float size = selfV.y- offect;
+        float size = selfV.y- offset;
         float sca = size / consultV.y ;
         mapPanel.GetComponent<RectTransform>().localScale=new Vector2(sca, sca);
         nContent.GetComponent<RectTransform>().sizeDelta = new Vector2(consultV.x*sca,consultV.y * sca);
