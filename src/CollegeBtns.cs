@@ -103,7 +103,7 @@ public class CollegeBtns : MonoBehaviour
             }
             else
             {
-                int collegeID =(int)StageManager.Instance.School.CollegeMgr.Map.Datas[mapID];
+                int collegeID =StageManager.Instance.School.CollegeMgr.Map.Datas[mapID];
                 CollegeItem conf1 = ConfManager.Instance.CollegeItems[collegeID];
                 btn.InitBtn(ShowCollegeXQ, collegeID);
                 item.Find("img").gameObject.SetActive(false);

@@ -57,7 +57,7 @@ public static class DescribeTool
             //万
             int wan = (int)(value / 10000);
             //十万以后
-            int wan1 = (int)((((int)(value % 10000)) / 100));
+            int wan1 = (int)(value % 10000) / 100;
             if (wan1 == 0)
             {
                 return wan.ToString() + "万";
@@ -82,7 +82,7 @@ public static class DescribeTool
             //亿
             int wan = (int)(value / 100000000);
             //百万后
-            int wan1 = (int)((((int)(value % 100000000)) / 1000000));
+            int wan1 = (int)(value % 100000000) / 1000000;
             if (wan1 == 0)
             {
                 return wan.ToString() + "亿";
