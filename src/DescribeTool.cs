@@ -80,25 +80,25 @@ public static class DescribeTool
         else
         {
             //亿
-            int wan = (int)(value / 100000000);
+            int yi = (int)(value / 100000000);
             //百万后
-            int wan1 = (int)(value % 100000000) / 1000000;
-            if (wan1 == 0)
+            int yi1 = (int)(value % 100000000) / 1000000;
+            if (yi1 == 0)
             {
-                return wan.ToString() + "亿";
+                return yi.ToString() + "亿";
             }
             else
             {
-                if (wan1 % 10 == 0)
+                if (yi1 % 10 == 0)
                 {
-                    return wan.ToString() + "." + (wan1 / 10).ToString() + "亿";
+                    return yi.ToString() + "." + (yi1 / 10).ToString() + "亿";
                 }
                 else
                 {
-                    if (wan1 >= 10)
-                        return wan.ToString() + "." + wan1.ToString() + "亿";
+                    if (yi1 >= 10)
+                        return yi.ToString() + "." + yi1.ToString() + "亿";
                     else
-                        return wan.ToString() + ".0" + wan1.ToString() + "亿";
+                        return yi.ToString() + ".0" + yi1.ToString() + "亿";
                 }
             }
         }
