@@ -121,12 +121,12 @@ public class Game2 : FormControl
             if (nClickNumber > rNumber)
             {
                 // Iterates over a copy because clickTrf is changed inside the loop.
-                List<Transform> listt = new List<Transform>(clickTrf);
-                for (int i = 0; i < listt.Count; i++)
+                List<Transform> copy = new List<Transform>(clickTrf);
+                for (int i = 0; i < copy.Count; i++)
                 {
-                    Transform item = listt[i];
-                    int data1 = (int)item.GetComponent<itemBtn>().nData;
-                    if (data1 >= nClickNumber)
+                    Transform item = copy[i];
+                    int number = (int)item.GetComponent<itemBtn>().nData;
+                    if (number >= nClickNumber)
                     {
                         item.GetComponent<Button>().interactable = false;
                         clickTrf.Remove(item);
@@ -135,12 +135,12 @@ public class Game2 : FormControl
             }
             else
             {
-                List<Transform> listt = new List<Transform>(clickTrf);
-                for (int i = 0; i < listt.Count; i++)
+                List<Transform> copy = new List<Transform>(clickTrf);
+                for (int i = 0; i < copy.Count; i++)
                 {
-                    Transform item = listt[i];
-                    int data1 = (int)item.GetComponent<itemBtn>().nData;
-                    if (data1 <= nClickNumber)
+                    Transform item = copy[i];
+                    int number = (int)item.GetComponent<itemBtn>().nData;
+                    if (number <= nClickNumber)
                     {
                         item.GetComponent<Button>().interactable = false;
                         clickTrf.Remove(item);
