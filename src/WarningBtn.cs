@@ -43,11 +43,11 @@ public class WarningBtn : MonoBehaviour
         if (!isStar)
             return;
         DOTween.Kill(animaID);
-        Tween id=animaObj.DOScale(new Vector3(0.5f, 0.5f, 1), 0.5f).SetId(animaID);
-        id.onComplete = delegate ()
+        Tween tween=animaObj.DOScale(new Vector3(0.5f, 0.5f, 1), 0.5f).SetId(animaID);
+        tween.onComplete = delegate ()
         {
-            Tween id2=animaObj.DOScale(new Vector3(1f, 1f, 1), 0.5f).SetId(animaID);
-            id2.onComplete= delegate ()
+            Tween tween2=animaObj.DOScale(new Vector3(1f, 1f, 1), 0.5f).SetId(animaID);
+            tween2.onComplete= delegate ()
             {
                 StarAnima();
             };
