@@ -120,58 +120,58 @@ public class Game4 : FormControl
                 tempBtn.GetComponent<itemBtn>().InitBtn(BtnClick, false);
                 // Wrong answers are shifted by tens, units, hundreds or a full operand range
                 // depending on how large the result is, so they look plausible. Example: result
-                // 150, case 0, resultyy 3 shows 180 on even buttons and 120 on odd ones.
+                // 150, case 0, offset 3 shows 180 on even buttons and 120 on odd ones.
                 if (result > 100)
                 {
                     int rM = Random.Range(0, 4);
-                    int resultyy = 0;
+                    int offset = 0;
                     switch (rM)
                     {
                         case 0:
                             // The lower bound i + 1 makes the offsets differ between buttons;
                             // Random.Range returns the lower bound when it is not below the upper
                             // one.
-                            resultyy = Random.Range(i + 1, randBei / 10);
+                            offset = Random.Range(i + 1, randBei / 10);
                             if (i % 2 == 0)
                             {
-                                tempBtn.Find("Text").GetComponent<Text>().text = (result + resultyy * 10).ToString() + "";
+                                tempBtn.Find("Text").GetComponent<Text>().text = (result + offset * 10).ToString() + "";
                             }
                             else
                             {
-                                tempBtn.Find("Text").GetComponent<Text>().text = (result - resultyy * 10).ToString() + "";
+                                tempBtn.Find("Text").GetComponent<Text>().text = (result - offset * 10).ToString() + "";
                             }
                             break;
                         case 1:
-                            resultyy = Random.Range(i + 1, 10);
+                            offset = Random.Range(i + 1, 10);
                             if (i % 2 == 0)
                             {
-                                tempBtn.Find("Text").GetComponent<Text>().text = (result + resultyy).ToString() + "";
+                                tempBtn.Find("Text").GetComponent<Text>().text = (result + offset).ToString() + "";
                             }
                             else
                             {
-                                tempBtn.Find("Text").GetComponent<Text>().text = (result - resultyy).ToString() + "";
+                                tempBtn.Find("Text").GetComponent<Text>().text = (result - offset).ToString() + "";
                             }
                             break;
                         case 2: 
-                            resultyy = Random.Range(i + 1, randBei / 100);
+                            offset = Random.Range(i + 1, randBei / 100);
                             if (i % 2 == 0)
                             {
-                                tempBtn.Find("Text").GetComponent<Text>().text = (result + resultyy * 100).ToString() + "";
+                                tempBtn.Find("Text").GetComponent<Text>().text = (result + offset * 100).ToString() + "";
                             }
                             else
                             {
-                                tempBtn.Find("Text").GetComponent<Text>().text = (result - resultyy * 100).ToString() + "";
+                                tempBtn.Find("Text").GetComponent<Text>().text = (result - offset * 100).ToString() + "";
                             }
                             break;
                         case 3:
-                            resultyy = Random.Range(i + 1, randBei);
+                            offset = Random.Range(i + 1, randBei);
                             if (i % 2 == 0)
                             {
-                                tempBtn.Find("Text").GetComponent<Text>().text = (result + resultyy).ToString() + "";
+                                tempBtn.Find("Text").GetComponent<Text>().text = (result + offset).ToString() + "";
                             }
                             else
                             {
-                                tempBtn.Find("Text").GetComponent<Text>().text = (result - resultyy).ToString() + "";
+                                tempBtn.Find("Text").GetComponent<Text>().text = (result - offset).ToString() + "";
                             }
                             break;
 
@@ -183,56 +183,56 @@ public class Game4 : FormControl
                     if (result > 10)
                     {
                         int rM = Random.Range(0, 3);
-                        int resultyy = 0;
+                        int offset = 0;
                         switch (rM)
                         {
                             case 0:
-                                resultyy = Random.Range(i + 1, randBei / 10);
+                                offset = Random.Range(i + 1, randBei / 10);
                                 if (i % 2 == 0)
                                 {
-                                    tempBtn.Find("Text").GetComponent<Text>().text = (result + resultyy * 10).ToString() + "";
+                                    tempBtn.Find("Text").GetComponent<Text>().text = (result + offset * 10).ToString() + "";
                                 }
                                 else
                                 {
-                                    tempBtn.Find("Text").GetComponent<Text>().text = (result - resultyy * 10).ToString() + "";
+                                    tempBtn.Find("Text").GetComponent<Text>().text = (result - offset * 10).ToString() + "";
                                 }
                                 break;
                             case 1:
-                                resultyy = Random.Range(i + 1, 3);
+                                offset = Random.Range(i + 1, 3);
                                 if (i % 2 == 0)
                                 {
-                                    tempBtn.Find("Text").GetComponent<Text>().text = (result + resultyy).ToString() + "";
+                                    tempBtn.Find("Text").GetComponent<Text>().text = (result + offset).ToString() + "";
                                 }
                                 else
                                 {
-                                    tempBtn.Find("Text").GetComponent<Text>().text = (result - resultyy).ToString() + "";
+                                    tempBtn.Find("Text").GetComponent<Text>().text = (result - offset).ToString() + "";
                                 }
                                 break;
                             case 2:
-                                resultyy = Random.Range(i + 1, randBei);
+                                offset = Random.Range(i + 1, randBei);
                                 if (i % 2 == 0)
                                 {
-                                    tempBtn.Find("Text").GetComponent<Text>().text = (result + resultyy).ToString() + "";
+                                    tempBtn.Find("Text").GetComponent<Text>().text = (result + offset).ToString() + "";
                                 }
                                 else
                                 {
-                                    tempBtn.Find("Text").GetComponent<Text>().text = (result - resultyy).ToString() + "";
+                                    tempBtn.Find("Text").GetComponent<Text>().text = (result - offset).ToString() + "";
                                 }
                                 break;
                         }
                     }
                     else
                     {
-                        // For results up to 10, even buttons append resultyy as digits; for
-                        // example result 7 and resultyy 3 show "73".
-                        int resultyy = Random.Range(i+1, randBei);
+                        // For results up to 10, even buttons append offset as digits; for
+                        // example result 7 and offset 3 show "73".
+                        int offset = Random.Range(i+1, randBei);
                         if (i % 2 == 0)
                         {
-                            tempBtn.Find("Text").GetComponent<Text>().text =result.ToString()+ resultyy;
+                            tempBtn.Find("Text").GetComponent<Text>().text =result.ToString()+ offset;
                         }
                         else
                         {
-                            tempBtn.Find("Text").GetComponent<Text>().text = (result - resultyy).ToString() + "";
+                            tempBtn.Find("Text").GetComponent<Text>().text = (result - offset).ToString() + "";
                         }
                     }
                 }
