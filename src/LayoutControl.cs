@@ -133,7 +133,6 @@ public class LayoutControl : ViewControl
 
     public void RefreshTime(ITimeManager mgr, bool flag)
     {
-        var conf = ConfManager.Instance;
         TimeText.text = string.Format(LanguageTool.Get( _time_desc), mgr.CurrentYear,
                                         mgr.CurrentMonth, mgr.CurrentDay);
         if (flag)

@@ -538,7 +538,6 @@ public class StageManager : MonoBehaviour
 		bool time_lock = false;
 		WaitForSeconds wait = new WaitForSeconds(0.1f);
 		
-		var form = FormManager.Instance;
 		while (true)
 		{
 			yield return wait;
