@@ -178,8 +178,7 @@ public class CollegeBtns : MonoBehaviour
     {
         guideS.value += 0.05f;
         Text t = guideS.transform.Find("Text").GetComponent<Text>();
-        int tt = (int)(guideS.value * 100);
-        t.text = tt.ToString()+"%";
+        t.text = ((int)(guideS.value * 100)).ToString()+"%";
 
         // When the bar is full, the guide moves on, work starts, and every college's build is
         // completed at once. Then the guide counter is advanced.

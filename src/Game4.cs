@@ -264,8 +264,7 @@ public class Game4 : FormControl
             // Disabling the wrong button stops the same mistake from costing a second life; the
             // countdown restarts.
             nBtn.gameObject.GetComponent<Button>().interactable = false;
-            SchoolMaster.Conf.GameCalc tempGameCalc = SchoolMaster.Conf.ConfManager.Instance.GameCalcs[dicLevel];
-            nTime = tempGameCalc.time;
+            nTime = SchoolMaster.Conf.ConfManager.Instance.GameCalcs[dicLevel].time;
             if (errorCount <= 0)
             {
                 PassLevel(dicLevel);
@@ -291,8 +290,7 @@ public class Game4 : FormControl
             }
             else
             {
-                SchoolMaster.Conf.GameCalc tempGameCalc = SchoolMaster.Conf.ConfManager.Instance.GameCalcs[dicLevel];
-                nTime = tempGameCalc.time;
+                nTime = SchoolMaster.Conf.ConfManager.Instance.GameCalcs[dicLevel].time;
             }
         }
     }
