@@ -8,7 +8,7 @@ public static class CopyControy
     /// <summary>
     /// 申请权限 (桌面平台不需要申请)
     /// </summary>
-    public static void GetPowe()
+    public static void GetPower()
     {
     }
 

@@ -11,7 +11,7 @@ public class LoadControl : MonoBehaviour
 
     void Awake()
     {
-        CopyControy.GetPowe();
+        CopyControy.GetPower();
         _load_count = 0;
         // Two loads must finish: the config and the server info. The word list does not report
         // through OnLoadEnd.
