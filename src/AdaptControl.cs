@@ -17,13 +17,13 @@ public class AdaptControl : MonoBehaviour
         {
             if ((cvScaler.y / cvScaler.x) < (cvSize.y / cvSize.x))
             {
-                float x = cvSize.y;
+                float y = cvSize.y;
 
-                Panel.GetComponent<RectTransform>().sizeDelta = new Vector2(cvSize.x, x);
+                Panel.GetComponent<RectTransform>().sizeDelta = new Vector2(cvSize.x, y);
                 Panel.transform.localPosition = new Vector3(0, 0, 0);
 
 
-                Debug.Log(cvSize.x+"~~~~"+x);
+                Debug.Log(cvSize.x+"~~~~"+y);
             }
             else
             {
@@ -42,8 +42,8 @@ public class AdaptControl : MonoBehaviour
             }
             else
             {
-                float x = (cvScaler.y / cvScaler.x) * cvSize.x;
-                Panel.GetComponent<RectTransform>().sizeDelta = new Vector2(cvSize.x, x);
+                float y = (cvScaler.y / cvScaler.x) * cvSize.x;
+                Panel.GetComponent<RectTransform>().sizeDelta = new Vector2(cvSize.x, y);
                 Panel.transform.localPosition = new Vector3(0, 0, 0);
             }
         }
