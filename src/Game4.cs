@@ -120,58 +120,58 @@ public class Game4 : FormControl
                 tempBtn.GetComponent<itemBtn>().InitBtn(BtnClick, false);
                 // Wrong answers are shifted by tens, units, hundreds or a full operand range
                 // depending on how large the result is, so they look plausible. Example: result
-                // 150, case 0, resultyy 3 shows 180 on even buttons and 120 on odd ones.
+                // 150, case 0, offset 3 shows 180 on even buttons and 120 on odd ones.
                 if (result > 100)
                 {
                     int rM = Random.Range(0, 4);
-                    int resultyy = 0;
+                    int offset = 0;
                     switch (rM)
                     {
                         case 0:
                             // The lower bound i + 1 makes the offsets differ between buttons;
                             // Random.Range returns the lower bound when it is not below the upper
                             // one.
-                            resultyy = Random.Range(i + 1, randBei / 10);
+                            offset = Random.Range(i + 1, randBei / 10);
                             if (i % 2 == 0)
                             {
-                                tempBtn.Find("Text").GetComponent<Text>().text = (result + resultyy * 10).ToString() + "";
+                                tempBtn.Find("Text").GetComponent<Text>().text = (result + offset * 10).ToString() + "";
                             }
                             else
                             {
-                                tempBtn.Find("Text").GetComponent<Text>().text = (result - resultyy * 10).ToString() + "";
+                                tempBtn.Find("Text").GetComponent<Text>().text = (result - offset * 10).ToString() + "";
                             }
                             break;
                         case 1:
-                            resultyy = Random.Range(i + 1, 10);
+                            offset = Random.Range(i + 1, 10);
                             if (i % 2 == 0)
                             {
-                                tempBtn.Find("Text").GetComponent<Text>().text = (result + resultyy).ToString() + "";
+                                tempBtn.Find("Text").GetComponent<Text>().text = (result + offset).ToString() + "";
                             }
                             else
                             {
-                                tempBtn.Find("Text").GetComponent<Text>().text = (result - resultyy).ToString() + "";
+                                tempBtn.Find("Text").GetComponent<Text>().text = (result - offset).ToString() + "";
                             }
                             break;
                         case 2: 
-                            resultyy = Random.Range(i + 1, randBei / 100);
+                            offset = Random.Range(i + 1, randBei / 100);
                             if (i % 2 == 0)
                             {
-                                tempBtn.Find("Text").GetComponent<Text>().text = (result + resultyy * 100).ToString() + "";
+                                tempBtn.Find("Text").GetComponent<Text>().text = (result + offset * 100).ToString() + "";
                             }
                             else
                             {
-                                tempBtn.Find("Text").GetComponent<Text>().text = (result - resultyy * 100).ToString() + "";
+                                tempBtn.Find("Text").GetComponent<Text>().text = (result - offset * 100).ToString() + "";
                             }
                             break;
                         case 3:
-                            resultyy = Random.Range(i + 1, randBei);
+                            offset = Random.Range(i + 1, randBei);
                             if (i % 2 == 0)
                             {
-                                tempBtn.Find("Text").GetComponent<Text>().text = (result + resultyy).ToString() + "";
+                                tempBtn.Find("Text").GetComponent<Text>().text = (result + offset).ToString() + "";
                             }
                             else
                             {
-                                tempBtn.Find("Text").GetComponent<Text>().text = (result - resultyy).ToString() + "";
+                                tempBtn.Find("Text").GetComponent<Text>().text = (result - offset).ToString() + "";
                             }
                             break;
 
@@ -183,56 +183,56 @@ public class Game4 : FormControl
                     if (result > 10)
                     {
                         int rM = Random.Range(0, 3);
-                        int resultyy = 0;
+                        int offset = 0;
                         switch (rM)
                         {
                             case 0:
-                                resultyy = Random.Range(i + 1, randBei / 10);
+                                offset = Random.Range(i + 1, randBei / 10);
                                 if (i % 2 == 0)
                                 {
-                                    tempBtn.Find("Text").GetComponent<Text>().text = (result + resultyy * 10).ToString() + "";
+                                    tempBtn.Find("Text").GetComponent<Text>().text = (result + offset * 10).ToString() + "";
                                 }
                                 else
                                 {
-                                    tempBtn.Find("Text").GetComponent<Text>().text = (result - resultyy * 10).ToString() + "";
+                                    tempBtn.Find("Text").GetComponent<Text>().text = (result - offset * 10).ToString() + "";
                                 }
                                 break;
                             case 1:
-                                resultyy = Random.Range(i + 1, 3);
+                                offset = Random.Range(i + 1, 3);
                                 if (i % 2 == 0)
                                 {
-                                    tempBtn.Find("Text").GetComponent<Text>().text = (result + resultyy).ToString() + "";
+                                    tempBtn.Find("Text").GetComponent<Text>().text = (result + offset).ToString() + "";
                                 }
                                 else
                                 {
-                                    tempBtn.Find("Text").GetComponent<Text>().text = (result - resultyy).ToString() + "";
+                                    tempBtn.Find("Text").GetComponent<Text>().text = (result - offset).ToString() + "";
                                 }
                                 break;
                             case 2:
-                                resultyy = Random.Range(i + 1, randBei);
+                                offset = Random.Range(i + 1, randBei);
                                 if (i % 2 == 0)
                                 {
-                                    tempBtn.Find("Text").GetComponent<Text>().text = (result + resultyy).ToString() + "";
+                                    tempBtn.Find("Text").GetComponent<Text>().text = (result + offset).ToString() + "";
                                 }
                                 else
                                 {
-                                    tempBtn.Find("Text").GetComponent<Text>().text = (result - resultyy).ToString() + "";
+                                    tempBtn.Find("Text").GetComponent<Text>().text = (result - offset).ToString() + "";
                                 }
                                 break;
                         }
                     }
                     else
                     {
-                        // For results up to 10, even buttons append resultyy as digits; for
-                        // example result 7 and resultyy 3 show "73".
-                        int resultyy = Random.Range(i+1, randBei);
+                        // For results up to 10, even buttons append offset as digits; for
+                        // example result 7 and offset 3 show "73".
+                        int offset = Random.Range(i+1, randBei);
                         if (i % 2 == 0)
                         {
-                            tempBtn.Find("Text").GetComponent<Text>().text =result.ToString()+ resultyy;
+                            tempBtn.Find("Text").GetComponent<Text>().text =result.ToString()+ offset;
                         }
                         else
                         {
-                            tempBtn.Find("Text").GetComponent<Text>().text = (result - resultyy).ToString() + "";
+                            tempBtn.Find("Text").GetComponent<Text>().text = (result - offset).ToString() + "";
                         }
                     }
                 }
@@ -264,8 +264,7 @@ public class Game4 : FormControl
             // Disabling the wrong button stops the same mistake from costing a second life; the
             // countdown restarts.
             nBtn.gameObject.GetComponent<Button>().interactable = false;
-            SchoolMaster.Conf.GameCalc tempGameCalc = SchoolMaster.Conf.ConfManager.Instance.GameCalcs[dicLevel];
-            nTime = tempGameCalc.time;
+            nTime = SchoolMaster.Conf.ConfManager.Instance.GameCalcs[dicLevel].time;
             if (errorCount <= 0)
             {
                 PassLevel(dicLevel);
@@ -291,8 +290,7 @@ public class Game4 : FormControl
             }
             else
             {
-                SchoolMaster.Conf.GameCalc tempGameCalc = SchoolMaster.Conf.ConfManager.Instance.GameCalcs[dicLevel];
-                nTime = tempGameCalc.time;
+                nTime = SchoolMaster.Conf.ConfManager.Instance.GameCalcs[dicLevel].time;
             }
         }
     }
@@ -312,12 +310,12 @@ public class Game4 : FormControl
         }
         else
         {
-            int tempLever = dicLevel - 1;
-            SchoolMaster.Conf.GameCalc tempGameCalc = SchoolMaster.Conf.ConfManager.Instance.GameCalcs[tempLever];
+            int tempLevel = dicLevel - 1;
+            SchoolMaster.Conf.GameCalc tempGameCalc = SchoolMaster.Conf.ConfManager.Instance.GameCalcs[tempLevel];
             string body = string.Format(LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("gameDesc4")), tempGameCalc.effect_desc);
-            // tempLever is passed as the button data and read back as an int in BackDouble.
-            TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("TipsDesc")), body, BackDouble, tempLever);
-            Award(tempLever);
+            // tempLevel is passed as the button data and read back as an int in BackDouble.
+            TipsPanel.nInstace.ShowTwoPanel(LanguageTool.Get(SchoolMaster.Conf.ConfManager.Instance.GetShowDesc("TipsDesc")), body, BackDouble, tempLevel);
+            Award(tempLevel);
         }
         Close();
     }
@@ -325,7 +323,7 @@ public class Game4 : FormControl
     public void BackDouble(itemBtn nBtn)
     {
         // Captured before the asynchronous ad so the callback awards the same stage.
-        int nClick = (int)nBtn.nData;
+        int nLevel = (int)nBtn.nData;
         CallUmeng.Instance.AppendStat("clickAD1" , 1);
         if (!AdsControl.Instance.CanReward())
         {
@@ -334,7 +332,7 @@ public class Game4 : FormControl
             return;
         }
         AdsControl.Instance.ShowReward(
-            (string name, AdvertType type) => { OnAdsCallback(name, type,nClick); }
+            (string name, AdvertType type) => { OnAdsCallback(name, type,nLevel); }
         );
     }
     /// <summary>
@@ -342,13 +340,13 @@ public class Game4 : FormControl
     /// </summary>
     /// <param name="name">广告位置名</param>
     /// <param name="type">广告类型</param>
-    private void OnAdsCallback(string name, AdvertType type,int nClick)
+    private void OnAdsCallback(string name, AdvertType type,int nLevel)
     {
         // Only a completed rewarded ad grants the second award; any other type just reports it and
         // counts a close.
         if (type == AdvertType.Reward)
         {
-            Award(nClick);
+            Award(nLevel);
             CallUmeng.Instance.AppendStat("showAD1" , 1);
         }
         else

@@ -538,7 +538,6 @@ public class StageManager : MonoBehaviour
 		bool time_lock = false;
 		WaitForSeconds wait = new WaitForSeconds(0.1f);
 		
-		var form = FormManager.Instance;
 		while (true)
 		{
 			yield return wait;
@@ -631,7 +630,7 @@ public class StageManager : MonoBehaviour
 	public string SaveUrl(int kind = 0)
 	{
 		var sb = new StringBuilder();
-		sb.Append("plat_id=");			sb.Append(1);
+		sb.Append("plat_id=");			sb.Append(GameConfig.PlatID);
 		sb.Append("&user_key=");		sb.Append(SystemInfo.deviceUniqueIdentifier);
 		sb.Append("-");				    sb.Append(_school_data.Index);
 		sb.Append("&name=");			sb.Append(NetworkTool.UrlEncode(_school_data.Attr.Name.Value));
@@ -669,7 +668,7 @@ public class StageManager : MonoBehaviour
 	public string RankUrl(int kind = 0)
 	{
 		var sb = new StringBuilder();
-		sb.Append("plat_id=");			sb.Append(1);
+		sb.Append("plat_id=");			sb.Append(GameConfig.PlatID);
 		sb.Append("&kind=");			sb.Append(kind);
 
 		var chars = sb.ToString().ToCharArray();
