@@ -96,7 +96,7 @@ namespace SchoolMaster.Event
 		{
 			// Skip when no term is running, so an end event never fires without a start, or twice
 			// for the same term.
-			if (_main_info.Attr.Teach == 0) return;
+			if (_main_info.Attr.Teach == TeachState.停课) return;
 			EventInfo event_info = _event_mgr.AllocEvent();
 			event_info.name = "Teach2End";
 			_event_mgr.AppendEvent( event_info );
