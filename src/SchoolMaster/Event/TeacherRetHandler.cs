@@ -6,7 +6,7 @@ using SchoolMaster.Data;
 namespace SchoolMaster.Event
 {
     /// <summary>
-    /// Popup announcing teachers who returned, grouped by college.
+    /// Popup announcing teachers who retired, grouped by college.
     /// </summary>
     public class TeacherRetHandler : BasicHandler
     {
